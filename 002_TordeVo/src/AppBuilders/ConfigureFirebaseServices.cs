@@ -1,0 +1,37 @@
+using Android.App;
+using Android.OS;
+using Plugin.Firebase.Analytics;
+using TordeVo.Extensions;
+using Microsoft.Maui.LifecycleEvents;
+using Plugin.Firebase.CloudMessaging;
+
+namespace TordeVo.AppBuilders;
+
+
+#pragma warning disable CA1416
+public static class ConfigureFirebaseServices
+{
+    public static MauiAppBuilder PrisaviaFirebase(this MauiAppBuilder builder)
+    {
+        builder.ConfigureLifecycleEvents(events =>
+        {
+            events.AddAndroid(android =>
+            {
+                android.OnCreate((activity, _) =>
+                    {
+                        // Firebase core must be initialized before analytics or messaging are
+                        // used, so both run in the activity's OnCreate, once the activity exists.
+                        Plugin.Firebase.Core.Platforms.Android.CrossFirebase.Initialize(activity);
+                        FirebaseAnalyticsImplementation.Initialize(activity);
+                    })
+                    ;
+            });
+        });
+        // Both services resolve to the plugin's shared Current instances, so every consumer sees
+        // the same object.
+        builder.Services.AddSingleton<IFirebaseCloudMessaging>(_ => CrossFirebaseCloudMessaging.Current);
+        builder.Services.AddSingleton<Plugin.Firebase.Analytics.IFirebaseAnalytics>(_ => Plugin.Firebase.Analytics.CrossFirebaseAnalytics.Current);
+        return builder;
+    }
+}
+#pragma warning restore CA1416

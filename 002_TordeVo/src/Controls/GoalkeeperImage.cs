@@ -1,0 +1,6 @@
+namespace TordeVo.Controls;
+
+public class GoalkeeperImage : ContentView
+{
+    public string ImageUrl { get; set; }
+}

@@ -1,0 +1,11 @@
+namespace TordeVo.Effects;
+
+/// <summary>
+/// Hook resolved by the platform code under this name, which must match its export.
+/// </summary>
+public class ScrollNoBounceEffect : RoutingEffect
+{
+    public ScrollNoBounceEffect() : base("TordeVo.ScrollNoBounceEffect")
+    {
+    }
+}

@@ -1,0 +1,21 @@
+using TordeVo.Controls;
+using Microsoft.Maui;
+using Microsoft.Maui.Handlers;
+
+namespace TordeVo.Handlers.Android;
+
+public class AppEntryHandler : EntryHandler
+{
+    /// <summary>
+    /// Hides the text cursor only for AppEntry controls; other entries keep the platform default.
+    /// </summary>
+    protected override void ConnectHandler(AndroidX.AppCompat.Widget.AppCompatEditText nativeView)
+    {
+        base.ConnectHandler(nativeView);
+
+        if (VirtualView is AppEntry entry)
+        {
+            nativeView.SetCursorVisible(false);
+        }
+    }
+}

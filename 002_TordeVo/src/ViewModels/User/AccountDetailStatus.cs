@@ -1,0 +1,10 @@
+using CommunityToolkit.Mvvm.Input;
+using TordeVo.Models.GeneralApiModels;
+using TordeVo.ViewModels.Base;
+
+namespace TordeVo.ViewModels.User;
+
+/// <summary>
+/// Status values for the account detail screen, listed in the order Pending, InAnalysis, Completed.
+/// </summary>
+public enum AccountDetailStatus { Pending, InAnalysis, Completed }

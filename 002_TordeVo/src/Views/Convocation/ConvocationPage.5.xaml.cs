@@ -1,0 +1,95 @@
+using System.Text.Json;
+
+using CommunityToolkit.Maui.Alerts;
+
+using TordeVo.Common.Services.PartidaServices;
+using TordeVo.Common.Services.UserNotificationServices;
+using TordeVo.Common.Services.UserServices;
+using TordeVo.Controls;
+using TordeVo.Enums;
+using TordeVo.Models.ConvocationApiModels;
+using TordeVo.Models.GeneralApiModels;
+using TordeVo.Services;
+using TordeVo.Validator;
+
+namespace TordeVo.Views.Convocation
+{
+	public partial class ConvocationPage : AppContentPage
+	{
+		/// <summary>
+		/// The profile check runs before the notice check on every load, so both popups can be
+		/// visible together.
+		/// </summary>
+		protected override void LoadData()
+		{
+            CheckUserPlatform();
+            CheckNotificationCount();
+
+            base.LoadData();
+        }
+
+        private void CheckUserPlatform()
+        {
+            bool isValid = true;
+            string errorText = "Alguns problemas foram encontrados:";
+
+            // Each failed check appends its own line, so errorText can hold several problems at
+            // once. With no phone and no e-mail, the label shows the header followed by two "- "
+            // lines.
+            if (string.IsNullOrEmpty(Settings.CurrentUser.Phone))
+            {
+                isValid = false;
+                errorText += "\n- Nenhum telefone foi encontrado em seu perfil.";
+            }
+
+            if (string.IsNullOrEmpty(Settings.CurrentUser.Email))
+            {
+                isValid = false;
+                errorText += "\n- Nenhum e-mail foi encontrado em seu perfil.";
+            }
+
+            // Address is only tested for null. Any non-null address passes, whatever its content.
+            if (Settings.CurrentUser.Address == null)
+            {
+                isValid = false;
+                errorText += "\n- Endereço incorreto.";
+            }
+
+            // Setting IsEnabled to false on the page disables input for all its children, the
+            // popup buttons included. A failed check therefore leaves Fechar inert unless
+            // AppContentPage handles this.
+            IsEnabled = isValid;
+            ProblemasPerfilLayout.IsVisible = !isValid;
+            ErrorTextLabel.Text = errorText;
+        }
+
+        private void CheckNotificationCount()
+        {
+            AvisosLayout.IsVisible = Settings.CurrentUser.NotificationsPending > 0;
+        }
+
+        private void CloseError(object sender, EventArgs e)
+        {
+            ProblemasPerfilLayout.IsVisible = false;
+            IsEnabled = true;
+        }
+
+        private void CloseAvisos(object sender, EventArgs e)
+        {
+            AvisosLayout.IsVisible = false;
+            IsEnabled = true;
+        }
+
+        private void OpenProfile(object sender, EventArgs e)
+        {
+            // The pop is not awaited. The method returns before the popups close.
+            Mopups.Services.MopupService.Instance.PopAllAsync();
+        }
+
+        private void ViewNotifications(object? sender, EventArgs e)
+        {
+            AvisosLayout.IsVisible = false;
+            NavigationService.NavigateToAsync(nameof(NotificationPage));
+        }
+    }
+}

@@ -1,0 +1,7 @@
+using TordeVo.Controls;
+
+namespace TordeVo.Views.Convocation;
+
+public partial class ConvocationsHistoryPage : AppContentPage
+{
+}

@@ -1,0 +1,7 @@
+using Microsoft.Maui.Layouts;
+
+namespace TordeVo.Views.Convocation;
+
+public partial class ConvocationsHistoryPage : TordeVo.Controls.AppContentPage
+{
+}

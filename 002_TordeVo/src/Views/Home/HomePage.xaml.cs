@@ -1,0 +1,61 @@
+using AndroidX.Core.View;
+using Android.Views;
+
+namespace TordeVo.Views.Home;
+
+public partial class HomePage : ContentPage
+{
+
+#if ANDROID
+    private void OnPageLoaded(object? sender, EventArgs e)
+    {
+        if (Handler?.PlatformView is Android.Views.View androidView)
+        {
+                                                                                                                                                        ViewCompat.SetOnApplyWindowInsetsListener(androidView, new OnApplyWindowInsetsListener(
+                (v, insets) =>
+                {
+                    var systemBarsInsets = insets.GetInsets(WindowInsetsCompat.Type.SystemBars());
+
+                    var topInset = systemBarsInsets.Top;
+                    var bottomInset = systemBarsInsets.Bottom;
+                
+                    const int maxTopPaddingDp = 40;  // Valor máximo de afastamento do topo
+                    const int maxBottomPaddingDp = 24; // Valor máximo de afastamento da barra inferior
+
+                    var topPadding = Math.Min(topInset, maxTopPaddingDp);
+                    var bottomPadding = Math.Min(bottomInset, maxBottomPaddingDp);
+
+                    MainGrid.Padding = new Thickness(0, topPadding, 0, bottomPadding);
+                    return insets;
+                }
+            ));
+        }
+    }
+#endif
+}
+public class ConvocationCardsDataTemplateSelector : DataTemplateSelector
+{
+    public DataTemplate ContratanteDataTemplate
+    {
+        get; set;
+    }
+
+    public DataTemplate GoalkeeperDataTemplate
+    {
+        get; set;
+    }
+
+    protected override DataTemplate OnSelectTemplate(object item, BindableObject container)
+    {
+        if (item is Models.ContratanteConvocationCard)
+        {
+            return ContratanteDataTemplate;
+        }
+        else if (item is Models.GoalkeeperConvocationCard)
+        {
+            return GoalkeeperDataTemplate;
+        }
+
+        return default!;
+    }
+}

@@ -1,0 +1,7 @@
+using TordeVo.Controls;
+
+namespace TordeVo.Views.User;
+
+public partial class MyWalletHistoryPage : AppContentPage
+{
+}

@@ -160,7 +160,7 @@ public static class IsValidHelper
     /// Expects a "dd/MM/yyyy" string; any other type or format counts as not of age. The minimum
     /// age is 16.
     /// </summary>
-    public static bool IsLegalAge(object value)
+    public static bool IsLegalAge(this object value)
     {
         if (value is not string dateStr) return false;
 

@@ -4,13 +4,15 @@ using Android.App;
 using Android.Content;
 using Android.Content.PM;
 using Android.Graphics;
+using Color = Android.Graphics.Color;
 using Android.Media;
 using Android.OS;
-using Android.Provider;
 using Android.Views;
 using Android.Widget;
 using AndroidX.Core.App;
 using AndroidX.Core.Content;
+using CommunityToolkit.Mvvm.Messaging;
+using CommunityToolkit.Mvvm.Messaging.Messages;
 using TordeVo.AppConfig;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Maps.Handlers;
@@ -80,7 +82,7 @@ namespace TordeVo
                 }
                 else
                 {
-                    MessagingCenter.Send<object, bool>(this, "PushPermissionResult", true);
+                    WeakReferenceMessenger.Default.Send(new ValueChangedMessage<bool>(true), "PushPermissionResult");
                 }
             };
 
@@ -154,7 +156,7 @@ namespace TordeVo
 
             // An empty result array counts as denied, so listeners always get a bool.
             var granted = grantResults.Length > 0 && grantResults[0] == Android.Content.PM.Permission.Granted;
-            MessagingCenter.Send<object, bool>(this, "PushPermissionResult", granted);
+            WeakReferenceMessenger.Default.Send(new ValueChangedMessage<bool>(granted), "PushPermissionResult");
         }
 
 

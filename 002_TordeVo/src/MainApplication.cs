@@ -22,7 +22,7 @@ namespace TordeVo
             {
                 if (v is TransparentEntry) return;
 
-                r.PlatformView.BackgroundTintList = ColorStateList.ValueOf(Microsoft.Maui.Graphics.Colors.Black.ToAndroid());
+                (r.PlatformView as AndroidX.AppCompat.Widget.AppCompatEditText)?.BackgroundTintList = ColorStateList.ValueOf(Microsoft.Maui.Graphics.Colors.Black.ToAndroid());
             });
 
             // The mapping is appended before the app is built, so it covers every Entry created

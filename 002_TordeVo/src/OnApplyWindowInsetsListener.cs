@@ -2,6 +2,7 @@ using System;
 using Android.Views;
 using AndroidX.Core.View;
 using Java.Lang;
+using View = Android.Views.View;
 
 namespace TordeVo;
 

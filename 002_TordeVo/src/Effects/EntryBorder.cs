@@ -5,6 +5,11 @@ using Microsoft.Maui.Controls.Compatibility.Platform.Android;
 
 namespace TordeVo.Effects
 {
+    public class EntryBorderEffect : RoutingEffect
+    {
+        public EntryBorderEffect() : base("TordeVo.EntryBorderEffect") { }
+    }
+
     /// <summary>
     /// Attached properties that put a colored, rounded border on any view; each setter re-attaches
     /// EntryBorderEffect so the platform side re-reads all three values.
@@ -127,7 +132,7 @@ namespace TordeVo.Effects
 
                 // Draws on the container when one exists so the border surrounds the whole view,
                 // otherwise on the native control.
-                _view = Container ?? Control;
+                _view = (Android.Views.View)(Container ?? Control);
 
                 _border = new Android.Graphics.Drawables.GradientDrawable();
                 _orgDrawable = _view.Background;

@@ -5,6 +5,7 @@ using Java.Lang;
 using Microsoft.Maui.ApplicationModel;
 using Xamarin.Google.Android.Play.Core.AppUpdate;
 using Xamarin.Google.Android.Play.Core.Tasks;
+using Xamarin.Google.Android.Play.Core.Install.Model;
 using TordeVo.Interfaces;
 
 #nullable disable

@@ -9,9 +9,10 @@ public class AppEntryHandler : EntryHandler
     /// <summary>
     /// Hides the text cursor only for AppEntry controls; other entries keep the platform default.
     /// </summary>
-    protected override void ConnectHandler(AndroidX.AppCompat.Widget.AppCompatEditText nativeView)
+    protected override void ConnectHandler(object platformView)
     {
-        base.ConnectHandler(nativeView);
+        base.ConnectHandler(platformView);
+        if (platformView is not AndroidX.AppCompat.Widget.AppCompatEditText nativeView) return;
 
         if (VirtualView is AppEntry entry)
         {

@@ -9,9 +9,10 @@ public class TransparentEntryHandler : EntryHandler
     /// Setting only the background color leaves the Android underline tint, so the tint list is
     /// also set to transparent.
     /// </summary>
-    protected override void ConnectHandler(AndroidX.AppCompat.Widget.AppCompatEditText platformView)
+    protected override void ConnectHandler(object view)
     {
-        base.ConnectHandler(platformView);
+        base.ConnectHandler(view);
+        if (view is not AndroidX.AppCompat.Widget.AppCompatEditText platformView) return;
 
         platformView.SetBackgroundColor(global::Android.Graphics.Color.Transparent);
         platformView.BackgroundTintList = global::Android.Content.Res.ColorStateList.ValueOf(global::Android.Graphics.Color.Transparent);

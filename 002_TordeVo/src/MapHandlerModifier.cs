@@ -1,7 +1,6 @@
 using Android.Content;
 using Android.Content.Res;
 using Android.Gms.Maps;
-using Android.Locations;
 using Android.OS;
 using Android.Views;
 using Java.Lang;

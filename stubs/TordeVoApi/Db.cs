@@ -22,6 +22,25 @@ public class Db
     public readonly List<BankRow> Banks = Load<List<BankRow>>("banks.json");
     public readonly List<Outbox> Mails = new();
     public readonly List<Local> Locals = new();
+    public readonly List<FieldTypeRow> FieldTypes = Load<List<FieldTypeRow>>("fieldtypes.json");
+    public readonly List<VoucherRow> Vouchers = Load<List<VoucherRow>>("vouchers.json");
+    public readonly Dictionary<string, int> VoucherUses = new();
+    public readonly List<Convocation> Convocations = new();
+    public readonly List<Notification> Notifications = new();
+
+    /// <summary>The server's clock; POST /dev/clock moves it, so tests can reach a match's end.</summary>
+    public TimeSpan ClockOffset { get; set; }
+    public DateTime Now => DateTime.Now + ClockOffset;
+
+    public void Notify(string userId, string title, string content, int? convocationId = null)
+    {
+        lock (Gate)
+            Notifications.Add(new Notification
+            {
+                Id = Notifications.Count + 1, UserId = userId, Title = title, Content = content, UpdatedDateTime = Now,
+                Link = convocationId == null ? null : $"app://ConvocationDetailsPage?id={convocationId}"
+            });
+    }
 
     public static string DataPath(string file) => Path.Combine(AppContext.BaseDirectory, "Data", file);
     public static T Load<T>(string file) =>
@@ -111,6 +130,20 @@ public record StateRow(int Id, string Code, string Name, List<string> Cities);
 public record CepRow(string ZipCode, string StreetName, string District, string City, string StateCode, double Latitude, double Longitude);
 public record PlaceRow(string PlaceId, string Name, string ZipCode, string StreetNumber, string Phone, List<string> Types, List<string> Tags);
 public record BankRow(string Code, string Name);
+public record FieldTypeRow(int Id, string Name, double PricePerHour);
+public record VoucherRow(string Code, double Value, DateTime ValidUntil, int MaxUses);
+
+public class Notification
+{
+    public int Id { get; set; }
+    [JsonIgnore] public string UserId { get; set; }
+    public string Title { get; set; }
+    public string Content { get; set; }
+    public string Link { get; set; }
+    public DateTime UpdatedDateTime { get; set; }
+    public bool IsShareable { get; set; }
+    [JsonIgnore] public bool Read { get; set; }
+}
 public record Outbox(string To, string Subject, string Body, DateTime SentAt);
 
 public class Account
@@ -132,6 +165,8 @@ public class Account
     public DateTime? TermsAccepted { get; set; }
     public string UtmSource { get; set; }
     public string UtmCampaign { get; set; }
+    public HashSet<string> Blocked { get; } = new();
+    public List<WalletEntry> Wallet { get; } = new();
 
     public void SetPassword(string password)
     {

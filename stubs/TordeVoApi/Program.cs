@@ -46,6 +46,8 @@ app.Use(async (ctx, next) =>
 PublicRoutes.Map(app);
 AccountRoutes.Map(app);
 PlaceRoutes.Map(app);
+ConvocationRoutes.Map(app);
+WalletRoutes.Map(app);
 
 app.Run();
 

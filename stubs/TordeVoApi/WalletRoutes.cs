@@ -1,0 +1,156 @@
+// Stand-in backend (see Program.cs): the wallet. A rated match credits the goalkeeper's share
+// (released after ReleaseDays) and cashback; transfers to the bank account and refunds take from it.
+using System.Globalization;
+
+namespace TordeVoApi;
+
+public class WalletEntry
+{
+    public int Id { get; set; }
+    public string Type { get; set; }
+    public double Amount { get; set; }
+    public DateTime EventDate { get; set; }
+    public DateTime? ReleaseDateTime { get; set; }
+    public string Description { get; set; }
+    public int? ConvocationId { get; set; }
+    public string Status { get; set; }
+}
+
+public static class WalletRoutes
+{
+    static readonly string[] Credits = { "Comission", "Refund" };
+
+    public static void CreditMatch(Db db, Convocation c, Invite inv)
+    {
+        var k = db.Users.First(u => u.Id == inv.GoalkeeperId);
+        var release = db.Now.AddDays(db.SettingNumber("ReleaseDays"));
+        Add(db, k, "Comission", inv.Comission, release, $"Partida em {c.Local.Name} ({c.Start:dd/MM})", c.Id);
+        if (inv.Cashback > 0) Add(db, k, "Cashback", inv.Cashback, null, $"Cashback da partida de {c.Start:dd/MM}", c.Id);
+    }
+
+    public static void Refund(Db db, Account owner, Convocation c) =>
+        Add(db, owner, "Refund", Math.Round(c.Total, 2), db.Now, $"Estorno da convocação {c.Id}", c.Id);
+
+    static WalletEntry Add(Db db, Account a, string type, double amount, DateTime? release, string text, int? convocationId = null)
+    {
+        var e = new WalletEntry
+        {
+            Id = db.Users.Sum(u => u.Wallet.Count) + 1, Type = type, Amount = amount, EventDate = db.Now, ReleaseDateTime = release,
+            Description = text, ConvocationId = convocationId
+        };
+        a.Wallet.Add(e);
+        return e;
+    }
+
+    /// <summary>Entries with their status as of now.</summary>
+    static List<WalletEntry> Entries(Db db, Account a)
+    {
+        foreach (var e in a.Wallet)
+            e.Status = e.Type is "Transfer" or "RefundOut" ? (e.ReleaseDateTime > db.Now ? "Processing" : "Finished")
+                : e.Type == "Cashback" ? "Available"
+                : e.ReleaseDateTime > db.Now ? "Pending" : "Available";
+        return a.Wallet;
+    }
+
+    static double Available(Db db, Account a) =>
+        Math.Round(Entries(db, a).Where(e => Credits.Contains(e.Type) && e.Status == "Available" || e.Type is "Transfer" or "RefundOut").Sum(e => e.Amount), 2);
+
+    static double Pending(Db db, Account a) => Math.Round(Entries(db, a).Where(e => Credits.Contains(e.Type) && e.Status == "Pending").Sum(e => e.Amount), 2);
+    static double Cashback(Db db, Account a) => Math.Round(Entries(db, a).Where(e => e.Type is "Cashback" or "CashbackUse").Sum(e => e.Amount), 2);
+
+    static double TransferLeftToday(Db db, Account a) =>
+        db.SettingNumber("TransferLimit") + Entries(db, a).Where(e => e.Type == "Transfer" && e.EventDate.Date == db.Now.Date).Sum(e => e.Amount);
+
+    public static void Map(WebApplication app)
+    {
+        app.MapGet("/api/v2/wallet/balances", (HttpContext ctx, Db db) =>
+        {
+            var me = Db.Me(ctx);
+            lock (db.Gate) return new { Available = Available(db, me), Pending = Pending(db, me), Futcred = Cashback(db, me) };
+        });
+
+        app.MapGet("/api/transfer/getbalance", (HttpContext ctx, Db db) =>
+        {
+            var me = Db.Me(ctx);
+            lock (db.Gate)
+            {
+                var list = Entries(db, me);
+                double Out(string status) => Math.Abs(list.Where(e => e.Type == "Transfer" && e.Status == status).Sum(e => e.Amount));
+                return new
+                {
+                    Current = me.Goalkeeper?.IsLocked == true ? 0 : Available(db, me), Future = Pending(db, me), Processing = Out("Processing"),
+                    Finished = Out("Finished"), Unavailable = me.Goalkeeper?.IsLocked == true ? Available(db, me) : 0
+                };
+            }
+        });
+
+        app.MapGet("/api/transfer/limit", (HttpContext ctx, Db db) => { lock (db.Gate) return Math.Max(0, TransferLeftToday(db, Db.Me(ctx))); });
+
+        app.MapGet("/api/v2/wallet/statement", (HttpContext ctx, Db db, string start, string end, string type, string status, int? index, int? count) =>
+        {
+            var me = Db.Me(ctx);
+            if (!DateTime.TryParse(start, CultureInfo.InvariantCulture, out var from) || !DateTime.TryParse(end, CultureInfo.InvariantCulture, out var to))
+                return Db.Error("Informe o período.", "start");
+            lock (db.Gate)
+                return Results.Json(Entries(db, me).Where(e => e.Type != "Cashback" && e.EventDate >= from && e.EventDate <= to)
+                    .Where(e => string.IsNullOrEmpty(type) || type == "0" || e.Type == type)
+                    .Where(e => string.IsNullOrEmpty(status) || e.Status == status)
+                    .OrderByDescending(e => e.EventDate).Skip(index ?? 0).Take(count is > 0 ? count.Value : int.MaxValue).ToList());
+        });
+
+        app.MapGet("/api/transfer/pending", (HttpContext ctx, Db db) =>
+        {
+            var me = Db.Me(ctx);
+            lock (db.Gate)
+                return Entries(db, me).Where(e => e.Type == "Transfer" && e.Status == "Processing")
+                    .Select(e => new { e.Id, Amount = -e.Amount, e.EventDate, e.ReleaseDateTime, e.Status }).ToList();
+        });
+
+        app.MapGet("/api/v2/cashback/balance", (HttpContext ctx, Db db) => { lock (db.Gate) return Cashback(db, Db.Me(ctx)); });
+        app.MapGet("/api/v2/cashback/paymentmin", (Db db) => db.SettingNumber("CashbackMinimum"));
+        app.MapGet("/api/v2/cashback/entries", (HttpContext ctx, Db db, string start, string end) =>
+        {
+            var me = Db.Me(ctx);
+            DateTime? from = DateTime.TryParse(start, CultureInfo.InvariantCulture, out var f) ? f : null;
+            DateTime? to = DateTime.TryParse(end, CultureInfo.InvariantCulture, out var t) ? t : null;
+            lock (db.Gate)
+                return Entries(db, me).Where(e => e.Type is "Cashback" or "CashbackUse" && (from == null || e.EventDate >= from) && (to == null || e.EventDate <= to))
+                    .OrderByDescending(e => e.EventDate).ToList();
+        });
+
+        // A transfer of the available balance to the goalkeeper's bank account (released next day).
+        app.MapPut("/api/transfer/rescuebalance", (HttpContext ctx, Db db, double value) =>
+        {
+            var me = Db.Me(ctx);
+            lock (db.Gate)
+            {
+                var bank = me.Goalkeeper?.BankAccount;
+                if (bank == null || bank.AccountNumber == "0000000" && string.IsNullOrEmpty(bank.PixKey))
+                    return Db.Error("Cadastre sua conta bancária antes de transferir.");
+                if (me.Goalkeeper.IsLocked) return Db.Error("Sua carteira está bloqueada.");
+                if (value <= 0) return Db.Error("Informe um valor.", "value");
+                if (value > Available(db, me)) return Db.Error("Saldo insuficiente.", "value");
+                if (value > TransferLeftToday(db, me)) return Db.Error("Valor acima do limite diário de transferência.", "value");
+                var e = Add(db, me, "Transfer", -Math.Round(value, 2), db.Now.AddDays(1), $"Transferência para {bank.BankName}");
+                return Results.Json(new
+                {
+                    e.Id, Value = -e.Amount, Amount = -e.Amount, Status = "Processing", CreatedDateTime = e.EventDate, e.ReleaseDateTime,
+                    BankAccount = bank
+                });
+            }
+        });
+
+        // The contractor's refunded balance goes back to the card; the answer is the amount.
+        app.MapPut("/api/v2/wallet/refund", (HttpContext ctx, Db db) =>
+        {
+            var me = Db.Me(ctx);
+            lock (db.Gate)
+            {
+                var amount = Available(db, me);
+                if (amount <= 0) return Db.Error("Não há saldo para reembolsar.");
+                Add(db, me, "RefundOut", -amount, db.Now.AddDays(1), "Reembolso no cartão");
+                return Results.Json(amount);
+            }
+        });
+    }
+}

@@ -3,6 +3,7 @@ using System.Globalization;
 using TordeVo.Common.Extensions;
 using TordeVo.Helpers;
 using TordeVo.Models.GeneralApiModels;
+using TordeVo.Models.Enums.ApiEnums;
 using TordeVo.PrismUtils;
 using TordeVo.Services;
 using PrisaVia.Extensions;

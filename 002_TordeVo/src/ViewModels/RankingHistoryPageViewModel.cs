@@ -18,7 +18,7 @@ using Microsoft.Maui.Layouts;
 using Plugin.LocalNotification;
 using Prism.Navigation;
 using System.Globalization;
-using static TordeVo.Models.Enums.ApiEnums;
+using TordeVo.Models.Enums.ApiEnums;
 
 namespace TordeVo.ViewModels;
 

@@ -5,6 +5,7 @@ using DistanceUnits = Microsoft.Maui.Devices.Sensors.DistanceUnits;
 using TordeVo.Common.Extensions.Converters;
 using TordeVo.Models.GeneralApiModels;
 using TordeVo.Services;
+using TordeVo.Clients;
 using static TordeVo.Common.Extensions.StringExtensions;
 
 namespace TordeVo.ViewModels.Convocation

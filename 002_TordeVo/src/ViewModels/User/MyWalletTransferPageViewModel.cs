@@ -18,6 +18,7 @@ using TordeVo.Models.Enums.ApiEnums;
 using System;
 using static TordeVo.Common.Extensions.ValidationExtensions;
 using TordeVo.Models.GeneralApiModels;
+using WalletValues = TordeVo.Models.GeneralApiModels.WalletBalancesModel;
 using Plugin.StoreReview;
 using LocalizationResourceManager.Maui;
 using TordeVo.Interfaces;

@@ -247,12 +247,4 @@ namespace TordeVo.ViewModels.User
             return CacheItem<IEnumerable<QuizQuestion>>.Create(Array.Empty<QuizQuestion>(), true);
         }
     }
-
-    public class QuizQuestion
-    {
-        public int Id { get; set; }
-        public string Question { get; set; }
-        public string[] Answers { get; set; }
-        public int CorrectAnswerIndex { get; set; }
-    }
 }

@@ -5,6 +5,7 @@ using TordeVo.Extensions;
 using TordeVo.Helpers;
 using TordeVo.Interfaces;
 using TordeVo.Models.GeneralApiModels;
+using WalletValues = TordeVo.Models.GeneralApiModels.WalletBalancesModel;
 using TordeVo.Services;
 using TordeVo.Services.ApiConnection;
 using TordeVo.Services.ApiConnection.Interfaces;

@@ -1,0 +1,5 @@
+namespace TordeVo.Models.ChatApiModels;
+
+public class ChannelMessagesSummaryModel
+{
+}

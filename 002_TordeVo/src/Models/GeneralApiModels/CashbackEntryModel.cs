@@ -1,0 +1,5 @@
+namespace TordeVo.Models.GeneralApiModels;
+
+public class CashbackEntryModel
+{
+}

@@ -1,0 +1,6 @@
+namespace TordeVo.Models.GeneralApiModels;
+
+public class CityModel
+{
+    public string? Name { get; set; }
+}

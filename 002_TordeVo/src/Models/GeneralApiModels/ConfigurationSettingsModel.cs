@@ -1,0 +1,6 @@
+namespace TordeVo.Models.GeneralApiModels;
+
+public class ConfigurationSettingsModel
+{
+    public bool? ConvocationLevelOn { get; set; }
+}

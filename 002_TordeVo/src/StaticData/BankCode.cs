@@ -1,0 +1,16 @@
+namespace TordeVo.StaticData;
+
+/// <summary>
+/// A bank's code (kept as text, with its leading zeros) and name.
+/// </summary>
+public class BankCode
+{
+    public string Code { get; set; }
+    public string Name { get; set; }
+
+    public BankCode(string code, string name)
+    {
+        Code = code;
+        Name = name;
+    }
+}

@@ -1,4 +1,6 @@
 using System.Text.Json;
+using TordeVo.Models.GeneralApiModels;
+using TordeVo.Services.ApiConnection.Interfaces;
 
 namespace TordeVo.ViewModels.Convocation;
 

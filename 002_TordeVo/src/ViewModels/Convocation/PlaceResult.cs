@@ -2,7 +2,7 @@ using TordeVo.AppConfig;
 using System;
 using Location = Microsoft.Maui.Devices.Sensors.Location;
 using DistanceUnits = Microsoft.Maui.Devices.Sensors.DistanceUnits;
-using TordeVo.Common.Extensions.Converters;
+using BaseNotify = Prism.Mvvm.BindableBase;
 using TordeVo.Models.GeneralApiModels;
 using TordeVo.Services;
 using TordeVo.Clients;

@@ -88,7 +88,7 @@ public class AppNotificationModel : BindableBase, IConfigurableScrollItem
 
         // Runs after the Lottie swap, so a Lottie notification always gets the 250 default height.
         SetImageHeight();
-        NotificationTemplateType = notificationModelType == NotificationModelType.Sucess ? AppNotificationTemplateType.TopImageOnly : AppNotificationTemplateType.TopImageWithLeftText;
+        NotificationTemplateType = notificationModelType == NotificationModelType.Sucess ? AppNotificationTemplateType.ImageOnly : AppNotificationTemplateType.TextAndImage;
     }
 
     /// <summary>
@@ -137,8 +137,8 @@ public class AppNotificationModel : BindableBase, IConfigurableScrollItem
                 var jsonText = "";
                 if (IsLottie)
                 {
-                    using var http = HttpClientFactory.New(useFacade: false);
-                    jsonText = await http.GetStringWithCache(LottieJsonUrl, cacheDuration: TimeSpan.FromSeconds(60));
+                    using var http = HttpClientFactory.New(forApi: false);
+                    jsonText = await http.GetStringWithCache(LottieJsonUrl, expiration: TimeSpan.FromSeconds(60));
                     LottieJson = jsonText;
                 }
                 else

@@ -118,7 +118,7 @@ public class GoalkeeperConvocationCard : ConvocationCard
                         break;
                     case ConvocationGoalkeeperModelStatus.Accepted:
                         if (_goalkeeperModel.Rate is { })
-                            Status = _goalkeeperModel.Rate.HasAttended ?? false ? GoalkeeperConvocationCardStatus.WaitingPayment : GoalkeeperConvocationCardStatus.Rated;
+                            Status = _goalkeeperModel.Rate.HasAttended ?? false ? GoalkeeperConvocationCardStatus.RatedAttended : GoalkeeperConvocationCardStatus.RatedNotAttended;
                         else if (Model.Status == ConvocationModelStatus.WaitingRate)
                             Status = GoalkeeperConvocationCardStatus.WaitingRate;
                         else

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reactive.Linq;
 using System.Threading.Tasks;
 using Akavache;
 using TordeVo.Common.Extensions;
@@ -49,7 +50,7 @@ internal class AkavacheService {
   /// <summary>
   /// Does not call CheckInitAsync, so Init must already have run.
   /// </summary>
-  public async Task AddOrUpdateItem<T>(T item, string cacheKey, DateTime? expiryDate) {
+  public async Task AddOrUpdateItem<T>(T item, string cacheKey, DateTime? expiryDate = null) {
     await _blobCache.InsertObject(cacheKey, item, expiryDate);
   }
 
@@ -78,7 +79,7 @@ internal class AkavacheService {
     return _blobCache == null ? default : await _blobCache.GetObject<T>(key);
   }
 
-  public async Task<T?> GetItemOrDefault<T>(string key, T? defaultValue) {
+  public async Task<T?> GetItemOrDefault<T>(string key, T? defaultValue = default) {
     await CheckInitAsync();
     try {
       // A missing key yields defaultValue, but a null cache yields default(T), not defaultValue.

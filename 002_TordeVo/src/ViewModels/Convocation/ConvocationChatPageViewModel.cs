@@ -92,7 +92,7 @@ namespace TordeVo.ViewModels.Convocation
 
             IsShowingDrawer = true;
             var obj = new ChatWarning(Conversation.ChatChannelId);
-            await PrisaviaSettings.Instances.AkavacheService.AddIfNotExists<ChatWarning>(obj, chatId: obj.ChatId, alteredTimer: Conversation.Convocation.ConvocationStartDateTime.AddDays(1));
+            await PrisaviaSettings.Instances.AkavacheService.AddIfNotExists<ChatWarning>(obj, cacheKey: obj.ChatId, expiryDate: Conversation.Convocation.ConvocationStartDateTime.AddDays(1));
         }
         private async Task SendMessage()
         {

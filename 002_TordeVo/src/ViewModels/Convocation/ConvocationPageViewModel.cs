@@ -18,7 +18,6 @@ using Mopups.Pages;
 using Mopups.Services;
 using TordeVo.Interfaces;
 using TordeVo.Models.Enums.ApiEnums;
-using AlohaKit.Animations;
 using TordeVo.Common.Consts;
 using TordeVo.AppConfig;
 using TordeVo.Models.GeneralApiModels;

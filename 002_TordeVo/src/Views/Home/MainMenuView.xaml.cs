@@ -1,4 +1,3 @@
-using AlohaKit.Animations.Behaviors;
 using TordeVo.Views.Shared;
 using TordeVo.ViewModels.Home;
 using Microsoft.Maui.Controls.PlatformConfiguration;

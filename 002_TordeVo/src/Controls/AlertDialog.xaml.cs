@@ -223,9 +223,3 @@ public partial class AlertDialog : PopupPage
         }
     }
 }
-
-public class PopupCloseArgs
-{
-    public PopupResult Result { get; set; }
-    public string Link { get; set; }
-}

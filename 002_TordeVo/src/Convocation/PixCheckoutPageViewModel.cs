@@ -9,6 +9,7 @@ using TordeVo.Services.ApiConnection;
 using TordeVo.ViewModels;
 using Microsoft.Extensions.Logging;
 using QRCoder;
+using Prism.Navigation;
 using TordeVo.Extensions;
 
 namespace TordeVo.Convocation;

@@ -1,3 +1,4 @@
+using Prism.Navigation;
 using AppUtils = TordeVo.AppConfig.AppUtils;
 
 namespace TordeVo.Extensions;

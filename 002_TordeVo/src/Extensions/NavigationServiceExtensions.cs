@@ -1,3 +1,4 @@
+using Prism.Navigation;
 using System.Runtime.CompilerServices;
 using TordeVo.Services;
 using AppUtils = TordeVo.AppConfig.AppUtils;

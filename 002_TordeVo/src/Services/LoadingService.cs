@@ -52,7 +52,7 @@ public class LoadingService : ILoadingService, IDisposable
             _loadingPopup = new LoadingControl(message);
 
             if (Microsoft.Maui.Controls.Application.Current?.Windows.Count > 0 &&
-                Microsoft.Maui.Controls.Application.Current.Windows[0].Content != null)
+                Microsoft.Maui.Controls.Application.Current.Windows[0].Page != null)
             {
                 // The check goes by type, so a loading popup pushed by anyone else also blocks
                 // this push.

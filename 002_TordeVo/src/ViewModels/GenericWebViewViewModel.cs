@@ -5,6 +5,7 @@ using System.Windows.Input;
 using CommunityToolkit.Mvvm.Messaging;
 using TordeVo.PrismUtils;
 using Microsoft.Maui.Controls;
+using Prism.Navigation;
 
 namespace TordeVo.ViewModels
 {

@@ -1,4 +1,5 @@
 using System.Text.Json;
+using Prism.Navigation;
 
 namespace TordeVo.ViewModels.Convocation;
 

@@ -14,7 +14,7 @@ public static partial class MauiProgram
 	/// <summary>
 	/// Prism is wired first; the rest of the builder chain follows it.
 	/// </summary>
-	public static MauiApp Build() => MauiApp.CreateBuilder().UsePrism(ConfigurePrism)
+	public static MauiApp Build() => MauiApp.CreateBuilder().UsePrism(AppBuilders.ConfigurePrism.PrisaviaPrism)
 									   .UseLocalNotification()
 									   .UseFFImageLoading()
 									   .UseSkiaSharp()

@@ -6,6 +6,7 @@ using TordeVo.Services;
 using TordeVo.Services.ApiConnection;
 using TordeVo.Services.ApiConnection.Interfaces;
 using TordeVo.Services.Interfaces;
+using DryIoc;
 using Microsoft.Maui.Accessibility;
 using Prism.Container.DryIoc;
 using Prism.Events;

@@ -15,7 +15,6 @@ public interface IContainer : IResolver
 {
     void Register(Type serviceType, Type implementationType, bool singleton = false);
     void RegisterInstance(Type serviceType, object instance);
-    bool IsRegistered(Type serviceType);
 }
 
 public class ContainerException : InvalidOperationException
@@ -49,12 +48,6 @@ public class Container : IContainer
     {
         lock (_lock)
             _registrations[serviceType] = new Registration { Instance = instance, Singleton = true, Created = true };
-    }
-
-    public bool IsRegistered(Type serviceType)
-    {
-        lock (_lock)
-            return _registrations.ContainsKey(serviceType);
     }
 
     public object Resolve(Type serviceType) =>

@@ -14,18 +14,13 @@ namespace Mopups.Enums
     public enum MoveAnimationOptions
     {
         Center,
-        Left,
-        Right,
-        Top,
         Bottom,
     }
 }
 
 namespace Mopups.Animations
 {
-    public interface IPopupAnimation { }
-
-    public class ScaleAnimation : IPopupAnimation
+    public class ScaleAnimation
     {
         public uint DurationIn { get; set; } = 200;
         public uint DurationOut { get; set; } = 200;
@@ -47,7 +42,7 @@ namespace Mopups.Pages
             BindableProperty.Create(nameof(CloseWhenBackgroundIsClicked), typeof(bool), typeof(PopupPage), true);
 
         public static readonly BindableProperty AnimationProperty =
-            BindableProperty.Create(nameof(Animation), typeof(Animations.IPopupAnimation), typeof(PopupPage));
+            BindableProperty.Create(nameof(Animation), typeof(Animations.ScaleAnimation), typeof(PopupPage));
 
         public bool CloseWhenBackgroundIsClicked
         {
@@ -55,9 +50,9 @@ namespace Mopups.Pages
             set => SetValue(CloseWhenBackgroundIsClickedProperty, value);
         }
 
-        public Animations.IPopupAnimation Animation
+        public Animations.ScaleAnimation Animation
         {
-            get => (Animations.IPopupAnimation)GetValue(AnimationProperty);
+            get => (Animations.ScaleAnimation)GetValue(AnimationProperty);
             set => SetValue(AnimationProperty, value);
         }
 

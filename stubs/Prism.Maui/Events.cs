@@ -57,7 +57,7 @@ public abstract class EventBase
             action.DynamicInvoke(arguments);
     }
 
-    public void Unsubscribe(SubscriptionToken token)
+    private void Unsubscribe(SubscriptionToken token)
     {
         lock (_subscriptions)
             _subscriptions.RemoveAll(s => s.Token == token);

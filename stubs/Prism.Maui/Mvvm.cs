@@ -45,9 +45,6 @@ namespace Prism.Mvvm
         public static ViewModelLocatorBehavior GetAutowireViewModel(BindableObject view) =>
             (ViewModelLocatorBehavior)view.GetValue(AutowireViewModelProperty);
 
-        public static void SetAutowireViewModel(BindableObject view, ViewModelLocatorBehavior value) =>
-            view.SetValue(AutowireViewModelProperty, value);
-
         /// <summary>The registered view model, else Views.XPage → ViewModels.XPageViewModel in the view's assembly.</summary>
         internal static void Autowire(BindableObject view, Type viewModelType, IContainerProvider container)
         {
@@ -67,17 +64,12 @@ namespace Prism.Commands
     public class DelegateCommand<T> : ICommand
     {
         private readonly Action<T> _execute;
-        private readonly Func<T, bool> _canExecute;
 
-        public DelegateCommand(Action<T> execute, Func<T, bool> canExecute = null)
-        {
-            _execute = execute;
-            _canExecute = canExecute;
-        }
+        public DelegateCommand(Action<T> execute) => _execute = execute;
 
         public event EventHandler CanExecuteChanged { add { } remove { } }
 
-        public bool CanExecute(object parameter) => _canExecute?.Invoke((T)parameter) ?? true;
+        public bool CanExecute(object parameter) => true;
 
         public void Execute(object parameter) => _execute((T)parameter);
     }

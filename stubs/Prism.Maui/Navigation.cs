@@ -2,7 +2,7 @@
 // calls. Pages registered by name are created through the container, get their view model and the
 // registered page behaviors, and are set as the window's page ("/A/B", absolute) or pushed on the
 // window's NavigationPage ("A/B", relative; modally when there is none); the pages and their view
-// models get IInitialize(Async), IConfirmNavigation(Async), INavigatedAware and IDestructible calls.
+// models get IInitialize, IConfirmNavigationAsync, INavigatedAware and IDestructible calls.
 using Microsoft.Maui.Controls;
 using Prism.Ioc;
 using Prism.Mvvm;
@@ -14,11 +14,6 @@ namespace Prism.Navigation
         void Initialize(INavigationParameters parameters);
     }
 
-    public interface IInitializeAsync
-    {
-        Task InitializeAsync(INavigationParameters parameters);
-    }
-
     public interface INavigatedAware
     {
         void OnNavigatedFrom(INavigationParameters parameters);
@@ -26,11 +21,6 @@ namespace Prism.Navigation
     }
 
     public interface INavigationAware : INavigatedAware { }
-
-    public interface IConfirmNavigation
-    {
-        bool CanNavigate(INavigationParameters parameters);
-    }
 
     public interface IConfirmNavigationAsync
     {
@@ -48,7 +38,7 @@ namespace Prism.Navigation
         Exception Exception { get; }
     }
 
-    public class NavigationResult : INavigationResult
+    internal class NavigationResult : INavigationResult
     {
         public NavigationResult(Exception exception = null) => Exception = exception;
 
@@ -56,7 +46,7 @@ namespace Prism.Navigation
         public Exception Exception { get; }
     }
 
-    public class NavigationException : Exception
+    internal class NavigationException : Exception
     {
         public NavigationException(string message) : base(message) { }
     }
@@ -90,7 +80,7 @@ namespace Prism.Navigation
 
     /// <summary>The app's one navigation service: it works on the window Prism created (else the
     /// application's first window).</summary>
-    public class PageNavigationService : INavigationService
+    internal class PageNavigationService : INavigationService
     {
         private readonly IContainerProvider _container;
 
@@ -124,7 +114,7 @@ namespace Prism.Navigation
                     foreach (var entry in parameters ?? Enumerable.Empty<KeyValuePair<string, object>>())
                         segmentParameters.Add(entry.Key, entry.Value);
                     var page = CreatePage(parts[0]);
-                    await InitializeAsync(page, segmentParameters);
+                    Each<IInitialize>(page, i => i.Initialize(segmentParameters));
                     created.Add((page, segmentParameters));
 
                     if (host == null)
@@ -251,23 +241,12 @@ namespace Prism.Navigation
             return page;
         }
 
-        private static async Task InitializeAsync(Page page, INavigationParameters parameters)
-        {
-            Each<IInitialize>(page, i => i.Initialize(parameters));
-            foreach (var target in Targets(page).OfType<IInitializeAsync>())
-                await target.InitializeAsync(parameters);
-        }
-
         private static async Task<bool> CanNavigateAsync(Page page, INavigationParameters parameters)
         {
             parameters ??= new NavigationParameters();
-            foreach (var target in Targets(page))
-            {
-                if (target is IConfirmNavigation confirm && !confirm.CanNavigate(parameters))
+            foreach (var target in Targets(page).OfType<IConfirmNavigationAsync>())
+                if (!await target.CanNavigateAsync(parameters))
                     return false;
-                if (target is IConfirmNavigationAsync confirmAsync && !await confirmAsync.CanNavigateAsync(parameters))
-                    return false;
-            }
             return true;
         }
 

@@ -22,10 +22,6 @@ namespace Prism.Common
             }
         }
 
-        public int Count => _entries.Count;
-
-        public IEnumerable<string> Keys => _entries.Select(e => e.Key);
-
         public void Add(string key, object value)
         {
             if (ContainsKey(key))
@@ -35,10 +31,10 @@ namespace Prism.Common
 
         public bool ContainsKey(string key) => _entries.Any(e => e.Key == key);
 
+        /// <summary>Values of another type are converted (e.g. "12" from a query string to int).</summary>
         public T GetValue<T>(string key) => TryGetValue(key, out T value) ? value : default;
 
-        /// <summary>Values of another type are converted (e.g. "12" from a query string to int).</summary>
-        public bool TryGetValue<T>(string key, out T value)
+        private bool TryGetValue<T>(string key, out T value)
         {
             value = default;
             foreach (var entry in _entries.Where(e => e.Key == key))
@@ -73,12 +69,9 @@ namespace Prism.Navigation
 
     public interface INavigationParameters : IEnumerable<KeyValuePair<string, object>>
     {
-        int Count { get; }
-        IEnumerable<string> Keys { get; }
         void Add(string key, object value);
         bool ContainsKey(string key);
         T GetValue<T>(string key);
-        bool TryGetValue<T>(string key, out T value);
     }
 
     public class NavigationParameters : Common.ParametersBase, INavigationParameters

@@ -83,7 +83,6 @@ namespace Prism
         {
             _container.SetServiceProvider(services);
             _container.RegisterInstance(typeof(IContainerProvider), _container);
-            _container.RegisterInstance(typeof(IContainerExtension), _container);
             _container.RegisterInstance(typeof(IModuleCatalog), _moduleCatalog);
             _container.RegisterSingleton(typeof(IEventAggregator), typeof(EventAggregator));
             _container.RegisterSingleton(typeof(INavigationService), typeof(PageNavigationService));

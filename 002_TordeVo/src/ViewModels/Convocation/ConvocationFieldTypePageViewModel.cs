@@ -1,6 +1,7 @@
 using System.Text.Json;
 using TordeVo.Models.GeneralApiModels;
 using TordeVo.Services.ApiConnection.Interfaces;
+using Prism.Navigation;
 
 namespace TordeVo.ViewModels.Convocation;
 

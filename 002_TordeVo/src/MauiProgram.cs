@@ -6,6 +6,7 @@ using Plugin.LocalNotification;
 using Prism;
 using Prism.DryIoc;
 using SkiaSharp.Views.Maui.Controls.Hosting;
+using TordeVo.AppBuilders;
 
 
 namespace TordeVo;
@@ -20,6 +21,13 @@ public static partial class MauiProgram
 									   .UseSkiaSharp()
 									   .UseMauiMaps()
 									   .UseMauiApp<App>()
+									   .PrisaviaFonts()
+									   .PrisaviaSentry()
+									   .PrisaviaHandlers()
+									   .PrisaviaFirebase()
+									   .PrisaviaBuilder()
+									   .PrisaviaDebugLogging()
+									   .PrisaviaLocalNotifications()
 									   .ConfigureMopups()
 									   .UseLocalizationResourceManager(settings =>
 									   {

@@ -6,14 +6,9 @@ namespace TordeVo.Services
     using TordeVo;
     using TordeVo.AppConfig;
     using TordeVo.Common.Extensions;
-    using TordeVo.Controls.ExInputAssistant.Mask;
     using TordeVo.Models.Enums;
     using TordeVo.Models.GeneralApiModels;
-    using TordeVo.Models.HubModels;
-    using TordeVo.Models.Searches;
-    using TordeVo.QRCodeSettings;
     using TordeVo.Services;
-    using TordeVo.Services.ApiConnection.Models.Payment;
     using TordeVo.ViewModels.Convocation;
     using TordeVo.Views.Auth;
     using TordeVo.Views.Convocation;
@@ -111,7 +106,7 @@ namespace TordeVo.Services
         /// Passed parameters overwrite user-detail entries that have the same key, because this
         /// uses the indexer rather than Add.
         /// </summary>
-        public void TrackException(Exception exception, params (string key, string value)[] parameters)
+        public void TrackException(Exception exception, params (string Property, string Value)[] parameters)
         {
             var dic = GetProperties(true);
 
@@ -139,7 +134,7 @@ namespace TordeVo.Services
         /// Null parameter values become "-". Caller info is written last, so it replaces any
         /// parameter using the same key.
         /// </summary>
-        public void TrackException(Exception exception, (string key, string value)[] parameters = null, [System.Runtime.CompilerServices.CallerMemberName] string callerMemberName = "", [System.Runtime.CompilerServices.CallerFilePath] string callerFilePath = "", [System.Runtime.CompilerServices.CallerLineNumber] int callerLineNumber = 0)
+        public void TrackException(Exception exception, (string Property, string Value)[] parameters = null, [System.Runtime.CompilerServices.CallerMemberName] string callerMemberName = "", [System.Runtime.CompilerServices.CallerFilePath] string callerFilePath = "", [System.Runtime.CompilerServices.CallerLineNumber] int callerLineNumber = 0)
         {
             var dic = GetProperties(true);
 

@@ -2,6 +2,28 @@ namespace TordeVo.Services;
 
 using System;
 using System.Windows.Input;
+using Prism.Events;
+using TordeVo.Services.ApiConnection.Interfaces;
+
+/// <summary>
+/// Keeps the user's chat conversations; one instance lives for the session (AppUtils.StartChatService).
+/// </summary>
+public class ChatManager
+{
+	private readonly IEventAggregator _eventAggregator;
+	private readonly IApiServices _apiServices;
+
+	public ChatManager(IEventAggregator eventAggregator, IApiServices apiServices)
+	{
+		_eventAggregator = eventAggregator;
+		_apiServices = apiServices;
+	}
+
+	/// <summary>
+	/// One channel per convocation and goalkeeper, so both sides of a match name it alike.
+	/// </summary>
+	public static string GetChannelName(int convocationId, string goalkeeperId) => $"convocation-{convocationId}-{goalkeeperId}";
+}
 
 /// <summary>
 /// The id-based constructor derives ChannelId through ChatManager.GetChannelName. The string

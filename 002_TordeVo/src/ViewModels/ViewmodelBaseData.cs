@@ -1,7 +1,5 @@
-using TordeVo.Common.Errors;
 using TordeVo.DataSources;
 using TordeVo.Services.ApiConnection;
-using TordeVo.Services.ApiConnection.Contracts;
 using Prism.Events;
 using Prism.Navigation;
 using System.Diagnostics.CodeAnalysis;

@@ -8,7 +8,7 @@ using LocalizationResourceManager.Maui;
 using Newtonsoft.Json;
 using Refit;
 using System.Threading.Tasks;
-using TordeVo.Services.TordeVo.Api;
+using TordeVo.Services.Api;
 
 namespace TordeVo.Services.ApiConnection;
 

@@ -1,7 +1,7 @@
 using TordeVo.Models.ChatApiModels;
 using TordeVo.Models.Enums;
 using TordeVo.Models.GeneralApiModels;
-using TordeVo.Services.TordeVo.Api;
+using TordeVo.Services.Api;
 using Refit;
 
 namespace TordeVo.Services.ApiConnection.Interfaces;

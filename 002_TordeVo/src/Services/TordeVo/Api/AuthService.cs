@@ -1,7 +1,7 @@
 using TordeVo.Factories;
 using Newtonsoft.Json;
 
-namespace TordeVo.Services.TordeVo.Api;
+namespace TordeVo.Services.Api;
 
 public class AuthService
 {

@@ -1,4 +1,4 @@
-namespace TordeVo.Services.TordeVo.Api
+namespace TordeVo.Services.Api
 {
     /// <summary>
     /// Holds the error body returned by the API, with field errors in ModelState keyed by field

@@ -1,0 +1,8 @@
+namespace TordeVo.AppConfig;
+
+/// <summary>
+/// The slot for a remote log sink (AppUtils.RemoteLogger); none is configured in this build.
+/// </summary>
+public class RemoteLogger
+{
+}

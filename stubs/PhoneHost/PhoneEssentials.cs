@@ -1,0 +1,204 @@
+// Part of the PhoneHost stand-in: the phone's own services (MAUI Essentials) that the app reads.
+// On plain net10.0 they throw until a platform supplies them; here they keep their state in a
+// JSON file in the folder that TORDEVO_PHONE_DIR names, so a second start sees the first one's data.
+using System.Collections.Concurrent;
+using System.Reflection;
+using Microsoft.Maui.ApplicationModel;
+using Microsoft.Maui.ApplicationModel.DataTransfer;
+using Microsoft.Maui.Devices;
+using Microsoft.Maui.Dispatching;
+using Microsoft.Maui.Networking;
+using Microsoft.Maui.Storage;
+using Newtonsoft.Json;
+
+namespace PhoneHost;
+
+public static class PhoneEssentials
+{
+    public static string Folder { get; private set; } = "";
+
+    /// <summary>What the app asked the phone to open or share, newest last.</summary>
+    public static List<string> Opened { get; } = new();
+
+    public static void Install(string folder)
+    {
+        Folder = folder;
+        Directory.CreateDirectory(folder);
+        var store = new FileStore(Path.Combine(folder, "preferences.json"));
+
+        DispatcherProvider.SetCurrent(new InlineDispatcherProvider());
+        SetInternal(typeof(MainThread), "SetCustomImplementation", (Func<bool>)(() => true), (Action<Action>)(a => a()));
+        SetInternal(typeof(Preferences), "SetDefault", new PhonePreferences(store));
+        SetInternal(typeof(SecureStorage), "SetDefault", new PhoneSecureStorage(store));
+        SetInternal(typeof(Connectivity), "SetCurrent", new PhoneConnectivity());
+        SetInternal(typeof(DeviceInfo), "SetCurrent", new PhoneDeviceInfo());
+        SetInternal(typeof(AppInfo), "SetCurrent", new PhoneAppInfo());
+        SetInternal(typeof(VersionTracking), "SetDefault", new PhoneVersionTracking(store));
+        SetInternal(typeof(DeviceDisplay), "SetCurrent", new PhoneDisplay());
+        SetInternal(typeof(Launcher), "SetDefault", new PhoneLauncher());
+        SetInternal(typeof(Browser), "SetDefault", new PhoneLauncher());
+        SetInternal(typeof(Share), "SetDefault", new PhoneLauncher());
+        SetInternal(typeof(FileSystem), "SetCurrent", new PhoneFileSystem(folder));
+    }
+
+    // The setters are internal in the reference assemblies: a platform host is what calls them.
+    private static void SetInternal(Type type, string method, params object[] args)
+        => type.GetMethod(method, BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public)!.Invoke(null, args);
+
+    private sealed class FileStore(string path)
+    {
+        private readonly ConcurrentDictionary<string, string> _values =
+            File.Exists(path) ? JsonConvert.DeserializeObject<ConcurrentDictionary<string, string>>(File.ReadAllText(path))! : new();
+
+        public string? Get(string key) => _values.TryGetValue(key, out var value) ? value : null;
+        public bool Contains(string key) => _values.ContainsKey(key);
+
+        public void Set(string key, string? value)
+        {
+            if (value is null) _values.TryRemove(key, out _); else _values[key] = value;
+            lock (this) File.WriteAllText(path, JsonConvert.SerializeObject(_values, Formatting.Indented));
+        }
+
+        public void Clear(string prefix)
+        {
+            foreach (var key in _values.Keys.Where(k => k.StartsWith(prefix)).ToList()) _values.TryRemove(key, out _);
+            Set(prefix + "\0", null);
+        }
+    }
+
+    private sealed class PhonePreferences(FileStore store) : IPreferences
+    {
+        private static string Key(string key, string? sharedName) => $"pref:{sharedName}:{key}";
+        public bool ContainsKey(string key, string? sharedName = null) => store.Contains(Key(key, sharedName));
+        public void Remove(string key, string? sharedName = null) => store.Set(Key(key, sharedName), null);
+        public void Clear(string? sharedName = null) => store.Clear($"pref:{sharedName}:");
+        public void Set<T>(string key, T value, string? sharedName = null) => store.Set(Key(key, sharedName), value is null ? null : JsonConvert.SerializeObject(value));
+
+        public T Get<T>(string key, T defaultValue, string? sharedName = null)
+        {
+            var json = store.Get(Key(key, sharedName));
+            return json is null ? defaultValue : JsonConvert.DeserializeObject<T>(json)!;
+        }
+    }
+
+    private sealed class PhoneSecureStorage(FileStore store) : ISecureStorage
+    {
+        public Task<string?> GetAsync(string key) => Task.FromResult(store.Get("secure:" + key));
+        public Task SetAsync(string key, string value) { store.Set("secure:" + key, value); return Task.CompletedTask; }
+        public bool Remove(string key) { var had = store.Contains("secure:" + key); store.Set("secure:" + key, null); return had; }
+        public void RemoveAll() => store.Clear("secure:");
+    }
+
+    private sealed class PhoneVersionTracking(FileStore store) : IVersionTracking
+    {
+        private readonly PhoneAppInfo _app = new();
+        private bool _firstBuildLaunch;
+
+        public void Track()
+        {
+            var builds = BuildHistory;
+            _firstBuildLaunch = !builds.Contains(CurrentBuild);
+            if (_firstBuildLaunch)
+                store.Set("versions:builds", string.Join("|", builds.Append(CurrentBuild)));
+        }
+
+        public bool IsFirstLaunchEver => BuildHistory.Count <= 1 && _firstBuildLaunch;
+        public bool IsFirstLaunchForCurrentVersion => _firstBuildLaunch;
+        public bool IsFirstLaunchForCurrentBuild => _firstBuildLaunch;
+        public string CurrentVersion => _app.VersionString;
+        public string CurrentBuild => _app.BuildString;
+        public string? PreviousVersion => null;
+        public string? PreviousBuild => null;
+        public string? FirstInstalledVersion => CurrentVersion;
+        public string? FirstInstalledBuild => BuildHistory.FirstOrDefault();
+        public IReadOnlyList<string> VersionHistory => BuildHistory;
+        public IReadOnlyList<string> BuildHistory => (store.Get("versions:builds") ?? "").Split('|', StringSplitOptions.RemoveEmptyEntries);
+        public bool IsFirstLaunchForVersion(string version) => version == CurrentVersion && _firstBuildLaunch;
+        public bool IsFirstLaunchForBuild(string build) => build == CurrentBuild && _firstBuildLaunch;
+    }
+
+    private sealed class PhoneConnectivity : IConnectivity
+    {
+        public IEnumerable<ConnectionProfile> ConnectionProfiles => new[] { ConnectionProfile.WiFi };
+        public NetworkAccess NetworkAccess => NetworkAccess.Internet;
+        public event EventHandler<ConnectivityChangedEventArgs>? ConnectivityChanged { add { } remove { } }
+    }
+
+    private sealed class PhoneDeviceInfo : IDeviceInfo
+    {
+        public string Model => "PhoneHost";
+        public string Manufacturer => "PhoneHost";
+        public string Name => Environment.MachineName;
+        public string VersionString => "14";
+        public Version Version => new(14, 0);
+        public DevicePlatform Platform => DevicePlatform.Android;
+        public DeviceIdiom Idiom => DeviceIdiom.Phone;
+        public DeviceType DeviceType => DeviceType.Virtual;
+    }
+
+    private sealed class PhoneAppInfo : IAppInfo
+    {
+        public string PackageName => "com.tordevo.app";
+        public string Name => "TordeVo";
+        public string VersionString => "1.0.0";
+        public Version Version => new(1, 0, 0);
+        public string BuildString => "1";
+        public void ShowSettingsUI() => Opened.Add("settings:app");
+        public AppTheme RequestedTheme => AppTheme.Dark;
+        public AppPackagingModel PackagingModel => AppPackagingModel.Packaged;
+        public LayoutDirection RequestedLayoutDirection => LayoutDirection.LeftToRight;
+    }
+
+    private sealed class PhoneDisplay : IDeviceDisplay
+    {
+        public bool KeepScreenOn { get; set; }
+        public DisplayInfo MainDisplayInfo => new(1080, 2400, 2.75, DisplayOrientation.Portrait, DisplayRotation.Rotation0);
+        public event EventHandler<DisplayInfoChangedEventArgs>? MainDisplayInfoChanged { add { } remove { } }
+    }
+
+    private sealed class PhoneLauncher : ILauncher, IBrowser, IShare
+    {
+        public Task<bool> CanOpenAsync(Uri uri) => Task.FromResult(true);
+        public Task<bool> OpenAsync(Uri uri) { Opened.Add("open: " + uri); return Task.FromResult(true); }
+        public Task<bool> OpenAsync(OpenFileRequest request) { Opened.Add("open file: " + request.File?.FullPath); return Task.FromResult(true); }
+        public Task<bool> TryOpenAsync(Uri uri) => OpenAsync(uri);
+        public Task<bool> OpenAsync(Uri uri, BrowserLaunchOptions options) => OpenAsync(uri);
+        public Task RequestAsync(ShareTextRequest request) { Opened.Add("share: " + (request.Text ?? request.Uri)); return Task.CompletedTask; }
+        public Task RequestAsync(ShareFileRequest request) { Opened.Add("share file: " + request.File?.FullPath); return Task.CompletedTask; }
+        public Task RequestAsync(ShareMultipleFilesRequest request) { Opened.Add("share files: " + request.Files?.Count); return Task.CompletedTask; }
+    }
+
+    private sealed class PhoneFileSystem(string folder) : IFileSystem
+    {
+        public string CacheDirectory => Directory.CreateDirectory(Path.Combine(folder, "cache")).FullName;
+        public string AppDataDirectory => Directory.CreateDirectory(Path.Combine(folder, "data")).FullName;
+        public Task<Stream> OpenAppPackageFileAsync(string filename) => Task.FromResult<Stream>(File.OpenRead(Path.Combine(AppContext.BaseDirectory, filename)));
+        public Task<bool> AppPackageFileExistsAsync(string filename) => Task.FromResult(File.Exists(Path.Combine(AppContext.BaseDirectory, filename)));
+    }
+
+    /// <summary>One thread plays the UI thread: work is run where it is dispatched.</summary>
+    private sealed class InlineDispatcherProvider : IDispatcherProvider
+    {
+        private readonly InlineDispatcher _dispatcher = new();
+        public IDispatcher? GetForCurrentThread() => _dispatcher;
+    }
+
+    private sealed class InlineDispatcher : IDispatcher
+    {
+        public bool IsDispatchRequired => false;
+        public bool Dispatch(Action action) { action(); return true; }
+        public bool DispatchDelayed(TimeSpan delay, Action action) { _ = Task.Delay(delay).ContinueWith(_ => action()); return true; }
+        public IDispatcherTimer CreateTimer() => new InlineTimer();
+    }
+
+    private sealed class InlineTimer : IDispatcherTimer
+    {
+        private Timer? _timer;
+        public TimeSpan Interval { get; set; }
+        public bool IsRepeating { get; set; } = true;
+        public bool IsRunning => _timer is not null;
+        public event EventHandler? Tick;
+        public void Start() => _timer = new Timer(_ => { Tick?.Invoke(this, EventArgs.Empty); if (!IsRepeating) Stop(); }, null, Interval, IsRepeating ? Interval : Timeout.InfiniteTimeSpan);
+        public void Stop() { _timer?.Dispose(); _timer = null; }
+    }
+}

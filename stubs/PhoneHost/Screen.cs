@@ -1,0 +1,129 @@
+// Part of the PhoneHost stand-in: prints what the phone would show, as text, and finds the
+// controls that a user's action names.
+using System.Collections;
+using System.Text;
+using System.Windows.Input;
+using Microsoft.Maui;
+
+namespace PhoneHost;
+
+public static class Screen
+{
+    public static Page? CurrentPage(Window? window)
+    {
+        var page = window?.Page;
+        while (true)
+        {
+            switch (page)
+            {
+                case NavigationPage nav when nav.CurrentPage is not null: page = nav.CurrentPage; break;
+                case FlyoutPage flyout: page = flyout.Detail; break;
+                case TabbedPage tabs when tabs.CurrentPage is not null: page = tabs.CurrentPage; break;
+                default: return page;
+            }
+        }
+    }
+
+    public static string Describe(Page? page, IEnumerable<Page> popups)
+    {
+        var text = new StringBuilder();
+        if (page is null)
+            return "(no page)";
+
+        text.AppendLine($"== {page.GetType().Name}" + (string.IsNullOrEmpty(page.Title) ? "" : $" \"{page.Title}\"")
+                        + (page.BindingContext is null ? "" : $" [{page.BindingContext.GetType().Name}]"));
+        Walk(page, text, "  ");
+        foreach (var popup in popups)
+        {
+            text.AppendLine($"== popup {popup.GetType().Name}");
+            Walk(popup, text, "  ");
+        }
+        return text.ToString().TrimEnd();
+    }
+
+    private static void Walk(Element element, StringBuilder text, string indent)
+    {
+        if (element is VisualElement { IsVisible: false })
+            return;
+
+        switch (element)
+        {
+            case Label label:
+                var labelText = label.FormattedText is { } formatted ? string.Concat(formatted.Spans.Select(s => s.Text)) : label.Text;
+                if (!string.IsNullOrWhiteSpace(labelText)) text.AppendLine($"{indent}{labelText}");
+                return;
+            case Button button:
+                text.AppendLine($"{indent}[{button.Text}]" + (button.IsEnabled ? "" : " (disabled)"));
+                return;
+            case Entry entry:
+                text.AppendLine($"{indent}<{(entry.IsPassword && !string.IsNullOrEmpty(entry.Text) ? "****" : entry.Text)}> {entry.Placeholder}");
+                return;
+            case Editor editor:
+                text.AppendLine($"{indent}<{editor.Text}> {editor.Placeholder}");
+                return;
+            case ItemsView items when items.ItemsSource is IEnumerable source:
+                foreach (var item in source)
+                {
+                    text.AppendLine($"{indent}- item");
+                    if (ItemContent(items, item) is Element content) Walk(content, text, indent + "  ");
+                }
+                return;
+        }
+
+        foreach (var child in ((IVisualTreeElement)element).GetVisualChildren().OfType<Element>())
+            Walk(child, text, indent);
+        if (element is ContentPage { Content: { } pageContent } && !((IVisualTreeElement)element).GetVisualChildren().Any())
+            Walk(pageContent, text, indent);
+    }
+
+    // Items have no native list here, so each is made from its template the way the list would.
+    private static object? ItemContent(ItemsView items, object item)
+    {
+        var template = items.ItemTemplate is DataTemplateSelector selector ? selector.SelectTemplate(item, items) : items.ItemTemplate;
+        if (template?.CreateContent() is not BindableObject content)
+            return null;
+        content.BindingContext = item;
+        return content;
+    }
+
+    public static IEnumerable<Element> All(Element root)
+    {
+        yield return root;
+        var children = ((IVisualTreeElement)root).GetVisualChildren().OfType<Element>().ToList();
+        if (root is ContentPage { Content: { } content } && children.Count == 0) children.Add(content);
+        foreach (var child in children)
+            foreach (var element in All(child))
+                yield return element;
+    }
+
+    /// <summary>A button by its text, else a command of the page's view model by name.</summary>
+    public static bool Tap(Page page, string name)
+    {
+        var button = All(page).OfType<Button>().FirstOrDefault(b => string.Equals(b.Text, name, StringComparison.OrdinalIgnoreCase));
+        if (button is not null)
+        {
+            if (button.Command is { } command && command.CanExecute(button.CommandParameter)) command.Execute(button.CommandParameter);
+            else ((IButtonController)button).SendClicked();
+            return true;
+        }
+
+        var vm = page.BindingContext;
+        var property = vm?.GetType().GetProperties().FirstOrDefault(p => typeof(ICommand).IsAssignableFrom(p.PropertyType)
+            && (string.Equals(p.Name, name, StringComparison.OrdinalIgnoreCase) || string.Equals(p.Name, name + "Command", StringComparison.OrdinalIgnoreCase)));
+        if (property?.GetValue(vm) is not ICommand vmCommand || !vmCommand.CanExecute(null))
+            return false;
+        vmCommand.Execute(null);
+        return true;
+    }
+
+    /// <summary>Types into the view model property that an entry binds, as the entry would.</summary>
+    public static bool Type(Page page, string property, string value)
+    {
+        var vm = page.BindingContext;
+        var info = vm?.GetType().GetProperties().FirstOrDefault(p => p.CanWrite && string.Equals(p.Name, property, StringComparison.OrdinalIgnoreCase));
+        if (info is null)
+            return false;
+        info.SetValue(vm, Convert.ChangeType(value, Nullable.GetUnderlyingType(info.PropertyType) ?? info.PropertyType));
+        return true;
+    }
+}

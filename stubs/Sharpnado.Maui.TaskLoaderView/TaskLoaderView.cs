@@ -49,6 +49,6 @@ public class DelayedView<TView> : ContentView where TView : View, new()
         if (Parent is null || Content is not null)
             return;
         void Create() => Content ??= new TView();
-        if (Dispatcher is { } dispatcher) dispatcher.Dispatch(Create); else Create();
+        if (Microsoft.Maui.Dispatching.Dispatcher.GetForCurrentThread() is { } dispatcher) dispatcher.Dispatch(Create); else Create();
     }
 }

@@ -1,8 +1,5 @@
 using System.Windows.Input;
 
-// The pages read TouchEffect both through the TordeVo.Behaviors xmlns and without a prefix.
-[assembly: XmlnsDefinition("http://schemas.microsoft.com/dotnet/2021/maui", "TordeVo.Behaviors")]
-
 namespace TordeVo.Behaviors;
 
 /// <summary>

@@ -1,7 +1,7 @@
 using Microsoft.Maui.Controls.Maps;
 using Microsoft.Maui.Devices.Sensors;
 using Microsoft.Maui.Maps;
-using CommunityToolkit.Maui.Core.Views;
+using Map = Microsoft.Maui.Controls.Maps.Map;
 using Location = Microsoft.Maui.Devices.Sensors.Location;
 using Microsoft.Maui.Graphics;
 

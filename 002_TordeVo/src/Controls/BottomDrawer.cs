@@ -3,6 +3,7 @@ using System.Threading.Tasks;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Graphics;
 using TordeVo.Extensions;
+using CommunityToolkit.Maui.Extensions;
 
 namespace TordeVo.Controls;
 

@@ -123,6 +123,7 @@ public class UserStoppedTypingBehavior : BaseBehavior<InputView>
     {
         _typing?.Cancel();
         var typing = _typing = new CancellationTokenSource();
+        var dispatcher = Microsoft.Maui.Dispatching.Dispatcher.GetForCurrentThread();
         try { await Task.Delay(StoppedTypingTimeThreshold, typing.Token); }
         catch (TaskCanceledException) { return; }
 
@@ -130,7 +131,7 @@ public class UserStoppedTypingBehavior : BaseBehavior<InputView>
         if (text.Length < MinimumLengthThreshold)
             return;
         void Fire() => Run(Command, text);
-        if (View?.Dispatcher is { } dispatcher) dispatcher.Dispatch(Fire); else Fire();
+        if (dispatcher is not null) dispatcher.Dispatch(Fire); else Fire();
     }
 }
 

@@ -35,20 +35,18 @@ public class TaskLoaderView : ContentView
     }
 }
 
-/// <summary>Creates its view (of type TView) once it is put on a page, after the page itself.</summary>
+/// <summary>Creates its view (of type TView) when LoadView is called.</summary>
 public class DelayedView<TView> : ContentView where TView : View, new()
 {
     public static readonly BindableProperty AccentColorProperty = BindableProperty.Create(nameof(AccentColor), typeof(Color), typeof(DelayedView<TView>));
 
     public Color? AccentColor { get => (Color?)GetValue(AccentColorProperty); set => SetValue(AccentColorProperty, value); }
     public bool UseActivityIndicator { get; set; }
+    public new bool IsLoaded { get; private set; }
 
-    protected override void OnParentSet()
+    public void LoadView()
     {
-        base.OnParentSet();
-        if (Parent is null || Content is not null)
-            return;
-        void Create() => Content ??= new TView();
-        if (Microsoft.Maui.Dispatching.Dispatcher.GetForCurrentThread() is { } dispatcher) dispatcher.Dispatch(Create); else Create();
+        Content = new TView();
+        IsLoaded = true;
     }
 }

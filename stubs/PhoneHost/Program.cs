@@ -1,0 +1,106 @@
+// PhoneHost: plays the Android system for the app on a machine with no phone. It installs the
+// phone's services, creates the application and the launcher activity as Android would, and then
+// shows each screen as text and takes the user's actions from standard input, one a line:
+//   type <property> <text>   types into the page's bound property
+//   tap <button text | command name>
+//   back                     the phone's back key
+//   quit
+// Settings: TORDEVO_PHONE_DIR (the phone's storage), TORDEVO_API_URL and TORDEVO_CHAT_API_URL
+// (the backend that the app talks to), TORDEVO_LINK (a link the app is opened with).
+using Android.App;
+using Android.Content;
+using Android.Runtime;
+using Android.Views;
+using Mopups.Services;
+using PhoneHost;
+using TordeVo.AppConfig;
+
+var folder = Environment.GetEnvironmentVariable("TORDEVO_PHONE_DIR") ?? Path.Combine(Path.GetTempPath(), "tordevo-phone");
+PhoneEssentials.Install(folder);
+
+var application = new TordeVo.MainApplication(IntPtr.Zero, JniHandleOwnership.DoNotTransfer);
+application.OnCreate();
+
+// The app picks its backend when it starts; on this machine the settings point it at the local one.
+if (Environment.GetEnvironmentVariable("TORDEVO_API_URL") is { Length: > 0 } apiUrl)
+    PrisaviaSettings.Backend.ApiBaseUrl = apiUrl;
+if (Environment.GetEnvironmentVariable("TORDEVO_CHAT_API_URL") is { Length: > 0 } chatUrl)
+    PrisaviaSettings.Backend.ChatApiBaseUrl = chatUrl;
+
+var intent = Environment.GetEnvironmentVariable("TORDEVO_LINK") is { Length: > 0 } link
+    ? new Intent(Intent.ActionView) { Data = Android.Net.Uri.Parse(link) }
+    : new Intent(Intent.ActionMain);
+var activity = new TordeVo.MainActivity { Intent = intent };
+new Instrumentation().CallActivityOnCreate(activity, null);
+
+await Show();
+while (Console.ReadLine() is { } line)
+{
+    var parts = line.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
+    if (parts.Length == 0) continue;
+    var page = Screen.CurrentPage(Window());
+    var done = parts[0] switch
+    {
+        "quit" => null,
+        "back" => Back(),
+        "tap" when parts.Length > 1 && page is not null => Tap(page, line.Trim()[4..].Trim()),
+        "type" when parts.Length > 2 && page is not null => Screen.Type(page, parts[1], parts[2]),
+        _ => false
+    };
+    if (done is null) break;
+    if (done == false) Console.WriteLine($"(nothing to do for \"{line.Trim()}\")");
+    await Show();
+}
+
+static Microsoft.Maui.Controls.Window? Window() => Microsoft.Maui.Controls.Application.Current?.Windows.FirstOrDefault();
+
+bool? Tap(Page page, string name)
+{
+    // A native dialog on top takes the tap first, then a popup, then the page.
+    var dialog = AlertDialog.Showing.LastOrDefault();
+    if (dialog is not null)
+    {
+        var button = dialog.Buttons.FirstOrDefault(b => string.Equals(b.Text, name, StringComparison.OrdinalIgnoreCase));
+        if (button is null) return false;
+        button.PerformClick();
+        return true;
+    }
+    var popup = MopupService.Instance.PopupStack.LastOrDefault();
+    return Screen.Tap(popup ?? page, name);
+}
+
+bool? Back()
+{
+    if (MopupService.Instance.PopupStack.LastOrDefault() is { } popup)
+    {
+        if (!popup.SendBackButtonPressed() && MopupService.Instance.PopupStack.Contains(popup))
+            _ = MopupService.Instance.PopAsync();
+        return true;
+    }
+    activity.OnKeyDown(Keycode.Back, new KeyEvent());
+    return true;
+}
+
+// The app works asynchronously: the screen is printed once it has stopped changing.
+static async Task Show()
+{
+    string last = "", now = Describe();
+    for (var i = 0; i < 50 && now != last; i++)
+    {
+        last = now;
+        await Task.Delay(200);
+        now = Describe();
+    }
+    Console.WriteLine(now);
+    Console.WriteLine();
+}
+
+static string Describe()
+{
+    var text = Screen.Describe(Screen.CurrentPage(Window()), MopupService.Instance.PopupStack);
+    foreach (var dialog in AlertDialog.Showing)
+        text += $"\n== dialog \"{dialog.Title}\"\n  {dialog.Message}\n  " + string.Join(" ", dialog.Buttons.Select(b => $"[{b.Text}]"));
+    foreach (var opened in PhoneEssentials.Opened)
+        text += $"\n(opened {opened})";
+    return text;
+}

@@ -2,10 +2,34 @@ namespace TordeVo.Common.Extensions;
 
 public static class StringExtensions
 {
+    private const string WhatsappSupportLink = "https://api.whatsapp.com/send?phone=5500000000000";
+
     public static bool HasValue(this string? value) => !string.IsNullOrWhiteSpace(value);
 
     /// <summary>
     /// Keeps the digits only, as "80.010-000" gives "80010000".
     /// </summary>
     public static string OnlyNumbers(this string value) => new(value.Where(char.IsDigit).ToArray());
+
+    /// <summary>
+    /// The text itself, or the fallback when it is blank.
+    /// </summary>
+    public static string ValueOrDefault(this string? value, string defaultValue = "") => value.HasValue() ? value! : defaultValue;
+
+    /// <summary>
+    /// Keeps the last maxLength characters, as "Views.LoginPage" cut to 9 gives "LoginPage"; with
+    /// ellipsis the cut is marked by "..." within the same length.
+    /// </summary>
+    public static string TruncateStart(this string value, int maxLength, bool ellipsis)
+    {
+        if (value.Length <= maxLength)
+            return value;
+
+        return ellipsis ? "..." + value[^(maxLength - 3)..] : value[^maxLength..];
+    }
+
+    /// <summary>
+    /// The text as an HTML link to the support's WhatsApp, for the app's HTML messages.
+    /// </summary>
+    public static string ToWhatsappLink(this string text) => $"<a href='{WhatsappSupportLink}'>{text}</a>";
 }

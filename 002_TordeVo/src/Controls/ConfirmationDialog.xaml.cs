@@ -4,6 +4,7 @@ using TordeVo.Helpers;
 using TordeVo.Services;
 using Mopups.Pages;
 using Mopups.Services;
+using DevicePlatform = Microsoft.Maui.Devices.DevicePlatform;
 
 namespace TordeVo.Controls;
 

@@ -79,7 +79,7 @@ public partial class SwipeToConfirmView
 					this.SwipeContainer.ColorTo(_confirmCancelColor, AppColors.Color1, color => this.SwipeContainer.BackgroundColor = color, 250);	
 				}
 			}
-			this.SwipeView.Close(animate: true);
+			this.SwipeView.Close(animated: true);
 			_isOnThreshold = false;
 		}
 	}

@@ -43,7 +43,7 @@ public static class ElementExtensions
     public static IEnumerable<T> GetElementsOfType<T>(
         this Element parent)
     {
-        foreach (var view in parent.Descendants())
+        foreach (var view in ((IVisualTreeElement)parent).GetVisualTreeDescendants())
         {
             if (view is T tView)
             {

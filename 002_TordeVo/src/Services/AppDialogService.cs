@@ -7,6 +7,7 @@ using Mopups.Services;
 using Serilog;
 using Snackbar = CommunityToolkit.Maui.Alerts.Snackbar;
 using DevicePlatform = TordeVo.Helpers.DevicePlatform;
+using Font = Microsoft.Maui.Font;
 
 // ReSharper disable once CheckNamespace
 

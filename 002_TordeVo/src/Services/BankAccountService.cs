@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using TordeVo.AppConfig;
 using TordeVo.Models.Enums;
 using TordeVo.Models.GeneralApiModels;
-using TordeVo.Models.Helper;
 using TordeVo.Services.ApiConnection.Interfaces;
 using TordeVo.Services.Interfaces;
 using TordeVo.ViewModels;

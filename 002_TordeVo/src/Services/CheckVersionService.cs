@@ -105,7 +105,7 @@ public class CheckVersionService
                         {
                             await AppDialogService.ShowToastAsync(
                                 $"Há uma versão mais atual do app disponível!",
-                                ToastDuration.Long);
+                                3);
                         }
                     }
                 }

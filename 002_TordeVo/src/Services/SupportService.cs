@@ -26,14 +26,14 @@ public class SupportService : ISupportService
     {
         if (!showLoading)
         {
-            // autoLoading is false because this service shows its own overlay.
-            return await _appConfig.GetSupportLinkAsync(autoLoading: false);
+            // The manager keeps the link once loaded; only this service shows an overlay.
+            return await _appConfig.GetSupportLinkAsync(forceRefresh: false);
         }
 
         // Disposing the returned handle hides the overlay once the link is fetched.
         using (await _loadingService.ShowAsync(_localizationResource["OpeningWhatsAppMessage"]))
         {
-            return await _appConfig.GetSupportLinkAsync(autoLoading: false);
+            return await _appConfig.GetSupportLinkAsync(forceRefresh: false);
         }
     }
 

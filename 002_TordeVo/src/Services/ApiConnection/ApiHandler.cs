@@ -96,7 +96,7 @@ public class ApiHandler : IApiHandler
 				// outros erros → mensagem via GetErrorMessage
 				return ApiResultNew<T>.Failed(
 					response.StatusCode,
-					GetErrorMessage(response.Error?.Content ?? string.Empty));
+					GetErrorMessage((response.Error as ApiException)?.Content ?? string.Empty));
 			}
 
 			// Sucesso: salva cache se solicitado
@@ -248,7 +248,7 @@ public class ApiHandler : IApiHandler
 		}
 		
 		// Re-login failed, so the user is sent to the login screen.
-		await AppUtils.GoToLogin();
+		await AppUtils.GoToLogin(null);
 		return ApiResultNew<T>.Failed(statusCode, string.Format(_loc["SessionExpiredPleaseLoginSupportFormat"], whatsAppSupportMessage));
 	}
 

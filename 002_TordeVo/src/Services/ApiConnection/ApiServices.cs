@@ -305,10 +305,10 @@ public class ApiServices : IApiServices
         => _apiHandler.RunAsync(() => SpecialApi.SendChatMessageAsync(model, cancellationToken));
 
     public Task<ApiResultNew<object>> MarkMessagesAsReceivedAsync(int[] ids, CancellationToken cancellationToken = default)
-        => _apiHandler.RunAsync(() => SpecialApi.MarkMessagesAsReceivedAsync(intids, cancellationToken));
+        => _apiHandler.RunAsync(() => SpecialApi.MarkMessagesAsReceivedAsync(ids, cancellationToken));
 
     public Task<ApiResultNew<object>> MarkMessagesAsViewedAsync(int[] ids, CancellationToken cancellationToken = default)
-        => _apiHandler.RunAsync(() => SpecialApi.MarkMessagesAsViewedAsync(intids, cancellationToken));
+        => _apiHandler.RunAsync(() => SpecialApi.MarkMessagesAsViewedAsync(ids, cancellationToken));
 
     public Task<ApiResultNew<ICollection<ChatPendingModel>>> GetChatPendingAsync(CancellationToken cancellationToken = default)
         => _apiHandler.RunAsync(() => SpecialApi.GetChatPendingAsync(cancellationToken));

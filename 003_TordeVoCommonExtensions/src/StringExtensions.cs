@@ -2,8 +2,6 @@ namespace TordeVo.Common.Extensions;
 
 public static class StringExtensions
 {
-    private const string WhatsappSupportLink = "https://api.whatsapp.com/send?phone=5500000000000";
-
     public static bool HasValue(this string? value) => !string.IsNullOrWhiteSpace(value);
 
     /// <summary>
@@ -27,9 +25,4 @@ public static class StringExtensions
 
         return ellipsis ? "..." + value[^(maxLength - 3)..] : value[^maxLength..];
     }
-
-    /// <summary>
-    /// The text as an HTML link to the support's WhatsApp, for the app's HTML messages.
-    /// </summary>
-    public static string ToWhatsappLink(this string text) => $"<a href='{WhatsappSupportLink}'>{text}</a>";
 }

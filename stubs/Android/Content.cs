@@ -25,6 +25,7 @@ namespace Android.Content
 
     public class Intent(string? action) : Java.Lang.Object
     {
+        public const string ActionMain = "android.intent.action.MAIN";
         public const string ActionView = "android.intent.action.VIEW";
         public const string ActionLocaleChanged = "android.intent.action.LOCALE_CHANGED";
         public const string CategoryDefault = "android.intent.category.DEFAULT";

@@ -42,13 +42,16 @@ namespace Microsoft.Maui.Maps
 
 namespace Microsoft.Maui.Maps.Handlers
 {
-    public class MapHandler : Microsoft.Maui.Handlers.ViewHandler<Map, object>
+    public class MapHandler : Microsoft.Maui.Handlers.ViewHandler<Map, Android.Gms.Maps.MapView>
     {
         public static IPropertyMapper<Map, MapHandler> Mapper = new PropertyMapper<Map, MapHandler>(ViewMapper);
 
+        // The activity's saved state, which map views restore from.
+        public static Android.OS.Bundle? Bundle { get; set; }
+
         public MapHandler() : base(Mapper) { }
 
-        protected override object CreatePlatformView() => new();
+        protected override Android.Gms.Maps.MapView CreatePlatformView() => new();
     }
 }
 

@@ -20,11 +20,22 @@ namespace Mopups.Enums
 
 namespace Mopups.Animations
 {
+    /// <summary>Reads an easing written by name in XAML ("SinOut", "CubicIn", ...).</summary>
+    public class EasingNameConverter : System.ComponentModel.TypeConverter
+    {
+        public override bool CanConvertFrom(System.ComponentModel.ITypeDescriptorContext context, Type sourceType) => sourceType == typeof(string);
+
+        public override object ConvertFrom(System.ComponentModel.ITypeDescriptorContext context, System.Globalization.CultureInfo culture, object value)
+            => typeof(Easing).GetField((string)value)?.GetValue(null) ?? Easing.Linear;
+    }
+
     public class ScaleAnimation
     {
         public uint DurationIn { get; set; } = 200;
         public uint DurationOut { get; set; } = 200;
+        [System.ComponentModel.TypeConverter(typeof(EasingNameConverter))]
         public Easing EasingIn { get; set; } = Easing.Linear;
+        [System.ComponentModel.TypeConverter(typeof(EasingNameConverter))]
         public Easing EasingOut { get; set; } = Easing.Linear;
         public bool HasBackgroundAnimation { get; set; } = true;
         public MoveAnimationOptions PositionIn { get; set; }

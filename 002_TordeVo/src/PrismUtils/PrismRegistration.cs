@@ -6,6 +6,7 @@ using TordeVo.Services;
 using TordeVo.Services.ApiConnection;
 using TordeVo.Services.ApiConnection.Interfaces;
 using TordeVo.Services.Interfaces;
+using TordeVo.Services.Implementations;
 using DryIoc;
 using Microsoft.Maui.Accessibility;
 using Prism.Container.DryIoc;
@@ -41,8 +42,6 @@ public static class PrismRegistration
         containerRegistry.Register<IExistenceCheckService, ExistenceCheckService>();
         containerRegistry.Register<ISupportService, SupportService>();
         containerRegistry.Register<IAppConfigurationManager, AppConfigurationManager>();
-        containerRegistry.Register<IBankAccountService, BankAccountService>();
-        containerRegistry.Register<IUserPhotoService, UserPhotoService>();
         containerRegistry.Register<IImageOrientationService, ImageOrientationService>();
         containerRegistry.Register<IAppUpdateService, PlayStoreUpdateService>();
         containerRegistry.Register<IReviewService, ReviewService>();

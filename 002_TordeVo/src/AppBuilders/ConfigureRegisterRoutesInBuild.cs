@@ -1,0 +1,21 @@
+using TordeVo.Controls;
+using TordeVo.ViewModels.Auth;
+using TordeVo.Views.Auth;
+using Prism.Ioc;
+
+namespace TordeVo.AppBuilders;
+
+/// <summary>
+/// Interim: ConfigureRegisterRoutes.cs names pages and view models that no file holds yet, so it
+/// stays out of the build; until it comes in, this registers, as it does, the pages that are built.
+/// </summary>
+public static class ConfigureRegisterRoutes
+{
+    public static void Register(IContainerRegistry containerRegistry)
+    {
+        containerRegistry.RegisterForNavigation<AppNavigationPage>();
+        containerRegistry.RegisterForNavigation<AppContentPage>();
+        containerRegistry.RegisterForNavigation<OnBoardingPage, OnBoardingViewModel>();
+        containerRegistry.RegisterForNavigation<LoginPage, LoginPageViewModel>();
+    }
+}

@@ -1,6 +1,5 @@
 using CommunityToolkit.Mvvm.Input;
 using TordeVo.Models.GeneralApiModels;
-using TordeVo.ViewModels.Base;
 
 namespace TordeVo.ViewModels.User;
 

@@ -1,4 +1,6 @@
 using System.Linq;
+using DryIoc;
+using LocalizationResourceManager.Maui;
 using TordeVo.Models.Enums;
 using Fonts = TordeVo.AppConfig.FontelloConstants;
 

@@ -1,9 +1,11 @@
+using CommunityToolkit.Mvvm.ComponentModel;
+using CommunityToolkit.Mvvm.Input;
+using DryIoc;
+using LocalizationResourceManager.Maui;
 using Prism.Navigation;
-using NorvoNia.Specials;
-using TordeVo.Controls.Menu;
+using TordeVo.Extensions;
 using TordeVo.Models.Enums;
 using Fonts = TordeVo.AppConfig.FontelloConstants;
-using Resources = TordeVo.Resources.SharedResources;
 
 namespace TordeVo.ViewModels.User;
 

@@ -33,6 +33,10 @@ var intent = Environment.GetEnvironmentVariable("TORDEVO_LINK") is { Length: > 0
 var activity = new TordeVo.MainActivity { Intent = intent };
 new Instrumentation().CallActivityOnCreate(activity, null);
 
+// The phone's window is there: the app's window gets the platform handler that the app checks for.
+if (Window() is { } window)
+    window.Handler = new ScreenWindowHandler();
+
 await Show();
 while (Console.ReadLine() is { } line)
 {
@@ -103,4 +107,10 @@ static string Describe()
     foreach (var opened in PhoneEssentials.Opened)
         text += $"\n(opened {opened})";
     return text;
+}
+
+/// <summary>The phone's side of the app's window: the screen it is shown on.</summary>
+sealed class ScreenWindowHandler() : Microsoft.Maui.Handlers.ElementHandler<Microsoft.Maui.IWindow, object>(ElementMapper)
+{
+    protected override object CreatePlatformElement() => new();
 }

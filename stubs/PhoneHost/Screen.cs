@@ -62,9 +62,10 @@ public static class Screen
                 text.AppendLine($"{indent}<{editor.Text}> {editor.Placeholder}");
                 return;
             case ItemsView items when items.ItemsSource is IEnumerable source:
+                var selected = (items as SelectableItemsView)?.SelectedItem;
                 foreach (var item in source)
                 {
-                    text.AppendLine($"{indent}- item");
+                    text.AppendLine($"{indent}- item" + (item == selected ? " (selected)" : ""));
                     if (ItemContent(items, item) is Element content) Walk(content, text, indent + "  ");
                 }
                 return;

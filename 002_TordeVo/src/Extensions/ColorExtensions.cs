@@ -24,4 +24,10 @@ public static class ColorExtensions
 
         return shrink;
     }
+
+    /// <summary>
+    /// The colour a hex string names ("#RRGGBB", "#AARRGGBB"), or the fallback when it names none.
+    /// </summary>
+    public static Color FromHexToColor(this string hex, Color fallback)
+        => Color.TryParse(hex, out var color) ? color : fallback;
 }

@@ -42,6 +42,8 @@ public static class PrismRegistration
         containerRegistry.Register<IExistenceCheckService, ExistenceCheckService>();
         containerRegistry.Register<ISupportService, SupportService>();
         containerRegistry.Register<IAppConfigurationManager, AppConfigurationManager>();
+        containerRegistry.Register<IBankAccountService, BankAccountService>();
+        containerRegistry.Register<IUserPhotoService, UserPhotoService>();
         containerRegistry.Register<IImageOrientationService, ImageOrientationService>();
         containerRegistry.Register<IAppUpdateService, PlayStoreUpdateService>();
         containerRegistry.Register<IReviewService, ReviewService>();

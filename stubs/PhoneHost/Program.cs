@@ -16,26 +16,7 @@ using PhoneHost;
 using TordeVo.AppConfig;
 
 var folder = Environment.GetEnvironmentVariable("TORDEVO_PHONE_DIR") ?? Path.Combine(Path.GetTempPath(), "tordevo-phone");
-PhoneEssentials.Install(folder);
-
-var application = new TordeVo.MainApplication(IntPtr.Zero, JniHandleOwnership.DoNotTransfer);
-application.OnCreate();
-
-// The app picks its backend when it starts; on this machine the settings point it at the local one.
-if (Environment.GetEnvironmentVariable("TORDEVO_API_URL") is { Length: > 0 } apiUrl)
-    PrisaviaSettings.Backend.ApiBaseUrl = apiUrl;
-if (Environment.GetEnvironmentVariable("TORDEVO_CHAT_API_URL") is { Length: > 0 } chatUrl)
-    PrisaviaSettings.Backend.ChatApiBaseUrl = chatUrl;
-
-var intent = Environment.GetEnvironmentVariable("TORDEVO_LINK") is { Length: > 0 } link
-    ? new Intent(Intent.ActionView) { Data = Android.Net.Uri.Parse(link) }
-    : new Intent(Intent.ActionMain);
-var activity = new TordeVo.MainActivity { Intent = intent };
-new Instrumentation().CallActivityOnCreate(activity, null);
-
-// The phone's window is there: the app's window gets the platform handler that the app checks for.
-if (Window() is { } window)
-    window.Handler = new ScreenWindowHandler();
+var activity = Phone.Start(folder, Environment.GetEnvironmentVariable("TORDEVO_LINK"));
 
 await Show();
 while (Console.ReadLine() is { } line)
@@ -113,4 +94,36 @@ static string Describe()
 sealed class ScreenWindowHandler() : Microsoft.Maui.Handlers.ElementHandler<Microsoft.Maui.IWindow, object>(ElementMapper)
 {
     protected override object CreatePlatformElement() => new();
+}
+
+public static class Phone
+{
+    /// <summary>
+    /// Starts the app as Android does: the phone's services, the application, then the launcher
+    /// activity (opened by a link when one is given), whose creation makes the app's window.
+    /// </summary>
+    public static TordeVo.MainActivity Start(string folder, string? link = null)
+    {
+        PhoneEssentials.Install(folder);
+
+        var application = new TordeVo.MainApplication(IntPtr.Zero, JniHandleOwnership.DoNotTransfer);
+        application.OnCreate();
+
+        // The app picks its backend when it starts; on this machine the settings point it at the local one.
+        if (Environment.GetEnvironmentVariable("TORDEVO_API_URL") is { Length: > 0 } apiUrl)
+            PrisaviaSettings.Backend.ApiBaseUrl = apiUrl;
+        if (Environment.GetEnvironmentVariable("TORDEVO_CHAT_API_URL") is { Length: > 0 } chatUrl)
+            PrisaviaSettings.Backend.ChatApiBaseUrl = chatUrl;
+
+        var intent = link is { Length: > 0 }
+            ? new Intent(Intent.ActionView) { Data = Android.Net.Uri.Parse(link) }
+            : new Intent(Intent.ActionMain);
+        var activity = new TordeVo.MainActivity { Intent = intent };
+        new Instrumentation().CallActivityOnCreate(activity, null);
+
+        // The phone's window is there: the app's window gets the platform handler that the app checks for.
+        if (Microsoft.Maui.Controls.Application.Current?.Windows.FirstOrDefault() is { } window)
+            window.Handler = new ScreenWindowHandler();
+        return activity;
+    }
 }

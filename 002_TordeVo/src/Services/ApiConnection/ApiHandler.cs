@@ -83,6 +83,11 @@ public class ApiHandler : IApiHandler
 
 			var response = await responseTask;
 
+			// Refit hands a failed send back inside the response; rethrown, it reaches the
+			// connection handling below.
+			if (response.Error is ApiRequestException { InnerException: { } sendFailure })
+				throw sendFailure;
+
 			if (!response.IsSuccessStatusCode)
 			{
 				// 401 → tenta re-login e retorna falha

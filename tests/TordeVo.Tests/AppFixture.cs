@@ -15,9 +15,11 @@ public sealed class AppFixture : IDisposable
         using var client = Backend.CreateClient();
         Environment.SetEnvironmentVariable("TORDEVO_API_URL", client.BaseAddress!.ToString().TrimEnd('/'));
 
-        Phone.Start(Path.Combine(Path.GetTempPath(), "tordevo-tests-" + Guid.NewGuid()));
+        Phone.Start(_phoneFolder);
         FirstPage = WaitFor(() => CurrentPage).GetAwaiter().GetResult();
     }
+
+    private readonly string _phoneFolder = Path.Combine(Path.GetTempPath(), "tordevo-tests-" + Guid.NewGuid());
 
     public WebApplicationFactory<TordeVoApi.Db> Backend { get; } = new();
 
@@ -39,7 +41,11 @@ public sealed class AppFixture : IDisposable
         throw new TimeoutException("The app did not get there.");
     }
 
-    public void Dispose() => Backend.Dispose();
+    public void Dispose()
+    {
+        Backend.Dispose();
+        Directory.Delete(_phoneFolder, true);
+    }
 }
 
 [CollectionDefinition("app")]

@@ -8,7 +8,7 @@ public class AppSpanNumberVariationIndicator : AppSpanNumberColor
 {
 	public AppSpanNumberVariationIndicator()
 	{
-		FontFamily = "FaSolid";
+		FontFamily = "FaSolidFont";
 		PropertyChanged += AppSpanNumberVariationIndicator_PropertyChanged;
 	}
 

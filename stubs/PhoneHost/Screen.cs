@@ -97,7 +97,7 @@ public static class Screen
                 yield return element;
     }
 
-    /// <summary>A button by its text, else a command of the page's view model by name.</summary>
+    /// <summary>A button by its text, a tappable text, else a command of the page's view model by name.</summary>
     public static bool Tap(Page page, string name)
     {
         var button = All(page).OfType<Button>().FirstOrDefault(b => string.Equals(b.Text, name, StringComparison.OrdinalIgnoreCase));
@@ -106,6 +106,17 @@ public static class Screen
             if (button.Command is { } command && command.CanExecute(button.CommandParameter)) command.Execute(button.CommandParameter);
             else ((IButtonController)button).SendClicked();
             return true;
+        }
+
+        // A text with a tap gesture on it, or on the view around it.
+        foreach (var label in All(page).OfType<Label>().Where(l => string.Equals(l.Text, name, StringComparison.OrdinalIgnoreCase)))
+        {
+            for (Element? view = label; view is View tappable; view = view.Parent)
+            {
+                if (tappable.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault(t => t.Command is not null) is not { } tap) continue;
+                tap.Command!.Execute(tap.CommandParameter);
+                return true;
+            }
         }
 
         var vm = page.BindingContext;

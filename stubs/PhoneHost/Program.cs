@@ -78,6 +78,10 @@ static async Task Show()
     }
     Console.WriteLine(now);
     Console.WriteLine();
+    // Toasts, snackbars and opened links are shown once, with the screen they came on.
+    PhoneEssentials.Opened.Clear();
+    lock (CommunityToolkit.Maui.Alerts.Toast.Shown) CommunityToolkit.Maui.Alerts.Toast.Shown.Clear();
+    lock (CommunityToolkit.Maui.Alerts.Snackbar.Shown) CommunityToolkit.Maui.Alerts.Snackbar.Shown.Clear();
 }
 
 static string Describe()
@@ -87,6 +91,12 @@ static string Describe()
         text += $"\n== dialog \"{dialog.Title}\"\n  {dialog.Message}\n  " + string.Join(" ", dialog.Buttons.Select(b => $"[{b.Text}]"));
     foreach (var opened in PhoneEssentials.Opened)
         text += $"\n(opened {opened})";
+    lock (CommunityToolkit.Maui.Alerts.Toast.Shown)
+        foreach (var toast in CommunityToolkit.Maui.Alerts.Toast.Shown)
+            text += $"\n(toast: {toast.Text})";
+    lock (CommunityToolkit.Maui.Alerts.Snackbar.Shown)
+        foreach (var snackbar in CommunityToolkit.Maui.Alerts.Snackbar.Shown)
+            text += $"\n(snackbar: {snackbar.Text})";
     return text;
 }
 
@@ -123,7 +133,20 @@ public static class Phone
 
         // The phone's window is there: the app's window gets the platform handler that the app checks for.
         if (Microsoft.Maui.Controls.Application.Current?.Windows.FirstOrDefault() is { } window)
-            window.Handler = new ScreenWindowHandler();
+        {
+            var screen = new ScreenWindowHandler();
+            screen.SetMauiContext(new Microsoft.Maui.MauiContext(new ScreenServices(application.Services)));
+            window.Handler = screen;
+        }
         return activity;
     }
+}
+
+/// <summary>The phone's services for what is on screen: the animation clock, then the app's own.</summary>
+sealed class ScreenServices(IServiceProvider services) : IServiceProvider
+{
+    private readonly Microsoft.Maui.Animations.IAnimationManager _animations = new Microsoft.Maui.Animations.AnimationManager(new Microsoft.Maui.Animations.Ticker());
+
+    public object? GetService(Type serviceType)
+        => serviceType == typeof(Microsoft.Maui.Animations.IAnimationManager) ? _animations : services.GetService(serviceType);
 }

@@ -1,6 +1,7 @@
 // Part of the PhoneHost stand-in: prints what the phone would show, as text, and finds the
 // controls that a user's action names.
 using System.Collections;
+using System.Reflection;
 using System.Text;
 using System.Windows.Input;
 using Microsoft.Maui;
@@ -97,7 +98,7 @@ public static class Screen
                 yield return element;
     }
 
-    /// <summary>A button by its text, a tappable text, else a command of the page's view model by name.</summary>
+    /// <summary>A button by its text, a tappable text or named view, else a command of the page's view model by name.</summary>
     public static bool Tap(Page page, string name)
     {
         var button = All(page).OfType<Button>().FirstOrDefault(b => string.Equals(b.Text, name, StringComparison.OrdinalIgnoreCase));
@@ -108,13 +109,17 @@ public static class Screen
             return true;
         }
 
-        // A text with a tap gesture on it, or on the view around it.
-        foreach (var label in All(page).OfType<Label>().Where(l => string.Equals(l.Text, name, StringComparison.OrdinalIgnoreCase)))
+        // A text with a tap gesture on it or on the view around it, or a view by its x:Name.
+        var touched = All(page).OfType<Label>().Where(l => string.Equals(l.Text, name, StringComparison.OrdinalIgnoreCase)).Cast<Element>()
+            .Concat(All(page).Select(e => e.FindByName(name)).OfType<View>());
+        foreach (var element in touched)
         {
-            for (Element? view = label; view is View tappable; view = view.Parent)
+            for (Element? view = element; view is View tappable; view = view.Parent)
             {
-                if (tappable.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault(t => t.Command is not null) is not { } tap) continue;
-                tap.Command!.Execute(tap.CommandParameter);
+                if (tappable.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault() is not { } tap) continue;
+                if (tap.Command is { } tapCommand) tapCommand.Execute(tap.CommandParameter);
+                // The gesture's own tap: internal to MAUI, as the platform's touch handling calls it.
+                else typeof(TapGestureRecognizer).GetMethod("SendTapped", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(tap, [tappable, null]);
                 return true;
             }
         }

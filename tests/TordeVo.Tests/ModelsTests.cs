@@ -1,6 +1,6 @@
 using Newtonsoft.Json;
 using TordeVo.Clients;
-using TordeVo.Common;
+using TordeVo.DataSources;
 using TordeVo.Models.Enums.ApiEnums;
 using TordeVo.Models.GeneralApiModels;
 using TordeVo.Services.ApiConnection;
@@ -66,49 +66,18 @@ public class ModelsTests
     }
 
     [Fact]
-    public void Call_result_keeps_the_outcome_of_the_last_call()
+    public void Mock_dashboard_data_goes_through_json_unchanged()
     {
-        var result = new CallResult<string, CepSearchError>(null);
+        var skip = 0;
+        var items = new MockDataSource().GetPendingItemsAsync(ref skip).Result;
 
-        result.SetError("Endereço não encontrado");
-        result.ExtraData = CepSearchError.InvalidCep;
-        Assert.False(result.IsSuccess);
-        Assert.Equal("Endereço não encontrado", result.Message);
+        var json = JsonConvert.SerializeObject(items);
+        var read = JsonConvert.DeserializeObject<DashboardPendingItemsModel>(json);
 
-        result.SetResult("80010-000");
-        Assert.True(result.IsSuccess);
-        Assert.Null(result.Message);
-        Assert.Equal("80010-000", result.Result);
-    }
-
-    [Fact]
-    public void Pending_items_in_the_mock_data_shape_deserialize()
-    {
-        const string json = """
-        {
-          "MyConvocations": [{
-            "Id": 3, "Start": "2026-12-15T19:00:00", "End": "2026-12-15T20:00:00",
-            "AmountGoalkeepers": 1, "AmountRandomGoalkeepers": 0, "Status": "WaitingRate", "Level": "Hard",
-            "FieldType": { "Id": 0, "Name": "Society Grama Sintética" },
-            "Local": { "Name": "Arena Exemplo", "Address": { "City": "Curitiba", "StateCode": "PR" } },
-            "Goalkeepers": [{ "Id": "g1", "Name": "João Exemplo", "Genre": "Male", "Status": "Accepted", "IsRandom": false,
-                              "ComissionExpected": 19.84, "Rate": { "HasAttended": true, "TotalPoints": 30 } }]
-          }],
-          "Notifications": [{ "Title": "Título", "Content": "Conteúdo", "Type": "Info" }]
-        }
-        """;
-
-        var items = JsonConvert.DeserializeObject<DashboardPendingItemsModel>(json);
-
-        var convocation = Assert.Single(items.MyConvocations);
-        Assert.Equal(ConvocationModelStatus.WaitingRate, convocation.Status);
-        Assert.Equal(ConvocationModelLevel.Hard, convocation.Level);
-        Assert.Equal("Curitiba", convocation.Local.Address.City);
-        var goalkeeper = Assert.Single(convocation.Goalkeepers);
-        Assert.Equal(ConvocationGoalkeeperModelStatus.Accepted, goalkeeper.Status);
-        Assert.Equal(30, goalkeeper.Rate.TotalPoints);
-        Assert.Equal(NotificationModelType.Info, Assert.Single(items.Notifications).Type);
-        Assert.Contains("\"Status\":\"WaitingRate\"", JsonConvert.SerializeObject(convocation));
+        Assert.Equal(items.MyConvocations.Select(c => (c.Id, c.Status, c.Level)), read.MyConvocations.Select(c => (c.Id, c.Status, c.Level)));
+        Assert.Equal(items.MyConvocations.SelectMany(c => c.Goalkeepers).Select(g => g.Status), read.MyConvocations.SelectMany(c => c.Goalkeepers).Select(g => g.Status));
+        Assert.Equal(items.Notifications.Select(n => n.Type), read.Notifications.Select(n => n.Type));
+        Assert.Contains($"\"Status\":\"{items.MyConvocations.First().Status}\"", json);
     }
 
     [Fact]

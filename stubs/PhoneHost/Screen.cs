@@ -59,6 +59,9 @@ public static class Screen
             case Entry entry:
                 text.AppendLine($"{indent}<{(entry.IsPassword && !string.IsNullOrEmpty(entry.Text) ? "****" : entry.Text)}> {entry.Placeholder}");
                 return;
+            case WebView web:
+                text.AppendLine($"{indent}(web page {(web.Source as UrlWebViewSource)?.Url})");
+                return;
             case Editor editor:
                 text.AppendLine($"{indent}<{editor.Text}> {editor.Placeholder}");
                 return;

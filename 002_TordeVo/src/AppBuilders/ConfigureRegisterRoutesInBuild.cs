@@ -1,6 +1,10 @@
 using TordeVo.Controls;
+using TordeVo.ViewModels;
 using TordeVo.ViewModels.Auth;
+using TordeVo.ViewModels.Help;
+using TordeVo.Views;
 using TordeVo.Views.Auth;
+using TordeVo.Views.Help;
 using Prism.Ioc;
 
 namespace TordeVo.AppBuilders;
@@ -17,5 +21,8 @@ public static class ConfigureRegisterRoutes
         containerRegistry.RegisterForNavigation<AppContentPage>();
         containerRegistry.RegisterForNavigation<OnBoardingPage, OnBoardingViewModel>();
         containerRegistry.RegisterForNavigation<LoginPage, LoginPageViewModel>();
+        containerRegistry.RegisterForNavigation<FaqPage, FaqPageViewModel>();
+        containerRegistry.RegisterForNavigation<HelpMenuPage, HelpMenuPageViewModel>();
+        containerRegistry.RegisterForNavigation<GenericWebViewPage, GenericWebViewViewModel>();
     }
 }

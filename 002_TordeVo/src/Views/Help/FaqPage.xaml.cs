@@ -16,6 +16,9 @@ namespace TordeVo.Views.Help;
 
 public partial class FaqPage : AppContentPage
 {
+    /// <summary>The navigation parameter that opens the page on the goalkeeper questions.</summary>
+    public const string Goalkeeper = nameof(Goalkeeper);
+
     /// <summary>
     /// Fields are assigned in InitializeComponent, so it must run before any of them is read.
     /// </summary>
@@ -29,7 +32,7 @@ public partial class FaqPage : AppContentPage
         InitializeComponent();
         // Runs after InitializeComponent, so the bindings built there resolve against this view
         // model once it is set.
-        BindingContext = ContainerLocator.Container.Resolve<FaqViewModel>();
+        BindingContext = ContainerLocator.Container.Resolve<FaqPageViewModel>();
     }
 
     private void InitializeComponent()
@@ -42,7 +45,7 @@ public partial class FaqPage : AppContentPage
         SetBinding(TitleProperty, Translate("FAQTitle"));
         SetValue(ViewModelLocator.AutowireViewModelProperty, ViewModelLocatorBehavior.Automatic);
 
-        Resources.Add("FaqItemTemplate", new DataTemplate(LoadFaqItemTemplate));
+        Resources.Add("FaqItemTemplate", new DataTemplate(new nq().LoadDataTemplate));
 
         var root = new Grid();
         root.SetBinding(StateContainer.CurrentStateProperty, "QuestionsDataLoader.State");

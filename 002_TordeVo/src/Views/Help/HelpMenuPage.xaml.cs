@@ -1,6 +1,4 @@
 using TordeVo.Controls;
-using TordeVo.Enums;
-using TordeVo.Resource.Language;
 using TordeVo.ViewModels.Help;
 using LocalizationResourceManager.Maui;
 

@@ -1,5 +1,7 @@
 // Stand-in for the Xamarin.Google.Android.Play.Core bindings (in-app updates), which this machine cannot have: only
-// the members the app calls. There is no store here, so the store always answers that no update is available.
+// the members the app calls. There is no store here: the host says which version the store offers (none by
+// default), and the update flows the app starts are recorded for it to show.
+using System.Collections.Generic;
 using Android.App;
 using Android.Content;
 using Xamarin.Google.Android.Play.Core.Install.Model;
@@ -56,11 +58,16 @@ namespace Xamarin.Google.Android.Play.Core.Tasks
 
 namespace Xamarin.Google.Android.Play.Core.AppUpdate
 {
-    public sealed class AppUpdateInfo : Java.Lang.Object
+    public sealed class AppUpdateInfo(int availableVersionCode) : Java.Lang.Object
     {
-        public int AvailableVersionCode() => 0;
-        public int UpdateAvailability() => Install.Model.UpdateAvailability.UpdateNotAvailable;
-        public bool IsUpdateTypeAllowed(int appUpdateType) => false;
+        public int AvailableVersionCode() => availableVersionCode;
+
+        public int UpdateAvailability() => availableVersionCode > 0
+            ? Install.Model.UpdateAvailability.UpdateAvailable
+            : Install.Model.UpdateAvailability.UpdateNotAvailable;
+
+        // The store allows both flows for an update it offers.
+        public bool IsUpdateTypeAllowed(int appUpdateType) => availableVersionCode > 0;
     }
 
     public interface IAppUpdateManager
@@ -72,12 +79,25 @@ namespace Xamarin.Google.Android.Play.Core.AppUpdate
 
     public static class AppUpdateManagerFactory
     {
-        public static IAppUpdateManager Create(Context? context) => new NoStoreUpdateManager();
+        // The version code of the update the store offers, set by the host; 0 is no update.
+        public static int AvailableVersionCode { get; set; }
 
-        sealed class NoStoreUpdateManager : IAppUpdateManager
+        // The update flows started (AppUpdateType), oldest first, for the host to show.
+        public static List<int> StartedFlows { get; } = new();
+
+        public static IAppUpdateManager Create(Context? context) => new StoreUpdateManager();
+
+        sealed class StoreUpdateManager : IAppUpdateManager
         {
-            public Task AppUpdateInfo => new(new AppUpdateInfo(), null);
-            public bool StartUpdateFlowForResult(AppUpdateInfo appUpdateInfo, int appUpdateType, Activity activity, int requestCode) => false;
+            public Task AppUpdateInfo => new(new AppUpdateInfo(AvailableVersionCode), null);
+
+            public bool StartUpdateFlowForResult(AppUpdateInfo appUpdateInfo, int appUpdateType, Activity activity, int requestCode)
+            {
+                if (!appUpdateInfo.IsUpdateTypeAllowed(appUpdateType)) return false;
+                lock (StartedFlows) StartedFlows.Add(appUpdateType);
+                return true;
+            }
+
             public Task CompleteUpdate() => new(null, new System.InvalidOperationException("No update has been downloaded."));
         }
     }

@@ -4,9 +4,13 @@
 //   type <property> <text>   types into the page's bound property
 //   tap <button text | command name>
 //   back                     the phone's back key
+//   link <url>               opens a link in the running app
+//   locale <tag>             changes the phone's language (e.g. es-AR)
+//   allow | deny             answers the app's permission request
 //   quit
 // Settings: TORDEVO_PHONE_DIR (the phone's storage), TORDEVO_API_URL and TORDEVO_CHAT_API_URL
-// (the backend that the app talks to), TORDEVO_LINK (a link the app is opened with).
+// (the backend that the app talks to), TORDEVO_LINK (a link the app is opened with),
+// TORDEVO_STORE_UPDATE (the version code of an update the store offers; none by default).
 using Android.App;
 using Android.Content;
 using Android.Runtime;
@@ -14,6 +18,8 @@ using Android.Views;
 using Mopups.Services;
 using PhoneHost;
 using TordeVo.AppConfig;
+using Xamarin.Google.Android.Play.Core.AppUpdate;
+using Xamarin.Google.Android.Play.Core.Install.Model;
 
 var folder = Environment.GetEnvironmentVariable("TORDEVO_PHONE_DIR") ?? Path.Combine(Path.GetTempPath(), "tordevo-phone");
 var activity = Phone.Start(folder, Environment.GetEnvironmentVariable("TORDEVO_LINK"));
@@ -28,6 +34,9 @@ while (Console.ReadLine() is { } line)
     {
         "quit" => null,
         "back" => Back(),
+        "link" when parts.Length > 1 => Phone.OpenLink(parts[1]),
+        "locale" when parts.Length > 1 => Phone.ChangeLocale(parts[1]),
+        "allow" or "deny" => Phone.AnswerPermissions(parts[0] == "allow"),
         "tap" when parts.Length > 1 && page is not null => Tap(page, line.Trim()[4..].Trim()),
         "type" when parts.Length > 2 && page is not null => Screen.Type(page, parts[1], parts[2]),
         _ => false
@@ -82,7 +91,12 @@ static async Task Show()
     PhoneEssentials.Opened.Clear();
     lock (CommunityToolkit.Maui.Alerts.Toast.Shown) CommunityToolkit.Maui.Alerts.Toast.Shown.Clear();
     lock (CommunityToolkit.Maui.Alerts.Snackbar.Shown) CommunityToolkit.Maui.Alerts.Snackbar.Shown.Clear();
+    lock (AppUpdateManagerFactory.StartedFlows) AppUpdateManagerFactory.StartedFlows.Clear();
+    Phone.Notified.UnionWith(DueNotifications());
 }
+
+static IEnumerable<Plugin.LocalNotification.NotificationRequest> DueNotifications() =>
+    Plugin.LocalNotification.LocalNotificationCenter.Current.GetDeliveredNotificationList().Result.Where(n => !Phone.Notified.Contains(n));
 
 static string Describe()
 {
@@ -97,6 +111,13 @@ static string Describe()
     lock (CommunityToolkit.Maui.Alerts.Snackbar.Shown)
         foreach (var snackbar in CommunityToolkit.Maui.Alerts.Snackbar.Shown)
             text += $"\n(snackbar: {snackbar.Text})";
+    foreach (var notification in DueNotifications())
+        text += $"\n(notification: {notification.Title} - {notification.Description})";
+    lock (AppUpdateManagerFactory.StartedFlows)
+        foreach (var flow in AppUpdateManagerFactory.StartedFlows)
+            text += $"\n(store: {(flow == AppUpdateType.Immediate ? "immediate" : "flexible")} update started)";
+    foreach (var request in Phone.Activity.PermissionRequests)
+        text += $"\n== permission request: {string.Join(", ", request.Permissions)} (allow / deny)";
     return text;
 }
 
@@ -108,6 +129,11 @@ sealed class ScreenWindowHandler() : Microsoft.Maui.Handlers.ElementHandler<Micr
 
 public static class Phone
 {
+    public static TordeVo.MainActivity Activity { get; private set; } = null!;
+
+    /// <summary>Local notifications already shown on screen.</summary>
+    public static HashSet<Plugin.LocalNotification.NotificationRequest> Notified { get; } = new();
+
     /// <summary>
     /// Starts the app as Android does: the phone's services, the application, then the launcher
     /// activity (opened by a link when one is given), whose creation makes the app's window.
@@ -115,6 +141,7 @@ public static class Phone
     public static TordeVo.MainActivity Start(string folder, string? link = null)
     {
         PhoneEssentials.Install(folder);
+        AppUpdateManagerFactory.AvailableVersionCode = int.TryParse(Environment.GetEnvironmentVariable("TORDEVO_STORE_UPDATE"), out var version) ? version : 0;
 
         var application = new TordeVo.MainApplication(IntPtr.Zero, JniHandleOwnership.DoNotTransfer);
         application.OnCreate();
@@ -128,7 +155,7 @@ public static class Phone
         var intent = link is { Length: > 0 }
             ? new Intent(Intent.ActionView) { Data = Android.Net.Uri.Parse(link) }
             : new Intent(Intent.ActionMain);
-        var activity = new TordeVo.MainActivity { Intent = intent };
+        var activity = Activity = new TordeVo.MainActivity { Intent = intent };
         new Instrumentation().CallActivityOnCreate(activity, null);
 
         // The phone's window is there: the app's window gets the platform handler that the app checks for.
@@ -139,6 +166,43 @@ public static class Phone
             window.Handler = screen;
         }
         return activity;
+    }
+
+    /// <summary>A link opened while the app runs: the system hands it to the running activity (SingleTop).</summary>
+    public static bool OpenLink(string url)
+    {
+        new Instrumentation().CallActivityOnNewIntent(Activity, new Intent(Intent.ActionView) { Data = Android.Net.Uri.Parse(url) });
+        return true;
+    }
+
+    /// <summary>
+    /// The user picks another language for the phone: the system sends the locale-changed broadcast to
+    /// the receivers that the app's manifest declares for it (its [BroadcastReceiver] classes' intent filters).
+    /// </summary>
+    public static bool ChangeLocale(string tag)
+    {
+        Java.Util.Locale.Default = Java.Util.Locale.ForLanguageTag(tag);
+        var intent = new Intent(Intent.ActionLocaleChanged);
+        var receivers = typeof(TordeVo.MainApplication).Assembly.GetTypes()
+            .Where(t => t.IsSubclassOf(typeof(BroadcastReceiver)) && t.GetCustomAttributes(typeof(BroadcastReceiverAttribute), false) is [BroadcastReceiverAttribute { Enabled: true }])
+            .Where(t => t.GetCustomAttributes(typeof(IntentFilterAttribute), false).Cast<IntentFilterAttribute>().Any(f => f.Actions.Contains(intent.Action)));
+        foreach (var receiver in receivers)
+            ((BroadcastReceiver)Activator.CreateInstance(receiver)!).OnReceive(Android.App.Application.Context, intent);
+        return true;
+    }
+
+    /// <summary>The user answers the system's permission dialog for the app's pending requests.</summary>
+    public static bool AnswerPermissions(bool allow)
+    {
+        var requests = Activity.PermissionRequests.ToList();
+        Activity.PermissionRequests.Clear();
+        foreach (var (permissions, requestCode) in requests)
+        {
+            if (allow) Context.GrantedPermissions.UnionWith(permissions);
+            Activity.OnRequestPermissionsResult(requestCode, permissions,
+                permissions.Select(_ => allow ? Android.Content.PM.Permission.Granted : Android.Content.PM.Permission.Denied).ToArray());
+        }
+        return requests.Count > 0;
     }
 }
 

@@ -1,4 +1,5 @@
 using TordeVo.Controls;
+using TordeVo.Effects;
 using TordeVo.Handlers.Android;
 
 namespace TordeVo.AppBuilders;
@@ -14,6 +15,8 @@ public static class ConfigureMauiHandlers
             handlers.AddHandler(typeof(TransparentEntry), typeof(TransparentEntryHandler));
             handlers.AddHandler(typeof(AppEntry), typeof(AppEntryHandler));
         });
+        // The entry border's Android side, which its RoutingEffect resolves to.
+        mauiAppBuilder.ConfigureEffects(effects => effects.Add<EntryBorderEffect, EntryBorderEffectPlatform>());
         
         return mauiAppBuilder;
     }

@@ -2,6 +2,7 @@ using Newtonsoft.Json;
 using Prism.Ioc;
 using Prism.Navigation;
 using TordeVo.Helpers;
+using TordeVo.Interfaces;
 using TordeVo.AppConfig;
 using TordeVo.Common.Extensions;
 using TordeVo.Models.GeneralApiModels;
@@ -19,20 +20,22 @@ public static class PrismAppStart
         // Created once so it follows every culture change for the app's lifetime.
         container.Resolve<CultureObserver>();
 
+        var userJson = PrisaviaSettings.User.CurrentUserJsonData;
         if (PrisaviaSettings.IsFirstRun)
         {
             await navigationService.NavigateAsync("/OnBoardingPage");
-            return;
         }
-
-        var userJson = PrisaviaSettings.User.CurrentUserJsonData;
-        if (PrisaviaSettings.Auth.IsTokenValid && userJson.HasValue())
+        else if (PrisaviaSettings.Auth.IsTokenValid && userJson.HasValue())
         {
             PrisaviaSettings.User.SetCurrent(JsonConvert.DeserializeObject<UserModel>(userJson), false);
             await AppUtils.GoToStart(navigationService);
-            return;
+        }
+        else
+        {
+            await AppUtils.GoToLogin(navigationService);
         }
 
-        await AppUtils.GoToLogin(navigationService);
+        // With the first page up, the store is asked whether an update is out.
+        container.Resolve<IAppUpdateService>().CheckForUpdate();
     }
 }

@@ -87,6 +87,8 @@ public partial class LoginPageViewModel : ViewModelBase
         }
 
         AppUtils.PublishEvent<UserLoggedInEvent, bool>(true);
+        // Pushes are shown only with the phone's permission: MainActivity asks for it if missing.
+        PrisaviaSettings.PushNotification.RequestPermissionIfNeeded?.Invoke();
         await _pushTokenService.TryRegisterPushTokenAsync();
 
         if (goToStart)

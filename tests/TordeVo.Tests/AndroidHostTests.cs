@@ -1,0 +1,95 @@
+using System.Globalization;
+using CommunityToolkit.Mvvm.Messaging;
+using CommunityToolkit.Mvvm.Messaging.Messages;
+using DryIoc;
+using LocalizationResourceManager.Maui;
+using Microsoft.Extensions.DependencyInjection;
+using PhoneHost;
+using Prism.Ioc;
+using Prism.Navigation;
+using TordeVo.AppBuilders;
+using TordeVo.AppConfig;
+using TordeVo.ViewModels.Auth;
+using Xamarin.Google.Android.Play.Core.AppUpdate;
+using Xamarin.Google.Android.Play.Core.Install.Model;
+
+namespace TordeVo.Tests;
+
+/// <summary>The ways Android reaches the running app: the locale broadcast, the store, the permission dialog.</summary>
+[Collection("app")]
+public class AndroidHostTests(AppFixture app)
+{
+    [Fact]
+    public async Task The_locale_broadcast_switches_the_screen_language()
+    {
+        var loc = AppFixture.Container.Resolve<ILocalizationResourceManager>();
+        var (culture, systemLocale) = (loc.CurrentCulture, Java.Util.Locale.Default);
+        var screen = Screen.Describe(AppFixture.CurrentPage, []);
+        try
+        {
+            Phone.ChangeLocale("es-AR");
+
+            Assert.Equal("es-AR", loc.CurrentCulture.Name);
+            Assert.Equal("es-AR", CultureInfo.CurrentUICulture.Name);
+            Assert.NotEqual(screen, await AppFixture.WaitFor(() => Screen.Describe(AppFixture.CurrentPage, []) is var now && now != screen ? now : null));
+        }
+        finally
+        {
+            Phone.ChangeLocale(culture.Name);
+            Java.Util.Locale.Default = systemLocale;
+        }
+    }
+
+    [Theory]
+    [InlineData("true", AppUpdateType.Immediate)]
+    [InlineData("false", AppUpdateType.Flexible)]
+    public async Task An_update_in_the_store_starts_at_the_start_the_flow_the_configuration_chooses(string immediate, int flow)
+    {
+        var settings = app.Backend.Services.GetRequiredService<TordeVoApi.Db>().Settings;
+        var index = settings.FindIndex(s => s.Key == "ShowImmediatelyInAppUpdateModal");
+        var setting = settings[index];
+        settings[index] = setting with { Value = immediate };
+        lock (AppUpdateManagerFactory.StartedFlows) AppUpdateManagerFactory.StartedFlows.Clear();
+        AppUpdateManagerFactory.AvailableVersionCode = 2;
+        try
+        {
+            var container = AppFixture.Container.Resolve<IContainerProvider>();
+            await PrismAppStart.OnAppStart(container, container.Resolve<INavigationService>());
+
+            Assert.Equal(flow, await AppFixture.WaitFor(() =>
+            {
+                lock (AppUpdateManagerFactory.StartedFlows) return AppUpdateManagerFactory.StartedFlows.Cast<int?>().FirstOrDefault();
+            }));
+        }
+        finally
+        {
+            AppUpdateManagerFactory.AvailableVersionCode = 0;
+            settings[index] = setting;
+        }
+    }
+
+    [Fact]
+    public async Task A_login_asks_for_the_push_permission_and_reports_the_answer()
+    {
+        Android.Content.Context.GrantedPermissions.Clear();
+        Phone.Activity.PermissionRequests.Clear();
+        bool? reported = null;
+        WeakReferenceMessenger.Default.Register<ValueChangedMessage<bool>, string>(this, "PushPermissionResult", (_, m) => reported = m.Value);
+        try
+        {
+            var login = AppFixture.Container.Resolve<LoginPageViewModel>();
+            login.UserName = await ApiTests.RegisterAsync("segredo1");
+            login.Password = "segredo1";
+            Assert.True(await login.ExecuteLogin(false));
+
+            var (permissions, _) = Assert.Single(Phone.Activity.PermissionRequests);
+            Assert.Equal([Android.Manifest.Permission.PostNotifications], permissions);
+            Phone.AnswerPermissions(false);
+            Assert.False(reported);
+        }
+        finally
+        {
+            WeakReferenceMessenger.Default.UnregisterAll(this);
+        }
+    }
+}

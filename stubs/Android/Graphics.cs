@@ -91,6 +91,53 @@ namespace Android.Graphics
     }
 }
 
+namespace Android.Graphics
+{
+    // MAUI Graphics' Android image (Microsoft.Maui.Graphics.Platform.PlatformImage in the Android build), over
+    // SkiaSharp: plain net10.0 Graphics only declares it and throws. The app's csproj points the name at this one.
+    public sealed class PlatformImage(SKBitmap pixels) : Microsoft.Maui.Graphics.IImage
+    {
+        public float Width => pixels.Width;
+        public float Height => pixels.Height;
+
+        public static Microsoft.Maui.Graphics.IImage? FromStream(Stream stream, Microsoft.Maui.Graphics.ImageFormat format = Microsoft.Maui.Graphics.ImageFormat.Png)
+            => SKBitmap.Decode(stream) is { } decoded ? new PlatformImage(decoded) : null;
+
+        public Microsoft.Maui.Graphics.IImage Downsize(float maxWidthOrHeight, bool disposeOriginal = false)
+            => Downsize(maxWidthOrHeight, maxWidthOrHeight, disposeOriginal);
+
+        public Microsoft.Maui.Graphics.IImage Downsize(float maxWidth, float maxHeight, bool disposeOriginal = false)
+        {
+            var scale = Math.Min(1, Math.Min(maxWidth / Width, maxHeight / Height));
+            return Resize(Width * scale, Height * scale, Microsoft.Maui.Graphics.ResizeMode.Fit, disposeOriginal);
+        }
+
+        public Microsoft.Maui.Graphics.IImage Resize(float width, float height, Microsoft.Maui.Graphics.ResizeMode resizeMode = default, bool disposeOriginal = false)
+        {
+            var resized = pixels.Resize(new SKImageInfo(Math.Max(1, (int)Math.Round(width)), Math.Max(1, (int)Math.Round(height))), new SKSamplingOptions(SKFilterMode.Linear));
+            if (disposeOriginal) pixels.Dispose();
+            return new PlatformImage(resized);
+        }
+
+        public void Save(Stream stream, Microsoft.Maui.Graphics.ImageFormat format = Microsoft.Maui.Graphics.ImageFormat.Png, float quality = 1)
+        {
+            var encoding = format == Microsoft.Maui.Graphics.ImageFormat.Jpeg ? SKEncodedImageFormat.Jpeg : SKEncodedImageFormat.Png;
+            using var data = pixels.Encode(encoding, (int)(quality * 100));
+            data.SaveTo(stream);
+        }
+
+        public Task SaveAsync(Stream stream, Microsoft.Maui.Graphics.ImageFormat format = Microsoft.Maui.Graphics.ImageFormat.Png, float quality = 1)
+        {
+            Save(stream, format, quality);
+            return Task.CompletedTask;
+        }
+
+        public Microsoft.Maui.Graphics.IImage ToPlatformImage() => this;
+        public void Draw(Microsoft.Maui.Graphics.ICanvas canvas, Microsoft.Maui.Graphics.RectF dirtyRect) => canvas.DrawImage(this, dirtyRect.X, dirtyRect.Y, dirtyRect.Width, dirtyRect.Height);
+        public void Dispose() => pixels.Dispose();
+    }
+}
+
 namespace AndroidX.ExifInterface.Media
 {
     // Reads the orientation tag of a JPEG's EXIF block.

@@ -1,12 +1,14 @@
 // Part of the PhoneHost stand-in: the phone's own services (MAUI Essentials) that the app reads.
 // On plain net10.0 they throw until a platform supplies them; here they keep their state in a
 // JSON file in the folder that TORDEVO_PHONE_DIR names, so a second start sees the first one's data.
+// The camera and the gallery give the image file that TORDEVO_PHOTO names.
 using System.Collections.Concurrent;
 using System.Reflection;
 using Microsoft.Maui.ApplicationModel;
 using Microsoft.Maui.ApplicationModel.DataTransfer;
 using Microsoft.Maui.Devices;
 using Microsoft.Maui.Dispatching;
+using Microsoft.Maui.Media;
 using Microsoft.Maui.Networking;
 using Microsoft.Maui.Storage;
 using Newtonsoft.Json;
@@ -19,6 +21,9 @@ public static class PhoneEssentials
 
     /// <summary>What the app asked the phone to open or share, newest last.</summary>
     public static List<string> Opened { get; } = new();
+
+    /// <summary>The image file the camera and the gallery give (TORDEVO_PHOTO); without one the user cancels.</summary>
+    public static string? Photo { get; set; } = Environment.GetEnvironmentVariable("TORDEVO_PHOTO");
 
     public static void Install(string folder)
     {
@@ -39,6 +44,10 @@ public static class PhoneEssentials
         SetInternal(typeof(Browser), "SetDefault", new PhoneLauncher());
         SetInternal(typeof(Share), "SetDefault", new PhoneLauncher());
         SetInternal(typeof(FileSystem), "SetCurrent", new PhoneFileSystem(folder));
+        SetInternal(typeof(MediaPicker), "SetDefault", new PhoneMediaPicker());
+        // A file's reading has no setter: the phone's own (the file at its path) takes the place of the throwing one.
+        new HarmonyLib.Harmony("PhoneHost").Patch(typeof(FileBase).GetMethod("PlatformOpenReadAsync", BindingFlags.Instance | BindingFlags.NonPublic),
+            prefix: new HarmonyLib.HarmonyMethod(typeof(PhoneEssentials), nameof(OpenRead)));
     }
 
     // The setters are internal in the reference assemblies: a platform host is what calls them.
@@ -174,6 +183,23 @@ public static class PhoneEssentials
         public string AppDataDirectory => Directory.CreateDirectory(Path.Combine(folder, "data")).FullName;
         public Task<Stream> OpenAppPackageFileAsync(string filename) => Task.FromResult<Stream>(File.OpenRead(Path.Combine(AppContext.BaseDirectory, filename)));
         public Task<bool> AppPackageFileExistsAsync(string filename) => Task.FromResult(File.Exists(Path.Combine(AppContext.BaseDirectory, filename)));
+    }
+
+    private static bool OpenRead(FileBase __instance, ref Task<Stream> __result)
+    {
+        __result = Task.FromResult<Stream>(File.OpenRead(__instance.FullPath));
+        return false;
+    }
+
+    private sealed class PhoneMediaPicker : IMediaPicker
+    {
+        public bool IsCaptureSupported => true;
+        public Task<FileResult?> PickPhotoAsync(MediaPickerOptions? options = null) => Task.FromResult(File.Exists(Photo) ? new FileResult(Photo) : null);
+        public Task<FileResult?> CapturePhotoAsync(MediaPickerOptions? options = null) => PickPhotoAsync(options);
+        public async Task<List<FileResult>> PickPhotosAsync(MediaPickerOptions? options = null) => await PickPhotoAsync(options) is { } photo ? [photo] : [];
+        public Task<FileResult?> PickVideoAsync(MediaPickerOptions? options = null) => Task.FromResult<FileResult?>(null);
+        public Task<List<FileResult>> PickVideosAsync(MediaPickerOptions? options = null) => Task.FromResult(new List<FileResult>());
+        public Task<FileResult?> CaptureVideoAsync(MediaPickerOptions? options = null) => Task.FromResult<FileResult?>(null);
     }
 
     /// <summary>One thread plays the UI thread: work is run where it is dispatched.</summary>

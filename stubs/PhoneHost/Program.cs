@@ -6,7 +6,8 @@
 //   back                     the phone's back key
 //   quit
 // Settings: TORDEVO_PHONE_DIR (the phone's storage), TORDEVO_API_URL and TORDEVO_CHAT_API_URL
-// (the backend that the app talks to), TORDEVO_LINK (a link the app is opened with).
+// (the backend that the app talks to), TORDEVO_LINK (a link the app is opened with), TORDEVO_PHOTO
+// (the image file the camera and the gallery give).
 using Android.App;
 using Android.Content;
 using Android.Runtime;

@@ -21,7 +21,7 @@ public class ApiTests(AppFixture app)
 {
     private static ILocalizationResourceManager Loc => AppFixture.Container.Resolve<ILocalizationResourceManager>();
 
-    private static async Task<string> RegisterAsync(string password)
+    internal static async Task<string> RegisterAsync(string password)
     {
         var email = $"user{Guid.NewGuid():N}@mail.com";
         var user = new UserInboundModel

@@ -1,6 +1,8 @@
 using TordeVo.Controls;
 using TordeVo.ViewModels.Auth;
 using TordeVo.Views.Auth;
+using TordeVo.ViewModels.User;
+using TordeVo.Views.User;
 using Prism.Ioc;
 
 namespace TordeVo.AppBuilders;
@@ -17,5 +19,8 @@ public static class ConfigureRegisterRoutes
         containerRegistry.RegisterForNavigation<AppContentPage>();
         containerRegistry.RegisterForNavigation<OnBoardingPage, OnBoardingViewModel>();
         containerRegistry.RegisterForNavigation<LoginPage, LoginPageViewModel>();
+        containerRegistry.RegisterForNavigation<UserAccountDeletePage, UserAccountDeletePageViewModel>();
+        containerRegistry.RegisterForNavigation<UserAccountPage, UserAccountPageViewModel>();
+        containerRegistry.RegisterForNavigation<UserProfilePicturePage, UserProfilePictureViewModel>();
     }
 }

@@ -5,6 +5,8 @@ using TordeVo.ViewModels.Help;
 using TordeVo.Views;
 using TordeVo.Views.Auth;
 using TordeVo.Views.Help;
+using TordeVo.ViewModels.User;
+using TordeVo.Views.User;
 using Prism.Ioc;
 
 namespace TordeVo.AppBuilders;
@@ -24,5 +26,8 @@ public static class ConfigureRegisterRoutes
         containerRegistry.RegisterForNavigation<FaqPage, FaqPageViewModel>();
         containerRegistry.RegisterForNavigation<HelpMenuPage, HelpMenuPageViewModel>();
         containerRegistry.RegisterForNavigation<GenericWebViewPage, GenericWebViewViewModel>();
+        containerRegistry.RegisterForNavigation<UserAccountDeletePage, UserAccountDeletePageViewModel>();
+        containerRegistry.RegisterForNavigation<UserAccountPage, UserAccountPageViewModel>();
+        containerRegistry.RegisterForNavigation<UserProfilePicturePage, UserProfilePictureViewModel>();
     }
 }

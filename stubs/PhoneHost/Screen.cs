@@ -84,6 +84,8 @@ public static class Screen
         var template = items.ItemTemplate is DataTemplateSelector selector ? selector.SelectTemplate(item, items) : items.ItemTemplate;
         if (template?.CreateContent() is not BindableObject content)
             return null;
+        // In the list, so that bindings to the page's view model (RelativeSource) find it.
+        if (content is Element element) element.Parent = items;
         content.BindingContext = item;
         return content;
     }
@@ -93,15 +95,18 @@ public static class Screen
         yield return root;
         var children = ((IVisualTreeElement)root).GetVisualChildren().OfType<Element>().ToList();
         if (root is ContentPage { Content: { } content } && children.Count == 0) children.Add(content);
+        if (root is ItemsView { ItemsSource: IEnumerable source } items)
+            children.AddRange(source.Cast<object>().Select(item => ItemContent(items, item)).OfType<Element>());
         foreach (var child in children)
             foreach (var element in All(child))
                 yield return element;
     }
 
-    /// <summary>A button by its text, a tappable text or named view, else a command of the page's view model by name.</summary>
+    /// <summary>A button by its text (an enabled one first, list items included), a tappable text or named view, else a command of the page's view model by name.</summary>
     public static bool Tap(Page page, string name)
     {
-        var button = All(page).OfType<Button>().FirstOrDefault(b => string.Equals(b.Text, name, StringComparison.OrdinalIgnoreCase));
+        var button = All(page).OfType<Button>().Where(b => string.Equals(b.Text, name, StringComparison.OrdinalIgnoreCase))
+            .OrderBy(b => b.IsEnabled ? 0 : 1).FirstOrDefault();
         if (button is not null)
         {
             if (button.Command is { } command && command.CanExecute(button.CommandParameter)) command.Execute(button.CommandParameter);

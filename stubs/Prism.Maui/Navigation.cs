@@ -1,9 +1,12 @@
 // Stand-in for Prism.Maui's page navigation, which this machine cannot get: only the members the app
 // calls. Pages registered by name are created through the container, get their view model and the
 // registered page behaviors, and are set as the window's page ("/A/B", absolute) or pushed on the
-// window's NavigationPage ("A/B", relative; modally when there is none); the pages and their view
-// models get IInitialize, IConfirmNavigationAsync, INavigatedAware and IDestructible calls.
+// window's NavigationPage ("A/B", relative; modally when there is none), popup pages on Mopups' popup
+// stack; the pages and their view models get IInitialize, IConfirmNavigationAsync, INavigatedAware
+// and IDestructible calls.
 using Microsoft.Maui.Controls;
+using Mopups.Pages;
+using Mopups.Services;
 using Prism.Ioc;
 using Prism.Mvvm;
 
@@ -88,6 +91,9 @@ namespace Prism.Navigation
 
         internal Window Window { get; set; }
 
+        /// <summary>The popups opened by navigation, on top of the pages until one goes back or away.</summary>
+        private readonly List<PopupPage> _popups = new();
+
         private Window CurrentWindow =>
             Window ?? Application.Current?.Windows.FirstOrDefault() ?? throw new NavigationException("There is no window to navigate in");
 
@@ -96,11 +102,12 @@ namespace Prism.Navigation
             try
             {
                 var window = CurrentWindow;
+                _popups.RemoveAll(p => !MopupService.Instance.PopupStack.Contains(p));
                 var segments = (name ?? "").Split('/', StringSplitOptions.RemoveEmptyEntries);
                 if (segments.Length == 0)
                     throw new NavigationException("No page name was given");
                 var absolute = name.StartsWith('/') || window.Page == null;
-                var from = absolute ? AllPages(window) : new List<Page> { Leaf(TopPage(window)) };
+                var from = absolute ? AllPages(window).Concat(_popups).ToList() : new List<Page> { _popups.LastOrDefault() ?? Leaf(TopPage(window)) };
                 if (from.Count > 0 && !await CanNavigateAsync(from[^1], parameters))
                     throw new NavigationException("The current page refused the navigation");
 
@@ -117,7 +124,12 @@ namespace Prism.Navigation
                     Each<IInitialize>(page, i => i.Initialize(segmentParameters));
                     created.Add((page, segmentParameters));
 
-                    if (host == null)
+                    if (page is PopupPage popup)
+                    {
+                        await MopupService.Instance.PushAsync(popup);
+                        _popups.Add(popup);
+                    }
+                    else if (host == null)
                         root = page;
                     else if (host is NavigationPage navigationPage)
                         await navigationPage.PushAsync(page, false);
@@ -130,6 +142,9 @@ namespace Prism.Navigation
                         host = page;
                 }
                 await SetRootAsync(window, root);
+                if (absolute)
+                    foreach (var popup in from.OfType<PopupPage>())
+                        await ClosePopupAsync(popup);
 
                 foreach (var page in from)
                     Each<INavigatedAware>(page, a => a.OnNavigatedFrom(parameters ?? new NavigationParameters()));
@@ -160,6 +175,17 @@ namespace Prism.Navigation
                 var backParameters = new NavigationParameters { Mode = NavigationMode.Back };
                 foreach (var entry in parameters ?? Enumerable.Empty<KeyValuePair<string, object>>())
                     backParameters.Add(entry.Key, entry.Value);
+                _popups.RemoveAll(p => !MopupService.Instance.PopupStack.Contains(p));
+                if (name == null && _popups.LastOrDefault() is { } popup)
+                {
+                    if (!await CanNavigateAsync(popup, backParameters))
+                        throw new NavigationException("The current page refused the navigation");
+                    await ClosePopupAsync(popup);
+                    Each<INavigatedAware>(popup, a => a.OnNavigatedFrom(backParameters));
+                    Each<INavigatedAware>(_popups.LastOrDefault() ?? Leaf(TopPage(window)), a => a.OnNavigatedTo(backParameters));
+                    Each<IDestructible>(popup, d => d.Destroy());
+                    return new NavigationResult();
+                }
                 var top = TopPage(window);
                 var from = Leaf(top);
                 if (from == null)
@@ -197,6 +223,13 @@ namespace Prism.Navigation
             {
                 return new NavigationResult(e);
             }
+        }
+
+        private async Task ClosePopupAsync(PopupPage popup)
+        {
+            _popups.Remove(popup);
+            if (MopupService.Instance.PopupStack.Contains(popup))
+                await MopupService.Instance.RemovePageAsync(popup);
         }
 
         /// <summary>The root page goes into the window once its NavigationPage holds its pages.</summary>

@@ -1,6 +1,10 @@
 using TordeVo.Controls;
 using TordeVo.ViewModels.Auth;
+using TordeVo.ViewModels.Convocation;
+using TordeVo.ViewModels.Home;
 using TordeVo.Views.Auth;
+using TordeVo.Views.Convocation;
+using TordeVo.Views.Home;
 using Prism.Ioc;
 
 namespace TordeVo.AppBuilders;
@@ -17,5 +21,9 @@ public static class ConfigureRegisterRoutes
         containerRegistry.RegisterForNavigation<AppContentPage>();
         containerRegistry.RegisterForNavigation<OnBoardingPage, OnBoardingViewModel>();
         containerRegistry.RegisterForNavigation<LoginPage, LoginPageViewModel>();
+        containerRegistry.RegisterForNavigation<ConvocationConfirmationPage, ConvocationConfirmationPageViewModel>();
+        containerRegistry.RegisterForNavigation<HomePage, HomePageViewModel>();
+        containerRegistry.RegisterForNavigation<NotificationsPage, NotificationsPageViewModel>();
+        containerRegistry.RegisterForNavigation<MainMenuPopup, MainMenuPopupViewModel>();
     }
 }

@@ -11,7 +11,7 @@ internal class ShareUtils
     /// <summary>
     /// Returns (false, "") on any failure; the exception is tracked and never rethrown.
     /// </summary>
-    public static (bool success, string path) DownloadFile(string url)
+    public static (bool Success, string FilePath) DownloadFile(string url)
     {
         try
         {

@@ -1,3 +1,5 @@
+// Prism's navigation mode, not the maps one that MAUI's implicit usings also bring in.
+global using NavigationMode = Prism.Navigation.NavigationMode;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using TordeVo.AppConfig;

@@ -36,7 +36,7 @@ public enum GoalkeeperModelGenre { Male, Female }
 public enum GoalkeeperInboundModelGenre { Male, Female }
 
 [JsonConverter(typeof(StringEnumConverter))]
-public enum GoalkeeperModelAvailability { Available }
+public enum GoalkeeperModelAvailability { Available, Unavailable }
 
 [JsonConverter(typeof(StringEnumConverter))]
 public enum GoalkeeperModelLevel { }
@@ -66,6 +66,6 @@ public enum CepSearchError { None, InvalidCep, ApiError }
 // Query filters of the convocation, availability and support-ticket calls.
 public enum Status { }
 public enum Status2 { }
-public enum Status3 { }
+public enum Status3 { Available, Unavailable }
 public enum StatusConvocation { }
 public enum Anonymous { }

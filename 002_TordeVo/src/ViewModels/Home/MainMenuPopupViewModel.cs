@@ -8,7 +8,6 @@ using TordeVo.Models.GeneralApiModels;
 using TordeVo.PrismUtils;
 using TordeVo.PrismUtils.Constants;
 using TordeVo.Services;
-using TordeVo.Services.ApiConnection.Responses;
 using Prism.Events;
 using Prism.Navigation;
 using System.Collections.ObjectModel;
@@ -86,7 +85,7 @@ public class MainMenuPopupViewModel : ViewModelBase
             case MenuPopupOptions.UserProfile:
                 // An absolute path, so the navigation stack is rebuilt as HomePage followed by the
                 // account page rather than pushed onto the popup.
-                await NavigationService.NavigateExAsync("/HomePage/UserAccountPage");
+                await NavigationService.NavigateExAsync("/NavigationPage/HomePage/UserAccountPage");
                 break;
             case MenuPopupOptions.MyAccount:
                 break;

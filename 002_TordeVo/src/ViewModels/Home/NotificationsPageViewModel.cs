@@ -11,7 +11,6 @@ using TordeVo.PrismUtils.Constants;
 using TordeVo.Services;
 using TordeVo.Services.ApiConnection;
 using TordeVo.Services.ApiConnection.Interfaces;
-using TordeVo.Services.ApiConnection.Responses;
 using LocalizationResourceManager.Maui;
 using Microsoft.Maui.ApplicationModel;
 using Microsoft.Maui.ApplicationModel.DataTransfer;
@@ -192,7 +191,7 @@ public partial class NotificationsPageViewModel : ViewModelBase
         var splitLink = arg.Link!.Split('|');
         var link = splitLink[0].Trim();
 
-        LinkProcessor.Publish(arg.FixLink(link));
+        LinkProcessor.Publish(arg.FixLink(link, false));
         arg.SetReaded();
         // Decremented even if the notification was already read.
         NotReadedNotificationsCount -= 1;
@@ -250,7 +249,7 @@ public partial class NotificationsPageViewModel : ViewModelBase
         // setter has already published once and a second event is sent below.
         NotReadedNotificationsCount -= 1;
         _eventAggregator
-            .GetEvent<PubSubEvent<NotificationsChangedEvent>>()
+            .GetEvent<NotificationsChangedEventPubSub>()
             .Publish(new NotificationsChangedEvent(NotReadedNotificationsCount));
         return Task.CompletedTask;
     }

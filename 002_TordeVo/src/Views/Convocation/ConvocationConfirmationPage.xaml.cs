@@ -11,6 +11,7 @@ public partial class ConvocationConfirmationPage : AppContentPage
     public ConvocationConfirmationPage(ConvocationConfirmationPageViewModel viewModel)
     {
         InitializeComponent();
+        ApplyBindings();
         // Set after InitializeComponent so the XAML bindings resolve against this view model.
         BindingContext = viewModel;
     }

@@ -5,6 +5,10 @@ namespace TordeVo.Views.Home;
 
 public partial class HomePage : ContentPage
 {
+    public HomePage()
+    {
+        InitializeComponent();
+    }
 
 #if ANDROID
     private void OnPageLoaded(object? sender, EventArgs e)

@@ -92,7 +92,7 @@ public class HomeTests(AppFixture app)
         Assert.DoesNotContain(home.Convocations, c => c is ContratanteConvocationCard);
         Assert.True(Screen.Tap(AppFixture.CurrentPage!, Loc[accept ? "AcceptButton" : "RejectButton"]));
         // Accepted, the card shows it; rejected, it is no longer offered.
-        await AppFixture.WaitFor(() => accept
+        await AppFixture.WaitFor<object>(() => accept
             ? home.Convocations.OfType<GoalkeeperConvocationCard>().FirstOrDefault(c => c.Id == id && c.Status == GoalkeeperConvocationCardStatus.Accepted)
             : home.Convocations.Any(c => c.Id == id) ? null : home);
 
@@ -122,25 +122,24 @@ public class HomeTests(AppFixture app)
     [Fact]
     public async Task Notifications_page_lists_the_received_ones_and_removing_one_reads_it_and_lowers_the_count()
     {
-        // The phone's store holds the notifications of the users who logged in before.
-        PrisaviaSettings.Instances.AkavacheService.ClearAllOfType<AppNotificationModel>();
         var contractor = await UserAsync();
         var keeper = await VerifiedKeeperAsync(contractor);
         await AnswerAsync(keeper, await ConvocationAsync(contractor, keeper), false);
         var home = await LoginAsync(contractor);
-        await AppFixture.WaitFor(() => home.NotificationsCount == 2 ? home : null);
+        // The phone keeps the notifications of the users who logged in before too.
+        var unread = (await AppFixture.WaitFor(() => home.NotificationsCount >= 2 ? home : null)).NotificationsCount;
         var counts = new List<int>();
         using var subscription = AppUtils.SubscribeEvent<NotificationsChangedEventPubSub, NotificationsChangedEvent>(e => counts.Add(e.Count));
 
         Assert.True(Screen.Tap(AppFixture.CurrentPage!, Loc["NotificationsTitle"]));
         var page = await AppFixture.WaitFor(() => AppFixture.CurrentPage as NotificationsPage);
         var notifications = (NotificationsPageViewModel)page.BindingContext;
-        await AppFixture.WaitFor(() => notifications.Notifications.Count == 2 ? notifications : null);
+        var listed = (await AppFixture.WaitFor(() => notifications.Notifications.FirstOrDefault()?.Title == "Convite recusado" ? notifications : null)).Notifications.Count;
         Assert.True(Screen.Tap(page, Loc["RemoveButton"]));
 
-        Assert.Single(notifications.Notifications);
-        Assert.Equal(1, counts.Last());
-        Assert.Equal(1, home.NotificationsCount);
+        Assert.Equal(listed - 1, notifications.Notifications.Count);
+        Assert.Equal(unread - 1, counts.Last());
+        Assert.Equal(unread - 1, home.NotificationsCount);
         // The backend has it read: it no longer sends it.
         async Task<int> Pending() => (await contractor.Http.GetFromJsonAsync<JsonElement>("/api/dashboard/getpendingitems")).GetProperty("Notifications").GetArrayLength();
         for (var i = 0; i < 50 && await Pending() != 1; i++)

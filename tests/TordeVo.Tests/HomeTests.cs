@@ -16,6 +16,7 @@ using TordeVo.ViewModels.Convocation;
 using TordeVo.ViewModels.Home;
 using TordeVo.Views.Convocation;
 using TordeVo.Views.Home;
+using TordeVo.Views.User;
 
 namespace TordeVo.Tests;
 
@@ -105,7 +106,7 @@ public class HomeTests(AppFixture app)
     }
 
     [Fact]
-    public async Task Menu_opens_from_the_home_with_the_user_and_closes_with_its_own_command()
+    public async Task Menu_opens_from_the_home_with_the_user_closes_with_its_own_command_and_opens_the_account_page()
     {
         await LoginAsync(await UserAsync());
 
@@ -117,6 +118,14 @@ public class HomeTests(AppFixture app)
         Assert.True(Screen.Tap(menu, Loc["CloseBottomDrawerText"]));
         await AppFixture.WaitFor(() => MopupService.Instance.PopupStack.Contains(menu) ? null : menu);
         Assert.IsType<HomePage>(AppFixture.CurrentPage);
+
+        // Its profile option opens the account page over the home.
+        Assert.True(Screen.Tap(AppFixture.CurrentPage!, Loc["MenuTitle"]));
+        menu = await AppFixture.WaitFor(() => MopupService.Instance.PopupStack.OfType<MainMenuPopup>().LastOrDefault());
+        Assert.True(Screen.Tap(menu, Loc["MenuUserProfile"]));
+        var account = await AppFixture.WaitFor(() => AppFixture.CurrentPage as UserAccountPage);
+        Assert.Empty(MopupService.Instance.PopupStack);
+        Assert.IsType<HomePage>(account.Navigation.NavigationStack[0]);
     }
 
     [Fact]

@@ -5,6 +5,8 @@ using TordeVo.ViewModels.Home;
 using TordeVo.Views.Auth;
 using TordeVo.Views.Convocation;
 using TordeVo.Views.Home;
+using TordeVo.ViewModels.User;
+using TordeVo.Views.User;
 using Prism.Ioc;
 
 namespace TordeVo.AppBuilders;
@@ -25,5 +27,8 @@ public static class ConfigureRegisterRoutes
         containerRegistry.RegisterForNavigation<HomePage, HomePageViewModel>();
         containerRegistry.RegisterForNavigation<NotificationsPage, NotificationsPageViewModel>();
         containerRegistry.RegisterForNavigation<MainMenuPopup, MainMenuPopupViewModel>();
+        containerRegistry.RegisterForNavigation<UserAccountDeletePage, UserAccountDeletePageViewModel>();
+        containerRegistry.RegisterForNavigation<UserAccountPage, UserAccountPageViewModel>();
+        containerRegistry.RegisterForNavigation<UserProfilePicturePage, UserProfilePictureViewModel>();
     }
 }

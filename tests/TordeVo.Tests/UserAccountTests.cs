@@ -8,6 +8,7 @@ using TordeVo.Controls;
 using TordeVo.Services.ApiConnection.Interfaces;
 using TordeVo.ViewModels.User;
 using TordeVo.Views.Auth;
+using TordeVo.Views.Common;
 using TordeVo.Views.User;
 
 namespace TordeVo.Tests;
@@ -35,6 +36,87 @@ public class UserAccountTests(AppFixture app)
     {
         var popup = await AppFixture.WaitFor(() => MopupService.Instance.PopupStack.OfType<TPopup>().LastOrDefault());
         Assert.True(Screen.Tap(popup, button));
+    }
+
+    private static string Text(Page page) => Screen.Describe(page, MopupService.Instance.PopupStack);
+
+    [Fact]
+    public async Task Account_page_shows_the_user_with_a_pending_mark_and_the_contractor_rows()
+    {
+        await LogInNewUserAsync();
+        var page = await OpenAsync<UserAccountPage>();
+        var vm = Assert.IsType<UserAccountPageViewModel>(page.BindingContext);
+
+        Assert.Equal("Maria Souza", vm.FullName);
+        Assert.True(vm.HasPendingAccountDetails);
+        Assert.Contains("Goleiros bloqueados", Text(page));
+        Assert.DoesNotContain("Contratantes bloqueados", Text(page));
+    }
+
+    [Fact]
+    public async Task Account_details_list_the_pending_steps_and_the_address_saved_from_its_cep_completes_its_step()
+    {
+        await LogInNewUserAsync();
+        var account = await OpenAsync<UserAccountPage>();
+        Assert.True(Screen.Tap(account, "Dados cadastrais"));
+        var details = await AppFixture.WaitFor(() => AppFixture.CurrentPage as UserAccountDetailsPage);
+        var vm = Assert.IsType<UserAccountDetailsPageViewModel>(details.BindingContext);
+        Assert.Equal(["Dados pessoais", "Foto de perfil", "Endereço"], vm.AccountDetailsItems.Select(i => i.Title));
+        Assert.True(vm.AccountDetailsItems[2].IsPending);
+
+        Assert.True(Screen.Tap(details, "Endereço"));
+        var page = await AppFixture.WaitFor(() => AppFixture.CurrentPage as UserAddressPage);
+        var form = Screen.All(page).OfType<AddressFormView>().Single();
+        form.ZipCode = "01310100";
+        await AppFixture.WaitFor(() => form.City);
+        form.Number = "1000";
+        Assert.True(Screen.Tap(page, "Salvar"));
+
+        await AppFixture.WaitFor(() => AppFixture.CurrentPage as UserAccountDetailsPage);
+        Assert.Equal(("Avenida Paulista", "1000", "São Paulo", "SP"), (PrisaviaSettings.User.Current.Address.StreetName,
+            PrisaviaSettings.User.Current.Address.StreetNumber, PrisaviaSettings.User.Current.Address.City, PrisaviaSettings.User.Current.Address.StateCode));
+        Assert.True(vm.AccountDetailsItems[2].IsComplete);
+    }
+
+    [Fact]
+    public async Task Password_changes_after_the_validator_and_the_backend_accept_it()
+    {
+        var email = await LogInNewUserAsync();
+        Assert.True(Screen.Tap(await OpenAsync<UserAccountPage>(), "Alterar senha"));
+        var page = await AppFixture.WaitFor(() => AppFixture.CurrentPage as UserChangePasswordPage);
+        var vm = Assert.IsType<UserChangePasswordPageViewModel>(page.BindingContext);
+
+        (vm.CurrentPassword, vm.NewPassword, vm.ConfirmPassword) = ("errada1", "novasenha", "novasenha");
+        Assert.True(Screen.Tap(page, "Atualizar"));
+        var refused = await AppFixture.WaitFor(() => MopupService.Instance.PopupStack.OfType<AlertDialog>().LastOrDefault());
+        Assert.Contains("A senha atual está incorreta.", Text(page));
+        Assert.True(Screen.Tap(refused, "Ok"));
+
+        vm.CurrentPassword = "segredo1";
+        Assert.True(Screen.Tap(page, "Atualizar"));
+        await AppFixture.WaitFor(() => AppFixture.CurrentPage as UserAccountPage);
+        Assert.Equal("novasenha", PrisaviaSettings.User.Password);
+        Assert.False(await Api.SignIn(email, "segredo1"));
+        Assert.True(await Api.SignIn(email, "novasenha"));
+    }
+
+    [Theory]
+    [InlineData("", "novasenha", "novasenha", "Informe sua senha atual")]
+    [InlineData("segredo1", "curta", "curta", "Sua senha deve ter no mínimo 6 caracteres")]
+    [InlineData("segredo1", "novasenha", "outrasenha", "Senha e confirmação devem ser iguais")]
+    public async Task Password_validator_refuses_with_its_message(string current, string newPassword, string confirm, string message)
+    {
+        await LogInNewUserAsync();
+        var page = await OpenAsync<UserChangePasswordPage>();
+        var vm = Assert.IsType<UserChangePasswordPageViewModel>(page.BindingContext);
+        (vm.CurrentPassword, vm.NewPassword, vm.ConfirmPassword) = (current, newPassword, confirm);
+
+        Assert.True(Screen.Tap(page, "Atualizar"));
+
+        var dialog = await AppFixture.WaitFor(() => MopupService.Instance.PopupStack.OfType<AlertDialog>().LastOrDefault());
+        Assert.Contains(message, Text(page));
+        Assert.True(Screen.Tap(dialog, "Ok"));
+        Assert.Equal("segredo1", PrisaviaSettings.User.Password);
     }
 
     [Fact]

@@ -20,7 +20,10 @@ public static class ConfigureRegisterRoutes
         containerRegistry.RegisterForNavigation<OnBoardingPage, OnBoardingViewModel>();
         containerRegistry.RegisterForNavigation<LoginPage, LoginPageViewModel>();
         containerRegistry.RegisterForNavigation<UserAccountDeletePage, UserAccountDeletePageViewModel>();
+        containerRegistry.RegisterForNavigation<UserAccountDetailsPage, UserAccountDetailsPageViewModel>();
         containerRegistry.RegisterForNavigation<UserAccountPage, UserAccountPageViewModel>();
+        containerRegistry.RegisterForNavigation<UserAddressPage, UserAddressPageViewModel>();
+        containerRegistry.RegisterForNavigation<UserChangePasswordPage, UserChangePasswordPageViewModel>();
         containerRegistry.RegisterForNavigation<UserProfilePicturePage, UserProfilePictureViewModel>();
     }
 }

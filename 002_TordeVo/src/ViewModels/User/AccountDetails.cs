@@ -110,9 +110,9 @@ public class AccountDetails
                 ContratanteItems[1].Status = string.IsNullOrEmpty(TordeVo.AppConfig.PrisaviaSettings.User.Current!.ImageUrl)
                     ? AccountDetailStatus.Pending
                     : AccountDetailStatus.Completed;
-                ContratanteItems[2].Status = TordeVo.AppConfig.PrisaviaSettings.User.Current.HasDefaultAddress
-                    ? AccountDetailStatus.Completed 
-                    : AccountDetailStatus.Pending;
+                ContratanteItems[2].Status = TordeVo.AppConfig.PrisaviaSettings.User.Current.Address == null || TordeVo.AppConfig.PrisaviaSettings.User.Current.HasDefaultAddress
+                    ? AccountDetailStatus.Pending
+                    : AccountDetailStatus.Completed;
             }
             else
             {
@@ -131,17 +131,17 @@ public class AccountDetails
                     GoalkeeperItems[1].Status = string.IsNullOrEmpty(TordeVo.AppConfig.PrisaviaSettings.User.Current.ImageUrl)
                         ? AccountDetailStatus.Pending
                         : AccountDetailStatus.Completed;
-                    GoalkeeperItems[2].Status = TordeVo.AppConfig.PrisaviaSettings.User.Current.HasDefaultAddress
-                        ? AccountDetailStatus.Completed
-                        : AccountDetailStatus.Pending;
+                    GoalkeeperItems[2].Status = TordeVo.AppConfig.PrisaviaSettings.User.Current.Address == null || TordeVo.AppConfig.PrisaviaSettings.User.Current.HasDefaultAddress
+                        ? AccountDetailStatus.Pending
+                        : AccountDetailStatus.Completed;
                     // A null distance is treated like zero, so the area step stays pending until a
                     // positive distance is stored.
                     GoalkeeperItems[3].Status = (goalkeeper.DistanceService ?? 0) == 0
                         ? AccountDetailStatus.Pending
                         : AccountDetailStatus.Completed;
-                    GoalkeeperItems[4].Status = goalkeeper.HasDefaultBankAccount
-                        ? AccountDetailStatus.Completed
-                        : AccountDetailStatus.Pending;
+                    GoalkeeperItems[4].Status = goalkeeper.BankAccount == null || goalkeeper.HasDefaultBankAccount
+                        ? AccountDetailStatus.Pending
+                        : AccountDetailStatus.Completed;
                     // The terms step is hidden by default and shown as pending only while
                     // documents are pending; otherwise its Status keeps its previous value but is
                     // ignored because it is hidden.

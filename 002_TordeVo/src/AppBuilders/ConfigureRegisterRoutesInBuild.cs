@@ -1,6 +1,10 @@
 using TordeVo.Controls;
 using TordeVo.ViewModels.Auth;
+using TordeVo.ViewModels.Convocation;
+using TordeVo.ViewModels.Home;
 using TordeVo.Views.Auth;
+using TordeVo.Views.Convocation;
+using TordeVo.Views.Home;
 using TordeVo.ViewModels.User;
 using TordeVo.Views.User;
 using Prism.Ioc;
@@ -19,6 +23,10 @@ public static class ConfigureRegisterRoutes
         containerRegistry.RegisterForNavigation<AppContentPage>();
         containerRegistry.RegisterForNavigation<OnBoardingPage, OnBoardingViewModel>();
         containerRegistry.RegisterForNavigation<LoginPage, LoginPageViewModel>();
+        containerRegistry.RegisterForNavigation<ConvocationConfirmationPage, ConvocationConfirmationPageViewModel>();
+        containerRegistry.RegisterForNavigation<HomePage, HomePageViewModel>();
+        containerRegistry.RegisterForNavigation<NotificationsPage, NotificationsPageViewModel>();
+        containerRegistry.RegisterForNavigation<MainMenuPopup, MainMenuPopupViewModel>();
         containerRegistry.RegisterForNavigation<UserAccountDeletePage, UserAccountDeletePageViewModel>();
         containerRegistry.RegisterForNavigation<UserAccountDetailsPage, UserAccountDetailsPageViewModel>();
         containerRegistry.RegisterForNavigation<UserAccountPage, UserAccountPageViewModel>();

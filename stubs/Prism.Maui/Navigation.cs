@@ -323,4 +323,15 @@ namespace Prism.Navigation.Xaml
 
         object IMarkupExtension.ProvideValue(IServiceProvider serviceProvider) => ProvideValue(serviceProvider);
     }
+
+    /// <summary>{prism:NavigateTo Name}: a command that opens the page registered under Name.</summary>
+    public class NavigateToExtension : IMarkupExtension<System.Windows.Input.ICommand>
+    {
+        public string Name { get; set; }
+
+        public System.Windows.Input.ICommand ProvideValue(IServiceProvider serviceProvider) =>
+            new Command(async () => await ContainerLocator.Container.Resolve<INavigationService>().NavigateAsync(Name));
+
+        object IMarkupExtension.ProvideValue(IServiceProvider serviceProvider) => ProvideValue(serviceProvider);
+    }
 }

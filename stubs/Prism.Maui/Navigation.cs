@@ -141,10 +141,10 @@ namespace Prism.Navigation
                     if (host is not NavigationPage || page is NavigationPage)
                         host = page;
                 }
-                await SetRootAsync(window, root);
                 if (absolute)
                     foreach (var popup in from.OfType<PopupPage>())
                         await ClosePopupAsync(popup);
+                await SetRootAsync(window, root);
 
                 foreach (var page in from)
                     Each<INavigatedAware>(page, a => a.OnNavigatedFrom(parameters ?? new NavigationParameters()));

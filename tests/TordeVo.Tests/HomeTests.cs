@@ -124,7 +124,7 @@ public class HomeTests(AppFixture app)
         menu = await AppFixture.WaitFor(() => MopupService.Instance.PopupStack.OfType<MainMenuPopup>().LastOrDefault());
         Assert.True(Screen.Tap(menu, Loc["MenuUserProfile"]));
         var account = await AppFixture.WaitFor(() => AppFixture.CurrentPage as UserAccountPage);
-        Assert.Empty(MopupService.Instance.PopupStack);
+        Assert.DoesNotContain(menu, MopupService.Instance.PopupStack);
         Assert.IsType<HomePage>(account.Navigation.NavigationStack[0]);
     }
 

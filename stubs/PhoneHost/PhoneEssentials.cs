@@ -30,6 +30,8 @@ public static class PhoneEssentials
         Folder = folder;
         Directory.CreateDirectory(folder);
         var store = new FileStore(Path.Combine(folder, "preferences.json"));
+        // The app's caches (Akavache, MonkeyCache) keep their files in the app's local data: this phone's.
+        Environment.SetEnvironmentVariable("XDG_DATA_HOME", Directory.CreateDirectory(Path.Combine(folder, "local")).FullName);
 
         DispatcherProvider.SetCurrent(new InlineDispatcherProvider());
         SetInternal(typeof(MainThread), "SetCustomImplementation", (Func<bool>)(() => true), (Action<Action>)(a => a()));

@@ -5,9 +5,22 @@ public static class StringExtensions
     public static bool HasValue(this string? value) => !string.IsNullOrWhiteSpace(value);
 
     /// <summary>
+    /// The text with its first letter in upper case, as "sáb, 10/05" gives "Sáb, 10/05".
+    /// </summary>
+    public static string ToUpperFirstLetter(this string value) => value.HasValue() ? char.ToUpper(value[0]) + value[1..] : value;
+
+    /// <summary>
     /// Keeps the digits only, as "80.010-000" gives "80010000".
     /// </summary>
     public static string OnlyNumbers(this string value) => new(value.Where(char.IsDigit).ToArray());
+
+    /// <summary>
+    /// The text without its accents, as "São Paulo" gives "Sao Paulo".
+    /// </summary>
+    public static string RemoveDiacritics(this string value) =>
+        new string(value.Normalize(System.Text.NormalizationForm.FormD)
+            .Where(c => System.Globalization.CharUnicodeInfo.GetUnicodeCategory(c) != System.Globalization.UnicodeCategory.NonSpacingMark)
+            .ToArray()).Normalize(System.Text.NormalizationForm.FormC);
 
     /// <summary>
     /// The text itself, or the fallback when it is blank.

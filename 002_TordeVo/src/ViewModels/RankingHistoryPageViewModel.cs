@@ -8,11 +8,9 @@ using TordeVo.Extensions;
 using TordeVo.Helpers;
 using TordeVo.Models.Enums;
 using TordeVo.Models.GeneralApiModels;
-using TordeVo.Security.Extensions;
 using TordeVo.Services;
 using TordeVo.Services.ApiConnection;
 using TordeVo.Services.ApiConnection.Interfaces;
-using TordeVo.Services.Seedwork.AppEvents;
 using Microsoft.Maui.Adapters;
 using Microsoft.Maui.Layouts;
 using Plugin.LocalNotification;
@@ -439,21 +437,21 @@ public partial class RankingHistoryPageViewModel : ViewModelBase
         // The loader maps the string back to the enum, so only "Feminino" selects Female.
         Gender = PrisaviaSettings.IsGoalkeeper ? PrisaviaSettings.User.Current.Goalkeeper.Genre.GetValueOrDefault() == GoalkeeperModelGenre.Female ? "Feminino" : "Masculino" : "Masculino";
 
-        // With forceStart set to false, nothing loads until Search or ReloadData calls Load.
-        RankingLoader = new(forceStart: false)
+        // Nothing loads until Search or ReloadData calls Load.
+        RankingLoader = new()
         {
             ForceSetLoadingStateEvenAfterSuccess = true,
             LoadAction = () =>
             {
-                // Only the first 20 results are requested, and skip is always 0 here.
+                // Only the first 20 results are requested, and the index is always 0 here.
                 return _apiServices.GetRankingAsync(
-                    skip: 0,
-                    take: 20,
+                    index: 0,
+                    count: 20,
                     year: SelectedYear.Value,
                     month: SelectedMonth.Value,
-                    stateName: SelectedState.Value,
-                    cityName: SelectedCity.Value,
-                    searchText: Name,
+                    uf: SelectedState.Value,
+                    city: SelectedCity.Value,
+                    name: Name,
                     gender: Gender == "Feminino" ? GoalkeeperModelGenre.Female : GoalkeeperModelGenre.Male);
             },
             OnFinishLoad = l =>

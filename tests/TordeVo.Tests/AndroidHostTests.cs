@@ -10,12 +10,15 @@ using Prism.Navigation;
 using TordeVo.AppBuilders;
 using TordeVo.AppConfig;
 using TordeVo.ViewModels.Auth;
+using TordeVo.Views.Auth;
+using TordeVo.Views.Home;
+using TordeVo.Views.User;
 using Xamarin.Google.Android.Play.Core.AppUpdate;
 using Xamarin.Google.Android.Play.Core.Install.Model;
 
 namespace TordeVo.Tests;
 
-/// <summary>The ways Android reaches the running app: the locale broadcast, the store, the permission dialog.</summary>
+/// <summary>The ways Android reaches the running app: links, the locale broadcast, the store, the permission dialog.</summary>
 [Collection("app")]
 public class AndroidHostTests(AppFixture app)
 {
@@ -91,5 +94,39 @@ public class AndroidHostTests(AppFixture app)
         {
             WeakReferenceMessenger.Default.UnregisterAll(this);
         }
+    }
+
+    [Fact]
+    public async Task Links_while_running_open_the_pages_they_name_one_after_another()
+    {
+        await LogInAsync();
+
+        Phone.OpenLink("https://links.example/page/NotificationsPage");
+        await AppFixture.WaitFor(() => AppFixture.CurrentPage as NotificationsPage);
+        Phone.OpenLink("https://links.example/page/UserAccountPage");
+        await AppFixture.WaitFor(() => AppFixture.CurrentPage as UserAccountPage);
+    }
+
+    [Fact]
+    public async Task A_link_that_comes_before_the_login_opens_its_page_after_it()
+    {
+        PrisaviaSettings.Auth.TokenValidUntil = DateTime.MinValue;
+        await AppUtils.GoToLogin(null, true);
+        await AppFixture.WaitFor(() => AppFixture.CurrentPage as LoginPage);
+
+        Phone.OpenLink("https://links.example/page/NotificationsPage");
+        Assert.IsType<LoginPage>(AppFixture.CurrentPage);
+
+        await LogInAsync();
+        await AppFixture.WaitFor(() => AppFixture.CurrentPage as NotificationsPage);
+    }
+
+    /// <summary>A fresh user logs in through the login page's view model, which takes the app to its start.</summary>
+    private static async Task LogInAsync()
+    {
+        var login = AppFixture.Container.Resolve<LoginPageViewModel>();
+        login.UserName = await ApiTests.RegisterAsync("segredo1");
+        login.Password = "segredo1";
+        Assert.True(await login.ExecuteLogin(true));
     }
 }

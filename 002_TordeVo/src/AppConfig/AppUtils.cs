@@ -490,6 +490,8 @@ public static class AppUtils
                                         ("deeplink_parametro", parameter));
 
                                 });
+
+                                PrisaviaSettings.DeepLink.Clear();
                                 return true;
                             }
                             catch (Exception ex)

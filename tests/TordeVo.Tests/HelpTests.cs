@@ -36,8 +36,7 @@ public class HelpTests(AppFixture app)
         Assert.Contains("Como convoco um goleiro?", Screen.Describe(faq, []));
         Assert.DoesNotContain("Como recebo convocações?", Screen.Describe(faq, []));
 
-        // TODO(issue13): tap the question once PhoneHost taps list items.
-        viewModel.ContratanteQuestions.First(q => q.Item.Pergunta == "Como convoco um goleiro?").IsSelected = true;
+        Assert.True(Screen.Tap(faq, "Como convoco um goleiro?"));
         Assert.Contains("Escolha data, local e tipo de campo", Screen.Describe(faq, []));
 
         Assert.True(Screen.Tap(faq, "Goleiro"));

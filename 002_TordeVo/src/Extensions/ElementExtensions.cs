@@ -150,12 +150,12 @@ public static class ElementExtensions
                 var bindings = bindingsField.GetValue(context);
                 if (bindings != null)
                 {
-                    var getValueAtIndex =
-                        ReflectionTools.GetMethodOrNull(bindings.GetType(), "GetValueAtIndex", [typeof(int)]);
-                    if (getValueAtIndex != null)
+                    // The binding in force: MAUI keeps the bindings in a list by specificity.
+                    var getValue =
+                        ReflectionTools.GetMethodOrNull(bindings.GetType(), "GetValue", []);
+                    if (getValue != null)
                     {
-                        // Only the binding at index 0 is inspected.
-                        var binding = getValueAtIndex.Invoke(bindings, [0]);
+                        var binding = getValue.Invoke(bindings, []);
                         if (binding is Binding b)
                         {
                             return b.Path;

@@ -1,3 +1,5 @@
+using System.Globalization;
+
 namespace TordeVo.Common.Extensions;
 
 public static class StringExtensions
@@ -25,4 +27,11 @@ public static class StringExtensions
 
         return ellipsis ? "..." + value[^(maxLength - 3)..] : value[^maxLength..];
     }
+
+    /// <summary>
+    /// An amount in Brazilian reais, as 1234.5 gives "R$ 1.234,50".
+    /// </summary>
+    public static string ToReais(this decimal value) => value.ToString("C", CultureInfo.GetCultureInfo("pt-BR"));
+
+    public static string ToReais(this double value) => ((decimal)value).ToReais();
 }

@@ -4,6 +4,7 @@
 //   type <property> <text>   types into the page's bound property
 //   tap <button text | command name>
 //   back                     the phone's back key
+//   push <title> [key=value ...]   a push message (Firebase) reaches the phone
 //   quit
 // Settings: TORDEVO_PHONE_DIR (the phone's storage), TORDEVO_API_URL and TORDEVO_CHAT_API_URL
 // (the backend that the app talks to), TORDEVO_LINK (a link the app is opened with).
@@ -28,6 +29,7 @@ while (Console.ReadLine() is { } line)
     {
         "quit" => null,
         "back" => Back(),
+        "push" when parts.Length > 1 => Push(line.Trim()[4..].Trim()),
         "tap" when parts.Length > 1 && page is not null => Tap(page, line.Trim()[4..].Trim()),
         "type" when parts.Length > 2 && page is not null => Screen.Type(page, parts[1], parts[2]),
         _ => false
@@ -35,6 +37,17 @@ while (Console.ReadLine() is { } line)
     if (done is null) break;
     if (done == false) Console.WriteLine($"(nothing to do for \"{line.Trim()}\")");
     await Show();
+}
+
+// The title is the words before the first key=value; the pairs are the message's data.
+static bool Push(string text)
+{
+    var words = text.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+    var title = string.Join(' ', words.TakeWhile(w => !w.Contains('=')));
+    var data = words.SkipWhile(w => !w.Contains('=')).Select(w => w.Split('=', 2)).ToDictionary(p => p[0], p => p.Length > 1 ? p[1] : "");
+    ((Plugin.Firebase.CloudMessaging.FirebaseCloudMessagingImplementation)Plugin.Firebase.CloudMessaging.CrossFirebaseCloudMessaging.Current)
+        .Receive(new Plugin.Firebase.CloudMessaging.FCMNotification { Title = title, Data = data });
+    return true;
 }
 
 static Microsoft.Maui.Controls.Window? Window() => Microsoft.Maui.Controls.Application.Current?.Windows.FirstOrDefault();

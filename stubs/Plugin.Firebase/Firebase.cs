@@ -1,6 +1,8 @@
 // Stand-in for the Plugin.Firebase package, which this machine cannot get: only the members the app calls.
-// There is no Firebase here: initialisation is noted, and the messaging token is made on the device.
+// There is no Firebase here: initialisation is noted, the messaging token is made on the device, and messages
+// reach the phone through PhoneHost's push action.
 using System;
+using System.Collections.Generic;
 using System.Security.Cryptography;
 using System.Threading.Tasks;
 using Android.App;
@@ -38,6 +40,20 @@ namespace Plugin.Firebase.CloudMessaging
     {
         Task CheckIfValidAsync();
         Task<string> GetTokenAsync();
+
+        /// <summary>A message from Firebase has reached the phone.</summary>
+        event EventHandler<FCMNotificationReceivedEventArgs> NotificationReceived;
+    }
+
+    public sealed class FCMNotification
+    {
+        public string? Title { get; init; }
+        public IDictionary<string, string> Data { get; init; } = new Dictionary<string, string>();
+    }
+
+    public sealed class FCMNotificationReceivedEventArgs(FCMNotification notification) : EventArgs
+    {
+        public FCMNotification Notification { get; } = notification;
     }
 
     public sealed class FirebaseCloudMessagingImplementation : IFirebaseCloudMessaging
@@ -51,6 +67,11 @@ namespace Plugin.Firebase.CloudMessaging
 
         // A notification tap reaches the app here; the app listens for no tapped-notification event, so none is raised.
         public static void OnNewIntent(Intent? intent) { }
+
+        public event EventHandler<FCMNotificationReceivedEventArgs>? NotificationReceived;
+
+        /// <summary>The phone receiving a Firebase message (PhoneHost's push action): the app is told of it.</summary>
+        public void Receive(FCMNotification notification) => NotificationReceived?.Invoke(this, new FCMNotificationReceivedEventArgs(notification));
 
         public Task CheckIfValidAsync() => CrossFirebase.IsInitialized
             ? Task.CompletedTask

@@ -167,6 +167,7 @@ public class Account
     public string UtmCampaign { get; set; }
     public HashSet<string> Blocked { get; } = new();
     public List<WalletEntry> Wallet { get; } = new();
+    public List<CreditCard> Cards { get; } = new();
 
     public void SetPassword(string password)
     {

@@ -1,5 +1,6 @@
 // Stand-in backend (see Program.cs): the wallet. A rated match credits the goalkeeper's share
-// (released after ReleaseDays) and cashback; transfers to the bank account and refunds take from it.
+// (released after ReleaseDays) and cashback; transfers to the bank account, refunds and cashback used on a
+// convocation take from it. Credit cards are kept when a convocation is paid with one to remember.
 using System.Globalization;
 
 namespace TordeVoApi;
@@ -16,6 +17,16 @@ public class WalletEntry
     public string Status { get; set; }
 }
 
+/// <summary>A card kept for its owner (CreditCardModel's shape): the number is never kept whole.</summary>
+public class CreditCard
+{
+    public int Id { get; set; }
+    public string HolderName { get; set; }
+    public string Last4digits { get; set; }
+    public string Provider { get; set; }
+    public DateTime? ExpirationDate { get; set; }
+}
+
 public static class WalletRoutes
 {
     static readonly string[] Credits = { "Comission", "Refund" };
@@ -30,6 +41,26 @@ public static class WalletRoutes
 
     public static void Refund(Db db, Account owner, Convocation c) =>
         Add(db, owner, "Refund", Math.Round(c.Total, 2), db.Now, $"Estorno da convocação {c.Id}", c.Id);
+
+    public static double CashbackBalance(Db db, Account a) => Cashback(db, a);
+
+    /// <summary>The cashback balance pays the convocation, up to its total.</summary>
+    public static void UseCashback(Db db, Account owner, Convocation c)
+    {
+        var used = Math.Min(Cashback(db, owner), Math.Round(c.Total, 2));
+        c.Discount += used;
+        Add(db, owner, "CashbackUse", -used, null, $"Cashback na convocação {c.Id}", c.Id);
+    }
+
+    public static void SaveCard(Account owner, CreditCardIn card)
+    {
+        var digits = Db.Digits(card.Number);
+        owner.Cards.Add(new CreditCard
+        {
+            Id = owner.Cards.Select(x => x.Id).DefaultIfEmpty().Max() + 1, HolderName = card.HolderName, Last4digits = digits[^4..],
+            Provider = card.Provider, ExpirationDate = card.ExpirationDate
+        });
+    }
 
     static WalletEntry Add(Db db, Account a, string type, double amount, DateTime? release, string text, int? convocationId = null)
     {
@@ -92,7 +123,7 @@ public static class WalletRoutes
             if (!DateTime.TryParse(start, CultureInfo.InvariantCulture, out var from) || !DateTime.TryParse(end, CultureInfo.InvariantCulture, out var to))
                 return Db.Error("Informe o período.", "start");
             lock (db.Gate)
-                return Results.Json(Entries(db, me).Where(e => e.Type != "Cashback" && e.EventDate >= from && e.EventDate <= to)
+                return Results.Json(Entries(db, me).Where(e => e.Type is not ("Cashback" or "CashbackUse") && e.EventDate >= from && e.EventDate <= to)
                     .Where(e => string.IsNullOrEmpty(type) || type == "0" || e.Type == type)
                     .Where(e => string.IsNullOrEmpty(status) || e.Status == status)
                     .OrderByDescending(e => e.EventDate).Skip(index ?? 0).Take(count is > 0 ? count.Value : int.MaxValue).ToList());
@@ -116,6 +147,13 @@ public static class WalletRoutes
             lock (db.Gate)
                 return Entries(db, me).Where(e => e.Type is "Cashback" or "CashbackUse" && (from == null || e.EventDate >= from) && (to == null || e.EventDate <= to))
                     .OrderByDescending(e => e.EventDate).ToList();
+        });
+
+        app.MapGet("/api/creditcard/getall", (HttpContext ctx, Db db) => { lock (db.Gate) return Db.Me(ctx).Cards.ToList(); });
+        app.MapDelete("/api/creditcard/forget", (HttpContext ctx, Db db, int id) =>
+        {
+            lock (db.Gate)
+                return Db.Me(ctx).Cards.RemoveAll(x => x.Id == id) > 0 ? Results.Json(new { Id = id }) : Db.Error("Cartão não encontrado.", status: 404);
         });
 
         // A transfer of the available balance to the goalkeeper's bank account (released next day).

@@ -4,6 +4,8 @@ using Plugin.Firebase.Analytics;
 using TordeVo.Extensions;
 using Microsoft.Maui.LifecycleEvents;
 using Plugin.Firebase.CloudMessaging;
+using TordeVo.AppConfig;
+using TordeVo.PrismUtils;
 
 namespace TordeVo.AppBuilders;
 
@@ -30,6 +32,8 @@ public static class ConfigureFirebaseServices
         // Both services resolve to the plugin's shared Current instances, so every consumer sees
         // the same object.
         builder.Services.AddSingleton<IFirebaseCloudMessaging>(_ => CrossFirebaseCloudMessaging.Current);
+        // Each push message received is handed to the app's view models as a PushNotificationEvent.
+        CrossFirebaseCloudMessaging.Current.NotificationReceived += (_, e) => AppUtils.PublishEvent<PushNotificationEvent, IDictionary<string, string>>(new Dictionary<string, string>(e.Notification.Data) { ["title"] = e.Notification.Title });
         builder.Services.AddSingleton<Plugin.Firebase.Analytics.IFirebaseAnalytics>(_ => Plugin.Firebase.Analytics.CrossFirebaseAnalytics.Current);
         return builder;
     }

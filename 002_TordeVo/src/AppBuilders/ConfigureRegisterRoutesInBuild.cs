@@ -1,6 +1,9 @@
 using TordeVo.Controls;
+using TordeVo.Convocation;
 using TordeVo.ViewModels.Auth;
+using TordeVo.ViewModels.Convocation;
 using TordeVo.Views.Auth;
+using TordeVo.Views.Convocation;
 using Prism.Ioc;
 
 namespace TordeVo.AppBuilders;
@@ -17,5 +20,10 @@ public static class ConfigureRegisterRoutes
         containerRegistry.RegisterForNavigation<AppContentPage>();
         containerRegistry.RegisterForNavigation<OnBoardingPage, OnBoardingViewModel>();
         containerRegistry.RegisterForNavigation<LoginPage, LoginPageViewModel>();
+        containerRegistry.RegisterForNavigation<ConvocationDetailsPage, ConvocationDetailsPageViewModel>();
+        containerRegistry.RegisterForNavigation<ConvocationCheckoutPage, ConvocationCheckoutPageViewModel>();
+        containerRegistry.RegisterForNavigation<CreditCardsListPage, CreditCardsListPageViewModel>();
+        containerRegistry.RegisterForNavigation<PixCheckoutPage, PixCheckoutPageViewModel>();
+        containerRegistry.RegisterForNavigation<CreditCardRegisterPage, CreditCardRegisterPageViewModel>();
     }
 }

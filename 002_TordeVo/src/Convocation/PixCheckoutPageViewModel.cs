@@ -84,10 +84,10 @@ public partial class PixCheckoutPageViewModel : ViewModelBase
                     await ShareQrCode();
                     break;
                 case "Block":
-                    page = nameof(BlockUserPage);
+                    page = "BlockUserPage";
                     break;
                 case "TOS":
-                    page = nameof(TermsOfUsePage);
+                    page = "TermsOfUsePage";
                     break;
             }
 

@@ -57,6 +57,9 @@ public enum DeviceTokenModelType { }
 public enum NotificationModelType { Info, Sucess }
 
 [JsonConverter(typeof(StringEnumConverter))]
+public enum ConvocationInboundModelPaymentMethod { CreditCard, Pix }
+
+[JsonConverter(typeof(StringEnumConverter))]
 public enum VoucherValidateModelStatus { Available, Unavailable, Invalid, Expired, Blocked }
 
 public enum PushNotificationType { Null }

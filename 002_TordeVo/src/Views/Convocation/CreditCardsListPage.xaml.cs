@@ -1,0 +1,11 @@
+using TordeVo.Controls;
+
+namespace TordeVo.Views.Convocation;
+
+public partial class CreditCardsListPage : AppContentPage
+{
+	public CreditCardsListPage()
+	{
+		InitializeComponent();
+	}
+}

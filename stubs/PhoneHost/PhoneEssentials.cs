@@ -39,6 +39,7 @@ public static class PhoneEssentials
         SetInternal(typeof(Browser), "SetDefault", new PhoneLauncher());
         SetInternal(typeof(Share), "SetDefault", new PhoneLauncher());
         SetInternal(typeof(FileSystem), "SetCurrent", new PhoneFileSystem(folder));
+        DependencyService.RegisterSingleton<Microsoft.Maui.Controls.Internals.IFontNamedSizeService>(new PhoneFontSizes());
     }
 
     // The setters are internal in the reference assemblies: a platform host is what calls them.
@@ -174,6 +175,16 @@ public static class PhoneEssentials
         public string AppDataDirectory => Directory.CreateDirectory(Path.Combine(folder, "data")).FullName;
         public Task<Stream> OpenAppPackageFileAsync(string filename) => Task.FromResult<Stream>(File.OpenRead(Path.Combine(AppContext.BaseDirectory, filename)));
         public Task<bool> AppPackageFileExistsAsync(string filename) => Task.FromResult(File.Exists(Path.Combine(AppContext.BaseDirectory, filename)));
+    }
+
+    /// <summary>The sizes that XAML names (FontSize="Title"), as the phone's text styles have them.</summary>
+    private sealed class PhoneFontSizes : Microsoft.Maui.Controls.Internals.IFontNamedSizeService
+    {
+        public double GetNamedSize(NamedSize size, Type targetElementType, bool useOldSizes) => size switch
+        {
+            NamedSize.Micro => 10, NamedSize.Small or NamedSize.Caption => 12, NamedSize.Medium or NamedSize.Body or NamedSize.Subtitle => 16,
+            NamedSize.Large => 22, NamedSize.Title => 24, _ => 14
+        };
     }
 
     /// <summary>One thread plays the UI thread: work is run where it is dispatched.</summary>

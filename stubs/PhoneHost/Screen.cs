@@ -59,6 +59,9 @@ public static class Screen
             case Entry entry:
                 text.AppendLine($"{indent}<{(entry.IsPassword && !string.IsNullOrEmpty(entry.Text) ? "****" : entry.Text)}> {entry.Placeholder}");
                 return;
+            case Image { Source: StreamImageSource }:
+                text.AppendLine($"{indent}(picture)");
+                return;
             case Editor editor:
                 text.AppendLine($"{indent}<{editor.Text}> {editor.Placeholder}");
                 return;

@@ -148,9 +148,8 @@ public class CheckoutTests(AppFixture app)
         Assert.True(Screen.Tap(page, "Esquecer"));
         Assert.Contains("Cartão de crédito final 4242", await DialogText());
 
-        await AppFixture.WaitFor(() => me.Cards.Count == 0 ? page : null);
+        await AppFixture.WaitFor(() => Screen.Describe(page, []).Contains("4242") ? null : page);
         Assert.Empty((await Api.GetAllCreditCardsAsync()).Result);
-        Assert.DoesNotContain("4242", Screen.Describe(page, []));
     }
 
     [Theory]

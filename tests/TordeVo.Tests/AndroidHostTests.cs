@@ -24,7 +24,9 @@ public class AndroidHostTests(AppFixture app)
     {
         var loc = AppFixture.Container.Resolve<ILocalizationResourceManager>();
         var (culture, systemLocale) = (loc.CurrentCulture, Java.Util.Locale.Default);
-        var screen = Screen.Describe(AppFixture.CurrentPage, []);
+        // A page of translated texts (another test may have left one whose texts are fixed).
+        await AppUtils.GoToLogin(null, true);
+        var screen = Screen.Describe(await AppFixture.WaitFor(() => AppFixture.CurrentPage as TordeVo.Views.Auth.LoginPage), []);
         try
         {
             Phone.ChangeLocale("es-AR");

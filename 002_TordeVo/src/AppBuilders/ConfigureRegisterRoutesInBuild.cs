@@ -3,6 +3,8 @@ using TordeVo.Convocation;
 using TordeVo.ViewModels.Auth;
 using TordeVo.ViewModels.Convocation;
 using TordeVo.Views.Auth;
+using TordeVo.ViewModels.User;
+using TordeVo.Views.User;
 using TordeVo.Views.Convocation;
 using Prism.Ioc;
 
@@ -20,6 +22,9 @@ public static class ConfigureRegisterRoutes
         containerRegistry.RegisterForNavigation<AppContentPage>();
         containerRegistry.RegisterForNavigation<OnBoardingPage, OnBoardingViewModel>();
         containerRegistry.RegisterForNavigation<LoginPage, LoginPageViewModel>();
+        containerRegistry.RegisterForNavigation<UserAccountDeletePage, UserAccountDeletePageViewModel>();
+        containerRegistry.RegisterForNavigation<UserAccountPage, UserAccountPageViewModel>();
+        containerRegistry.RegisterForNavigation<UserProfilePicturePage, UserProfilePictureViewModel>();
         containerRegistry.RegisterForNavigation<ConvocationDetailsPage, ConvocationDetailsPageViewModel>();
         containerRegistry.RegisterForNavigation<ConvocationCheckoutPage, ConvocationCheckoutPageViewModel>();
         containerRegistry.RegisterForNavigation<CreditCardsListPage, CreditCardsListPageViewModel>();

@@ -127,7 +127,8 @@ public class HomeTests(AppFixture app)
         menu = await AppFixture.WaitFor(() => MopupService.Instance.PopupStack.OfType<MainMenuPopup>().LastOrDefault());
         Assert.True(Screen.Tap(menu, Loc["MenuUserProfile"]));
         var account = await AppFixture.WaitFor(() => AppFixture.CurrentPage as UserAccountPage);
-        Assert.Empty(MopupService.Instance.PopupStack);
+        // The menu is gone (the account page's own loading popup comes and goes).
+        await AppFixture.WaitFor(() => MopupService.Instance.PopupStack.Count == 0 ? account : null);
         Assert.IsType<HomePage>(account.Navigation.NavigationStack[0]);
     }
 

@@ -127,8 +127,7 @@ public class HomeTests(AppFixture app)
         menu = await AppFixture.WaitFor(() => MopupService.Instance.PopupStack.OfType<MainMenuPopup>().LastOrDefault());
         Assert.True(Screen.Tap(menu, Loc["MenuUserProfile"]));
         var account = await AppFixture.WaitFor(() => AppFixture.CurrentPage as UserAccountPage);
-        // The menu is gone (the account page's own loading popup comes and goes).
-        await AppFixture.WaitFor(() => MopupService.Instance.PopupStack.Count == 0 ? account : null);
+        Assert.DoesNotContain(menu, MopupService.Instance.PopupStack);
         Assert.IsType<HomePage>(account.Navigation.NavigationStack[0]);
     }
 

@@ -1,9 +1,13 @@
 using TordeVo.Controls;
+using TordeVo.ViewModels;
 using TordeVo.Convocation;
 using TordeVo.ViewModels.Auth;
+using TordeVo.ViewModels.Help;
+using TordeVo.Views;
+using TordeVo.Views.Auth;
+using TordeVo.Views.Help;
 using TordeVo.ViewModels.Convocation;
 using TordeVo.ViewModels.Home;
-using TordeVo.Views.Auth;
 using TordeVo.Views.Convocation;
 using TordeVo.Views.Home;
 using TordeVo.ViewModels.User;
@@ -25,6 +29,9 @@ public static class ConfigureRegisterRoutes
         containerRegistry.RegisterForNavigation<AppContentPage>();
         containerRegistry.RegisterForNavigation<OnBoardingPage, OnBoardingViewModel>();
         containerRegistry.RegisterForNavigation<LoginPage, LoginPageViewModel>();
+        containerRegistry.RegisterForNavigation<FaqPage, FaqPageViewModel>();
+        containerRegistry.RegisterForNavigation<HelpMenuPage, HelpMenuPageViewModel>();
+        containerRegistry.RegisterForNavigation<GenericWebViewPage, GenericWebViewViewModel>();
         containerRegistry.RegisterForNavigation<ConvocationConfirmationPage, ConvocationConfirmationPageViewModel>();
         containerRegistry.RegisterForNavigation<HomePage, HomePageViewModel>();
         containerRegistry.RegisterForNavigation<NotificationsPage, NotificationsPageViewModel>();

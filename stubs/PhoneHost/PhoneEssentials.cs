@@ -117,11 +117,25 @@ public static class PhoneEssentials
         public bool IsFirstLaunchForBuild(string build) => build == CurrentBuild && _firstBuildLaunch;
     }
 
+    private static NetworkAccess _network = NetworkAccess.Internet;
+    private static event EventHandler<ConnectivityChangedEventArgs>? NetworkChanged;
+
+    /// <summary>The phone's network (the `network none|internet` action); a change is told to the app as the system does.</summary>
+    public static NetworkAccess Network
+    {
+        get => _network;
+        set
+        {
+            _network = value;
+            NetworkChanged?.Invoke(Connectivity.Current, new ConnectivityChangedEventArgs(value, new[] { ConnectionProfile.WiFi }));
+        }
+    }
+
     private sealed class PhoneConnectivity : IConnectivity
     {
         public IEnumerable<ConnectionProfile> ConnectionProfiles => new[] { ConnectionProfile.WiFi };
-        public NetworkAccess NetworkAccess => NetworkAccess.Internet;
-        public event EventHandler<ConnectivityChangedEventArgs>? ConnectivityChanged { add { } remove { } }
+        public NetworkAccess NetworkAccess => Network;
+        public event EventHandler<ConnectivityChangedEventArgs>? ConnectivityChanged { add => NetworkChanged += value; remove => NetworkChanged -= value; }
     }
 
     private sealed class PhoneDeviceInfo : IDeviceInfo

@@ -4,6 +4,7 @@
 //   type <property> <text>   types into the page's bound property
 //   tap <button text | command name>
 //   back                     the phone's back key
+//   network none|internet    takes the phone off the network or back on
 //   quit
 // Settings: TORDEVO_PHONE_DIR (the phone's storage), TORDEVO_API_URL and TORDEVO_CHAT_API_URL
 // (the backend that the app talks to), TORDEVO_LINK (a link the app is opened with).
@@ -30,6 +31,7 @@ while (Console.ReadLine() is { } line)
         "back" => Back(),
         "tap" when parts.Length > 1 && page is not null => Tap(page, line.Trim()[4..].Trim()),
         "type" when parts.Length > 2 && page is not null => Screen.Type(page, parts[1], parts[2]),
+        "network" when parts.Length > 1 && Enum.TryParse<Microsoft.Maui.Networking.NetworkAccess>(parts[1], true, out var network) => (PhoneEssentials.Network = network) == network,
         _ => false
     };
     if (done is null) break;

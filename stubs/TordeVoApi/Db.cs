@@ -27,6 +27,7 @@ public class Db
     public readonly Dictionary<string, int> VoucherUses = new();
     public readonly List<Convocation> Convocations = new();
     public readonly List<Notification> Notifications = new();
+    public readonly List<ChatMessageRow> Messages = new();
 
     /// <summary>The server's clock; POST /dev/clock moves it, so tests can reach a match's end.</summary>
     public TimeSpan ClockOffset { get; set; }

@@ -48,6 +48,7 @@ AccountRoutes.Map(app);
 PlaceRoutes.Map(app);
 ConvocationRoutes.Map(app);
 WalletRoutes.Map(app);
+ChatRoutes.Map(app);
 
 app.Run();
 

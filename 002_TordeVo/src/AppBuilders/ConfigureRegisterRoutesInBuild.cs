@@ -1,6 +1,10 @@
 using TordeVo.Controls;
 using TordeVo.ViewModels.Auth;
+using TordeVo.ViewModels.Chat;
+using TordeVo.ViewModels.Convocation;
 using TordeVo.Views.Auth;
+using TordeVo.Views.Chat;
+using TordeVo.Views.Convocation;
 using Prism.Ioc;
 
 namespace TordeVo.AppBuilders;
@@ -17,5 +21,7 @@ public static class ConfigureRegisterRoutes
         containerRegistry.RegisterForNavigation<AppContentPage>();
         containerRegistry.RegisterForNavigation<OnBoardingPage, OnBoardingViewModel>();
         containerRegistry.RegisterForNavigation<LoginPage, LoginPageViewModel>();
+        containerRegistry.RegisterForNavigation<ConvocationChatPage, ConvocationChatPageViewModel>();
+        containerRegistry.RegisterForNavigation<ChatListPage, ChatListPageViewModel>();
     }
 }

@@ -197,6 +197,8 @@ public static class AppUtils
         {
             if (PrisaviaSettings.Auth.IsTokenValid)
             {
+                // The session's user is known now: the chat starts over for that user.
+                await StartChatService(true);
                 if (await ProcessDeepLink(navigationService, true).ConfigureAwait(true))
                 {
                     return;

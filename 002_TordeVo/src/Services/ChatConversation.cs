@@ -7,30 +7,29 @@ namespace TordeVo.Services;
 /// </summary>
 public class ChatConversation : ObservableObject
 {
-    public string ChatChannelId { get; set; }
-    public ChatConvocation Convocation { get; set; }
-    public ChatUser Partner { get; set; }
-    public bool IsSupportConversation { get; set; }
+    public ChatConversation(LocalChannel convocation)
+    {
+        Convocation = convocation;
+        Partner = new ChatUser { Name = convocation.PartnerName, PictureUrl = convocation.PartnerImageUrl, IsGoalkeeper = convocation.PartnerIsGoalkeeper };
+    }
+
+    public string ChatChannelId => Convocation.ChannelId;
+    public LocalChannel Convocation { get; }
+    public ChatUser Partner { get; }
+    public bool IsSupportConversation => Convocation.IsSupportChannel;
     public AppObservableCollection<ChatMessage> Messages { get; set; } = new();
 
     /// <summary>
-    /// True while a message from the other side is unread.
+    /// Messages from the other side that the user has not viewed.
     /// </summary>
-    public bool HasPendingMessages => Messages.Any(x => x.From is { IsMe: false } && !x.IsReaded);
+    public int PendingMessagesCount { get; set; }
+
+    public bool HasPendingMessages => PendingMessagesCount > 0;
 
     /// <summary>
     /// Tells bound views that any of the values may have changed.
     /// </summary>
     public void Changed() => OnPropertyChanged(string.Empty);
-}
-
-/// <summary>
-/// The convocation a chat belongs to.
-/// </summary>
-public class ChatConvocation
-{
-    public int? InviteId { get; set; }
-    public DateTime ConvocationStartDateTime { get; set; }
 }
 
 /// <summary>

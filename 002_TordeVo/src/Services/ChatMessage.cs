@@ -1,11 +1,12 @@
 using CommunityToolkit.Mvvm.ComponentModel;
+using TordeVo.AppConfig;
 using TordeVo.Models.ChatApiModels;
 
 namespace TordeVo.Services;
 
 /// <summary>
-/// A chat message as the chat screen shows it; isMe tells whether the user sent it, else it is
-/// from the conversation's partner.
+/// A chat message as the chat screen shows it: the user's own when the user sent it, else the
+/// conversation partner's. A new message is pending until the backend has taken it.
 /// </summary>
 public partial class ChatMessage : ObservableObject
 {
@@ -20,13 +21,18 @@ public partial class ChatMessage : ObservableObject
     public DateTime CreatedDateTime { get; set; }
     public ChatUser From { get; set; }
 
+    public ChatDirection Direction => From.IsMe ? ChatDirection.Sended : ChatDirection.Received;
+
     public string ReceivedAtFormatted => CreatedDateTime.ToString("HH:mm");
 
-    public ChatMessage(InviteMessageModel model, ChatConversation conversation, bool isMe = true)
+    public ChatMessage(InviteMessageModel model, ChatConversation conversation, bool isPending = true)
     {
         Id = model.Id;
         Message = model.Message;
         CreatedDateTime = model.CreatedDateTime;
-        From = isMe ? new ChatUser { IsMe = true, IsGoalkeeper = !conversation.Partner.IsGoalkeeper } : conversation.Partner;
+        IsPending = isPending;
+        From = model.Sender?.Id is { } senderId && senderId == PrisaviaSettings.UserId
+            ? new ChatUser { IsMe = true, Name = model.Sender.Name, PictureUrl = model.Sender.ImageUrl, IsGoalkeeper = !conversation.Partner.IsGoalkeeper }
+            : conversation.Partner;
     }
 }

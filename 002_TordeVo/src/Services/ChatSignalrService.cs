@@ -21,3 +21,15 @@ public enum SendMessageStatus
     ServerError = 2,
     Waiting = 3,
 }
+/// <summary>
+/// Payload is the count of unread chat messages after it changes.
+/// </summary>
+public class ChatPendingMessagesChanged : Prism.Events.PubSubEvent<int>
+{
+}
+/// <summary>
+/// A chat push notification arrived, or the chat screen has marked messages viewed.
+/// </summary>
+public class ChatPushBodyEvent : Prism.Events.PubSubEvent<TordeVo.Models.ChatApiModels.ChatPushBodyModel>
+{
+}

@@ -13,6 +13,7 @@ public class InviteMessageModel
 
 public class SenderModel
 {
+    public string? Id { get; set; }
     public string Name { get; set; } = string.Empty;
     public string ImageUrl { get; set; } = string.Empty;   
 }

@@ -36,7 +36,7 @@ public enum GoalkeeperModelGenre { Male, Female }
 public enum GoalkeeperInboundModelGenre { Male, Female }
 
 [JsonConverter(typeof(StringEnumConverter))]
-public enum GoalkeeperModelAvailability { Available }
+public enum GoalkeeperModelAvailability { Available, Unavailable }
 
 [JsonConverter(typeof(StringEnumConverter))]
 public enum GoalkeeperModelLevel { }

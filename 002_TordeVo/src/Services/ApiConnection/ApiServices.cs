@@ -298,7 +298,7 @@ public class ApiServices : IApiServices
     public Task<ApiResultNew<InviteMessageModel>> GetInviteMessageAsync(int id, CancellationToken cancellationToken = default)
         => _apiHandler.RunAsync(() => SpecialApi.GetInviteMessageAsync(id, cancellationToken));
 
-    public Task<ApiResultNew<ICollection<InviteMessageModel>>> GetInviteMessagesAsync(int? inviteId, bool received, bool viewed, CancellationToken cancellationToken = default)
+    public Task<ApiResultNew<ICollection<InviteMessageModel>>> GetInviteMessagesAsync(int? inviteId, bool received = true, bool viewed = false, CancellationToken cancellationToken = default)
         => _apiHandler.RunAsync(() => SpecialApi.GetInviteMessagesAsync(inviteId, received, viewed, cancellationToken));
 
     public Task<ApiResultNew<int>> SendChatMessageAsync(ChatSendModel model, CancellationToken cancellationToken = default)

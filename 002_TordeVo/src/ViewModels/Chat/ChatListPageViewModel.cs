@@ -44,7 +44,7 @@ public partial class ChatListPageViewModel : ViewModelBase
 
     void ConversationsDataLoaderExecute()
     {
-        ConversationsDataLoader = new DataLoader<AppObservableCollection<ChatConversation>>(autoHideIsBusy: true)
+        ConversationsDataLoader = new DataLoader<AppObservableCollection<ChatConversation>>(autoSetSuccess: true)
         {
             LoadAction = () =>
             {

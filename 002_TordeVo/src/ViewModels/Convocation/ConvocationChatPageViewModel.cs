@@ -2,23 +2,22 @@ using CommunityToolkit.Maui.Converters;
 using CommunityToolkit.Maui.Views;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
+using CommunityToolkit.Mvvm.Messaging;
 using TordeVo.AppConfig;
 using TordeVo.Extensions;
 using TordeVo.Interfaces;
 using TordeVo.Models;
 using TordeVo.Models.ChatApiModels;
-using TordeVo.Models.MVVM;
 using TordeVo.PrismUtils;
 using TordeVo.Services;
 using TordeVo.Services.ApiConnection;
 using TordeVo.Services.ApiConnection.Interfaces;
-using TordeVo.Services.Mock;
 using Prism.Navigation;
 using System.Net.Http;
-using TordeVo.Models.Notification;
 using Microsoft.Maui.Networking;
 using Microsoft.Maui.Controls.PlatformConfiguration;
 using Microsoft.Maui.Controls.PlatformConfiguration.iOSSpecific;
+using Application = Microsoft.Maui.Controls.Application;
 #if IOS
 using IKeyboardHelper = TordeVo.Interfaces.IKeyboardHelper;
 using UIKit;
@@ -115,7 +114,7 @@ namespace TordeVo.ViewModels.Convocation
                     }
                 }
 
-                MessagingCenter.Send(this, "ScrollToLastMessage");
+                WeakReferenceMessenger.Default.Send(this, "ScrollToLastMessage");
             }
             catch (Exception e)
             {
@@ -237,7 +236,7 @@ namespace TordeVo.ViewModels.Convocation
                                     IsPending = false
                                 };
                                 Messages.Add(msg);
-                                MessagingCenter.Send(this, "ScrollToLastMessage");
+                                WeakReferenceMessenger.Default.Send(this, "ScrollToLastMessage");
                             }
                         }
                     }
@@ -357,7 +356,7 @@ namespace TordeVo.ViewModels.Convocation
                                MessagesDataLoader.SetState(LayoutState.Success);
                            }
 
-                           MessagingCenter.Send(this, "ScrollToLastMessage");
+                           WeakReferenceMessenger.Default.Send(this, "ScrollToLastMessage");
                            CheckStatusesAsync();
                        }
                    }
@@ -541,7 +540,7 @@ namespace TordeVo.ViewModels.Convocation
 
                             await Task.Delay(250);
                             dl.SetState(LayoutState.Success);
-                            MessagingCenter.Send(this, "ScrollToLastMessage");
+                            WeakReferenceMessenger.Default.Send(this, "ScrollToLastMessage");
                         });
                     }
                     catch (Exception e)

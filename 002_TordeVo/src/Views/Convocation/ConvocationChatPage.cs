@@ -5,14 +5,13 @@ using Microsoft.Maui.Controls.Xaml;
 
 namespace TordeVo.Views.Convocation;
 
-[XamlFilePath("Views/Convocation/ConvocationChatPage.xaml")]
 public partial class ConvocationChatPage : AppContentPage
 {
     /// <summary>
     /// Builds the per-message cell. The factory runs once per realized item, so each message gets
-    /// its own image and labels, stacked picture, text, then time.
+    /// its own image and labels, stacked picture, text, then time; a message shown is marked read.
     /// </summary>
-    private static DataTemplate CreateMessageTemplate() =>
+    private DataTemplate CreateMessageTemplate() =>
         new DataTemplate(() =>
         {
             var senderPicture = new Image();
@@ -27,6 +26,7 @@ public partial class ConvocationChatPage : AppContentPage
             receivedAtLabel.SetBinding(Label.TextProperty, nameof(ChatMessage.ReceivedAtFormatted), BindingMode.OneWay);
 
             var layout = new VerticalStackLayout();
+            layout.BindingContextChanged += Grid_BindingContextChanged;
             layout.Children.Add(senderPicture);
             layout.Children.Add(messageLabel);
             layout.Children.Add(receivedAtLabel);

@@ -14,6 +14,7 @@ public partial class ConvocationChatPage : AppContentPage
     public ConvocationChatPage()
     {
         InitializeComponent();
+        MessagesView.ItemTemplate = new ChatMessageTemplateSelector { SentDataTemplate = CreateMessageTemplate(), ReceivedDataTemplate = CreateMessageTemplate() };
         MessageEditor.SizeChanged += MessageEditor_SizeChanged;
     }
 
@@ -66,11 +67,12 @@ public partial class ConvocationChatPage : AppContentPage
 
         // The view model can ask for a scroll by sending "ScrollToLastMessage" while the page is
         // subscribed.
-        MessagingCenter.Subscribe<ConvocationChatPageViewModel>(
-            this,
-            "ScrollToLastMessage",
-            async vm => await ScrollToLastMessageAsync()
-        );
+        if (!WeakReferenceMessenger.Default.IsRegistered<ConvocationChatPageViewModel, string>(this, "ScrollToLastMessage"))
+            WeakReferenceMessenger.Default.Register<ConvocationChatPageViewModel, string>(
+                this,
+                "ScrollToLastMessage",
+                async (_, _) => await ScrollToLastMessageAsync()
+            );
     }
 
     async Task ScrollToLastMessageAsync()

@@ -171,7 +171,7 @@ public interface IApiServices
     Task<ApiResultNew<object>> ForgetCreditCardAsync(int id, CancellationToken cancellationToken = default);
     Task<ApiResultNew<string>> DeleteUserAsync(CancellationToken cancellationToken = default);
     Task<ApiResultNew<InviteMessageModel>> GetInviteMessageAsync(int id, CancellationToken cancellationToken = default);
-    Task<ApiResultNew<ICollection<InviteMessageModel>>> GetInviteMessagesAsync(int? inviteId, bool received, bool viewed, CancellationToken cancellationToken = default);
+    Task<ApiResultNew<ICollection<InviteMessageModel>>> GetInviteMessagesAsync(int? inviteId, bool received = true, bool viewed = false, CancellationToken cancellationToken = default);
     /// <summary>
     /// Returns the id of the sent message as an int.
     /// </summary>

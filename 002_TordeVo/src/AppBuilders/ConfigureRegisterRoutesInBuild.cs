@@ -5,6 +5,8 @@ using TordeVo.ViewModels.Convocation;
 using TordeVo.Views.Auth;
 using TordeVo.Views.Chat;
 using TordeVo.Views.Convocation;
+using TordeVo.ViewModels.User;
+using TordeVo.Views.User;
 using Prism.Ioc;
 
 namespace TordeVo.AppBuilders;
@@ -23,5 +25,8 @@ public static class ConfigureRegisterRoutes
         containerRegistry.RegisterForNavigation<LoginPage, LoginPageViewModel>();
         containerRegistry.RegisterForNavigation<ConvocationChatPage, ConvocationChatPageViewModel>();
         containerRegistry.RegisterForNavigation<ChatListPage, ChatListPageViewModel>();
+        containerRegistry.RegisterForNavigation<UserAccountDeletePage, UserAccountDeletePageViewModel>();
+        containerRegistry.RegisterForNavigation<UserAccountPage, UserAccountPageViewModel>();
+        containerRegistry.RegisterForNavigation<UserProfilePicturePage, UserProfilePictureViewModel>();
     }
 }

@@ -66,6 +66,6 @@ public enum CepSearchError { None, InvalidCep, ApiError }
 // Query filters of the convocation, availability and support-ticket calls.
 public enum Status { }
 public enum Status2 { }
-public enum Status3 { }
+public enum Status3 { Available, Unavailable }
 public enum StatusConvocation { }
 public enum Anonymous { }

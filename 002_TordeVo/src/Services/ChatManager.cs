@@ -28,8 +28,13 @@ public class ChatManager
 	{
 		_eventAggregator = eventAggregator;
 		_apiServices = apiServices;
-		// A chat push, or the chat screen having marked messages viewed, makes the unread counts stale.
-		_eventAggregator.GetEvent<ChatPushBodyEvent>().Subscribe(_ => LoadConversationsAsync().FireAndForgetSafeAsync());
+		// A chat push, or the chat screen having marked messages viewed, makes the unread counts stale;
+		// a manager replaced by a new session's stays quiet.
+		_eventAggregator.GetEvent<ChatPushBodyEvent>().Subscribe(_ =>
+		{
+			if (PrisaviaSettings.Instances.ChatManagerInstance == this)
+				LoadConversationsAsync().FireAndForgetSafeAsync();
+		});
 		StartAsync().FireAndForgetSafeAsync();
 	}
 

@@ -141,10 +141,10 @@ namespace Prism.Navigation
                     if (host is not NavigationPage || page is NavigationPage)
                         host = page;
                 }
-                await SetRootAsync(window, root);
                 if (absolute)
                     foreach (var popup in from.OfType<PopupPage>())
                         await ClosePopupAsync(popup);
+                await SetRootAsync(window, root);
 
                 foreach (var page in from)
                     Each<INavigatedAware>(page, a => a.OnNavigatedFrom(parameters ?? new NavigationParameters()));
@@ -320,6 +320,17 @@ namespace Prism.Navigation.Xaml
     {
         public System.Windows.Input.ICommand ProvideValue(IServiceProvider serviceProvider) =>
             new Command(async () => await ContainerLocator.Container.Resolve<INavigationService>().GoBackAsync());
+
+        object IMarkupExtension.ProvideValue(IServiceProvider serviceProvider) => ProvideValue(serviceProvider);
+    }
+
+    /// <summary>{prism:NavigateTo Name}: a command that opens the page registered under Name.</summary>
+    public class NavigateToExtension : IMarkupExtension<System.Windows.Input.ICommand>
+    {
+        public string Name { get; set; }
+
+        public System.Windows.Input.ICommand ProvideValue(IServiceProvider serviceProvider) =>
+            new Command(async () => await ContainerLocator.Container.Resolve<INavigationService>().NavigateAsync(Name));
 
         object IMarkupExtension.ProvideValue(IServiceProvider serviceProvider) => ProvideValue(serviceProvider);
     }

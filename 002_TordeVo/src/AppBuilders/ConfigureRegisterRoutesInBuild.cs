@@ -32,7 +32,10 @@ public static class ConfigureRegisterRoutes
         containerRegistry.RegisterForNavigation<NotificationsPage, NotificationsPageViewModel>();
         containerRegistry.RegisterForNavigation<MainMenuPopup, MainMenuPopupViewModel>();
         containerRegistry.RegisterForNavigation<UserAccountDeletePage, UserAccountDeletePageViewModel>();
+        containerRegistry.RegisterForNavigation<UserAccountDetailsPage, UserAccountDetailsPageViewModel>();
         containerRegistry.RegisterForNavigation<UserAccountPage, UserAccountPageViewModel>();
+        containerRegistry.RegisterForNavigation<UserAddressPage, UserAddressPageViewModel>();
+        containerRegistry.RegisterForNavigation<UserChangePasswordPage, UserChangePasswordPageViewModel>();
         containerRegistry.RegisterForNavigation<UserProfilePicturePage, UserProfilePictureViewModel>();
     }
 }

@@ -1,9 +1,14 @@
 using TordeVo.Controls;
+using TordeVo.ViewModels;
 using TordeVo.ViewModels.Auth;
 using TordeVo.ViewModels.Chat;
 using TordeVo.ViewModels.Convocation;
 using TordeVo.Views.Auth;
 using TordeVo.Views.Chat;
+using TordeVo.ViewModels.Help;
+using TordeVo.Views;
+using TordeVo.Views.Help;
+using TordeVo.ViewModels.Home;
 using TordeVo.Views.Convocation;
 using TordeVo.ViewModels.Home;
 using TordeVo.Views.Home;
@@ -27,6 +32,9 @@ public static class ConfigureRegisterRoutes
         containerRegistry.RegisterForNavigation<LoginPage, LoginPageViewModel>();
         containerRegistry.RegisterForNavigation<ConvocationChatPage, ConvocationChatPageViewModel>();
         containerRegistry.RegisterForNavigation<ChatListPage, ChatListPageViewModel>();
+        containerRegistry.RegisterForNavigation<FaqPage, FaqPageViewModel>();
+        containerRegistry.RegisterForNavigation<HelpMenuPage, HelpMenuPageViewModel>();
+        containerRegistry.RegisterForNavigation<GenericWebViewPage, GenericWebViewViewModel>();
         containerRegistry.RegisterForNavigation<ConvocationConfirmationPage, ConvocationConfirmationPageViewModel>();
         containerRegistry.RegisterForNavigation<HomePage, HomePageViewModel>();
         containerRegistry.RegisterForNavigation<NotificationsPage, NotificationsPageViewModel>();

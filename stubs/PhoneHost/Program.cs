@@ -7,6 +7,7 @@
 //   link <url>               opens a link in the running app
 //   locale <tag>             changes the phone's language (e.g. es-AR)
 //   allow | deny             answers the app's permission request
+//   network none|internet    takes the phone off the network or back on
 //   push <title> [key=value ...]   a push message (Firebase) reaches the phone
 //   quit
 // Settings: TORDEVO_PHONE_DIR (the phone's storage), TORDEVO_API_URL and TORDEVO_CHAT_API_URL
@@ -42,6 +43,7 @@ while (Console.ReadLine() is { } line)
         "push" when parts.Length > 1 => Push(line.Trim()[4..].Trim()),
         "tap" when parts.Length > 1 && page is not null => Tap(page, line.Trim()[4..].Trim()),
         "type" when parts.Length > 2 && page is not null => Screen.Type(page, parts[1], parts[2]),
+        "network" when parts.Length > 1 && Enum.TryParse<Microsoft.Maui.Networking.NetworkAccess>(parts[1], true, out var network) => (PhoneEssentials.Network = network) == network,
         _ => false
     };
     if (done is null) break;

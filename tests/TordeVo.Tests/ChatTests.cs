@@ -38,9 +38,11 @@ public sealed class Match
         var created = await (await m.Send(HttpMethod.Post, "/api/convocation/create", m.Contractor, new
         {
             LocalId = localId, FieldTypeId = 1, Start = DateTime.Now.AddHours(30), DurationInMinutes = 60,
-            GoalkeepersIds = new[] { m.GoalkeeperId }, PaymentMethod = "CreditCard"
+            GoalkeepersIds = new[] { m.GoalkeeperId }, PaymentMethod = "Pix"
         })).Content.ReadFromJsonAsync<JsonElement>();
         m.ConvocationId = created.GetProperty("Id").GetInt32();
+        // The payment arrives (the billing provider's part): the goalkeeper is then invited.
+        (await m.Send(HttpMethod.Post, $"/dev/pay?id={m.ConvocationId}", m.Contractor)).EnsureSuccessStatusCode();
         (await m.Send(HttpMethod.Put, $"/api/convocation/accept?id={m.ConvocationId}", m.Goalkeeper)).EnsureSuccessStatusCode();
         var convocation = await (await m.Send(HttpMethod.Get, $"/api/convocation/get?id={m.ConvocationId}", m.Contractor)).Content.ReadFromJsonAsync<JsonElement>();
         m.InviteId = convocation.GetProperty("Goalkeepers")[0].GetProperty("InviteId").GetInt32();

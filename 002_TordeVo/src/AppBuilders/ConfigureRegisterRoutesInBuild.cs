@@ -1,13 +1,16 @@
 using TordeVo.Controls;
 using TordeVo.ViewModels;
 using TordeVo.ViewModels.Auth;
+using TordeVo.ViewModels.Chat;
+using TordeVo.ViewModels.Convocation;
+using TordeVo.Views.Auth;
+using TordeVo.Views.Chat;
 using TordeVo.ViewModels.Help;
 using TordeVo.Views;
-using TordeVo.Views.Auth;
 using TordeVo.Views.Help;
-using TordeVo.ViewModels.Convocation;
 using TordeVo.ViewModels.Home;
 using TordeVo.Views.Convocation;
+using TordeVo.ViewModels.Home;
 using TordeVo.Views.Home;
 using TordeVo.ViewModels.User;
 using TordeVo.Views.User;
@@ -27,6 +30,8 @@ public static class ConfigureRegisterRoutes
         containerRegistry.RegisterForNavigation<AppContentPage>();
         containerRegistry.RegisterForNavigation<OnBoardingPage, OnBoardingViewModel>();
         containerRegistry.RegisterForNavigation<LoginPage, LoginPageViewModel>();
+        containerRegistry.RegisterForNavigation<ConvocationChatPage, ConvocationChatPageViewModel>();
+        containerRegistry.RegisterForNavigation<ChatListPage, ChatListPageViewModel>();
         containerRegistry.RegisterForNavigation<FaqPage, FaqPageViewModel>();
         containerRegistry.RegisterForNavigation<HelpMenuPage, HelpMenuPageViewModel>();
         containerRegistry.RegisterForNavigation<GenericWebViewPage, GenericWebViewViewModel>();

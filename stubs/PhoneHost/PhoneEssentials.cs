@@ -50,6 +50,7 @@ public static class PhoneEssentials
         // A file's reading has no setter: the phone's own (the file at its path) takes the place of the throwing one.
         new HarmonyLib.Harmony("PhoneHost").Patch(typeof(FileBase).GetMethod("PlatformOpenReadAsync", BindingFlags.Instance | BindingFlags.NonPublic),
             prefix: new HarmonyLib.HarmonyMethod(typeof(PhoneEssentials), nameof(OpenRead)));
+        DependencyService.RegisterSingleton<Microsoft.Maui.Controls.Internals.IFontNamedSizeService>(new PhoneFontSizes());
     }
 
     // The setters are internal in the reference assemblies: a platform host is what calls them.
@@ -128,11 +129,25 @@ public static class PhoneEssentials
         public bool IsFirstLaunchForBuild(string build) => build == CurrentBuild && _firstBuildLaunch;
     }
 
+    private static NetworkAccess _network = NetworkAccess.Internet;
+    private static event EventHandler<ConnectivityChangedEventArgs>? NetworkChanged;
+
+    /// <summary>The phone's network (the `network none|internet` action); a change is told to the app as the system does.</summary>
+    public static NetworkAccess Network
+    {
+        get => _network;
+        set
+        {
+            _network = value;
+            NetworkChanged?.Invoke(Connectivity.Current, new ConnectivityChangedEventArgs(value, new[] { ConnectionProfile.WiFi }));
+        }
+    }
+
     private sealed class PhoneConnectivity : IConnectivity
     {
         public IEnumerable<ConnectionProfile> ConnectionProfiles => new[] { ConnectionProfile.WiFi };
-        public NetworkAccess NetworkAccess => NetworkAccess.Internet;
-        public event EventHandler<ConnectivityChangedEventArgs>? ConnectivityChanged { add { } remove { } }
+        public NetworkAccess NetworkAccess => Network;
+        public event EventHandler<ConnectivityChangedEventArgs>? ConnectivityChanged { add => NetworkChanged += value; remove => NetworkChanged -= value; }
     }
 
     private sealed class PhoneDeviceInfo : IDeviceInfo
@@ -202,6 +217,16 @@ public static class PhoneEssentials
         public Task<FileResult?> PickVideoAsync(MediaPickerOptions? options = null) => Task.FromResult<FileResult?>(null);
         public Task<List<FileResult>> PickVideosAsync(MediaPickerOptions? options = null) => Task.FromResult(new List<FileResult>());
         public Task<FileResult?> CaptureVideoAsync(MediaPickerOptions? options = null) => Task.FromResult<FileResult?>(null);
+    }
+
+    /// <summary>The sizes that XAML names (FontSize="Title"), as the phone's text styles have them.</summary>
+    private sealed class PhoneFontSizes : Microsoft.Maui.Controls.Internals.IFontNamedSizeService
+    {
+        public double GetNamedSize(NamedSize size, Type targetElementType, bool useOldSizes) => size switch
+        {
+            NamedSize.Micro => 10, NamedSize.Small or NamedSize.Caption => 12, NamedSize.Medium or NamedSize.Body or NamedSize.Subtitle => 16,
+            NamedSize.Large => 22, NamedSize.Title => 24, _ => 14
+        };
     }
 
     /// <summary>One thread plays the UI thread: work is run where it is dispatched.</summary>

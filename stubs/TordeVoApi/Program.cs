@@ -49,6 +49,7 @@ PlaceRoutes.Map(app);
 ConvocationRoutes.Map(app);
 WalletRoutes.Map(app);
 RankingRoutes.Map(app);
+ChatRoutes.Map(app);
 
 app.Run();
 

@@ -54,9 +54,12 @@ public class HomeTests(AppFixture app)
         })).Content.ReadFromJsonAsync<int>();
         var created = await contractor.Http.PostAsJsonAsync("/api/convocation/create", new
         {
-            LocalId = local, FieldTypeId = 1, Start = DateTime.Now.AddDays(2), DurationInMinutes = 60, GoalkeepersIds = new[] { keeper.Id }
+            LocalId = local, FieldTypeId = 1, Start = DateTime.Now.AddDays(2), DurationInMinutes = 60, GoalkeepersIds = new[] { keeper.Id }, PaymentMethod = "Pix"
         });
-        return (await created.Content.ReadFromJsonAsync<JsonElement>()).GetProperty("Id").GetInt32();
+        var id = (await created.Content.ReadFromJsonAsync<JsonElement>()).GetProperty("Id").GetInt32();
+        // The payment arrives (the billing provider's part): the goalkeepers are then invited.
+        (await contractor.Http.PostAsync($"/dev/pay?id={id}", null)).EnsureSuccessStatusCode();
+        return id;
     }
 
     private static async Task AnswerAsync(User keeper, int convocationId, bool accept)

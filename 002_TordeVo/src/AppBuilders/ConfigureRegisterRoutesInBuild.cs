@@ -1,13 +1,16 @@
 using TordeVo.Controls;
 using TordeVo.ViewModels;
+using TordeVo.Convocation;
 using TordeVo.ViewModels.Auth;
+using TordeVo.ViewModels.Chat;
+using TordeVo.ViewModels.Convocation;
+using TordeVo.Views.Auth;
+using TordeVo.Views.Chat;
 using TordeVo.ViewModels.Help;
 using TordeVo.Views;
-using TordeVo.Views.Auth;
 using TordeVo.Views.Help;
 using TordeVo.ViewModels.Search;
 using TordeVo.Views.Search;
-using TordeVo.ViewModels.Convocation;
 using TordeVo.ViewModels.Home;
 using TordeVo.Views.Convocation;
 using TordeVo.Views.Home;
@@ -29,6 +32,8 @@ public static class ConfigureRegisterRoutes
         containerRegistry.RegisterForNavigation<AppContentPage>();
         containerRegistry.RegisterForNavigation<OnBoardingPage, OnBoardingViewModel>();
         containerRegistry.RegisterForNavigation<LoginPage, LoginPageViewModel>();
+        containerRegistry.RegisterForNavigation<ConvocationChatPage, ConvocationChatPageViewModel>();
+        containerRegistry.RegisterForNavigation<ChatListPage, ChatListPageViewModel>();
         containerRegistry.RegisterForNavigation<FaqPage, FaqPageViewModel>();
         containerRegistry.RegisterForNavigation<HelpMenuPage, HelpMenuPageViewModel>();
         containerRegistry.RegisterForNavigation<GenericWebViewPage, GenericWebViewViewModel>();
@@ -46,5 +51,10 @@ public static class ConfigureRegisterRoutes
         containerRegistry.RegisterForNavigation<UserAddressPage, UserAddressPageViewModel>();
         containerRegistry.RegisterForNavigation<UserChangePasswordPage, UserChangePasswordPageViewModel>();
         containerRegistry.RegisterForNavigation<UserProfilePicturePage, UserProfilePictureViewModel>();
+        containerRegistry.RegisterForNavigation<ConvocationDetailsPage, ConvocationDetailsPageViewModel>();
+        containerRegistry.RegisterForNavigation<ConvocationCheckoutPage, ConvocationCheckoutPageViewModel>();
+        containerRegistry.RegisterForNavigation<CreditCardsListPage, CreditCardsListPageViewModel>();
+        containerRegistry.RegisterForNavigation<PixCheckoutPage, PixCheckoutPageViewModel>();
+        containerRegistry.RegisterForNavigation<CreditCardRegisterPage, CreditCardRegisterPageViewModel>();
     }
 }

@@ -63,9 +63,11 @@ public class RankingTests(AppFixture app)
             })).Content.ReadFromJsonAsync<int>();
             var created = await contractor.Http.PostAsJsonAsync("/api/convocation/create", new
             {
-                LocalId = local, FieldTypeId = 1, Start = DateTime.Now.AddMinutes(5), DurationInMinutes = 60, GoalkeepersIds = keepers.Select(k => k.Id)
+                LocalId = local, FieldTypeId = 1, Start = DateTime.Now.AddMinutes(5), DurationInMinutes = 60, GoalkeepersIds = keepers.Select(k => k.Id),
+                PaymentMethod = "Pix"
             });
             var id = (await created.Content.ReadFromJsonAsync<JsonElement>()).GetProperty("Id").GetInt32();
+            (await contractor.Http.PostAsync($"/dev/pay?id={id}", null)).EnsureSuccessStatusCode();
             foreach (var keeper in keepers)
                 (await keeper.Http.PutAsync($"/api/convocation/accept?id={id}", null)).EnsureSuccessStatusCode();
             return id;

@@ -109,6 +109,21 @@ public class HomeTests(AppFixture app)
     }
 
     [Fact]
+    public async Task A_card_opens_the_chat_of_its_convocation_on_both_sides()
+    {
+        var contractor = await UserAsync();
+        var keeper = await VerifiedKeeperAsync(contractor);
+
+        foreach (var (user, partner) in new[] { (keeper, "Carlos Contratante"), (contractor, "Gabriel Goleiro") })
+        {
+            await LoginAsync(user);
+            Assert.True(Screen.Tap(AppFixture.CurrentPage!, Loc["ChatButton"]));
+            var chat = (ConvocationChatPageViewModel)(await AppFixture.WaitFor(() => AppFixture.CurrentPage as ConvocationChatPage)).BindingContext;
+            Assert.Equal(partner, chat.Conversation.Partner.Name);
+        }
+    }
+
+    [Fact]
     public async Task Menu_opens_from_the_home_with_the_user_closes_with_its_own_command_and_opens_the_account_page()
     {
         await LoginAsync(await UserAsync());

@@ -209,6 +209,32 @@ public partial class HomePageViewModel : ViewModelBase
     private Task RateContratante(GoalkeeperConvocationCard card)
         => NavigationService.NavigateExAsync("ConvocationContratanteRatePage", ("Convocation", card));
 
+    /// <summary>
+    /// The chat of a card's convocation: a goalkeeper's with its contractor, a contractor's with one
+    /// of its goalkeepers.
+    /// </summary>
+    [RelayCommand(CanExecute = nameof(CanChat))]
+    private async Task OpenChat(object item)
+    {
+        var channel = item is ContratanteConvocationCardGoalkeeper goalkeeper
+            ? ChatManager.GetChannelName(goalkeeper.ConvocationId, goalkeeper.Id)
+            : ChatManager.GetChannelName(((GoalkeeperConvocationCard)item).Id, PrisaviaSettings.UserId);
+        var chat = PrisaviaSettings.Instances.ChatManagerInstance;
+        if (chat.Conversations?.Any(x => x.ChatChannelId == channel) != true)
+            await chat.LoadConversationsAsync();
+        if (chat.Conversations?.FirstOrDefault(x => x.ChatChannelId == channel) is { } conversation)
+            await NavigationService.NavigateExAsync("ConvocationChatPage", ("conversation", conversation));
+    }
+
+    private bool CanChat(object item) => item switch
+    {
+        GoalkeeperConvocationCard card => card.CanChat(),
+        ContratanteConvocationCardGoalkeeper goalkeeper => goalkeeper.IsPendingRandom
+            && goalkeeper.Status is ContratanteConvocationCardGoalkeeperStatus.GoalkeeperAccepted or ContratanteConvocationCardGoalkeeperStatus.WaitingGoalkeeperResponse
+            && Convocations.OfType<ContratanteConvocationCard>().Any(c => c.Id == goalkeeper.ConvocationId && c.CanChat()),
+        _ => false
+    };
+
     private static bool CanRateGoalkeeper(ContratanteConvocationCardGoalkeeper goalkeeper)
         => goalkeeper?.Status == ContratanteConvocationCardGoalkeeperStatus.WaitingRate;
 

@@ -42,6 +42,11 @@ public static class StringExtensions
     }
 
     /// <summary>
+    /// Keeps the first maxLength characters, as "Camisa de goleiro" cut to 6 gives "Camisa".
+    /// </summary>
+    public static string Truncate(this string value, int maxLength) => value.Length <= maxLength ? value : value[..maxLength];
+
+    /// <summary>
     /// An amount in Brazilian reais, as 1234.5 gives "R$ 1.234,50".
     /// </summary>
     public static string ToReais(this decimal value) => value.ToString("C", CultureInfo.GetCultureInfo("pt-BR"));

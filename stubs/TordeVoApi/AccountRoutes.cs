@@ -176,7 +176,8 @@ public static class AccountRoutes
             lock (db.Gate)
             {
                 if (me.Goalkeeper != null) return Db.Error("Você já é goleiro.");
-                var k = new Keeper { Id = me.Id };
+                // Until he gives his own, a goalkeeper has the placeholder account (number 0000000).
+                var k = new Keeper { Id = me.Id, BankAccount = new BankAccountOut { Type = "Checking", AccountNumber = "0000000", HolderDocument = me.Cpf, HolderName = me.FullName } };
                 if (SetKeeper(db, me, k, m) is { } e) return e;
                 k.NickName ??= NewNickName(db, me);
                 me.Goalkeeper = k;
@@ -312,6 +313,9 @@ public static class AccountRoutes
         if (bank == null) return Db.Error("Banco não encontrado.", "BankNumber");
         if (string.IsNullOrEmpty(Db.Digits(m.AccountNumber)) && string.IsNullOrWhiteSpace(m.PixKey))
             return Db.Error("Informe a conta ou uma chave Pix.", "AccountNumber");
+        // A Pix key is an e-mail, a CPF, or a phone with its area code.
+        if (!string.IsNullOrWhiteSpace(m.PixKey) && !(m.PixKey.Contains('@') && m.PixKey.Contains('.') || CpfValid(m.PixKey) || Db.Digits(m.PixKey).Length is 10 or 11 && Db.Digits(m.PixKey) == m.PixKey.Trim()))
+            return Db.Error("Chave Pix inválida.", "PixKey");
         b = new BankAccountOut
         {
             Type = m.Type == "Savings" || m.Type == "1" ? "Saving" : "Checking", BankNumber = bank.Code, BankName = m.BankName ?? bank.Name,

@@ -50,6 +50,7 @@ ConvocationRoutes.Map(app);
 WalletRoutes.Map(app);
 RankingRoutes.Map(app);
 ChatRoutes.Map(app);
+GoalkeeperRoutes.Map(app);
 
 app.Run();
 

@@ -56,5 +56,11 @@ public static class ConfigureRegisterRoutes
         containerRegistry.RegisterForNavigation<CreditCardsListPage, CreditCardsListPageViewModel>();
         containerRegistry.RegisterForNavigation<PixCheckoutPage, PixCheckoutPageViewModel>();
         containerRegistry.RegisterForNavigation<CreditCardRegisterPage, CreditCardRegisterPageViewModel>();
+        containerRegistry.RegisterForNavigation<BanksPage, BanksPageViewModel>();
+        containerRegistry.RegisterForNavigation<UserGoalkeeperBankAccountPage, UserGoalkeeperBankAccountPageViewModel>();
+        containerRegistry.RegisterForNavigation<UserGoalkeeperBankAccountRegisterPage, UserGoalkeeperBankAccountRegisterPageViewModel>();
+        containerRegistry.RegisterForNavigation<UserGoalkeeperConvocationRadiusPage, UserGoalkeeperConvocationRadiusPageViewModel>();
+        containerRegistry.RegisterForNavigation<UserGoalkeeperQuizPage, UserGoalkeeperQuizPageViewModel>();
+        containerRegistry.RegisterForNavigation<UserGoalkeeperSharePage, UserGoalkeeperSharePageViewModel>();
     }
 }

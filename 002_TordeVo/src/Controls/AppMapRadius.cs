@@ -6,7 +6,7 @@ using Location = Microsoft.Maui.Devices.Sensors.Location;
 using Microsoft.Maui.Graphics;
 
 using TordeVo.AppConfig;
-using TordeVo.Common.Extensions.NumberExtensions;
+using static TordeVo.Common.Extensions.NumberExtensions;
 
 namespace TordeVo.Controls;
 

@@ -9,4 +9,13 @@ public class AppStateView : Grid
 	{
 		
 	}
+
+	/// <summary>
+	/// The state of the StateContainer that shows this view.
+	/// </summary>
+	public string StateKey
+	{
+		get => CommunityToolkit.Maui.Layouts.StateView.GetStateKey(this);
+		set => CommunityToolkit.Maui.Layouts.StateView.SetStateKey(this, value);
+	}
 }

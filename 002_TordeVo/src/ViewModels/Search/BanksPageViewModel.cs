@@ -2,9 +2,7 @@ using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using TordeVo;
 using TordeVo.AppConfig;
-using TordeVo.Common.Errors;
 using TordeVo.Common.Extensions;
-using TordeVo.Common.Ultilities;
 using TordeVo.Controls;
 using TordeVo.Extensions;
 using TordeVo.Helpers;
@@ -14,12 +12,10 @@ using TordeVo.Services.ApiConnection;
 using TordeVo.Services.ApiConnection.Interfaces;
 using TordeVo.StaticData;
 using TordeVo.ViewModels;
-using TordeVo.ViewModels.Promotions;
 using Microsoft.Maui.Controls;
 using Prism.Events;
 using Prism.Navigation;
 using System.Linq;
-using static TordeVo.StaticData.AppConstants;
 using CommunityToolkit.Maui.Converters;
 using CommunityToolkit.Maui.Core;
 
@@ -165,7 +161,7 @@ public partial class BanksPageViewModel : ViewModelBase
     {
         Banks = new AppObservableCollection<BankCode>();
 
-        BankLoader = new DataLoader<ApiResultNew<ICollection<BanksModel>>>(showAllStates: true)
+        BankLoader = new DataLoader<ApiResultNew<ICollection<BanksModel>>>(autoSetSuccess: true)
         {
             LoadAction = async () =>
             {
@@ -209,7 +205,7 @@ public partial class BanksPageViewModel : ViewModelBase
 
                         // On iOS only, waits 250 ms before scrolling so the collection view has
                         // laid out its items.
-                        await WorkaroundRunner.ExecuteAsync(devices: Helpers.DevicePlatform.Ios, iosTask: () => Task.Delay(250));
+                        await WorkaroundRunner.ExecuteAsync(Helpers.DevicePlatform.Ios, () => Task.Delay(250));
 
                         BanksCollectionView.ScrollTo(selectedBank, null, ScrollToPosition.Center, false);
 

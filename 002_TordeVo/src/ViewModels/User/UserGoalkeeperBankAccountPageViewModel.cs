@@ -233,7 +233,7 @@ public partial class UserGoalkeeperBankAccountPageViewModel : ViewModelBase
 			// This reads Goalkeeper.BankAccount without null checks, so both must be set whenever
 			// HaveBankingMethod is true.
 			var selectedPix = HaveBankingMethod ? new StaticData.BankCode(AppConfig.PrisaviaSettings.User.Current.Goalkeeper.BankAccount.BankNumber, AppConfig.PrisaviaSettings.User.Current.Goalkeeper.BankAccount.BankName) : null;
-			await NavigationService.NavigateExAsync(nameof(Views.User.BanksPage), ("Bank", (object)selectedPix));
+			await NavigationService.NavigateExAsync(nameof(Views.Search.BanksPage), ("Bank", (object)selectedPix));
 		}
 	}
 

@@ -142,8 +142,8 @@ public partial class UserGoalkeeperBankAccountRegisterPageViewModel : ViewModelB
 
                 // Envia para a API e...
                 // Redireciona para a página inicial
-                if (await _bankAccountService.SaveBankAccountAsync(bankAccountInboundModel))
-                    await NavigationService.GoBackToAsync(nameof(PageName.UserGoalkeeperBankAccountPage));
+                if (await _bankAccountService.SaveBankAccountAsync(bankAccountInboundModel, null))
+                    await NavigationService.GoBackToAsync(nameof(Views.User.UserGoalkeeperBankAccountPage));
             }
             
         }
@@ -167,7 +167,7 @@ public partial class UserGoalkeeperBankAccountRegisterPageViewModel : ViewModelB
 
     private async Task SelectBank()
     {
-        await NavigationService.NavigateExAsync(nameof(PageName.BanksPage));
+        await NavigationService.NavigateExAsync(nameof(Views.Search.BanksPage));
     }
 
     private void ShowDrawer() => IsShowingDrawer = true;

@@ -16,6 +16,7 @@ using TordeVo.ViewModels.Register;
 using TordeVo.Views.Common;
 using Microsoft.Maui.ApplicationModel;
 using Microsoft.Maui.Controls.Maps;
+using Map = Microsoft.Maui.Controls.Maps.Map;
 using Microsoft.Maui.Devices.Sensors;
 using Microsoft.Maui.Maps;
 using Prism.Navigation;

@@ -15,9 +15,8 @@ using TordeVo.Models.Enums.ApiEnums;
 using TordeVo.Services;
 using TordeVo.Services.ApiConnection;
 using TordeVo.Services.ApiConnection.Interfaces;
-using TordeVo.Services.EventHandlers;
 using TordeVo.Views.Convocation;
-using TordeVo.Views.Pages;
+using TordeVo.Views.Help;
 using Mopups.Services;
 using Prism.Navigation;
 

@@ -12,6 +12,8 @@ namespace TordeVo.Views.User;
 
 public partial class UserGoalkeeperQuizPage : AppContentPage
 {
+	private CollectionView QuestionCarrousel;
+
 	public UserGoalkeeperQuizPage()
 	{
 		InitializeComponent();
@@ -205,7 +207,7 @@ public partial class UserGoalkeeperQuizPage : AppContentPage
 			ItemSpacing = 0,
 			SnapStyle = SnapStyle.Center,
 			VerticalOptions = LayoutOptions.FillAndExpand,
-			ItemTemplate = new DataTemplate(CreateQuestionTemplate)
+			ItemTemplate = CreateQuestionTemplate()
 		};
 		questionCarrousel.SetBinding(CollectionView.CurrentIndexProperty, "CurrentQuestionIndex");
 		questionCarrousel.SetBinding(VisualElement.IsVisibleProperty, "CanExecute");

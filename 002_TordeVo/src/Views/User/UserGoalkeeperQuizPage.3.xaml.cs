@@ -7,13 +7,6 @@ namespace TordeVo.Views.User;
 
 public partial class UserGoalkeeperQuizPage : AppContentPage
 {
-	public UserGoalkeeperQuizPage(UserGoalkeeperQuizPageViewModel vm, bool recheck = false)
-    {
-        InitializeComponent();
-        this.BindingContext = vm;
-        vm.Init(recheck);
-    }
-
     private DataTemplate CreateQuestionTemplate()
     {
         // The factory runs for each realized item, so every question gets its own label and answer

@@ -14,7 +14,6 @@ using Prism.Navigation;
 using TordeVo.ViewModels.User;
 using TordeVo.AppConfig;
 using TordeVo.Services;
-using TordeVo.Constants;
 using TordeVo.Services.Interfaces;
 
 namespace TordeVo.Views.User;

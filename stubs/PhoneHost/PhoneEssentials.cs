@@ -6,10 +6,12 @@ using System.Reflection;
 using Microsoft.Maui.ApplicationModel;
 using Microsoft.Maui.ApplicationModel.DataTransfer;
 using Microsoft.Maui.Devices;
+using Microsoft.Maui.Devices.Sensors;
 using Microsoft.Maui.Dispatching;
 using Microsoft.Maui.Networking;
 using Microsoft.Maui.Storage;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 
 namespace PhoneHost;
 
@@ -39,6 +41,7 @@ public static class PhoneEssentials
         SetInternal(typeof(Browser), "SetDefault", new PhoneLauncher());
         SetInternal(typeof(Share), "SetDefault", new PhoneLauncher());
         SetInternal(typeof(FileSystem), "SetCurrent", new PhoneFileSystem(folder));
+        SetInternal(typeof(Geocoding), "SetCurrent", new PhoneGeocoding());
     }
 
     // The setters are internal in the reference assemblies: a platform host is what calls them.
@@ -174,6 +177,35 @@ public static class PhoneEssentials
         public string AppDataDirectory => Directory.CreateDirectory(Path.Combine(folder, "data")).FullName;
         public Task<Stream> OpenAppPackageFileAsync(string filename) => Task.FromResult<Stream>(File.OpenRead(Path.Combine(AppContext.BaseDirectory, filename)));
         public Task<bool> AppPackageFileExistsAsync(string filename) => Task.FromResult(File.Exists(Path.Combine(AppContext.BaseDirectory, filename)));
+    }
+
+    /// <summary>The phone's geocoder asks Google's geocoding API: here the backend that stands in for it.</summary>
+    private sealed class PhoneGeocoding : IGeocoding
+    {
+        private static async Task<IEnumerable<JToken>> Geocode(string query)
+        {
+            using var http = new HttpClient();
+            var json = JObject.Parse(await http.GetStringAsync($"{TordeVo.AppConfig.PrisaviaSettings.Backend.ApiBaseUrl}/maps/api/geocode/json?key=phone&{query}"));
+            return json["results"]?.Children() ?? Enumerable.Empty<JToken>();
+        }
+
+        private static Location At(JToken result) => new((double)result["geometry"]!["location"]!["lat"]!, (double)result["geometry"]!["location"]!["lng"]!);
+
+        public async Task<IEnumerable<Location>> GetLocationsAsync(string address)
+            => (await Geocode("address=" + Uri.EscapeDataString(address))).Select(At).ToList();
+
+        public async Task<IEnumerable<Placemark>> GetPlacemarksAsync(double latitude, double longitude)
+            => (await Geocode(FormattableString.Invariant($"latlng={latitude},{longitude}"))).Select(result =>
+            {
+                string? Part(string type, string name = "long_name") => result["address_components"]?.FirstOrDefault(c => c["types"]!.Any(t => (string?)t == type))?[name]?.ToString();
+                return new Placemark
+                {
+                    Location = At(result), CountryCode = Part("country", "short_name"), CountryName = Part("country"),
+                    AdminArea = Part("administrative_area_level_1", "short_name"), SubAdminArea = Part("administrative_area_level_2"),
+                    Locality = Part("administrative_area_level_2"), SubLocality = Part("sublocality"), Thoroughfare = Part("route"),
+                    SubThoroughfare = Part("street_number"), PostalCode = Part("postal_code"), FeatureName = Part("route")
+                };
+            }).ToList();
     }
 
     /// <summary>One thread plays the UI thread: work is run where it is dispatched.</summary>

@@ -73,6 +73,7 @@ static async Task Show()
     for (var i = 0; i < 50 && now != last; i++)
     {
         last = now;
+        await Screen.LoadWebViews(MopupService.Instance.PopupStack.Prepend<Element?>(Screen.CurrentPage(Window())).OfType<Element>());
         await Task.Delay(200);
         now = Describe();
     }

@@ -98,6 +98,33 @@ public static class Screen
                 yield return element;
     }
 
+    private static readonly System.Runtime.CompilerServices.ConditionalWeakTable<WebView, string> Loaded = new();
+
+    /// <summary>
+    /// The phone's web views load what they are given: each new URL on screen is fetched and the
+    /// view raises Navigated with the outcome, as a browser engine would once the page is in.
+    /// </summary>
+    public static async Task LoadWebViews(IEnumerable<Element> roots)
+    {
+        foreach (var view in roots.SelectMany(All).OfType<WebView>().ToList())
+        {
+            if (view.Source is not UrlWebViewSource { Url: { Length: > 0 } url } || Loaded.TryGetValue(view, out var done) && done == url)
+                continue;
+            Loaded.AddOrUpdate(view, url);
+            var result = WebNavigationResult.Success;
+            try
+            {
+                using var http = new HttpClient();
+                (await http.GetAsync(url)).EnsureSuccessStatusCode();
+            }
+            catch (Exception)
+            {
+                result = WebNavigationResult.Failure;
+            }
+            ((IWebViewController)view).SendNavigated(new WebNavigatedEventArgs(WebNavigationEvent.NewPage, view.Source, url, result));
+        }
+    }
+
     /// <summary>A button by its text, a tappable text or named view, else a command of the page's view model by name.</summary>
     public static bool Tap(Page page, string name)
     {
@@ -133,14 +160,20 @@ public static class Screen
         return true;
     }
 
-    /// <summary>Types into the view model property that an entry binds, as the entry would.</summary>
+    /// <summary>
+    /// Types into the view model property that an entry binds, as the entry would; else into the
+    /// property of an app's own view on the page that its entries bind (a form such as the address form).
+    /// </summary>
     public static bool Type(Page page, string property, string value)
     {
-        var vm = page.BindingContext;
-        var info = vm?.GetType().GetProperties().FirstOrDefault(p => p.CanWrite && string.Equals(p.Name, property, StringComparison.OrdinalIgnoreCase));
-        if (info is null)
+        PropertyInfo? Writable(object? target) => target?.GetType().GetProperties()
+            .FirstOrDefault(p => p.CanWrite && string.Equals(p.Name, property, StringComparison.OrdinalIgnoreCase));
+        var target = Writable(page.BindingContext) is null
+            ? All(page).FirstOrDefault(e => e.GetType().Assembly != typeof(Element).Assembly && Writable(e)?.DeclaringType == e.GetType())
+            : page.BindingContext;
+        if (Writable(target) is not { } info)
             return false;
-        info.SetValue(vm, Convert.ChangeType(value, Nullable.GetUnderlyingType(info.PropertyType) ?? info.PropertyType));
+        info.SetValue(target, Convert.ChangeType(value, Nullable.GetUnderlyingType(info.PropertyType) ?? info.PropertyType));
         return true;
     }
 }

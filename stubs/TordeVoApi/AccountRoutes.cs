@@ -90,13 +90,14 @@ public static class AccountRoutes
             }
         });
 
-        // A new temporary password is "mailed" (see /dev/outbox); the cpf, when sent, must match too.
+        // A new temporary password is "mailed" (see /dev/outbox) to the account of the e-mail, or of
+        // the cpf when no e-mail is sent; a cpf sent with an e-mail must match it too.
         app.MapPut("/api/profile/forgotpassword", async (HttpContext ctx, Db db, string email, string cpf) =>
         {
             cpf ??= await BodyText(ctx);
             lock (db.Gate)
             {
-                var user = db.Find(email ?? "");
+                var user = db.Find(string.IsNullOrWhiteSpace(email) ? Db.Digits(cpf) : email);
                 if (user == null || (!string.IsNullOrEmpty(Db.Digits(cpf)) && Db.Digits(cpf) != user.Cpf))
                     return Db.Error("Não encontramos um cadastro com esses dados.");
                 var temp = Convert.ToHexString(RandomNumberGenerator.GetBytes(4)).ToLowerInvariant();

@@ -187,7 +187,8 @@ public class Keeper
     public int DistanceService { get; set; }
     public BankAccountOut BankAccount { get; set; }
     public string Status { get; set; } = "NotVerified";
-    public string Availability { get; set; } = "Unavailable";
+    /// <summary>"Available" once the goalkeeper takes calls; none before (the app's model knows only "Available").</summary>
+    public string Availability { get; set; }
     public string Level { get; set; }
     public bool QuizzApproved { get; set; }
     public DateTime? QuizzLastTryDateTime { get; set; }

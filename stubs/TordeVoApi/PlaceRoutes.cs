@@ -114,12 +114,18 @@ public static class PlaceRoutes
             });
         });
 
-        // Reverse geocoding: the known addresses within 30 km, nearest first.
-        app.MapGet("/maps/api/geocode/json", (Db db, string key, string latlng) =>
+        // Reverse geocoding: the known addresses within 30 km, nearest first; by address: the known
+        // streets that the address names, in its city.
+        app.MapGet("/maps/api/geocode/json", (Db db, string key, string latlng, string address) =>
         {
             if (string.IsNullOrEmpty(key)) return Denied("results");
-            if (LatLng(latlng) is not { } at) return Status("INVALID_REQUEST", "results");
-            var found = db.Ceps.Where(c => Km(at, c) <= 30).OrderBy(c => Km(at, c)).Take(5).Select(c => new
+            var at = LatLng(latlng);
+            if (at == null && string.IsNullOrWhiteSpace(address)) return Status("INVALID_REQUEST", "results");
+            var text = Db.Fold(address);
+            var near = at is { } p
+                ? db.Ceps.Where(c => Km(p, c) <= 30).OrderBy(c => Km(p, c))
+                : db.Ceps.Where(c => text.Contains(Db.Fold(c.StreetName)) && text.Contains(Db.Fold(c.City)));
+            var found = near.Take(5).Select(c => new
             {
                 place_id = CepId(c), formatted_address = $"{c.StreetName} - {Formatted(db, c, null, false)}",
                 geometry = Geometry(c), address_components = Components(db, c, null), types = new[] { "route" }

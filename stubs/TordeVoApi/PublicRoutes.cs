@@ -12,6 +12,7 @@ public static class PublicRoutes
         app.MapGet("/public/app/json/banks.json", () => File("banks.json"));
         app.MapGet("/public/app/json/sponsors.json", () => File("sponsors.json"));
         app.MapGet("/public/app/json/quiz.json", () => File("quiz.json"));
+        app.MapGet("/public/app/termos-de-uso.html", () => Results.File(Db.DataPath("termos-de-uso.html"), "text/html; charset=utf-8"));
         app.MapGet("/api/Faq", () => File("faq.json"));
         app.MapGet("/api/fieldtype/getall", () => File("fieldtypes.json"));
         app.MapGet("/api/configuration/banks", () => File("banks.json"));

@@ -1,6 +1,8 @@
 using TordeVo.Controls;
 using TordeVo.ViewModels.Auth;
+using TordeVo.ViewModels.Register;
 using TordeVo.Views.Auth;
+using TordeVo.Views.Register;
 using Prism.Ioc;
 
 namespace TordeVo.AppBuilders;
@@ -17,5 +19,11 @@ public static class ConfigureRegisterRoutes
         containerRegistry.RegisterForNavigation<AppContentPage>();
         containerRegistry.RegisterForNavigation<OnBoardingPage, OnBoardingViewModel>();
         containerRegistry.RegisterForNavigation<LoginPage, LoginPageViewModel>();
+        containerRegistry.RegisterForNavigation<ForgotPasswordPage, ForgotPasswordPageViewModel>();
+        containerRegistry.RegisterForNavigation<RegisterBasicPage, RegisterBasicPageViewModel>();
+        containerRegistry.RegisterForNavigation<RegisterCredentialsPage, RegisterCredentialsPageViewModel>();
+        containerRegistry.RegisterForNavigation<RegisterAddressPage, RegisterAddressPageViewModel>();
+        containerRegistry.RegisterForNavigation<RegisterSuccessView>();
+        containerRegistry.RegisterForNavigation<TermsOfUsePage, TermsOfUsePageViewModel>();
     }
 }

@@ -211,6 +211,20 @@ public static class AppUtils
         }
     }
 
+    /// <summary>
+    /// The steps after a log-in, a sign-up's first one included: the push token, the remote
+    /// settings, the campaign the app was opened from, the chat service and the goalkeeper's
+    /// first-convocation check.
+    /// </summary>
+    public static async Task AfterLogin(TordeVo.Services.ApiConnection.Interfaces.IApiServices apiServices, TordeVo.Services.Interfaces.IPushTokenService pushTokenService)
+    {
+        await pushTokenService.TryRegisterPushTokenAsync();
+        await AppConfigurations.LoadConfigurations(apiServices);
+        await SetCampaign(apiServices);
+        await StartChatService();
+        FirstConvocationCheck.GoToConfirmationPageIfNeeded();
+    }
+
     public static async Task SetCampaign(TordeVo.Services.ApiConnection.Interfaces.IApiServices apiServices)
     {
         try

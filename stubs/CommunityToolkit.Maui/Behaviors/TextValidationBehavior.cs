@@ -1,5 +1,5 @@
 // Stand-in for CommunityToolkit.Maui's text validation behaviors (only the members the app uses): they follow the
-// input's text, validate it through ValidationBehavior and put InvalidStyle on the input while it is invalid.
+// input's text through ValidationBehavior and check its length and pattern.
 using System.Text.RegularExpressions;
 
 namespace CommunityToolkit.Maui.Behaviors;
@@ -18,45 +18,9 @@ public class TextValidationBehavior : ValidationBehavior
     public static readonly BindableProperty DecorationFlagsProperty =
         BindableProperty.Create(nameof(DecorationFlags), typeof(TextDecorationFlags), typeof(TextValidationBehavior), TextDecorationFlags.None);
 
-    public static readonly BindableProperty InvalidStyleProperty =
-        BindableProperty.Create(nameof(InvalidStyle), typeof(Style), typeof(TextValidationBehavior));
-
-    VisualElement? _view;
-    Style? _validStyle;
-
     public int MinimumLength { get => (int)GetValue(MinimumLengthProperty); set => SetValue(MinimumLengthProperty, value); }
     public string? RegexPattern { get => (string?)GetValue(RegexPatternProperty); set => SetValue(RegexPatternProperty, value); }
     public TextDecorationFlags DecorationFlags { get => (TextDecorationFlags)GetValue(DecorationFlagsProperty); set => SetValue(DecorationFlagsProperty, value); }
-    public Style? InvalidStyle { get => (Style?)GetValue(InvalidStyleProperty); set => SetValue(InvalidStyleProperty, value); }
-
-    protected override void OnAttachedTo(VisualElement bindable)
-    {
-        base.OnAttachedTo(bindable);
-        _view = bindable;
-        _validStyle = bindable.Style;
-        if (bindable is InputView input)
-        {
-            input.TextChanged += OnTextChanged;
-            Value = input.Text;
-        }
-    }
-
-    protected override void OnDetachingFrom(VisualElement bindable)
-    {
-        if (bindable is InputView input)
-            input.TextChanged -= OnTextChanged;
-        _view = null;
-        base.OnDetachingFrom(bindable);
-    }
-
-    void OnTextChanged(object? sender, TextChangedEventArgs e) => Value = e.NewTextValue;
-
-    protected override void OnPropertyChanged(string? propertyName = null)
-    {
-        base.OnPropertyChanged(propertyName);
-        if (propertyName == nameof(IsValid) && _view is not null && InvalidStyle is not null)
-            _view.Style = IsValid ? _validStyle : InvalidStyle;
-    }
 
     protected string Decorate(object? value)
     {

@@ -87,11 +87,11 @@ public partial class LoginPageViewModel : ViewModelBase
         }
 
         AppUtils.PublishEvent<UserLoggedInEvent, bool>(true);
-        await _pushTokenService.TryRegisterPushTokenAsync();
+        if (!goToStart)
+            return true;
 
-        if (goToStart)
-            await AppUtils.GoToStart(NavigationService);
-
+        await AppUtils.AfterLogin(_apiServices, _pushTokenService);
+        await AppUtils.GoToStart(NavigationService);
         return true;
     }
 }

@@ -1,0 +1,11 @@
+using TordeVo.Controls;
+
+namespace TordeVo.Views.Register;
+
+public partial class RegisterAddressPage : AppContentPage
+{
+    public RegisterAddressPage()
+    {
+        InitializeComponent();
+    }
+}

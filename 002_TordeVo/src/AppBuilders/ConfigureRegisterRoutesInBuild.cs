@@ -3,6 +3,12 @@ using TordeVo.ViewModels.Auth;
 using TordeVo.ViewModels.Register;
 using TordeVo.Views.Auth;
 using TordeVo.Views.Register;
+using TordeVo.ViewModels.Convocation;
+using TordeVo.ViewModels.Home;
+using TordeVo.Views.Convocation;
+using TordeVo.Views.Home;
+using TordeVo.ViewModels.User;
+using TordeVo.Views.User;
 using Prism.Ioc;
 
 namespace TordeVo.AppBuilders;
@@ -25,5 +31,15 @@ public static class ConfigureRegisterRoutes
         containerRegistry.RegisterForNavigation<RegisterAddressPage, RegisterAddressPageViewModel>();
         containerRegistry.RegisterForNavigation<RegisterSuccessView>();
         containerRegistry.RegisterForNavigation<TermsOfUsePage, TermsOfUsePageViewModel>();
+        containerRegistry.RegisterForNavigation<ConvocationConfirmationPage, ConvocationConfirmationPageViewModel>();
+        containerRegistry.RegisterForNavigation<HomePage, HomePageViewModel>();
+        containerRegistry.RegisterForNavigation<NotificationsPage, NotificationsPageViewModel>();
+        containerRegistry.RegisterForNavigation<MainMenuPopup, MainMenuPopupViewModel>();
+        containerRegistry.RegisterForNavigation<UserAccountDeletePage, UserAccountDeletePageViewModel>();
+        containerRegistry.RegisterForNavigation<UserAccountDetailsPage, UserAccountDetailsPageViewModel>();
+        containerRegistry.RegisterForNavigation<UserAccountPage, UserAccountPageViewModel>();
+        containerRegistry.RegisterForNavigation<UserAddressPage, UserAddressPageViewModel>();
+        containerRegistry.RegisterForNavigation<UserChangePasswordPage, UserChangePasswordPageViewModel>();
+        containerRegistry.RegisterForNavigation<UserProfilePicturePage, UserProfilePictureViewModel>();
     }
 }

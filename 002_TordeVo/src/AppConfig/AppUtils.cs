@@ -218,6 +218,8 @@ public static class AppUtils
     /// </summary>
     public static async Task AfterLogin(TordeVo.Services.ApiConnection.Interfaces.IApiServices apiServices, TordeVo.Services.Interfaces.IPushTokenService pushTokenService)
     {
+        // Pushes are shown only with the phone's permission: MainActivity asks for it if missing.
+        PrisaviaSettings.PushNotification.RequestPermissionIfNeeded?.Invoke();
         await pushTokenService.TryRegisterPushTokenAsync();
         await AppConfigurations.LoadConfigurations(apiServices);
         await SetCampaign(apiServices);

@@ -87,11 +87,11 @@ public partial class LoginPageViewModel : ViewModelBase
         }
 
         AppUtils.PublishEvent<UserLoggedInEvent, bool>(true);
-        if (!goToStart)
-            return true;
-
         await AppUtils.AfterLogin(_apiServices, _pushTokenService);
-        await AppUtils.GoToStart(NavigationService);
+
+        if (goToStart)
+            await AppUtils.GoToStart(NavigationService);
+
         return true;
     }
 }

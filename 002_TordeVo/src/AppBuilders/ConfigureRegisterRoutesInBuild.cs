@@ -1,8 +1,12 @@
 using TordeVo.Controls;
+using TordeVo.ViewModels;
 using TordeVo.ViewModels.Auth;
 using TordeVo.ViewModels.Register;
 using TordeVo.Views.Auth;
 using TordeVo.Views.Register;
+using TordeVo.ViewModels.Help;
+using TordeVo.Views;
+using TordeVo.Views.Help;
 using TordeVo.ViewModels.Convocation;
 using TordeVo.ViewModels.Home;
 using TordeVo.Views.Convocation;
@@ -31,6 +35,9 @@ public static class ConfigureRegisterRoutes
         containerRegistry.RegisterForNavigation<RegisterAddressPage, RegisterAddressPageViewModel>();
         containerRegistry.RegisterForNavigation<RegisterSuccessView>();
         containerRegistry.RegisterForNavigation<TermsOfUsePage, TermsOfUsePageViewModel>();
+        containerRegistry.RegisterForNavigation<FaqPage, FaqPageViewModel>();
+        containerRegistry.RegisterForNavigation<HelpMenuPage, HelpMenuPageViewModel>();
+        containerRegistry.RegisterForNavigation<GenericWebViewPage, GenericWebViewViewModel>();
         containerRegistry.RegisterForNavigation<ConvocationConfirmationPage, ConvocationConfirmationPageViewModel>();
         containerRegistry.RegisterForNavigation<HomePage, HomePageViewModel>();
         containerRegistry.RegisterForNavigation<NotificationsPage, NotificationsPageViewModel>();

@@ -1,5 +1,6 @@
 using TordeVo.Controls;
 using TordeVo.ViewModels;
+using TordeVo.Convocation;
 using TordeVo.ViewModels.Auth;
 using TordeVo.ViewModels.Register;
 using TordeVo.Views.Auth;
@@ -15,6 +16,7 @@ using TordeVo.Views.Convocation;
 using TordeVo.Views.Home;
 using TordeVo.ViewModels.User;
 using TordeVo.Views.User;
+using TordeVo.Views.Convocation;
 using Prism.Ioc;
 
 namespace TordeVo.AppBuilders;
@@ -52,5 +54,10 @@ public static class ConfigureRegisterRoutes
         containerRegistry.RegisterForNavigation<UserAddressPage, UserAddressPageViewModel>();
         containerRegistry.RegisterForNavigation<UserChangePasswordPage, UserChangePasswordPageViewModel>();
         containerRegistry.RegisterForNavigation<UserProfilePicturePage, UserProfilePictureViewModel>();
+        containerRegistry.RegisterForNavigation<ConvocationDetailsPage, ConvocationDetailsPageViewModel>();
+        containerRegistry.RegisterForNavigation<ConvocationCheckoutPage, ConvocationCheckoutPageViewModel>();
+        containerRegistry.RegisterForNavigation<CreditCardsListPage, CreditCardsListPageViewModel>();
+        containerRegistry.RegisterForNavigation<PixCheckoutPage, PixCheckoutPageViewModel>();
+        containerRegistry.RegisterForNavigation<CreditCardRegisterPage, CreditCardRegisterPageViewModel>();
     }
 }

@@ -19,6 +19,13 @@ public class RegisterTests(AppFixture app)
 {
     private TordeVoApi.Db Backend => app.Backend.Services.GetRequiredService<TordeVoApi.Db>();
 
+    /// <summary>The backend's account of an e-mail, read under its lock (the app may be calling it meanwhile).</summary>
+    private TordeVoApi.Account Account(string email)
+    {
+        lock (Backend.Gate)
+            return Backend.Users.Single(u => u.Email == email);
+    }
+
     private static async Task<T> On<T>() where T : Page => await AppFixture.WaitFor(() => AppFixture.CurrentPage as T);
 
     private static async Task<LoginPage> OpenLoginAsync()
@@ -93,7 +100,7 @@ public class RegisterTests(AppFixture app)
         Assert.True(PrisaviaSettings.Auth.IsLogged);
         Assert.Equal(email, PrisaviaSettings.User.Current.Email);
         Assert.False(PrisaviaSettings.IsGoalkeeper);
-        var account = Backend.Users.Single(u => u.Email == email);
+        var account = Account(email);
         Assert.Equal(("Avenida Paulista", "1000", "São Paulo", -23.5614), (account.Address.StreetName, account.Address.StreetNumber, account.Address.City, account.Address.Latitude));
         Assert.NotNull(account.TermsAccepted);
 
@@ -118,7 +125,7 @@ public class RegisterTests(AppFixture app)
             await On<RegisterSuccessView>();
             Assert.True(PrisaviaSettings.IsGoalkeeper);
             Assert.Equal(Models.Enums.ApiEnums.GoalkeeperModelGenre.Female, PrisaviaSettings.User.Current.Goalkeeper.Genre);
-            Assert.Equal("APPCITY", Backend.Users.Single(u => u.Email == email).Address.City);
+            Assert.Equal("APPCITY", Account(email).Address.City);
         }
         finally
         {
@@ -132,7 +139,7 @@ public class RegisterTests(AppFixture app)
     public async Task A_cpf_or_email_already_used_is_refused_with_the_app_message(string taken)
     {
         var email = await ApiTests.RegisterAsync("segredo1");
-        var cpf = taken == "CPF" ? Backend.Users.Single(u => u.Email == email).Cpf : CpfGeneratorHelper.Gerar();
+        var cpf = taken == "CPF" ? Account(email).Cpf : CpfGeneratorHelper.Gerar();
         var next = BasicDataAsync("Contratante", cpf);
 
         if (taken == "CPF")
@@ -183,7 +190,7 @@ public class RegisterTests(AppFixture app)
     public async Task Forgot_password_by_email_or_cpf_sends_a_new_password_and_an_unknown_one_gets_the_error(string typed, string expected)
     {
         var email = await ApiTests.RegisterAsync("segredo1");
-        var cpf = Backend.Users.Single(u => u.Email == email).Cpf;
+        var cpf = Account(email).Cpf;
         Assert.True(Screen.Tap(await OpenLoginAsync(), "Esqueci minha senha"));
         var page = await On<ForgotPasswordPage>();
         var vm = Assert.IsType<ForgotPasswordPageViewModel>(page.BindingContext);
@@ -192,7 +199,9 @@ public class RegisterTests(AppFixture app)
         Assert.True(Screen.Tap(page, "Enviar"));
 
         Assert.Contains(Loc(expected), await DialogAsync());
-        var mailed = Backend.Mails.Any(m => m.To == email);
+        bool mailed;
+        lock (Backend.Gate)
+            mailed = Backend.Mails.Any(m => m.To == email);
         Assert.Equal(expected == "ForgotPasswordSuccessMessage", mailed);
         if (mailed)
             await On<LoginPage>();
@@ -211,7 +220,7 @@ public class RegisterTests(AppFixture app)
         Assert.True(Screen.Tap(page, "Li e concordo"));
 
         await On<LoginPage>();
-        Assert.NotNull(Backend.Users.Single(u => u.Email == email).TermsAccepted);
+        Assert.NotNull(Account(email).TermsAccepted);
     }
 
     [Fact]
@@ -228,7 +237,7 @@ public class RegisterTests(AppFixture app)
             (vm.UserName, vm.Password) = (email, "segredo1");
             await vm.LoginCommand.ExecuteAsync(null);
 
-            var account = Backend.Users.Single(u => u.Email == email);
+            var account = Account(email);
             Assert.NotEmpty(account.Devices);
             Assert.Equal(("insta / link", "verao"), (account.UtmSource, account.UtmCampaign));
             Assert.True(AppConfigurations.ConvocationLevelOn);

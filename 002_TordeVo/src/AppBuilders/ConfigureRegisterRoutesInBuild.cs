@@ -11,12 +11,13 @@ using TordeVo.Views.Chat;
 using TordeVo.ViewModels.Help;
 using TordeVo.Views;
 using TordeVo.Views.Help;
+using TordeVo.ViewModels.Search;
+using TordeVo.Views.Search;
 using TordeVo.ViewModels.Home;
 using TordeVo.Views.Convocation;
 using TordeVo.Views.Home;
 using TordeVo.ViewModels.User;
 using TordeVo.Views.User;
-using TordeVo.Views.Convocation;
 using Prism.Ioc;
 
 namespace TordeVo.AppBuilders;
@@ -44,6 +45,10 @@ public static class ConfigureRegisterRoutes
         containerRegistry.RegisterForNavigation<FaqPage, FaqPageViewModel>();
         containerRegistry.RegisterForNavigation<HelpMenuPage, HelpMenuPageViewModel>();
         containerRegistry.RegisterForNavigation<GenericWebViewPage, GenericWebViewViewModel>();
+        containerRegistry.RegisterForNavigation<RankingPage, RankingPageViewModel>();
+        containerRegistry.RegisterForNavigation<RankingHistoryPage, RankingHistoryPageViewModel>();
+        containerRegistry.RegisterForNavigation<StatesPage, StatesPageViewModel>();
+        containerRegistry.RegisterForNavigation<CitiesPage, CitiesPageViewModel>();
         containerRegistry.RegisterForNavigation<ConvocationConfirmationPage, ConvocationConfirmationPageViewModel>();
         containerRegistry.RegisterForNavigation<HomePage, HomePageViewModel>();
         containerRegistry.RegisterForNavigation<NotificationsPage, NotificationsPageViewModel>();

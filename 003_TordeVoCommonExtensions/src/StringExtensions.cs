@@ -1,8 +1,20 @@
+using System.Globalization;
+
 namespace TordeVo.Common.Extensions;
 
 public static class StringExtensions
 {
     public static bool HasValue(this string? value) => !string.IsNullOrWhiteSpace(value);
+
+    /// <summary>
+    /// The text with its first letter in upper case, as "sáb, 10/05" gives "Sáb, 10/05".
+    /// </summary>
+    public static string ToUpperFirstLetter(this string value) => value.HasValue() ? char.ToUpper(value[0]) + value[1..] : value;
+
+    /// <summary>
+    /// A button's name as the dialogs' HTML shows it, in bold.
+    /// </summary>
+    public static string ToHtmlButtonName(this string value) => $"<b>{value}</b>";
 
     /// <summary>
     /// Keeps the digits only, as "80.010-000" gives "80010000".
@@ -25,4 +37,11 @@ public static class StringExtensions
 
         return ellipsis ? "..." + value[^(maxLength - 3)..] : value[^maxLength..];
     }
+
+    /// <summary>
+    /// An amount in Brazilian reais, as 1234.5 gives "R$ 1.234,50".
+    /// </summary>
+    public static string ToReais(this decimal value) => value.ToString("C", CultureInfo.GetCultureInfo("pt-BR"));
+
+    public static string ToReais(this double value) => ((decimal)value).ToReais();
 }

@@ -109,6 +109,23 @@ public static class Screen
             return true;
         }
 
+        // A text in a list's item: the item's tap gesture runs, else the list selects the item.
+        foreach (var items in All(page).OfType<ItemsView>().Where(i => i.IsVisible))
+            foreach (var item in items.ItemsSource as IEnumerable ?? Array.Empty<object>())
+            {
+                if (ItemContent(items, item) is not View content) continue;
+                content.Parent = items;
+                var label = All(content).OfType<Label>().FirstOrDefault(l => string.Equals(l.Text, name, StringComparison.OrdinalIgnoreCase)
+                    || l.FormattedText?.Spans.Any(s => string.Equals(s.Text, name, StringComparison.OrdinalIgnoreCase)) == true);
+                if (label is null) continue;
+                for (Element? view = label; view is View tappable && view != items; view = view.Parent)
+                    if (tappable.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault() is { } tap)
+                        return RunTap(tap, tappable);
+                if (items is not SelectableItemsView list) continue;
+                list.SelectedItem = item;
+                return true;
+            }
+
         // A text with a tap gesture on it or on the view around it, or a view by its x:Name.
         var touched = All(page).OfType<Label>().Where(l => string.Equals(l.Text, name, StringComparison.OrdinalIgnoreCase)).Cast<Element>()
             .Concat(All(page).Select(e => e.FindByName(name)).OfType<View>());
@@ -116,11 +133,8 @@ public static class Screen
         {
             for (Element? view = element; view is View tappable; view = view.Parent)
             {
-                if (tappable.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault() is not { } tap) continue;
-                if (tap.Command is { } tapCommand) tapCommand.Execute(tap.CommandParameter);
-                // The gesture's own tap: internal to MAUI, as the platform's touch handling calls it.
-                else typeof(TapGestureRecognizer).GetMethod("SendTapped", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(tap, [tappable, null]);
-                return true;
+                if (tappable.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault() is { } tap)
+                    return RunTap(tap, tappable);
             }
         }
 
@@ -130,6 +144,14 @@ public static class Screen
         if (property?.GetValue(vm) is not ICommand vmCommand || !vmCommand.CanExecute(null))
             return false;
         vmCommand.Execute(null);
+        return true;
+    }
+
+    private static bool RunTap(TapGestureRecognizer tap, View tappable)
+    {
+        if (tap.Command is { } tapCommand) tapCommand.Execute(tap.CommandParameter);
+        // The gesture's own tap: internal to MAUI, as the platform's touch handling calls it.
+        else typeof(TapGestureRecognizer).GetMethod("SendTapped", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(tap, [tappable, null]);
         return true;
     }
 

@@ -1,7 +1,8 @@
 // Stand-in for the Plugin.Maui.Calendar package, which this machine cannot get: only the members the
-// app calls. RangeSelectionCalendar shows its header template and one button per day of Month/Year
-// (days outside MinimumDate..MaximumDate disabled); a first tap sets SelectedStartDate, the next sets
-// SelectedEndDate, a tap after that starts again. The colour and display settings are kept only.
+// app calls. A calendar shows its header template and one button per day of Month/Year (days outside
+// MinimumDate..MaximumDate disabled). Calendar: a tap sets SelectedDate and runs DayTappedCommand with
+// the day. RangeSelectionCalendar: a first tap sets SelectedStartDate, the next sets SelectedEndDate, a
+// tap after that starts again. The colour and display settings are kept only.
 using System.Globalization;
 using System.Windows.Input;
 
@@ -9,20 +10,13 @@ namespace Plugin.Maui.Calendar.Controls;
 
 public class Calendar : ContentView
 {
-    public Color? TodayFillColor { get; set; }
-}
-
-public class RangeSelectionCalendar : Calendar
-{
-    static BindableProperty Property<T>(string name, T defaultValue, BindingMode mode = BindingMode.OneWay) =>
-        BindableProperty.Create(name, typeof(T), typeof(RangeSelectionCalendar), defaultValue, mode, propertyChanged: (b, _, _) => ((RangeSelectionCalendar)b).Build());
+    protected static BindableProperty Property<T>(string name, T defaultValue, BindingMode mode = BindingMode.OneWay) =>
+        BindableProperty.Create(name, typeof(T), typeof(Calendar), defaultValue, mode, propertyChanged: (b, _, _) => ((Calendar)b).Build());
 
     public static readonly BindableProperty MonthProperty = Property(nameof(Month), DateTime.Today.Month, BindingMode.TwoWay);
     public static readonly BindableProperty YearProperty = Property(nameof(Year), DateTime.Today.Year, BindingMode.TwoWay);
     public static readonly BindableProperty MinimumDateProperty = Property(nameof(MinimumDate), DateTime.MinValue);
     public static readonly BindableProperty MaximumDateProperty = Property(nameof(MaximumDate), DateTime.MaxValue);
-    public static readonly BindableProperty SelectedStartDateProperty = Property<DateTime?>(nameof(SelectedStartDate), null, BindingMode.TwoWay);
-    public static readonly BindableProperty SelectedEndDateProperty = Property<DateTime?>(nameof(SelectedEndDate), null, BindingMode.TwoWay);
     public static readonly BindableProperty DaysTitleColorProperty = Property<Color?>(nameof(DaysTitleColor), null);
     public static readonly BindableProperty DaysTitleWeekendColorProperty = Property<Color?>(nameof(DaysTitleWeekendColor), null);
     public static readonly BindableProperty DeselectedDayTextColorProperty = Property<Color?>(nameof(DeselectedDayTextColor), null);
@@ -30,14 +24,14 @@ public class RangeSelectionCalendar : Calendar
     public static readonly BindableProperty MonthLabelColorProperty = Property<Color?>(nameof(MonthLabelColor), null);
     public static readonly BindableProperty SelectedDayTextColorProperty = Property<Color?>(nameof(SelectedDayTextColor), null);
     public static readonly BindableProperty TodayOutlineColorProperty = Property<Color?>(nameof(TodayOutlineColor), null);
+    public static readonly BindableProperty DayTappedCommandProperty = BindableProperty.Create(nameof(DayTappedCommand), typeof(ICommand), typeof(Calendar));
+    public static readonly BindableProperty SelectedDateProperty = Property<DateTime?>(nameof(SelectedDate), null, BindingMode.TwoWay);
     public static readonly BindableProperty TodayTextColorProperty = Property<Color?>(nameof(TodayTextColor), null);
 
     public int Month { get => (int)GetValue(MonthProperty); set => SetValue(MonthProperty, value); }
     public int Year { get => (int)GetValue(YearProperty); set => SetValue(YearProperty, value); }
     public DateTime MinimumDate { get => (DateTime)GetValue(MinimumDateProperty); set => SetValue(MinimumDateProperty, value); }
     public DateTime MaximumDate { get => (DateTime)GetValue(MaximumDateProperty); set => SetValue(MaximumDateProperty, value); }
-    public DateTime? SelectedStartDate { get => (DateTime?)GetValue(SelectedStartDateProperty); set => SetValue(SelectedStartDateProperty, value); }
-    public DateTime? SelectedEndDate { get => (DateTime?)GetValue(SelectedEndDateProperty); set => SetValue(SelectedEndDateProperty, value); }
     public Color? DaysTitleColor { get => (Color?)GetValue(DaysTitleColorProperty); set => SetValue(DaysTitleColorProperty, value); }
     public Color? DaysTitleWeekendColor { get => (Color?)GetValue(DaysTitleWeekendColorProperty); set => SetValue(DaysTitleWeekendColorProperty, value); }
     public Color? DeselectedDayTextColor { get => (Color?)GetValue(DeselectedDayTextColorProperty); set => SetValue(DeselectedDayTextColorProperty, value); }
@@ -45,8 +39,11 @@ public class RangeSelectionCalendar : Calendar
     public Color? MonthLabelColor { get => (Color?)GetValue(MonthLabelColorProperty); set => SetValue(MonthLabelColorProperty, value); }
     public Color? SelectedDayTextColor { get => (Color?)GetValue(SelectedDayTextColorProperty); set => SetValue(SelectedDayTextColorProperty, value); }
     public Color? TodayOutlineColor { get => (Color?)GetValue(TodayOutlineColorProperty); set => SetValue(TodayOutlineColorProperty, value); }
+    public DateTime? SelectedDate { get => (DateTime?)GetValue(SelectedDateProperty); set => SetValue(SelectedDateProperty, value); }
     public Color? TodayTextColor { get => (Color?)GetValue(TodayTextColorProperty); set => SetValue(TodayTextColorProperty, value); }
 
+    public ICommand? DayTappedCommand { get => (ICommand?)GetValue(DayTappedCommandProperty); set => SetValue(DayTappedCommandProperty, value); }
+    public Color? TodayFillColor { get; set; }
     public bool AnimateCalendar { get; set; }
     public Color? ArrowsColor { get; set; }
     public bool CalendarSectionShown { get; set; }
@@ -66,7 +63,7 @@ public class RangeSelectionCalendar : Calendar
     public ICommand PrevLayoutUnitCommand { get; }
     public ICommand NextLayoutUnitCommand { get; }
 
-    public RangeSelectionCalendar()
+    public Calendar()
     {
         PrevLayoutUnitCommand = new Command(() => MoveMonth(-1));
         NextLayoutUnitCommand = new Command(() => MoveMonth(1));
@@ -83,17 +80,16 @@ public class RangeSelectionCalendar : Calendar
         Month = target.Month;
     }
 
-    void Tap(DateTime day)
+    protected virtual bool IsSelected(DateTime day) => day == SelectedDate;
+
+    protected virtual void Tap(DateTime day)
     {
-        if (SelectedStartDate == null || SelectedEndDate != null)
-            (SelectedStartDate, SelectedEndDate) = (day, null);
-        else if (day < SelectedStartDate)
-            (SelectedStartDate, SelectedEndDate) = (day, SelectedStartDate);
-        else
-            SelectedEndDate = day;
+        SelectedDate = day;
+        if (DayTappedCommand?.CanExecute(day) == true)
+            DayTappedCommand.Execute(day);
     }
 
-    void Build()
+    protected void Build()
     {
         if (PrevLayoutUnitCommand == null || Month is < 1 or > 12)
             return;
@@ -101,7 +97,7 @@ public class RangeSelectionCalendar : Calendar
         for (var day = new DateTime(Year, Month, 1); day.Month == Month; day = day.AddDays(1))
         {
             var date = day;
-            var selected = date == SelectedStartDate || date == SelectedEndDate || (date > SelectedStartDate && date < SelectedEndDate);
+            var selected = IsSelected(date);
             var button = new Button
             {
                 Text = date.Day.ToString(Culture),
@@ -117,5 +113,27 @@ public class RangeSelectionCalendar : Calendar
             layout.Children.Add(header);
         layout.Children.Add(days);
         Content = layout;
+    }
+}
+
+public class RangeSelectionCalendar : Calendar
+{
+    public static readonly BindableProperty SelectedStartDateProperty = Property<DateTime?>(nameof(SelectedStartDate), null, BindingMode.TwoWay);
+    public static readonly BindableProperty SelectedEndDateProperty = Property<DateTime?>(nameof(SelectedEndDate), null, BindingMode.TwoWay);
+
+    public DateTime? SelectedStartDate { get => (DateTime?)GetValue(SelectedStartDateProperty); set => SetValue(SelectedStartDateProperty, value); }
+    public DateTime? SelectedEndDate { get => (DateTime?)GetValue(SelectedEndDateProperty); set => SetValue(SelectedEndDateProperty, value); }
+
+    protected override bool IsSelected(DateTime day) =>
+        day == SelectedStartDate || day == SelectedEndDate || (day > SelectedStartDate && day < SelectedEndDate);
+
+    protected override void Tap(DateTime day)
+    {
+        if (SelectedStartDate == null || SelectedEndDate != null)
+            (SelectedStartDate, SelectedEndDate) = (day, null);
+        else if (day < SelectedStartDate)
+            (SelectedStartDate, SelectedEndDate) = (day, SelectedStartDate);
+        else
+            SelectedEndDate = day;
     }
 }

@@ -1,6 +1,8 @@
 using TordeVo.Controls;
 using TordeVo.ViewModels.Auth;
 using TordeVo.Views.Auth;
+using TordeVo.ViewModels.Convocation;
+using TordeVo.Views.Convocation;
 using Prism.Ioc;
 
 namespace TordeVo.AppBuilders;
@@ -17,5 +19,13 @@ public static class ConfigureRegisterRoutes
         containerRegistry.RegisterForNavigation<AppContentPage>();
         containerRegistry.RegisterForNavigation<OnBoardingPage, OnBoardingViewModel>();
         containerRegistry.RegisterForNavigation<LoginPage, LoginPageViewModel>();
+        containerRegistry.RegisterForNavigation<ConvocationPage, ConvocationPageViewModel>();
+        containerRegistry.RegisterForNavigation<ConvocationDateTimePage, ConvocationDateTimePageViewModel>();
+        containerRegistry.RegisterForNavigation<ConvocationPlacePage, ConvocationPlacePageViewModel>();
+        containerRegistry.RegisterForNavigation<ConvocationPlaceMapPage, ConvocationPlaceMapPageViewModel>();
+        containerRegistry.RegisterForNavigation<ConvocationPlaceCoordinatesPage, ConvocationPlaceCoordinatesPageViewModel>();
+        containerRegistry.RegisterForNavigation<ConvocationFieldTypePage, ConvocationFieldTypePageViewModel>();
+        containerRegistry.RegisterForNavigation<ConvocationLevelPage, ConvocationLevelPageViewModel>();
+        containerRegistry.RegisterForNavigation<ConvocationSpecificGoalkeeperPage, ConvocationSpecificGoalkeeperPageViewModel>();
     }
 }

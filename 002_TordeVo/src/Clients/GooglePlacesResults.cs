@@ -1,4 +1,5 @@
 using Newtonsoft.Json;
+using TordeVo.Models.GeneralApiModels;
 
 namespace TordeVo.Clients;
 
@@ -7,6 +8,7 @@ namespace TordeVo.Clients;
 public class NearbyPlacesResult
 {
     public List<NearbyPlace> results { get; set; }
+    public string next_page_token { get; set; }
 }
 
 public class NearbyPlace
@@ -32,7 +34,29 @@ public class PlaceSearchItem
     public string place_id { get; set; }
     public string name { get; set; }
     public string formatted_address { get; set; }
+    public string formatted_phone_number { get; set; }
     public PlaceGeometry geometry { get; set; }
+    public List<AddressComponent> address_components { get; set; }
+
+    /// <summary>The place's address as the app sends it (the long name of each part, the state's short one).</summary>
+    public AddressInboundModel ToAddressInboundModel()
+    {
+        string Part(string type, bool shortName = false) =>
+            address_components?.FirstOrDefault(c => c.types.Contains(type)) is { } c ? (shortName ? c.short_name : c.long_name) : "";
+        return new AddressInboundModel
+        {
+            StreetName = Part("route"), StreetNumber = Part("street_number"), District = Part("sublocality_level_1"),
+            CityName = Part("administrative_area_level_2"), StateCode = Part("administrative_area_level_1", true),
+            ZipCode = Part("postal_code"), Latitude = geometry?.location.lat ?? 0, Longitude = geometry?.location.lng ?? 0
+        };
+    }
+}
+
+public class AddressComponent
+{
+    public string long_name { get; set; }
+    public string short_name { get; set; }
+    public List<string> types { get; set; }
 }
 
 public class PlaceGeometry

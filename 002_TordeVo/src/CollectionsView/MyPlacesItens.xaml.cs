@@ -61,10 +61,9 @@ public partial class MyPlacesItens
         if (BindingContext is not PlaceResult place)
             return;
 
-        // Selection is read back from the glyph that the Normal and Selected visual states put on
-        // the Check label. If the glyph in those setters changes, this string must change with it,
-        // or every tap will select and none will deselect.
-        bool isSelected = Check.Text == "";
+        // Selection is read back from the glyph that the Selected visual state puts on the Check
+        // label; if the glyph in that setter changes, this string must change with it.
+        bool isSelected = Check.Text == "\uECCB";
 
         // The row keeps no selection list. The containing ConvocationPlacePage owns it, so a row
         // hosted on any other page ignores taps.

@@ -8,6 +8,8 @@ namespace TordeVo.Helpers;
 /// </summary>
 public class ValidationItem<T> : BindableBase
 {
+    public ValidationItem(T item) => Item = item;
+
     public T Item { get; set; }
 
     private bool _hasError;

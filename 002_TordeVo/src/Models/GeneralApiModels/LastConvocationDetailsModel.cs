@@ -14,4 +14,5 @@ public class LastConvocationDetailsModel
     public FieldTypeModel? FieldType { get; set; }
     public ConvocationModelLevel? Level { get; set; }
     public ConvocationModelGender? Gender { get; set; }
+    public string? DurationText { get; set; }
 }

@@ -8,6 +8,9 @@ public class UserModel
     public string? Id { get; set; }
     public string? FullName { get; set; }
     public string? CPF { get; set; }
+    public string? Email { get; set; }
+    public string? Phone { get; set; }
+    public int NotificationsPending { get; set; }
     public DateTime? DateOfBirth { get; set; }
     public string? ImageUrl { get; set; }
     public DateTime CreatedDateTime { get; set; }

@@ -5,5 +5,5 @@ namespace TordeVo.Models.GeneralApiModels;
 public class VoucherValidateModel
 {
     public VoucherValidateModelStatus? Status { get; set; }
-    public double? Value { get; set; }
+    public double Value { get; set; }
 }

@@ -25,7 +25,7 @@ public class ApiServices : IApiServices
         _apiHandler = apiHandler;
     }
 
-    private static IEndPoints Api => RestService.For<IEndPoints>(HttpClientFactory.New(), RefitConfigurationHelper.GetDefaultRefitSettings());
+    internal static IEndPoints Api => RestService.For<IEndPoints>(HttpClientFactory.New(), RefitConfigurationHelper.GetDefaultRefitSettings());
 
     private static IEndPointsSpecialHours SpecialApi => RestService.For<IEndPointsSpecialHours>(HttpClientFactory.New(), RefitConfigurationHelper.GetNoTimezoneRefitSettings());
 
@@ -179,7 +179,7 @@ public class ApiServices : IApiServices
     public Task<ApiResultNew<object>> AddContractorToBlacklistAsync(string contractorId, CancellationToken cancellationToken = default)
         => _apiHandler.RunAsync(() => Api.AddContractorToBlacklistAsync(contractorId, cancellationToken));
 
-    public Task<ApiResultNew<ICollection<GoalkeeperModel>>> GetMineGoalkeepersAsync(int index, int count, CancellationToken cancellationToken = default)
+    public Task<ApiResultNew<ICollection<GoalkeeperModel>>> GetMineGoalkeepersAsync(int index = 0, int count = 0, CancellationToken cancellationToken = default)
         => _apiHandler.RunAsync(() => Api.GetMineGoalkeepersAsync(index, count, cancellationToken));
 
     public Task<ApiResultNew<ICollection<MyContractorModel>>> GetMyContractorsAsync(int index, int count, CancellationToken cancellationToken = default)

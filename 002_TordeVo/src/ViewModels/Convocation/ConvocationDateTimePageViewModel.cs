@@ -14,21 +14,16 @@ using Microsoft.Maui.Graphics;
 using Mopups.Services;
 using TordeVo.Common.Extensions;
 using DryIoc;
-using TordeVo.Common;
-using TordeVo.Common.Models;
-using TordeVo.Common.Models.Enum;
-using TordeVo.Connection;
 using TordeVo.Controls;
 using TordeVo.Extensions;
 using TordeVo.Interfaces;
 using Prism.Common;
 using TordeVo.Services.ApiConnection;
-using TordeVo.Services.SignalR;
 using LocalizationResourceManager.Maui;
-using Plugin.SegmentedControl.Maui;
 using Prism.Navigation;
-using Microsoft.Maui.Adapters;
+using NavigationMode = Prism.Navigation.NavigationMode; // TEMP until the shared alias lands
 using TordeVo.Services;
+using TordeVo.Resources.Languages;
 
 namespace TordeVo.ViewModels.Convocation;
 
@@ -96,9 +91,6 @@ public partial class ConvocationDateTimePageViewModel : ViewModelBase, ICanGoBac
 
     [ObservableProperty]
     List<string> _timesList;
-
-    [ObservableProperty]
-    VirtualListViewAdapter<string>? _timesListAdapter;
 
     [ObservableProperty]
     IDisposable _toastInvalidTime;
@@ -215,9 +207,7 @@ public partial class ConvocationDateTimePageViewModel : ViewModelBase, ICanGoBac
 
         TimesList = times;
 
-        TimesListAdapter = new VirtualListViewAdapter<string>(TimesList);
         OnPropertyChanged(nameof(TimesList));
-        OnPropertyChanged(nameof(TimesListAdapter));
         
         if (parameters.ContainsKey(nameof(DateTimeParameters)))
         {

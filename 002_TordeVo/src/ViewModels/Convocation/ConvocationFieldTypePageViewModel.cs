@@ -2,6 +2,14 @@ using System.Text.Json;
 using TordeVo.Models.GeneralApiModels;
 using TordeVo.Services.ApiConnection.Interfaces;
 using Prism.Navigation;
+using CommunityToolkit.Mvvm.ComponentModel;
+using CommunityToolkit.Mvvm.Input;
+using MonkeyCache.FileStore;
+using Sentry;
+using TordeVo.Controls;
+using TordeVo.Interfaces;
+using TordeVo.Services;
+using TordeVo.Extensions;
 
 namespace TordeVo.ViewModels.Convocation;
 
@@ -45,7 +53,7 @@ public partial class ConvocationFieldTypePageViewModel : ViewModelBase, ICanGoBa
                 // the same bad data.
                 Barrel.Current.Empty(key: "FieldTypesCache");
                 SentrySdk.CaptureException(ex);
-                var apiResult = await _apiServices.GetAllFieldTypesAsync(forceRefreshCache: true);
+                var apiResult = await _apiServices.GetAllFieldTypesAsync(noCache: true);
 
                 if (apiResult != null && apiResult.Success && apiResult.Result is not null)
                 {

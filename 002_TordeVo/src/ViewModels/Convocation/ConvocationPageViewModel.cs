@@ -3,14 +3,12 @@ using System.Diagnostics.CodeAnalysis;
 using CommunityToolkit.Maui.Core.Extensions;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
-using TordeVo.ApiServices.Endpoints.Convocations;
 using TordeVo.Controls;
 using TordeVo.Common.Extensions;
 using TordeVo.Services.ApiConnection;
 using TordeVo.Services.ApiConnection.Interfaces;
 using TordeVo.Services.Interfaces;
 using TordeVo.StaticData;
-using TordeVo.Views;
 using TordeVo.Views.Convocation;
 using LocalizationResourceManager.Maui;
 using Microsoft.Extensions.Logging;
@@ -18,7 +16,6 @@ using Mopups.Pages;
 using Mopups.Services;
 using TordeVo.Interfaces;
 using TordeVo.Models.Enums.ApiEnums;
-using TordeVo.Common.Consts;
 using TordeVo.AppConfig;
 using TordeVo.Models.GeneralApiModels;
 using Microsoft.Maui.Devices;
@@ -26,6 +23,7 @@ using Plugin.LocalNotification.AndroidOption;
 using TordeVo.Extensions;
 using TordeVo.Services;
 using Prism.Navigation;
+using NavigationMode = Prism.Navigation.NavigationMode; // TEMP until the shared alias lands
 
 namespace TordeVo.ViewModels.Convocation;
 
@@ -34,7 +32,7 @@ namespace TordeVo.ViewModels.Convocation;
 /// change to Goalkeepers must raise their PropertyChanged events and re-evaluate
 /// ConfirmConvocationCommand by hand, as the add and remove paths do.
 /// </summary>
-public class ConvocationPageViewModel : ViewModelBase, ICanGoBack
+public partial class ConvocationPageViewModel : ViewModelBase, ICanGoBack
 {
     private readonly IApiServices _apiServices;
     private readonly ILoadingService _loadingService;
@@ -961,7 +959,7 @@ public class ConvocationPageViewModel : ViewModelBase, ICanGoBack
                     }
                 }
                 
-                if (parameters.ContainsKey(nameof(MyWalletPage)))
+                if (parameters.ContainsKey("MyWalletPage"))
                 {
                     await AppDialogService.ShowAlertAsync(_loc["UseCashbackInConvocationInstruction"], _loc["CashbackInConvocationLabel"]);
                 }

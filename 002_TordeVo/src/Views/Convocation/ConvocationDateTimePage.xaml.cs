@@ -85,7 +85,7 @@ public partial class ConvocationDateTimePage : AppContentPage
 		{
 			// Scrolls with 250 when the section opens and 0 when it closes.
 			_vm.ScrollToCurrentTime(
-			 withAnimation: expanderChanged.IsExpanded ? 250 : 0, smooth: false
+			 delay: expanderChanged.IsExpanded ? 250 : 0, animate: false
 				);
 		}
 		if (expanderChanged == DateExpander)

@@ -1,9 +1,6 @@
 using TordeVo.Controls;
 using TordeVo.Helpers;
-using TordeVo.Helpers.Extensions.ExceptionExtensions;
-using TordeVo.Helpers.Extensions.StringExtensions;
 using Microsoft.Maui.Controls;
-using Plugin.LocalNotification;
 using System.Text.Json;
 
 namespace TordeVo.Views.Convocation;

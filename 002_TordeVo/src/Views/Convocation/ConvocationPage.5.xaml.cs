@@ -2,15 +2,12 @@ using System.Text.Json;
 
 using CommunityToolkit.Maui.Alerts;
 
-using TordeVo.Common.Services.PartidaServices;
-using TordeVo.Common.Services.UserNotificationServices;
-using TordeVo.Common.Services.UserServices;
+using TordeVo.AppConfig;
 using TordeVo.Controls;
-using TordeVo.Enums;
-using TordeVo.Models.ConvocationApiModels;
 using TordeVo.Models.GeneralApiModels;
 using TordeVo.Services;
-using TordeVo.Validator;
+using TordeVo.ViewModels;
+using TordeVo.Extensions;
 
 namespace TordeVo.Views.Convocation
 {
@@ -20,12 +17,16 @@ namespace TordeVo.Views.Convocation
 		/// The profile check runs before the notice check on every load, so both popups can be
 		/// visible together.
 		/// </summary>
-		protected override void LoadData()
+		private void LoadData()
 		{
             CheckUserPlatform();
             CheckNotificationCount();
+        }
 
-            base.LoadData();
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            LoadData();
         }
 
         private void CheckUserPlatform()
@@ -36,20 +37,20 @@ namespace TordeVo.Views.Convocation
             // Each failed check appends its own line, so errorText can hold several problems at
             // once. With no phone and no e-mail, the label shows the header followed by two "- "
             // lines.
-            if (string.IsNullOrEmpty(Settings.CurrentUser.Phone))
+            if (string.IsNullOrEmpty(PrisaviaSettings.CurrentUser.Phone))
             {
                 isValid = false;
                 errorText += "\n- Nenhum telefone foi encontrado em seu perfil.";
             }
 
-            if (string.IsNullOrEmpty(Settings.CurrentUser.Email))
+            if (string.IsNullOrEmpty(PrisaviaSettings.CurrentUser.Email))
             {
                 isValid = false;
                 errorText += "\n- Nenhum e-mail foi encontrado em seu perfil.";
             }
 
             // Address is only tested for null. Any non-null address passes, whatever its content.
-            if (Settings.CurrentUser.Address == null)
+            if (PrisaviaSettings.CurrentUser.Address == null)
             {
                 isValid = false;
                 errorText += "\n- Endereço incorreto.";
@@ -65,7 +66,7 @@ namespace TordeVo.Views.Convocation
 
         private void CheckNotificationCount()
         {
-            AvisosLayout.IsVisible = Settings.CurrentUser.NotificationsPending > 0;
+            AvisosLayout.IsVisible = PrisaviaSettings.CurrentUser.NotificationsPending > 0;
         }
 
         private void CloseError(object sender, EventArgs e)
@@ -89,7 +90,7 @@ namespace TordeVo.Views.Convocation
         private void ViewNotifications(object? sender, EventArgs e)
         {
             AvisosLayout.IsVisible = false;
-            NavigationService.NavigateToAsync(nameof(NotificationPage));
+            ViewModel.NavigationService.NavigateExAsync("NotificationsPage");
         }
     }
 }

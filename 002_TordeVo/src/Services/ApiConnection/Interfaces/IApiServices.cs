@@ -118,7 +118,7 @@ public interface IApiServices
     /// </summary>
     Task<ApiResultNew<int>> CreateLocalAsync(LocalInboundModel model, CancellationToken cancellationToken = default);
     Task<ApiResultNew<object>> AddContractorToBlacklistAsync(string contractorId, CancellationToken cancellationToken = default);
-    Task<ApiResultNew<ICollection<GoalkeeperModel>>> GetMineGoalkeepersAsync(int index, int count, CancellationToken cancellationToken = default);
+    Task<ApiResultNew<ICollection<GoalkeeperModel>>> GetMineGoalkeepersAsync(int index = 0, int count = 0, CancellationToken cancellationToken = default);
     Task<ApiResultNew<ICollection<MyContractorModel>>> GetMyContractorsAsync(int index, int count, CancellationToken cancellationToken = default);
     Task<ApiResultNew<ICollection<BlacklistContractorModel>>> GetAllBlacklistedContractorsAsync(CancellationToken cancellationToken = default);
     Task<ApiResultNew<string>> UpdateUserAsync(UserUpdateInboundModel model, CancellationToken cancellationToken = default);

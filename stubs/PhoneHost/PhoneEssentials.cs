@@ -20,9 +20,13 @@ public static class PhoneEssentials
     /// <summary>What the app asked the phone to open or share, newest last.</summary>
     public static List<string> Opened { get; } = new();
 
+    /// <summary>The UI thread's synchronization context (the main looper's): what is posted to it runs with it current.</summary>
+    public static SynchronizationContext UiContext { get; } = new PhoneSynchronizationContext();
+
     public static void Install(string folder)
     {
         Folder = folder;
+        SynchronizationContext.SetSynchronizationContext(UiContext);
         Directory.CreateDirectory(folder);
         var store = new FileStore(Path.Combine(folder, "preferences.json"));
 
@@ -174,6 +178,18 @@ public static class PhoneEssentials
         public string AppDataDirectory => Directory.CreateDirectory(Path.Combine(folder, "data")).FullName;
         public Task<Stream> OpenAppPackageFileAsync(string filename) => Task.FromResult<Stream>(File.OpenRead(Path.Combine(AppContext.BaseDirectory, filename)));
         public Task<bool> AppPackageFileExistsAsync(string filename) => Task.FromResult(File.Exists(Path.Combine(AppContext.BaseDirectory, filename)));
+    }
+
+    private sealed class PhoneSynchronizationContext : SynchronizationContext
+    {
+        public override void Post(SendOrPostCallback d, object? state) => ThreadPool.QueueUserWorkItem(_ =>
+        {
+            SetSynchronizationContext(this);
+            try { d(state); }
+            finally { SetSynchronizationContext(null); }
+        });
+
+        public override SynchronizationContext CreateCopy() => this;
     }
 
     /// <summary>One thread plays the UI thread: work is run where it is dispatched.</summary>

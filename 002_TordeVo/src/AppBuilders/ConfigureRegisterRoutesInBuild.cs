@@ -26,6 +26,7 @@ public static class ConfigureRegisterRoutes
         containerRegistry.RegisterForNavigation<ConvocationPlaceCoordinatesPage, ConvocationPlaceCoordinatesPageViewModel>();
         containerRegistry.RegisterForNavigation<ConvocationFieldTypePage, ConvocationFieldTypePageViewModel>();
         containerRegistry.RegisterForNavigation<ConvocationLevelPage, ConvocationLevelPageViewModel>();
+        containerRegistry.RegisterForNavigation<ConvocationPlaceAddressPage, ConvocationPlaceAddressPageViewModel>();
         containerRegistry.RegisterForNavigation<ConvocationSpecificGoalkeeperPage, ConvocationSpecificGoalkeeperPageViewModel>();
     }
 }

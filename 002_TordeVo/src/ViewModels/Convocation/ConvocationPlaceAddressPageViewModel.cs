@@ -8,12 +8,10 @@ using TordeVo.Common.Extensions;
 using TordeVo.Controls;
 using TordeVo.Extensions;
 using TordeVo.Models.GeneralApiModels;
-using TordeVo.Origination.ViewModels;
 using TordeVo.Services;
 using TordeVo.Services.ApiConnection;
 using TordeVo.Services.ApiConnection.Interfaces;
 using TordeVo.Views.Common;
-using TordeVo.Views.Register;
 using Prism.Navigation;
 
 namespace TordeVo.ViewModels.Convocation;

@@ -1,0 +1,148 @@
+using System.Net.Http.Headers;
+using System.Net.Http.Json;
+using DryIoc;
+using LocalizationResourceManager.Maui;
+using Mopups.Services;
+using PhoneHost;
+using Prism.Navigation;
+using TordeVo.Helpers;
+using TordeVo.Models.GeneralApiModels;
+using TordeVo.Services.ApiConnection.Interfaces;
+using TordeVo.ViewModels.Convocation;
+using TordeVo.Views.Convocation;
+using Toast = CommunityToolkit.Maui.Alerts.Toast;
+
+namespace TordeVo.Tests;
+
+/// <summary>A contractor creates a convocation on ConvocationPage and the pages it opens.</summary>
+[Collection("app")]
+public class ConvocationTests
+{
+    private readonly AppFixture app;
+
+    public ConvocationTests(AppFixture app)
+    {
+        this.app = app;
+        // The app's commands run on the phone's UI thread.
+        SynchronizationContext.SetSynchronizationContext(PhoneEssentials.UiContext);
+    }
+
+    private static ILocalizationResourceManager Loc => AppFixture.Container.Resolve<ILocalizationResourceManager>();
+    private static IApiServices Api => AppFixture.Container.Resolve<IApiServices>();
+
+    private static T Vm<T>() where T : class => AppFixture.CurrentPage?.BindingContext as T;
+
+    private static Task<T> Current<T>() where T : class => AppFixture.WaitFor(Vm<T>);
+
+    /// <summary>A user registered on the backend (with an address); a goalkeeper when a genre is given. Returns its e-mail.</summary>
+    private async Task<string> Register(string genre = null, string nickName = null)
+    {
+        using var http = app.Backend.CreateClient();
+        var email = $"conv{Guid.NewGuid():N}@mail.com";
+        var address = new { StreetName = "Avenida Paulista", StreetNumber = "100", District = "Bela Vista", ZipCode = "01310-100", CityName = "São Paulo", StateCode = "SP", Latitude = -23.5614, Longitude = -46.6559 };
+        (await http.PostAsJsonAsync("/api/register/user", new
+        {
+            FullName = genre == null ? "Carlos Contratante" : $"Goleiro {nickName}", Email = email, CPF = CpfGeneratorHelper.Gerar(), Password = "segredo1",
+            ConfirmPassword = "segredo1", PhoneNumber = "11987654321", DateOfBirth = new DateTime(1990, 1, 1), Address = address
+        })).EnsureSuccessStatusCode();
+        if (genre == null)
+            return email;
+        var token = await (await http.PostAsync("/api/token", new FormUrlEncodedContent(new Dictionary<string, string>
+            { ["grant_type"] = "password", ["username"] = email, ["password"] = "segredo1" }))).Content.ReadFromJsonAsync<Dictionary<string, object>>();
+        http.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", token!["access_token"].ToString());
+        (await http.PostAsJsonAsync("/api/goalkeeper/create", new { NickName = nickName, Genre = genre })).EnsureSuccessStatusCode();
+        (await http.PutAsync("/api/goalkeeper/updateavailability?status=Available", null)).EnsureSuccessStatusCode();
+        return email;
+    }
+
+    /// <summary>Logs a new contractor in and opens ConvocationPage as the home page does.</summary>
+    private async Task<ConvocationPageViewModel> OpenConvocationPage(params (string, object)[] parameters)
+    {
+        Assert.True(await Api.SignIn(await Register(), "segredo1"));
+        var result = await AppFixture.Container.Resolve<INavigationService>().NavigateAsync("/NavigationPage/ConvocationPage", parameters);
+        Assert.True(result.Success, result.Exception?.ToString());
+        return await Current<ConvocationPageViewModel>();
+    }
+
+    private static async Task ChooseDateTime(ConvocationPageViewModel vm, DateTime start, int minutes = 90)
+    {
+        await vm.GoToDateTimeCommand.ExecuteAsync(null);
+        var page = await Current<ConvocationDateTimePageViewModel>();
+        page.DaySelectedCommand.Execute(start.Date);
+        page.SelectedTime = start.ToString("HH:mm");
+        page.SelectedDuration = page.DurationList.First(d => d.DurationInMinutes == minutes);
+        await page.ConfirmCommand.ExecuteAsync(null);
+        await AppFixture.WaitFor(() => vm.HasDateTime ? vm : null);
+    }
+
+    /// <summary>An own place made through the app's API, picked on the place page, then field type and level.</summary>
+    private static async Task ChooseOwnPlace(ConvocationPageViewModel vm, string fieldType = "Society")
+    {
+        var name = "Quadra " + Guid.NewGuid().ToString("N")[..6];
+        Assert.True((await Api.CreateLocalAsync(new LocalInboundModel
+        {
+            Name = name,
+            Address = new AddressInboundModel { StreetName = "Rua Palestra Itália", StreetNumber = "200", District = "Perdizes", ZipCode = "05001-200", CityName = "São Paulo", StateCode = "SP", Latitude = -23.5275, Longitude = -46.6784 }
+        })).Success);
+        await vm.GoToPlaceCommand.ExecuteAsync(null);
+        var places = await Current<ConvocationPlacePageViewModel>();
+        var place = await AppFixture.WaitFor(() => places.VisiblePlacesLoader.Result?.FirstOrDefault(p => p.Name == name));
+        places.SelectedMyPlace = place;
+        await places.ConfirmButtonCommand.ExecuteAsync(null);
+        await ChooseFieldTypeAndLevel(fieldType);
+        await AppFixture.WaitFor(() => vm.HasPlace ? vm : null);
+    }
+
+    private static async Task ChooseFieldTypeAndLevel(string fieldType)
+    {
+        var types = await Current<ConvocationFieldTypePageViewModel>();
+        await types.SelectItemCommand.ExecuteAsync(await AppFixture.WaitFor(() => types.FieldTypes.FirstOrDefault(t => t.Name == fieldType)));
+        var levels = await Current<ConvocationLevelPageViewModel>();
+        await levels.SelectItemCommand.ExecuteAsync(levels.Levels.First(l => l.Name == "Médio"));
+    }
+
+    [Fact]
+    public async Task Contractor_chooses_date_own_place_field_type_level_and_goalkeepers_sees_the_price_and_goes_on_to_the_details()
+    {
+        var nick = "Paredao" + Guid.NewGuid().ToString("N")[..6];
+        await Register("Male", nick);
+        var vm = await OpenConvocationPage();
+        var start = DateTime.Today.AddDays(2).AddHours(20);
+
+        await ChooseDateTime(vm, start);
+        await ChooseOwnPlace(vm);
+        Assert.Equal("Society", vm.SelectedFieldType.Name);
+        Assert.Equal("Médio", vm.SelectedLevel.Name);
+
+        vm.ShowGoalkeeperGenderDrawerCommand.Execute(null);
+        Assert.True(vm.IsShowingGoalkeeperGenderDrawer);
+        vm.SelectGoalkeeperGenderCommand.Execute("Masculino");
+        Assert.True(vm.IsShowingGoalkeeperDrawer);
+        vm.AddRandomGoalkeeperCommand.Execute(null);
+
+        await vm.GoToSpecificGoalkeeperPageCommand.ExecuteAsync(null);
+        var specific = await Current<ConvocationSpecificGoalkeeperPageViewModel>();
+        specific.SearchTerm = nick;
+        await specific.SearchCommand.ExecuteAsync(null);
+        await specific.SelectGoalkeeperCommand.ExecuteAsync(Assert.Single(specific.GoalkeepersList));
+        await specific.ConfirmCommand.ExecuteAsync(null);
+        await AppFixture.WaitFor(() => vm.GoalkeepersCount == 2 ? vm : null);
+        Assert.Equal(1, vm.RandomGoalkeepersCount);
+
+        // Society costs 60 an hour: 90 minutes are 90 a goalkeeper.
+        vm.IsShowingGoalkeeperDrawer = false;
+        await AppFixture.WaitFor(() => vm.PricePerGoalkeeper > 0 ? vm : null);
+        Assert.Equal(90m, vm.PricePerGoalkeeper);
+        Assert.Equal(180m, vm.PriceTotal);
+        Assert.Empty(MopupService.Instance.PopupStack);
+
+        await vm.ConfirmConvocationCommand.ExecuteAsync(null);
+        var details = vm.ConvocationDetails;
+        Assert.Equal(start, details.DateDetails.SelectedDateTime);
+        Assert.Equal(90, details.DateDetails.SelectedDuration.DurationInMinutes);
+        Assert.Equal("Society", details.PlaceDetails.FieldType.Name);
+        Assert.Contains(details.Goalkeepers, g => g.NickName == nick);
+        Assert.Equal(180m, details.PriceTotal);
+        Assert.Equal(0d, details.UrgencyFee);
+    }
+}

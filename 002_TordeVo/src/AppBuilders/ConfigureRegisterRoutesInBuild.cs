@@ -1,8 +1,12 @@
 using TordeVo.Controls;
 using TordeVo.ViewModels.Auth;
-using TordeVo.Views.Auth;
 using TordeVo.ViewModels.Convocation;
+using TordeVo.ViewModels.Home;
+using TordeVo.Views.Auth;
 using TordeVo.Views.Convocation;
+using TordeVo.Views.Home;
+using TordeVo.ViewModels.User;
+using TordeVo.Views.User;
 using Prism.Ioc;
 
 namespace TordeVo.AppBuilders;
@@ -28,5 +32,12 @@ public static class ConfigureRegisterRoutes
         containerRegistry.RegisterForNavigation<ConvocationLevelPage, ConvocationLevelPageViewModel>();
         containerRegistry.RegisterForNavigation<ConvocationPlaceAddressPage, ConvocationPlaceAddressPageViewModel>();
         containerRegistry.RegisterForNavigation<ConvocationSpecificGoalkeeperPage, ConvocationSpecificGoalkeeperPageViewModel>();
+        containerRegistry.RegisterForNavigation<ConvocationConfirmationPage, ConvocationConfirmationPageViewModel>();
+        containerRegistry.RegisterForNavigation<HomePage, HomePageViewModel>();
+        containerRegistry.RegisterForNavigation<NotificationsPage, NotificationsPageViewModel>();
+        containerRegistry.RegisterForNavigation<MainMenuPopup, MainMenuPopupViewModel>();
+        containerRegistry.RegisterForNavigation<UserAccountDeletePage, UserAccountDeletePageViewModel>();
+        containerRegistry.RegisterForNavigation<UserAccountPage, UserAccountPageViewModel>();
+        containerRegistry.RegisterForNavigation<UserProfilePicturePage, UserProfilePictureViewModel>();
     }
 }

@@ -21,7 +21,6 @@ using Prism.Common;
 using TordeVo.Services.ApiConnection;
 using LocalizationResourceManager.Maui;
 using Prism.Navigation;
-using NavigationMode = Prism.Navigation.NavigationMode; // TEMP until the shared alias lands
 using TordeVo.Services;
 using TordeVo.Resources.Languages;
 

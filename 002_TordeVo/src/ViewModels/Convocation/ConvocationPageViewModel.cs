@@ -23,7 +23,6 @@ using Plugin.LocalNotification.AndroidOption;
 using TordeVo.Extensions;
 using TordeVo.Services;
 using Prism.Navigation;
-using NavigationMode = Prism.Navigation.NavigationMode; // TEMP until the shared alias lands
 
 namespace TordeVo.ViewModels.Convocation;
 

@@ -37,7 +37,7 @@ namespace TordeVo.Views.Convocation
             // Each failed check appends its own line, so errorText can hold several problems at
             // once. With no phone and no e-mail, the label shows the header followed by two "- "
             // lines.
-            if (string.IsNullOrEmpty(PrisaviaSettings.CurrentUser.Phone))
+            if (string.IsNullOrEmpty(PrisaviaSettings.CurrentUser.PhoneNumber))
             {
                 isValid = false;
                 errorText += "\n- Nenhum telefone foi encontrado em seu perfil.";

@@ -30,7 +30,6 @@ public static class PhoneEssentials
     public static void Install(string folder)
     {
         Folder = folder;
-        SynchronizationContext.SetSynchronizationContext(UiContext);
         Directory.CreateDirectory(folder);
         var store = new FileStore(Path.Combine(folder, "preferences.json"));
 

@@ -22,6 +22,8 @@ using TordeVo.AppConfig;
 using Xamarin.Google.Android.Play.Core.AppUpdate;
 using Xamarin.Google.Android.Play.Core.Install.Model;
 
+// The user's actions run on the phone's UI thread.
+SynchronizationContext.SetSynchronizationContext(PhoneEssentials.UiContext);
 var folder = Environment.GetEnvironmentVariable("TORDEVO_PHONE_DIR") ?? Path.Combine(Path.GetTempPath(), "tordevo-phone");
 var activity = Phone.Start(folder, Environment.GetEnvironmentVariable("TORDEVO_LINK"));
 

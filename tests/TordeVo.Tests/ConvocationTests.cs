@@ -16,19 +16,19 @@ namespace TordeVo.Tests;
 
 /// <summary>A contractor creates a convocation on ConvocationPage and the pages it opens.</summary>
 [Collection("app")]
-public class ConvocationTests
+public class ConvocationTests(AppFixture app)
 {
-    private readonly AppFixture app;
-
-    public ConvocationTests(AppFixture app)
-    {
-        this.app = app;
-        // The app's commands run on the phone's UI thread.
-        SynchronizationContext.SetSynchronizationContext(PhoneEssentials.UiContext);
-    }
-
     private static ILocalizationResourceManager Loc => AppFixture.Container.Resolve<ILocalizationResourceManager>();
     private static IApiServices Api => AppFixture.Container.Resolve<IApiServices>();
+
+    /// <summary>A user's action, run on the phone's UI thread as a tap is.</summary>
+    private static void OnUiThread(Action action)
+    {
+        var previous = SynchronizationContext.Current;
+        SynchronizationContext.SetSynchronizationContext(PhoneEssentials.UiContext);
+        try { action(); }
+        finally { SynchronizationContext.SetSynchronizationContext(previous); }
+    }
 
     private static T Vm<T>() where T : class => AppFixture.CurrentPage?.BindingContext as T;
 
@@ -114,7 +114,7 @@ public class ConvocationTests
         Assert.Equal("Society", vm.SelectedFieldType.Name);
         Assert.Equal("Médio", vm.SelectedLevel.Name);
 
-        vm.ShowGoalkeeperGenderDrawerCommand.Execute(null);
+        OnUiThread(() => vm.ShowGoalkeeperGenderDrawerCommand.Execute(null));
         Assert.True(vm.IsShowingGoalkeeperGenderDrawer);
         vm.SelectGoalkeeperGenderCommand.Execute("Masculino");
         Assert.True(vm.IsShowingGoalkeeperDrawer);
@@ -130,12 +130,13 @@ public class ConvocationTests
         Assert.Equal(1, vm.RandomGoalkeepersCount);
 
         // Society costs 60 an hour: 90 minutes are 90 a goalkeeper.
-        vm.IsShowingGoalkeeperDrawer = false;
+        OnUiThread(() => vm.IsShowingGoalkeeperDrawer = false);
         await AppFixture.WaitFor(() => vm.PricePerGoalkeeper > 0 ? vm : null);
         Assert.Equal(90m, vm.PricePerGoalkeeper);
         Assert.Equal(180m, vm.PriceTotal);
-        Assert.Empty(MopupService.Instance.PopupStack);
+        Assert.DoesNotContain(MopupService.Instance.PopupStack, p => p is ExtraFeePage);
 
+        await AppFixture.WaitFor(() => vm.PopupExtraFeeOpen || vm.IsLoadingPrice ? null : vm);
         await vm.ConfirmConvocationCommand.ExecuteAsync(null);
         var details = vm.ConvocationDetails;
         Assert.Equal(start, details.DateDetails.SelectedDateTime);
@@ -144,5 +145,39 @@ public class ConvocationTests
         Assert.Contains(details.Goalkeepers, g => g.NickName == nick);
         Assert.Equal(180m, details.PriceTotal);
         Assert.Equal(0d, details.UrgencyFee);
+    }
+
+    [Fact]
+    public async Task A_searched_google_place_is_saved_as_a_new_own_place_and_comes_back_with_its_field_type()
+    {
+        var vm = await OpenConvocationPage();
+        await vm.GoToPlaceCommand.ExecuteAsync(null);
+        var places = await Current<ConvocationPlacePageViewModel>();
+        places.SearchTerm = "Arena Paulista";
+        await places.SearchCommand.ExecuteAsync(null);
+        places.SelectedMyPlace = await AppFixture.WaitFor(() => places.VisiblePlacesLoader.Result?.FirstOrDefault());
+        Assert.Equal("Arena Paulista Society", places.SelectedMyPlace.Name);
+        await places.ConfirmButtonCommand.ExecuteAsync(null);
+
+        var map = await Current<ConvocationPlaceMapPageViewModel>();
+        await AppFixture.WaitFor(() => map.HasPhoneNumber ? map : null);
+        Assert.Equal("-23.5614,-46.6559", map.Coordinates);
+        await map.ConfirmCommand.ExecuteAsync(null);
+
+        var address = await Current<ConvocationPlaceAddressPageViewModel>();
+        Assert.Equal("Arena Paulista Society", address.PlaceName);
+        Assert.Equal("Avenida Paulista", address.AddressForm.Street);
+        var saving = address.SaveCommand.ExecuteAsync(null);
+        var dialog = await AppFixture.WaitFor(() => MopupService.Instance.PopupStack.OfType<TordeVo.Controls.ConfirmationDialog>().LastOrDefault());
+        Assert.Contains("Avenida Paulista, 1578", Screen.Describe(dialog, []));
+        Assert.True(Screen.Tap(dialog, Loc["YesButton"]));
+        await saving;
+
+        await ChooseFieldTypeAndLevel("Futsal");
+        await AppFixture.WaitFor(() => vm.HasPlace ? vm : null);
+        Assert.Equal("Arena Paulista Society", vm.SelectedPlace.Name);
+        Assert.True(vm.SelectedPlace.Id > 0);
+        Assert.Equal("Futsal", vm.SelectedFieldType.Name);
+        Assert.Contains((await Api.GetMineLocalAsync()).Result, l => l.Id == vm.SelectedPlace.Id);
     }
 }

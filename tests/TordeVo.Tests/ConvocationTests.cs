@@ -96,6 +96,7 @@ public class ConvocationTests(AppFixture app)
     private static async Task ChooseFieldTypeAndLevel(string fieldType)
     {
         var types = await Current<ConvocationFieldTypePageViewModel>();
+        await AppFixture.WaitFor(() => types.IsInitialized ? types : null);
         await types.SelectItemCommand.ExecuteAsync(await AppFixture.WaitFor(() => types.FieldTypes.FirstOrDefault(t => t.Name == fieldType)));
         var levels = await Current<ConvocationLevelPageViewModel>();
         await levels.SelectItemCommand.ExecuteAsync(levels.Levels.First(l => l.Name == "Médio"));
@@ -122,6 +123,7 @@ public class ConvocationTests(AppFixture app)
 
         await vm.GoToSpecificGoalkeeperPageCommand.ExecuteAsync(null);
         var specific = await Current<ConvocationSpecificGoalkeeperPageViewModel>();
+        await AppFixture.WaitFor(() => specific.IsInitialized ? specific : null);
         specific.SearchTerm = nick;
         await specific.SearchCommand.ExecuteAsync(null);
         await specific.SelectGoalkeeperCommand.ExecuteAsync(Assert.Single(specific.GoalkeepersList));

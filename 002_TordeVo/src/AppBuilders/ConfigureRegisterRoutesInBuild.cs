@@ -1,8 +1,12 @@
 using TordeVo.Controls;
+using TordeVo.ViewModels;
 using TordeVo.ViewModels.Auth;
+using TordeVo.ViewModels.Help;
+using TordeVo.Views;
+using TordeVo.Views.Auth;
+using TordeVo.Views.Help;
 using TordeVo.ViewModels.Convocation;
 using TordeVo.ViewModels.Home;
-using TordeVo.Views.Auth;
 using TordeVo.Views.Convocation;
 using TordeVo.Views.Home;
 using TordeVo.ViewModels.User;
@@ -32,6 +36,9 @@ public static class ConfigureRegisterRoutes
         containerRegistry.RegisterForNavigation<ConvocationLevelPage, ConvocationLevelPageViewModel>();
         containerRegistry.RegisterForNavigation<ConvocationPlaceAddressPage, ConvocationPlaceAddressPageViewModel>();
         containerRegistry.RegisterForNavigation<ConvocationSpecificGoalkeeperPage, ConvocationSpecificGoalkeeperPageViewModel>();
+        containerRegistry.RegisterForNavigation<FaqPage, FaqPageViewModel>();
+        containerRegistry.RegisterForNavigation<HelpMenuPage, HelpMenuPageViewModel>();
+        containerRegistry.RegisterForNavigation<GenericWebViewPage, GenericWebViewViewModel>();
         containerRegistry.RegisterForNavigation<ConvocationConfirmationPage, ConvocationConfirmationPageViewModel>();
         containerRegistry.RegisterForNavigation<HomePage, HomePageViewModel>();
         containerRegistry.RegisterForNavigation<NotificationsPage, NotificationsPageViewModel>();

@@ -1,11 +1,13 @@
 using TordeVo.Controls;
 using TordeVo.ViewModels;
 using TordeVo.ViewModels.Auth;
+using TordeVo.ViewModels.Chat;
+using TordeVo.ViewModels.Convocation;
+using TordeVo.Views.Auth;
+using TordeVo.Views.Chat;
 using TordeVo.ViewModels.Help;
 using TordeVo.Views;
-using TordeVo.Views.Auth;
 using TordeVo.Views.Help;
-using TordeVo.ViewModels.Convocation;
 using TordeVo.ViewModels.Home;
 using TordeVo.Views.Convocation;
 using TordeVo.Views.Home;
@@ -36,6 +38,8 @@ public static class ConfigureRegisterRoutes
         containerRegistry.RegisterForNavigation<ConvocationLevelPage, ConvocationLevelPageViewModel>();
         containerRegistry.RegisterForNavigation<ConvocationPlaceAddressPage, ConvocationPlaceAddressPageViewModel>();
         containerRegistry.RegisterForNavigation<ConvocationSpecificGoalkeeperPage, ConvocationSpecificGoalkeeperPageViewModel>();
+        containerRegistry.RegisterForNavigation<ConvocationChatPage, ConvocationChatPageViewModel>();
+        containerRegistry.RegisterForNavigation<ChatListPage, ChatListPageViewModel>();
         containerRegistry.RegisterForNavigation<FaqPage, FaqPageViewModel>();
         containerRegistry.RegisterForNavigation<HelpMenuPage, HelpMenuPageViewModel>();
         containerRegistry.RegisterForNavigation<GenericWebViewPage, GenericWebViewViewModel>();

@@ -52,6 +52,7 @@ public static class PhoneEssentials
         // A file's reading has no setter: the phone's own (the file at its path) takes the place of the throwing one.
         new HarmonyLib.Harmony("PhoneHost").Patch(typeof(FileBase).GetMethod("PlatformOpenReadAsync", BindingFlags.Instance | BindingFlags.NonPublic),
             prefix: new HarmonyLib.HarmonyMethod(typeof(PhoneEssentials), nameof(OpenRead)));
+        DependencyService.RegisterSingleton<Microsoft.Maui.Controls.Internals.IFontNamedSizeService>(new PhoneFontSizes());
     }
 
     // The setters are internal in the reference assemblies: a platform host is what calls them.
@@ -230,6 +231,16 @@ public static class PhoneEssentials
         public Task<FileResult?> PickVideoAsync(MediaPickerOptions? options = null) => Task.FromResult<FileResult?>(null);
         public Task<List<FileResult>> PickVideosAsync(MediaPickerOptions? options = null) => Task.FromResult(new List<FileResult>());
         public Task<FileResult?> CaptureVideoAsync(MediaPickerOptions? options = null) => Task.FromResult<FileResult?>(null);
+    }
+
+    /// <summary>The sizes that XAML names (FontSize="Title"), as the phone's text styles have them.</summary>
+    private sealed class PhoneFontSizes : Microsoft.Maui.Controls.Internals.IFontNamedSizeService
+    {
+        public double GetNamedSize(NamedSize size, Type targetElementType, bool useOldSizes) => size switch
+        {
+            NamedSize.Micro => 10, NamedSize.Small or NamedSize.Caption => 12, NamedSize.Medium or NamedSize.Body or NamedSize.Subtitle => 16,
+            NamedSize.Large => 22, NamedSize.Title => 24, _ => 14
+        };
     }
 
     /// <summary>One thread plays the UI thread: work is run where it is dispatched.</summary>

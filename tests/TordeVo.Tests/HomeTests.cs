@@ -54,9 +54,12 @@ public class HomeTests(AppFixture app)
         })).Content.ReadFromJsonAsync<int>();
         var created = await contractor.Http.PostAsJsonAsync("/api/convocation/create", new
         {
-            LocalId = local, FieldTypeId = 1, Start = DateTime.Now.AddDays(2), DurationInMinutes = 60, GoalkeepersIds = new[] { keeper.Id }
+            LocalId = local, FieldTypeId = 1, Start = DateTime.Now.AddDays(2), DurationInMinutes = 60, GoalkeepersIds = new[] { keeper.Id }, PaymentMethod = "Pix"
         });
-        return (await created.Content.ReadFromJsonAsync<JsonElement>()).GetProperty("Id").GetInt32();
+        var id = (await created.Content.ReadFromJsonAsync<JsonElement>()).GetProperty("Id").GetInt32();
+        // The payment arrives (the billing provider's part): the goalkeepers are then invited.
+        (await contractor.Http.PostAsync($"/dev/pay?id={id}", null)).EnsureSuccessStatusCode();
+        return id;
     }
 
     private static async Task AnswerAsync(User keeper, int convocationId, bool accept)
@@ -103,6 +106,21 @@ public class HomeTests(AppFixture app)
         Assert.Equal(accept ? ContratanteConvocationCardStatus.WaitingMatch : ContratanteConvocationCardStatus.WaitingGoalkeepers, sent.Status);
         Assert.Equal(accept ? ContratanteConvocationCardGoalkeeperStatus.GoalkeeperAccepted : ContratanteConvocationCardGoalkeeperStatus.GoalkeeperRejected,
                      Assert.Single(sent.Goalkeepers).Status);
+    }
+
+    [Fact]
+    public async Task A_card_opens_the_chat_of_its_convocation_on_both_sides()
+    {
+        var contractor = await UserAsync();
+        var keeper = await VerifiedKeeperAsync(contractor);
+
+        foreach (var (user, partner) in new[] { (keeper, "Carlos Contratante"), (contractor, "Gabriel Goleiro") })
+        {
+            await LoginAsync(user);
+            Assert.True(Screen.Tap(AppFixture.CurrentPage!, Loc["ChatButton"]));
+            var chat = (ConvocationChatPageViewModel)(await AppFixture.WaitFor(() => AppFixture.CurrentPage as ConvocationChatPage)).BindingContext;
+            Assert.Equal(partner, chat.Conversation.Partner.Name);
+        }
     }
 
     [Fact]

@@ -45,6 +45,7 @@ public static class PhoneEssentials
         SetInternal(typeof(Launcher), "SetDefault", new PhoneLauncher());
         SetInternal(typeof(Browser), "SetDefault", new PhoneLauncher());
         SetInternal(typeof(Share), "SetDefault", new PhoneLauncher());
+        SetInternal(typeof(Clipboard), "SetDefault", new PhoneClipboard());
         SetInternal(typeof(FileSystem), "SetCurrent", new PhoneFileSystem(folder));
         SetInternal(typeof(MediaPicker), "SetDefault", new PhoneMediaPicker());
         // A file's reading has no setter: the phone's own (the file at its path) takes the place of the throwing one.
@@ -217,6 +218,15 @@ public static class PhoneEssentials
         public Task<FileResult?> PickVideoAsync(MediaPickerOptions? options = null) => Task.FromResult<FileResult?>(null);
         public Task<List<FileResult>> PickVideosAsync(MediaPickerOptions? options = null) => Task.FromResult(new List<FileResult>());
         public Task<FileResult?> CaptureVideoAsync(MediaPickerOptions? options = null) => Task.FromResult<FileResult?>(null);
+    }
+
+    private sealed class PhoneClipboard : IClipboard
+    {
+        private string? _text;
+        public bool HasText => !string.IsNullOrEmpty(_text);
+        public Task SetTextAsync(string? text) { _text = text; ClipboardContentChanged?.Invoke(this, EventArgs.Empty); return Task.CompletedTask; }
+        public Task<string?> GetTextAsync() => Task.FromResult(_text);
+        public event EventHandler<EventArgs>? ClipboardContentChanged;
     }
 
     /// <summary>The sizes that XAML names (FontSize="Title"), as the phone's text styles have them.</summary>

@@ -1,3 +1,4 @@
+using System.Globalization;
 using DryIoc;
 using Microsoft.Extensions.DependencyInjection;
 using Mopups.Services;
@@ -8,11 +9,14 @@ using TordeVo.Controls;
 using TordeVo.Convocation;
 using TordeVo.Extensions;
 using TordeVo.Helpers;
+using TordeVo.Models;
 using TordeVo.Models.GeneralApiModels;
 using TordeVo.Services.ApiConnection;
 using TordeVo.Services.ApiConnection.Interfaces;
 using TordeVo.Services.Interfaces;
 using TordeVo.ViewModels.Convocation;
+using TordeVo.ViewModels.Home;
+using TordeVo.Views.Home;
 using TordeVo.Views.Convocation;
 using TordeVoApi;
 
@@ -114,42 +118,63 @@ public class CheckoutTests(AppFixture app)
         Assert.Equal(("WaitingPaymentAuthorization", "CreditCard", null, "Campo 2"), (stored.Status, stored.PaymentMethod, stored.PixCode, stored.Comments));
         Assert.False(stored.Paid);
         Assert.Equal("1111", Assert.Single(me.Cards).Last4digits);
+        // Paid by card, the app goes to the start: the home shows the convocation waiting for its payment.
+        var home = (HomePageViewModel)(await Showing<HomePage>()).BindingContext;
+        var card = await AppFixture.WaitFor(() => home.Convocations.OfType<ContratanteConvocationCard>().FirstOrDefault(c => c.Id == stored.Id));
+        Assert.Equal(ContratanteConvocationCardStatus.WaitingPaymentAuthorization, card.Status);
     }
 
     [Fact]
-    public async Task Pix_page_shows_the_code_and_its_qr_and_the_confirmation_push_closes_it()
+    public async Task Pix_page_shows_the_code_and_its_qr_copies_shares_and_the_confirmation_push_closes_it()
     {
-        var nav = AppFixture.Container.Resolve<INavigationService>();
-        Assert.True((await nav.NavigateExAsync("/NavigationPage/AppContentPage/PixCheckoutPage",
-            ("PixId", "pix-1"), ("PixCode", "00020101CODE"), ("ConvocationId", 1), ("Price", 60m))).Success);
+        var (me, details) = await NewConvocationAsync();
+        await CheckoutAsync(details);
+        Assert.True(Screen.Tap(AppFixture.CurrentPage!, "Pix"));
+        Assert.True(Screen.Tap(AppFixture.CurrentPage!, "Pagar"));
         var page = await Showing<PixCheckoutPage>();
         var pix = (PixCheckoutPageViewModel)page.BindingContext;
+        var code = Backend.Convocations.Last(c => c.OwnerId == me.Id).PixCode;
 
-        Assert.Contains("00020101CODE", Screen.Describe(page, []));
+        Assert.Contains(code, Screen.Describe(page, []));
+        Assert.Contains("(picture)", Screen.Describe(page, []));
         Assert.Equal(new byte[] { 0x89, 0x50, 0x4E, 0x47 }, pix.QrCodeBytes[..4]);
+        Assert.True(Screen.Tap(page, "Copiar código"));
+        Assert.Equal(code, await Clipboard.GetTextAsync());
+        Assert.True(Screen.Tap(page, "Compartilhar"));
+        Assert.Contains("share: " + code, PhoneEssentials.Opened);
 
         var firebase = (Plugin.Firebase.CloudMessaging.FirebaseCloudMessagingImplementation)Plugin.Firebase.CloudMessaging.CrossFirebaseCloudMessaging.Current;
         firebase.Receive(new Plugin.Firebase.CloudMessaging.FCMNotification { Title = "Nova mensagem" });
         Assert.Same(page, AppFixture.CurrentPage);
         firebase.Receive(new Plugin.Firebase.CloudMessaging.FCMNotification { Title = "Convocação PIX confirmada" });
-        await AppFixture.WaitFor(() => AppFixture.CurrentPage is PixCheckoutPage ? null : AppFixture.CurrentPage);
+        await Showing<HomePage>();
     }
 
     [Fact]
-    public async Task Saved_cards_are_listed_and_a_forgotten_card_is_gone()
+    public async Task Saved_cards_are_listed_from_the_checkout_a_forgotten_one_is_gone_and_an_added_one_comes_back()
     {
-        var (me, _) = await NewConvocationAsync();
+        var (me, details) = await NewConvocationAsync();
         me.Cards.Add(new CreditCard { Id = 1, HolderName = "Carlos Lima", Last4digits = "4242", Provider = "PagaLocal" });
-        var nav = AppFixture.Container.Resolve<INavigationService>();
-        Assert.True((await nav.NavigateExAsync("/NavigationPage/CreditCardsListPage")).Success);
+        var checkout = await CheckoutAsync(details);
+        Assert.Equal("4242", checkout.SelectedPaymentMethod.CreditCard.Last4digits);
+
+        Assert.True(Screen.Tap(AppFixture.CurrentPage!, "Trocar"));
         var page = await Showing<CreditCardsListPage>();
         await AppFixture.WaitFor(() => Screen.Describe(page, []).Contains("Cartão de crédito final 4242") ? page : null);
-
         Assert.True(Screen.Tap(page, "Esquecer"));
         Assert.Contains("Cartão de crédito final 4242", await DialogText());
-
         await AppFixture.WaitFor(() => Screen.Describe(page, []).Contains("4242") ? null : page);
         Assert.Empty((await Api.GetAllCreditCardsAsync()).Result);
+
+        Assert.True(Screen.Tap(page, "Adicionar cartão"));
+        var register = await Showing<CreditCardRegisterPage>();
+        Screen.Type(register, "Name", "Carlos Lima");
+        Screen.Type(register, "Number", "5555 5555 5555 4444");
+        Screen.Type(register, "Expiration", "12/40");
+        Screen.Type(register, "Cvv", "321");
+        Assert.True(Screen.Tap(register, "Confirmar"));
+        await Showing<ConvocationCheckoutPage>();
+        Assert.Equal("4444", checkout.SelectedPaymentMethod.CreditCard.Last4digits);
     }
 
     [Theory]
@@ -185,10 +210,14 @@ public class CheckoutTests(AppFixture app)
         Assert.Equal(details.PriceTotal - (decimal)balance, checkout.PriceToPay);
 
         Assert.True(Screen.Tap(AppFixture.CurrentPage!, "Pix"));
-        await checkout.ConfirmCommand.ExecuteAsync(null);
+        Assert.True(Screen.Tap(AppFixture.CurrentPage!, "Pagar"));
+        // Paid by Pix, the Pix page comes over the home with the code that carries the amount left to pay.
+        var pix = (PixCheckoutPageViewModel)(await Showing<PixCheckoutPage>()).BindingContext;
         var stored = Backend.Convocations.Last(c => c.OwnerId == me.Id);
-        Assert.Equal((double)details.PriceTotal - balance, stored.Total, 2);
-        Assert.Contains("5303986", stored.PixCode);
+        Assert.Equal(stored.PixCode, pix.PixData);
+        var amount = checkout.PriceToPay.ToString("0.00", CultureInfo.InvariantCulture);
+        Assert.Contains($"54{amount.Length:00}{amount}", stored.PixCode);
         Assert.Equal(0, me.Wallet.Where(e => e.Type is "Cashback" or "CashbackUse").Sum(e => e.Amount), 2);
+        Assert.IsType<HomePage>(AppFixture.CurrentPage!.Navigation.NavigationStack[0]);
     }
 }

@@ -107,6 +107,8 @@ public class CheckoutTests(AppFixture app)
         Screen.Type(register, "Cvv", "123");
         Assert.True(Screen.Tap(register, "Confirmar"));
         Assert.Contains("Número inválido", await DialogText());
+        var card = (CreditCardRegisterPageViewModel)register.BindingContext;
+        await AppFixture.WaitFor(() => card.ConfirmCommand.CanExecute(null) ? card : null);
 
         Screen.Type(register, "Number", "4111 1111 1111 1111");
         Assert.True(Screen.Tap(register, "Confirmar"));
@@ -120,8 +122,8 @@ public class CheckoutTests(AppFixture app)
         Assert.Equal("1111", Assert.Single(me.Cards).Last4digits);
         // Paid by card, the app goes to the start: the home shows the convocation waiting for its payment.
         var home = (HomePageViewModel)(await Showing<HomePage>()).BindingContext;
-        var card = await AppFixture.WaitFor(() => home.Convocations.OfType<ContratanteConvocationCard>().FirstOrDefault(c => c.Id == stored.Id));
-        Assert.Equal(ContratanteConvocationCardStatus.WaitingPaymentAuthorization, card.Status);
+        var shown = await AppFixture.WaitFor(() => home.Convocations.OfType<ContratanteConvocationCard>().FirstOrDefault(c => c.Id == stored.Id));
+        Assert.Equal(ContratanteConvocationCardStatus.WaitingPaymentAuthorization, shown.Status);
     }
 
     [Fact]

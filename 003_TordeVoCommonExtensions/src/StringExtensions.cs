@@ -22,6 +22,14 @@ public static class StringExtensions
     public static string OnlyNumbers(this string value) => new(value.Where(char.IsDigit).ToArray());
 
     /// <summary>
+    /// The text without its accents, as "São Paulo" gives "Sao Paulo".
+    /// </summary>
+    public static string RemoveDiacritics(this string value) =>
+        new string(value.Normalize(System.Text.NormalizationForm.FormD)
+            .Where(c => System.Globalization.CharUnicodeInfo.GetUnicodeCategory(c) != System.Globalization.UnicodeCategory.NonSpacingMark)
+            .ToArray()).Normalize(System.Text.NormalizationForm.FormC);
+
+    /// <summary>
     /// The text itself, or the fallback when it is blank.
     /// </summary>
     public static string ValueOrDefault(this string? value, string defaultValue = "") => value.HasValue() ? value! : defaultValue;

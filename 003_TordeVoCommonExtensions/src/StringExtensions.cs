@@ -12,6 +12,11 @@ public static class StringExtensions
     public static string ToUpperFirstLetter(this string value) => value.HasValue() ? char.ToUpper(value[0]) + value[1..] : value;
 
     /// <summary>
+    /// A button's name as the dialogs' HTML shows it, in bold.
+    /// </summary>
+    public static string ToHtmlButtonName(this string value) => $"<b>{value}</b>";
+
+    /// <summary>
     /// Keeps the digits only, as "80.010-000" gives "80010000".
     /// </summary>
     public static string OnlyNumbers(this string value) => new(value.Where(char.IsDigit).ToArray());

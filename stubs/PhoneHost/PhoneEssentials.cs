@@ -235,6 +235,8 @@ public static class PhoneEssentials
                     SubThoroughfare = Part("street_number"), PostalCode = Part("postal_code"), FeatureName = Part("route")
                 };
             }).ToList();
+    }
+
     private sealed class PhoneSynchronizationContext : SynchronizationContext
     {
         public override void Post(SendOrPostCallback d, object? state) => ThreadPool.QueueUserWorkItem(_ =>

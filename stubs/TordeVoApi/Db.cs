@@ -166,6 +166,8 @@ public class Account
     public DateTime? TermsAccepted { get; set; }
     public string UtmSource { get; set; }
     public string UtmCampaign { get; set; }
+    /// <summary>The points of the ratings the user received.</summary>
+    public int Score { get; set; }
     public HashSet<string> Blocked { get; } = new();
     public List<WalletEntry> Wallet { get; } = new();
 

@@ -1,14 +1,19 @@
 using System.Net.Http.Headers;
 using System.Net.Http.Json;
 using System.Text.Json;
+using Microsoft.Extensions.DependencyInjection;
+using CommunityToolkit.Maui.Converters;
 using DryIoc;
+using LocalizationResourceManager.Maui;
 using PhoneHost;
 using Prism.Ioc;
 using Prism.Navigation;
 using TordeVo.AppConfig;
 using TordeVo.Helpers;
 using TordeVo.Services;
-using TordeVo.Services.ApiConnection.Interfaces;
+using TordeVo.ViewModels.Auth;
+using TordeVo.ViewModels.Home;
+using TordeVo.Views.Home;
 using TordeVo.ViewModels.Chat;
 using TordeVo.ViewModels.Convocation;
 using TordeVo.Views.Chat;
@@ -26,10 +31,11 @@ public sealed class Match
     public string Contractor = "", Goalkeeper = "", GoalkeeperId = "";
     public int ConvocationId, InviteId;
     private HttpClient _http = null!;
+    private AppFixture _app = null!;
 
     public static async Task<Match> AcceptedAsync(AppFixture app)
     {
-        var m = new Match { _http = app.Backend.CreateClient() };
+        var m = new Match { _http = app.Backend.CreateClient(), _app = app };
         m.Contractor = await m.RegisterAsync("Carlos Contratante");
         m.Goalkeeper = await m.RegisterAsync("Gustavo Goleiro");
         m.GoalkeeperId = await (await m.Send(HttpMethod.Post, "/api/goalkeeper/create", m.Goalkeeper, new { Genre = "Male" })).Content.ReadFromJsonAsync<string>() ?? "";
@@ -81,17 +87,25 @@ public sealed class Match
         public async ValueTask DisposeAsync() => await http.PostAsync("/dev/clock?hours=-32", null);
     }
 
-    /// <summary>Logs the phone in as one side, as the login does (the session, then the start that runs the chat).</summary>
-    public static async Task LogInAsync(string email)
+    /// <summary>Logs the phone in as one side through the login, which opens the home.</summary>
+    public static async Task<HomePageViewModel> LogInAsync(string email)
     {
-        Assert.True(await AppFixture.Container.Resolve<IApiServices>().SignIn(email, Password));
-        await AppUtils.StartChatService(true);
+        var login = AppFixture.Container.Resolve<LoginPageViewModel>();
+        (login.UserName, login.Password) = (email, Password);
+        Assert.True(await login.ExecuteLogin(true));
+        var home = (HomePageViewModel)(await AppFixture.WaitFor(() => AppFixture.CurrentPage as HomePage)).BindingContext;
+        return await AppFixture.WaitFor(() => home.DashboardLoader.State is LayoutState.Success or LayoutState.Empty ? home : null);
     }
+
+    public static string Text(string key) => AppFixture.Container.Resolve<ILocalizationResourceManager>()[key];
 
     public static INavigationService Navigation => AppFixture.Container.Resolve<IContainerProvider>().Resolve<INavigationService>();
 
     public async Task<ChatConversation> ConversationAsync() =>
         await AppFixture.WaitFor(() => PrisaviaSettings.Instances.ChatManagerInstance.Conversations?.FirstOrDefault(c => c.Convocation.InviteId == InviteId));
+
+    public TordeVoApi.Account Account(string email) =>
+        _app.Backend.Services.GetRequiredService<TordeVoApi.Db>().Users.Single(u => u.Email == email);
 }
 
 [Collection("app")]
@@ -99,7 +113,7 @@ public class ChatTests(AppFixture app)
 {
     private static async Task<ConvocationChatPageViewModel> OpenChatFromListAsync(Match match)
     {
-        await Match.Navigation.NavigateAsync("/NavigationPage/ChatListPage");
+        Assert.True(Screen.Tap(AppFixture.CurrentPage!, Match.Text("ChatsTitle")));
         var list = (ChatListPageViewModel)(await AppFixture.WaitFor(() => AppFixture.CurrentPage as ChatListPage)).BindingContext;
         var conversation = await AppFixture.WaitFor(() => list.Conversations.FirstOrDefault(c => c.Convocation.InviteId == match.InviteId));
         await list.ConversationTappedCommand.ExecuteAsync(conversation);
@@ -151,7 +165,7 @@ public class ChatTests(AppFixture app)
         var match = await Match.AcceptedAsync(app);
         await Match.LogInAsync(match.Contractor);
         var chat = await OpenChatFromListAsync(match);
-        await AppFixture.WaitFor(() => chat.MessagesDataLoader.State == CommunityToolkit.Maui.Converters.LayoutState.Empty ? chat : null);
+        await AppFixture.WaitFor(() => chat.MessagesDataLoader.State == LayoutState.Empty ? chat : null);
         try
         {
             PhoneEssentials.Network = Microsoft.Maui.Networking.NetworkAccess.None;

@@ -32,6 +32,8 @@ public static class ConfigureRegisterRoutes
         containerRegistry.RegisterForNavigation<LoginPage, LoginPageViewModel>();
         containerRegistry.RegisterForNavigation<ConvocationChatPage, ConvocationChatPageViewModel>();
         containerRegistry.RegisterForNavigation<ChatListPage, ChatListPageViewModel>();
+        containerRegistry.RegisterForNavigation<ConvocationGoalkeeperRatePage, ConvocationGoalkeeperRatePageViewModel>();
+        containerRegistry.RegisterForNavigation<ConvocationContratanteRatePage, ConvocationContratanteRatePageViewModel>();
         containerRegistry.RegisterForNavigation<FaqPage, FaqPageViewModel>();
         containerRegistry.RegisterForNavigation<HelpMenuPage, HelpMenuPageViewModel>();
         containerRegistry.RegisterForNavigation<GenericWebViewPage, GenericWebViewViewModel>();

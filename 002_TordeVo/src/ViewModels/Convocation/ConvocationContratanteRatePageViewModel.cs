@@ -2,7 +2,7 @@ using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using DryIoc;
 using FluentValidation;
-using TordeVo.AppResources;
+using TordeVo.Controls;
 using TordeVo.Extensions;
 using TordeVo.Models;
 using TordeVo.Models.GeneralApiModels;
@@ -116,7 +116,7 @@ namespace TordeVo.ViewModels.Convocation
                     suffix),
                 LocalizationResource["ConfirmEvaluationDialogTitle"]);
 
-            if (confirmDialogResult.Result != Enums.DialogButtonResultEnum.Yes) return;
+            if (confirmDialogResult.Result != PopupResult.Yes) return;
 
             var rateModel = new ConvocationRateByGoalkeeperInboundModel
             {

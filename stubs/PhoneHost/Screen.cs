@@ -62,6 +62,9 @@ public static class Screen
             case WebView web:
                 text.AppendLine($"{indent}(web page {(web.Source as UrlWebViewSource)?.Url})");
                 return;
+            case Image { Source: StreamImageSource }:
+                text.AppendLine($"{indent}(picture)");
+                return;
             case Editor editor:
                 text.AppendLine($"{indent}<{editor.Text}> {editor.Placeholder}");
                 return;

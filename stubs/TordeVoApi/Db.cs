@@ -170,6 +170,7 @@ public class Account
     public int Score { get; set; }
     public HashSet<string> Blocked { get; } = new();
     public List<WalletEntry> Wallet { get; } = new();
+    public List<CreditCard> Cards { get; } = new();
 
     public void SetPassword(string password)
     {

@@ -1,5 +1,6 @@
 using TordeVo.Controls;
 using TordeVo.ViewModels;
+using TordeVo.Convocation;
 using TordeVo.ViewModels.Auth;
 using TordeVo.ViewModels.Chat;
 using TordeVo.ViewModels.Convocation;
@@ -14,6 +15,7 @@ using TordeVo.ViewModels.Home;
 using TordeVo.Views.Home;
 using TordeVo.ViewModels.User;
 using TordeVo.Views.User;
+using TordeVo.Views.Convocation;
 using Prism.Ioc;
 
 namespace TordeVo.AppBuilders;
@@ -47,5 +49,10 @@ public static class ConfigureRegisterRoutes
         containerRegistry.RegisterForNavigation<UserAddressPage, UserAddressPageViewModel>();
         containerRegistry.RegisterForNavigation<UserChangePasswordPage, UserChangePasswordPageViewModel>();
         containerRegistry.RegisterForNavigation<UserProfilePicturePage, UserProfilePictureViewModel>();
+        containerRegistry.RegisterForNavigation<ConvocationDetailsPage, ConvocationDetailsPageViewModel>();
+        containerRegistry.RegisterForNavigation<ConvocationCheckoutPage, ConvocationCheckoutPageViewModel>();
+        containerRegistry.RegisterForNavigation<CreditCardsListPage, CreditCardsListPageViewModel>();
+        containerRegistry.RegisterForNavigation<PixCheckoutPage, PixCheckoutPageViewModel>();
+        containerRegistry.RegisterForNavigation<CreditCardRegisterPage, CreditCardRegisterPageViewModel>();
     }
 }

@@ -22,6 +22,8 @@ public static class PhoneEssentials
     /// <summary>What the app asked the phone to open or share, newest last.</summary>
     public static List<string> Opened { get; } = new();
 
+    /// <summary>The UI thread's synchronization context (the main looper's): what is posted to it runs with it current.</summary>
+    public static SynchronizationContext UiContext { get; } = new PhoneSynchronizationContext();
     /// <summary>The image file the camera and the gallery give (TORDEVO_PHOTO); without one the user cancels.</summary>
     public static string? Photo { get; set; } = Environment.GetEnvironmentVariable("TORDEVO_PHOTO");
 
@@ -201,6 +203,18 @@ public static class PhoneEssentials
         public string AppDataDirectory => Directory.CreateDirectory(Path.Combine(folder, "data")).FullName;
         public Task<Stream> OpenAppPackageFileAsync(string filename) => Task.FromResult<Stream>(File.OpenRead(Path.Combine(AppContext.BaseDirectory, filename)));
         public Task<bool> AppPackageFileExistsAsync(string filename) => Task.FromResult(File.Exists(Path.Combine(AppContext.BaseDirectory, filename)));
+    }
+
+    private sealed class PhoneSynchronizationContext : SynchronizationContext
+    {
+        public override void Post(SendOrPostCallback d, object? state) => ThreadPool.QueueUserWorkItem(_ =>
+        {
+            SetSynchronizationContext(this);
+            try { d(state); }
+            finally { SetSynchronizationContext(null); }
+        });
+
+        public override SynchronizationContext CreateCopy() => this;
     }
 
     private static bool OpenRead(FileBase __instance, ref Task<Stream> __result)

@@ -32,6 +32,15 @@ public static class ConfigureRegisterRoutes
         containerRegistry.RegisterForNavigation<AppContentPage>();
         containerRegistry.RegisterForNavigation<OnBoardingPage, OnBoardingViewModel>();
         containerRegistry.RegisterForNavigation<LoginPage, LoginPageViewModel>();
+        containerRegistry.RegisterForNavigation<ConvocationPage, ConvocationPageViewModel>();
+        containerRegistry.RegisterForNavigation<ConvocationDateTimePage, ConvocationDateTimePageViewModel>();
+        containerRegistry.RegisterForNavigation<ConvocationPlacePage, ConvocationPlacePageViewModel>();
+        containerRegistry.RegisterForNavigation<ConvocationPlaceMapPage, ConvocationPlaceMapPageViewModel>();
+        containerRegistry.RegisterForNavigation<ConvocationPlaceCoordinatesPage, ConvocationPlaceCoordinatesPageViewModel>();
+        containerRegistry.RegisterForNavigation<ConvocationFieldTypePage, ConvocationFieldTypePageViewModel>();
+        containerRegistry.RegisterForNavigation<ConvocationLevelPage, ConvocationLevelPageViewModel>();
+        containerRegistry.RegisterForNavigation<ConvocationPlaceAddressPage, ConvocationPlaceAddressPageViewModel>();
+        containerRegistry.RegisterForNavigation<ConvocationSpecificGoalkeeperPage, ConvocationSpecificGoalkeeperPageViewModel>();
         containerRegistry.RegisterForNavigation<ConvocationChatPage, ConvocationChatPageViewModel>();
         containerRegistry.RegisterForNavigation<ChatListPage, ChatListPageViewModel>();
         containerRegistry.RegisterForNavigation<ConvocationGoalkeeperRatePage, ConvocationGoalkeeperRatePageViewModel>();

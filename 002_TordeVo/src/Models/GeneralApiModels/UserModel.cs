@@ -9,6 +9,7 @@ public class UserModel
     public string? FullName { get; set; }
     public string? CPF { get; set; }
     public string? Email { get; set; }
+    public int NotificationsPending { get; set; }
     public string? PhoneNumber { get; set; }
     public DateTime? DateOfBirth { get; set; }
     public string? ImageUrl { get; set; }

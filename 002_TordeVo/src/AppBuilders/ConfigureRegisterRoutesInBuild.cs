@@ -51,6 +51,8 @@ public static class ConfigureRegisterRoutes
         containerRegistry.RegisterForNavigation<ConvocationSpecificGoalkeeperPage, ConvocationSpecificGoalkeeperPageViewModel>();
         containerRegistry.RegisterForNavigation<ConvocationChatPage, ConvocationChatPageViewModel>();
         containerRegistry.RegisterForNavigation<ChatListPage, ChatListPageViewModel>();
+        containerRegistry.RegisterForNavigation<ConvocationGoalkeeperRatePage, ConvocationGoalkeeperRatePageViewModel>();
+        containerRegistry.RegisterForNavigation<ConvocationContratanteRatePage, ConvocationContratanteRatePageViewModel>();
         containerRegistry.RegisterForNavigation<FaqPage, FaqPageViewModel>();
         containerRegistry.RegisterForNavigation<HelpMenuPage, HelpMenuPageViewModel>();
         containerRegistry.RegisterForNavigation<GenericWebViewPage, GenericWebViewViewModel>();

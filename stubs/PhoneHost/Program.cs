@@ -8,7 +8,7 @@
 //   locale <tag>             changes the phone's language (e.g. es-AR)
 //   allow | deny             answers the app's permission request
 //   network none|internet    takes the phone off the network or back on
-//   push <title> [key=value ...]   a push message (Firebase) reaches the phone
+//   push <title> [key=value ...] [body]   a push message (Firebase) reaches the phone
 //   quit
 // Settings: TORDEVO_PHONE_DIR (the phone's storage), TORDEVO_API_URL and TORDEVO_CHAT_API_URL
 // (the backend that the app talks to), TORDEVO_LINK (a link the app is opened with),
@@ -21,6 +21,7 @@ using Android.Views;
 using Mopups.Services;
 using PhoneHost;
 using TordeVo.AppConfig;
+using Plugin.Firebase.CloudMessaging;
 using Xamarin.Google.Android.Play.Core.AppUpdate;
 using Xamarin.Google.Android.Play.Core.Install.Model;
 
@@ -51,14 +52,16 @@ while (Console.ReadLine() is { } line)
     await Show();
 }
 
-// The title is the words before the first key=value; the pairs are the message's data.
+// The title is the words before the first key=value; the pairs are the message's data; the words after them its body.
 static bool Push(string text)
 {
     var words = text.Split(' ', StringSplitOptions.RemoveEmptyEntries);
     var title = string.Join(' ', words.TakeWhile(w => !w.Contains('=')));
-    var data = words.SkipWhile(w => !w.Contains('=')).Select(w => w.Split('=', 2)).ToDictionary(p => p[0], p => p.Length > 1 ? p[1] : "");
+    var pairs = words.SkipWhile(w => !w.Contains('=')).TakeWhile(w => w.Contains('='));
+    var data = pairs.Select(w => w.Split('=', 2)).ToDictionary(p => p[0], p => p[1]);
+    var body = string.Join(' ', words.SkipWhile(w => !w.Contains('=')).SkipWhile(w => w.Contains('=')));
     ((Plugin.Firebase.CloudMessaging.FirebaseCloudMessagingImplementation)Plugin.Firebase.CloudMessaging.CrossFirebaseCloudMessaging.Current)
-        .Receive(new Plugin.Firebase.CloudMessaging.FCMNotification { Title = title, Data = data });
+        .Receive(new Plugin.Firebase.CloudMessaging.FCMNotification { Title = title, Body = body, Data = data });
     return true;
 }
 
@@ -108,6 +111,7 @@ static async Task Show()
     lock (CommunityToolkit.Maui.Alerts.Toast.Shown) CommunityToolkit.Maui.Alerts.Toast.Shown.Clear();
     lock (CommunityToolkit.Maui.Alerts.Snackbar.Shown) CommunityToolkit.Maui.Alerts.Snackbar.Shown.Clear();
     lock (AppUpdateManagerFactory.StartedFlows) AppUpdateManagerFactory.StartedFlows.Clear();
+    lock (FirebaseCloudMessagingImplementation.Posted) FirebaseCloudMessagingImplementation.Posted.Clear();
     Phone.Notified.UnionWith(DueNotifications());
 }
 
@@ -127,6 +131,9 @@ static string Describe()
     lock (CommunityToolkit.Maui.Alerts.Snackbar.Shown)
         foreach (var snackbar in CommunityToolkit.Maui.Alerts.Snackbar.Shown)
             text += $"\n(snackbar: {snackbar.Text})";
+    lock (FirebaseCloudMessagingImplementation.Posted)
+        foreach (var (channel, push) in FirebaseCloudMessagingImplementation.Posted)
+            text += $"\n(notification [{channel}]: {push.Title}{(string.IsNullOrEmpty(push.Body) ? "" : " - " + push.Body)})";
     foreach (var notification in DueNotifications())
         text += $"\n(notification: {notification.Title} - {notification.Description})";
     lock (AppUpdateManagerFactory.StartedFlows)

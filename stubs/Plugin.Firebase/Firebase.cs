@@ -48,6 +48,7 @@ namespace Plugin.Firebase.CloudMessaging
     public sealed class FCMNotification
     {
         public string? Title { get; init; }
+        public string? Body { get; init; }
         public IDictionary<string, string> Data { get; init; } = new Dictionary<string, string>();
     }
 
@@ -70,8 +71,15 @@ namespace Plugin.Firebase.CloudMessaging
 
         public event EventHandler<FCMNotificationReceivedEventArgs>? NotificationReceived;
 
-        /// <summary>The phone receiving a Firebase message (PhoneHost's push action): the app is told of it.</summary>
-        public void Receive(FCMNotification notification) => NotificationReceived?.Invoke(this, new FCMNotificationReceivedEventArgs(notification));
+        // The notifications posted for the messages received, with their channel, for the host to show.
+        public static List<(string? Channel, FCMNotification Notification)> Posted { get; } = new();
+
+        /// <summary>The phone receiving a Firebase message (PhoneHost's push action): it is posted on ChannelId and the app is told of it.</summary>
+        public void Receive(FCMNotification notification)
+        {
+            lock (Posted) Posted.Add((ChannelId, notification));
+            NotificationReceived?.Invoke(this, new FCMNotificationReceivedEventArgs(notification));
+        }
 
         public Task CheckIfValidAsync() => CrossFirebase.IsInitialized
             ? Task.CompletedTask

@@ -8,7 +8,9 @@ using PhoneHost;
 using Prism.Ioc;
 using Prism.Navigation;
 using TordeVo.AppBuilders;
+using Plugin.Firebase.CloudMessaging;
 using TordeVo.AppConfig;
+using TordeVo.Services;
 using TordeVo.ViewModels.Auth;
 using TordeVo.Views.Auth;
 using TordeVo.Views.Home;
@@ -121,6 +123,24 @@ public class AndroidHostTests(AppFixture app)
 
         await LogInAsync();
         await AppFixture.WaitFor(() => AppFixture.CurrentPage as NotificationsPage);
+    }
+
+    [Fact]
+    public async Task A_chat_push_brings_its_message_into_the_open_chat()
+    {
+        var match = await Match.AcceptedAsync(app);
+        await Match.LogInAsync(match.Goalkeeper);
+        var chat = await ChatTests.OpenChatFromListAsync(match);
+        await AppFixture.WaitFor(() => chat.MessagesDataLoader.State == CommunityToolkit.Maui.Converters.LayoutState.Empty ? chat : null);
+
+        ((FirebaseCloudMessagingImplementation)CrossFirebaseCloudMessaging.Current).Receive(new FCMNotification
+        {
+            Title = "Nova mensagem", Body = "Carlos Contratante: Chego às 19h",
+            Data = new Dictionary<string, string> { ["InviteId"] = match.InviteId.ToString() }
+        });
+
+        var message = await AppFixture.WaitFor(() => chat.Messages.FirstOrDefault(m => m.Message == "Chego às 19h"));
+        Assert.Equal(ChatDirection.Received, message.Direction);
     }
 
     /// <summary>A fresh user logs in through the login page's view model, which takes the app to its start.</summary>

@@ -99,7 +99,7 @@ public sealed class Match
 [Collection("app")]
 public class ChatTests(AppFixture app)
 {
-    private static async Task<ConvocationChatPageViewModel> OpenChatFromListAsync(Match match)
+    internal static async Task<ConvocationChatPageViewModel> OpenChatFromListAsync(Match match)
     {
         await Match.Navigation.NavigateAsync("/NavigationPage/ChatListPage");
         var list = (ChatListPageViewModel)(await AppFixture.WaitFor(() => AppFixture.CurrentPage as ChatListPage)).BindingContext;

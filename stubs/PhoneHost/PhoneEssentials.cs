@@ -22,6 +22,8 @@ public static class PhoneEssentials
     /// <summary>What the app asked the phone to open or share, newest last.</summary>
     public static List<string> Opened { get; } = new();
 
+    /// <summary>The UI thread's synchronization context (the main looper's): what is posted to it runs with it current.</summary>
+    public static SynchronizationContext UiContext { get; } = new PhoneSynchronizationContext();
     /// <summary>The image file the camera and the gallery give (TORDEVO_PHOTO); without one the user cancels.</summary>
     public static string? Photo { get; set; } = Environment.GetEnvironmentVariable("TORDEVO_PHOTO");
 
@@ -45,6 +47,7 @@ public static class PhoneEssentials
         SetInternal(typeof(Launcher), "SetDefault", new PhoneLauncher());
         SetInternal(typeof(Browser), "SetDefault", new PhoneLauncher());
         SetInternal(typeof(Share), "SetDefault", new PhoneLauncher());
+        SetInternal(typeof(Clipboard), "SetDefault", new PhoneClipboard());
         SetInternal(typeof(FileSystem), "SetCurrent", new PhoneFileSystem(folder));
         SetInternal(typeof(MediaPicker), "SetDefault", new PhoneMediaPicker());
         // A file's reading has no setter: the phone's own (the file at its path) takes the place of the throwing one.
@@ -202,6 +205,18 @@ public static class PhoneEssentials
         public Task<bool> AppPackageFileExistsAsync(string filename) => Task.FromResult(File.Exists(Path.Combine(AppContext.BaseDirectory, filename)));
     }
 
+    private sealed class PhoneSynchronizationContext : SynchronizationContext
+    {
+        public override void Post(SendOrPostCallback d, object? state) => ThreadPool.QueueUserWorkItem(_ =>
+        {
+            SetSynchronizationContext(this);
+            try { d(state); }
+            finally { SetSynchronizationContext(null); }
+        });
+
+        public override SynchronizationContext CreateCopy() => this;
+    }
+
     private static bool OpenRead(FileBase __instance, ref Task<Stream> __result)
     {
         __result = Task.FromResult<Stream>(File.OpenRead(__instance.FullPath));
@@ -217,6 +232,15 @@ public static class PhoneEssentials
         public Task<FileResult?> PickVideoAsync(MediaPickerOptions? options = null) => Task.FromResult<FileResult?>(null);
         public Task<List<FileResult>> PickVideosAsync(MediaPickerOptions? options = null) => Task.FromResult(new List<FileResult>());
         public Task<FileResult?> CaptureVideoAsync(MediaPickerOptions? options = null) => Task.FromResult<FileResult?>(null);
+    }
+
+    private sealed class PhoneClipboard : IClipboard
+    {
+        private string? _text;
+        public bool HasText => !string.IsNullOrEmpty(_text);
+        public Task SetTextAsync(string? text) { _text = text; ClipboardContentChanged?.Invoke(this, EventArgs.Empty); return Task.CompletedTask; }
+        public Task<string?> GetTextAsync() => Task.FromResult(_text);
+        public event EventHandler<EventArgs>? ClipboardContentChanged;
     }
 
     /// <summary>The sizes that XAML names (FontSize="Title"), as the phone's text styles have them.</summary>

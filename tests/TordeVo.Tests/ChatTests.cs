@@ -113,7 +113,7 @@ public sealed class Match
 [Collection("app")]
 public class ChatTests(AppFixture app)
 {
-    private static async Task<ConvocationChatPageViewModel> OpenChatFromListAsync(Match match)
+    internal static async Task<ConvocationChatPageViewModel> OpenChatFromListAsync(Match match)
     {
         Assert.True(Screen.Tap(AppFixture.CurrentPage!, Match.Text("ChatsTitle")));
         var list = (ChatListPageViewModel)(await AppFixture.WaitFor(() => AppFixture.CurrentPage as ChatListPage)).BindingContext;

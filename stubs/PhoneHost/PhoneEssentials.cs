@@ -7,11 +7,13 @@ using System.Reflection;
 using Microsoft.Maui.ApplicationModel;
 using Microsoft.Maui.ApplicationModel.DataTransfer;
 using Microsoft.Maui.Devices;
+using Microsoft.Maui.Devices.Sensors;
 using Microsoft.Maui.Dispatching;
 using Microsoft.Maui.Media;
 using Microsoft.Maui.Networking;
 using Microsoft.Maui.Storage;
 using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 
 namespace PhoneHost;
 
@@ -22,6 +24,8 @@ public static class PhoneEssentials
     /// <summary>What the app asked the phone to open or share, newest last.</summary>
     public static List<string> Opened { get; } = new();
 
+    /// <summary>The UI thread's synchronization context (the main looper's): what is posted to it runs with it current.</summary>
+    public static SynchronizationContext UiContext { get; } = new PhoneSynchronizationContext();
     /// <summary>The image file the camera and the gallery give (TORDEVO_PHOTO); without one the user cancels.</summary>
     public static string? Photo { get; set; } = Environment.GetEnvironmentVariable("TORDEVO_PHOTO");
 
@@ -45,7 +49,9 @@ public static class PhoneEssentials
         SetInternal(typeof(Launcher), "SetDefault", new PhoneLauncher());
         SetInternal(typeof(Browser), "SetDefault", new PhoneLauncher());
         SetInternal(typeof(Share), "SetDefault", new PhoneLauncher());
+        SetInternal(typeof(Clipboard), "SetDefault", new PhoneClipboard());
         SetInternal(typeof(FileSystem), "SetCurrent", new PhoneFileSystem(folder));
+        SetInternal(typeof(Geocoding), "SetCurrent", new PhoneGeocoding());
         SetInternal(typeof(MediaPicker), "SetDefault", new PhoneMediaPicker());
         // A file's reading has no setter: the phone's own (the file at its path) takes the place of the throwing one.
         new HarmonyLib.Harmony("PhoneHost").Patch(typeof(FileBase).GetMethod("PlatformOpenReadAsync", BindingFlags.Instance | BindingFlags.NonPublic),
@@ -202,6 +208,47 @@ public static class PhoneEssentials
         public Task<bool> AppPackageFileExistsAsync(string filename) => Task.FromResult(File.Exists(Path.Combine(AppContext.BaseDirectory, filename)));
     }
 
+    /// <summary>The phone's geocoder asks Google's geocoding API: here the backend that stands in for it.</summary>
+    private sealed class PhoneGeocoding : IGeocoding
+    {
+        private static async Task<IEnumerable<JToken>> Geocode(string query)
+        {
+            using var http = new HttpClient();
+            var json = JObject.Parse(await http.GetStringAsync($"{TordeVo.AppConfig.PrisaviaSettings.Backend.ApiBaseUrl}/maps/api/geocode/json?key=phone&{query}"));
+            return json["results"]?.Children() ?? Enumerable.Empty<JToken>();
+        }
+
+        private static Location At(JToken result) => new((double)result["geometry"]!["location"]!["lat"]!, (double)result["geometry"]!["location"]!["lng"]!);
+
+        public async Task<IEnumerable<Location>> GetLocationsAsync(string address)
+            => (await Geocode("address=" + Uri.EscapeDataString(address))).Select(At).ToList();
+
+        public async Task<IEnumerable<Placemark>> GetPlacemarksAsync(double latitude, double longitude)
+            => (await Geocode(FormattableString.Invariant($"latlng={latitude},{longitude}"))).Select(result =>
+            {
+                string? Part(string type, string name = "long_name") => result["address_components"]?.FirstOrDefault(c => c["types"]!.Any(t => (string?)t == type))?[name]?.ToString();
+                return new Placemark
+                {
+                    Location = At(result), CountryCode = Part("country", "short_name"), CountryName = Part("country"),
+                    AdminArea = Part("administrative_area_level_1", "short_name"), SubAdminArea = Part("administrative_area_level_2"),
+                    Locality = Part("administrative_area_level_2"), SubLocality = Part("sublocality"), Thoroughfare = Part("route"),
+                    SubThoroughfare = Part("street_number"), PostalCode = Part("postal_code"), FeatureName = Part("route")
+                };
+            }).ToList();
+    }
+
+    private sealed class PhoneSynchronizationContext : SynchronizationContext
+    {
+        public override void Post(SendOrPostCallback d, object? state) => ThreadPool.QueueUserWorkItem(_ =>
+        {
+            SetSynchronizationContext(this);
+            try { d(state); }
+            finally { SetSynchronizationContext(null); }
+        });
+
+        public override SynchronizationContext CreateCopy() => this;
+    }
+
     private static bool OpenRead(FileBase __instance, ref Task<Stream> __result)
     {
         __result = Task.FromResult<Stream>(File.OpenRead(__instance.FullPath));
@@ -217,6 +264,15 @@ public static class PhoneEssentials
         public Task<FileResult?> PickVideoAsync(MediaPickerOptions? options = null) => Task.FromResult<FileResult?>(null);
         public Task<List<FileResult>> PickVideosAsync(MediaPickerOptions? options = null) => Task.FromResult(new List<FileResult>());
         public Task<FileResult?> CaptureVideoAsync(MediaPickerOptions? options = null) => Task.FromResult<FileResult?>(null);
+    }
+
+    private sealed class PhoneClipboard : IClipboard
+    {
+        private string? _text;
+        public bool HasText => !string.IsNullOrEmpty(_text);
+        public Task SetTextAsync(string? text) { _text = text; ClipboardContentChanged?.Invoke(this, EventArgs.Empty); return Task.CompletedTask; }
+        public Task<string?> GetTextAsync() => Task.FromResult(_text);
+        public event EventHandler<EventArgs>? ClipboardContentChanged;
     }
 
     /// <summary>The sizes that XAML names (FontSize="Title"), as the phone's text styles have them.</summary>

@@ -108,6 +108,33 @@ public static class Screen
                 yield return element;
     }
 
+    private static readonly System.Runtime.CompilerServices.ConditionalWeakTable<WebView, string> Loaded = new();
+
+    /// <summary>
+    /// The phone's web views load what they are given: each new URL on screen is fetched and the
+    /// view raises Navigated with the outcome, as a browser engine would once the page is in.
+    /// </summary>
+    public static async Task LoadWebViews(IEnumerable<Element> roots)
+    {
+        foreach (var view in roots.SelectMany(All).OfType<WebView>().ToList())
+        {
+            if (view.Source is not UrlWebViewSource { Url: { Length: > 0 } url } || Loaded.TryGetValue(view, out var done) && done == url)
+                continue;
+            Loaded.AddOrUpdate(view, url);
+            var result = WebNavigationResult.Success;
+            try
+            {
+                using var http = new HttpClient();
+                (await http.GetAsync(url)).EnsureSuccessStatusCode();
+            }
+            catch (Exception)
+            {
+                result = WebNavigationResult.Failure;
+            }
+            ((IWebViewController)view).SendNavigated(new WebNavigatedEventArgs(WebNavigationEvent.NewPage, view.Source, url, result));
+        }
+    }
+
     /// <summary>A button by its text (an enabled one first, list items included), a tappable text or named view, else a command of the page's view model by name.</summary>
     public static bool Tap(Page page, string name)
     {
@@ -120,6 +147,23 @@ public static class Screen
             return true;
         }
 
+        // A text in a list's item: the item's tap gesture runs, else the list selects the item.
+        foreach (var items in All(page).OfType<ItemsView>().Where(i => i.IsVisible))
+            foreach (var item in items.ItemsSource as IEnumerable ?? Array.Empty<object>())
+            {
+                if (ItemContent(items, item) is not View content) continue;
+                content.Parent = items;
+                var label = All(content).OfType<Label>().FirstOrDefault(l => string.Equals(l.Text, name, StringComparison.OrdinalIgnoreCase)
+                    || l.FormattedText?.Spans.Any(s => string.Equals(s.Text, name, StringComparison.OrdinalIgnoreCase)) == true);
+                if (label is null) continue;
+                for (Element? view = label; view is View tappable && view != items; view = view.Parent)
+                    if (tappable.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault() is { } tap)
+                        return RunTap(tap, tappable);
+                if (items is not SelectableItemsView list) continue;
+                list.SelectedItem = item;
+                return true;
+            }
+
         // A text with a tap gesture on it or on the view around it, or a view by its x:Name.
         var touched = All(page).OfType<Label>().Where(l => string.Equals(l.Text, name, StringComparison.OrdinalIgnoreCase)).Cast<Element>()
             .Concat(All(page).Select(e => e.FindByName(name)).OfType<View>());
@@ -127,11 +171,8 @@ public static class Screen
         {
             for (Element? view = element; view is View tappable; view = view.Parent)
             {
-                if (tappable.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault() is not { } tap) continue;
-                if (tap.Command is { } tapCommand) tapCommand.Execute(tap.CommandParameter);
-                // The gesture's own tap: internal to MAUI, as the platform's touch handling calls it.
-                else typeof(TapGestureRecognizer).GetMethod("SendTapped", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(tap, [tappable, null]);
-                return true;
+                if (tappable.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault() is { } tap)
+                    return RunTap(tap, tappable);
             }
         }
 
@@ -144,14 +185,28 @@ public static class Screen
         return true;
     }
 
-    /// <summary>Types into the view model property that an entry binds, as the entry would.</summary>
+    private static bool RunTap(TapGestureRecognizer tap, View tappable)
+    {
+        if (tap.Command is { } tapCommand) tapCommand.Execute(tap.CommandParameter);
+        // The gesture's own tap: internal to MAUI, as the platform's touch handling calls it.
+        else typeof(TapGestureRecognizer).GetMethod("SendTapped", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(tap, [tappable, null]);
+        return true;
+    }
+
+    /// <summary>
+    /// Types into the view model property that an entry binds, as the entry would; else into the
+    /// property of an app's own view on the page that its entries bind (a form such as the address form).
+    /// </summary>
     public static bool Type(Page page, string property, string value)
     {
-        var vm = page.BindingContext;
-        var info = vm?.GetType().GetProperties().FirstOrDefault(p => p.CanWrite && string.Equals(p.Name, property, StringComparison.OrdinalIgnoreCase));
-        if (info is null)
+        PropertyInfo? Writable(object? target) => target?.GetType().GetProperties()
+            .FirstOrDefault(p => p.CanWrite && string.Equals(p.Name, property, StringComparison.OrdinalIgnoreCase));
+        var target = Writable(page.BindingContext) is null
+            ? All(page).FirstOrDefault(e => e.GetType().Assembly != typeof(Element).Assembly && Writable(e)?.DeclaringType == e.GetType())
+            : page.BindingContext;
+        if (Writable(target) is not { } info)
             return false;
-        info.SetValue(vm, Convert.ChangeType(value, Nullable.GetUnderlyingType(info.PropertyType) ?? info.PropertyType));
+        info.SetValue(target, Convert.ChangeType(value, Nullable.GetUnderlyingType(info.PropertyType) ?? info.PropertyType));
         return true;
     }
 }

@@ -1,13 +1,16 @@
+using Refit;
 using TordeVo.AppConfig;
 using TordeVo.Extensions;
 using TordeVo.Factories;
 using TordeVo.Helpers;
+using TordeVo.Services.ApiConnection.Interfaces;
 using TordeVo.ViewModels.User;
 
 namespace TordeVo.Services;
 
 /// <summary>
-/// The content the backend publishes as files: the goalkeeper's share card and the quiz.
+/// The content the backend publishes as files: the goalkeeper's share card, the terms of use, the
+/// feature switches and the quiz.
 /// </summary>
 public class ContentService
 {
@@ -31,4 +34,34 @@ public class ContentService
         var questions = await http.GetJsonWithCacheAs<List<QuizQuestion>>("/public/app/json/quiz.json", key, expiration);
         return CacheItem<IEnumerable<QuizQuestion>>.Create(questions.Result, questions.FromCache);
     }
+
+    /// <summary>
+    /// The terms of use the user accepts when signing up.
+    /// </summary>
+    public string GetTermsOfUseLink() => $"{PrisaviaSettings.Backend.ApiBaseUrl}/public/app/termos-de-uso.html";
+
+    /// <summary>
+    /// Reads the feature switches (features.json) into PrisaviaSettings.Features once, or again
+    /// with forceRefresh; false when they could not be read.
+    /// </summary>
+    public async Task<bool> LoadFeaturesAsync(bool forceRefresh)
+    {
+        if (!forceRefresh && PrisaviaSettings.Features.Items.Count > 0)
+            return true;
+
+        try
+        {
+            var api = RestService.For<IEndPoints>(HttpClientFactory.New(), RefitConfigurationHelper.GetDefaultRefitSettings());
+            var features = await api.GetFeatures();
+            PrisaviaSettings.Features.Items = features.ToDictionary(f => f.Key, f => bool.TryParse(f.Value?.ToString(), out var on) && on);
+            return true;
+        }
+        catch (Exception ex)
+        {
+            AnalyticsService.Instance.TrackException(ex);
+            return false;
+        }
+    }
+
+    public bool GetFeatureAsBool(string name) => PrisaviaSettings.Features.IsEnabled(name);
 }

@@ -1,7 +1,8 @@
 // Part of the PhoneHost stand-in: the phone's own services (MAUI Essentials) that the app reads.
 // On plain net10.0 they throw until a platform supplies them; here they keep their state in a
 // JSON file in the folder that TORDEVO_PHONE_DIR names, so a second start sees the first one's data.
-// The camera and the gallery give the image file that TORDEVO_PHOTO names.
+// The camera and the gallery give the image file that TORDEVO_PHOTO names; the phone is where
+// TORDEVO_LOCATION says.
 using System.Collections.Concurrent;
 using System.Reflection;
 using Microsoft.Maui.ApplicationModel;
@@ -29,6 +30,10 @@ public static class PhoneEssentials
     /// <summary>The image file the camera and the gallery give (TORDEVO_PHOTO); without one the user cancels.</summary>
     public static string? Photo { get; set; } = Environment.GetEnvironmentVariable("TORDEVO_PHOTO");
 
+    /// <summary>Where the phone is (TORDEVO_LOCATION, "latitude,longitude"); without one it gets no fix.</summary>
+    public static Location? Location { get; set; } = Environment.GetEnvironmentVariable("TORDEVO_LOCATION")?.Split(',') is [var lat, var lng]
+        ? new Location(double.Parse(lat, System.Globalization.CultureInfo.InvariantCulture), double.Parse(lng, System.Globalization.CultureInfo.InvariantCulture)) : null;
+
     public static void Install(string folder)
     {
         Folder = folder;
@@ -53,9 +58,14 @@ public static class PhoneEssentials
         SetInternal(typeof(FileSystem), "SetCurrent", new PhoneFileSystem(folder));
         SetInternal(typeof(Geocoding), "SetCurrent", new PhoneGeocoding());
         SetInternal(typeof(MediaPicker), "SetDefault", new PhoneMediaPicker());
+        SetInternal(typeof(Geolocation), "SetDefault", new PhoneGeolocation());
         // A file's reading has no setter: the phone's own (the file at its path) takes the place of the throwing one.
         new HarmonyLib.Harmony("PhoneHost").Patch(typeof(FileBase).GetMethod("PlatformOpenReadAsync", BindingFlags.Instance | BindingFlags.NonPublic),
             prefix: new HarmonyLib.HarmonyMethod(typeof(PhoneEssentials), nameof(OpenRead)));
+        // Nor do the permissions: the phone's own check and request (Android's dialog) take their place.
+        foreach (var (method, patch) in new[] { ("CheckStatusAsync", nameof(CheckPermission)), ("RequestAsync", nameof(RequestPermission)) })
+            new HarmonyLib.Harmony("PhoneHost").Patch(typeof(Permissions.BasePlatformPermission).GetMethod(method),
+                prefix: new HarmonyLib.HarmonyMethod(typeof(PhoneEssentials), patch));
         DependencyService.RegisterSingleton<Microsoft.Maui.Controls.Internals.IFontNamedSizeService>(new PhoneFontSizes());
     }
 
@@ -253,6 +263,53 @@ public static class PhoneEssentials
     {
         __result = Task.FromResult<Stream>(File.OpenRead(__instance.FullPath));
         return false;
+    }
+
+    /// <summary>The Android permissions behind Essentials' ones; those not listed need none at run time.</summary>
+    private static string[] AndroidPermissions(Permissions.BasePlatformPermission permission) => permission switch
+    {
+        Permissions.LocationWhenInUse => ["android.permission.ACCESS_COARSE_LOCATION", "android.permission.ACCESS_FINE_LOCATION"],
+        _ => []
+    };
+
+    private static PermissionStatus Status(Permissions.BasePlatformPermission permission) =>
+        AndroidPermissions(permission).All(Android.Content.Context.GrantedPermissions.Contains) ? PermissionStatus.Granted : PermissionStatus.Denied;
+
+    private static bool CheckPermission(Permissions.BasePlatformPermission __instance, ref Task<PermissionStatus> __result)
+    {
+        __result = Task.FromResult(Status(__instance));
+        return false;
+    }
+
+    /// <summary>Asks as the app's activity does and waits for the user's answer to the system's dialog.</summary>
+    private static bool RequestPermission(Permissions.BasePlatformPermission __instance, ref Task<PermissionStatus> __result)
+    {
+        var permissions = AndroidPermissions(__instance);
+        if (Status(__instance) == PermissionStatus.Granted)
+        {
+            __result = Task.FromResult(PermissionStatus.Granted);
+            return false;
+        }
+        Phone.Activity.RequestPermissions(permissions, 0x7E0);
+        __result = Task.Run(async () =>
+        {
+            while (Phone.Activity.PermissionRequests.Any(r => r.Permissions == permissions))
+                await Task.Delay(100);
+            return Status(__instance);
+        });
+        return false;
+    }
+
+    private sealed class PhoneGeolocation : IGeolocation
+    {
+        public Task<Location?> GetLastKnownLocationAsync() => Task.FromResult(Location);
+        public Task<Location?> GetLocationAsync(GeolocationRequest request, CancellationToken cancelToken) => Task.FromResult(Location);
+        public bool IsListeningForeground => false;
+        public bool IsEnabled => true;
+        public Task<bool> StartListeningForegroundAsync(GeolocationListeningRequest request) => Task.FromResult(false);
+        public void StopListeningForeground() { }
+        public event EventHandler<GeolocationLocationChangedEventArgs>? LocationChanged { add { } remove { } }
+        public event EventHandler<GeolocationListeningFailedEventArgs>? ListeningFailed { add { } remove { } }
     }
 
     private sealed class PhoneMediaPicker : IMediaPicker

@@ -13,7 +13,8 @@
 // Settings: TORDEVO_PHONE_DIR (the phone's storage), TORDEVO_API_URL and TORDEVO_CHAT_API_URL
 // (the backend that the app talks to), TORDEVO_LINK (a link the app is opened with),
 // TORDEVO_STORE_UPDATE (the version code of an update the store offers; none by default),
-// TORDEVO_PHOTO (the image file the camera and the gallery give).
+// TORDEVO_PHOTO (the image file the camera and the gallery give), TORDEVO_LOCATION (where the
+// phone is, "latitude,longitude").
 using Android.App;
 using Android.Content;
 using Android.Runtime;

@@ -19,17 +19,18 @@ public static class StateContainer
 {
     static readonly ConditionalWeakTable<Layout, List<IView>> OwnChildren = new();
 
+    // A list type that no layout is: XAML adds a lone state view to it rather than taking the view for the list.
     public static readonly BindableProperty StateViewsProperty =
-        BindableProperty.CreateAttached("StateViews", typeof(IList<View>), typeof(StateContainer), null,
+        BindableProperty.CreateAttached("StateViews", typeof(List<View>), typeof(StateContainer), null,
             defaultValueCreator: _ => new List<View>());
 
     public static readonly BindableProperty CurrentStateProperty =
         BindableProperty.CreateAttached("CurrentState", typeof(string), typeof(StateContainer), null,
             propertyChanged: (b, _, state) => ShowState(b, (string?)state));
 
-    public static IList<View> GetStateViews(BindableObject b) => (IList<View>)b.GetValue(StateViewsProperty);
+    public static List<View> GetStateViews(BindableObject b) => (List<View>)b.GetValue(StateViewsProperty);
 
-    public static void SetStateViews(BindableObject b, IList<View> value) => b.SetValue(StateViewsProperty, value);
+    public static void SetStateViews(BindableObject b, List<View> value) => b.SetValue(StateViewsProperty, value);
 
     public static string? GetCurrentState(BindableObject b) => (string?)b.GetValue(CurrentStateProperty);
 

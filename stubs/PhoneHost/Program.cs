@@ -118,7 +118,11 @@ static IEnumerable<Plugin.LocalNotification.NotificationRequest> DueNotification
 
 static string Describe()
 {
-    var text = Screen.Describe(Screen.CurrentPage(Window()), MopupService.Instance.PopupStack);
+    // The app may change the screen while it is read: it is read again.
+    string text;
+    while (true)
+        try { text = Screen.Describe(Screen.CurrentPage(Window()), MopupService.Instance.PopupStack); break; }
+        catch (InvalidOperationException) { Thread.Sleep(50); }
     foreach (var dialog in AlertDialog.Showing)
         text += $"\n== dialog \"{dialog.Title}\"\n  {dialog.Message}\n  " + string.Join(" ", dialog.Buttons.Select(b => $"[{b.Text}]"));
     foreach (var opened in PhoneEssentials.Opened)

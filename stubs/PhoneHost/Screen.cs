@@ -62,6 +62,9 @@ public static class Screen
             case WebView web:
                 text.AppendLine($"{indent}(web page {(web.Source as UrlWebViewSource)?.Url})");
                 return;
+            case CheckBox box:
+                text.AppendLine($"{indent}[{(box.IsChecked ? "x" : " ")}]");
+                return;
             case Image { Source: StreamImageSource }:
                 text.AppendLine($"{indent}(picture)");
                 return;

@@ -105,6 +105,7 @@ public class CheckoutTests(AppFixture app)
         Screen.Type(register, "Number", "4111 1111 1111 1112");
         Screen.Type(register, "Expiration", $"12/{DateTime.Today.Year % 100 + 2}");
         Screen.Type(register, "Cvv", "123");
+        Assert.True(Screen.Tap(register, "Lembrar dados do cartão"));
         Assert.True(Screen.Tap(register, "Confirmar"));
         Assert.Contains("Número inválido", await DialogText());
         var card = (CreditCardRegisterPageViewModel)register.BindingContext;

@@ -20,7 +20,7 @@ public partial class CreditCardRegisterPageViewModel : ViewModelBase
     [ObservableProperty] private string _number;
     [ObservableProperty] private string _expiration;
     [ObservableProperty] private string _cvv;
-    [ObservableProperty] private bool _rememberCreditCard = true;
+    [ObservableProperty] private bool _rememberCreditCard;
     [ObservableProperty] private string _creditCardProvider;
 
     /// <summary>

@@ -58,7 +58,12 @@ public class CheckoutTests(AppFixture app)
         });
     }
 
-    private static async Task<T> Showing<T>() where T : Page => await AppFixture.WaitFor(() => AppFixture.CurrentPage as T);
+    /// <summary>The page once shown and done loading (the app's loading popup gone), as a user waits for it.</summary>
+    private static async Task<T> Showing<T>() where T : Page
+    {
+        var page = await AppFixture.WaitFor(() => AppFixture.CurrentPage as T);
+        return await AppFixture.WaitFor(() => MopupService.Instance.PopupStack.ToArray().Any(p => p is LoadingPopup) ? null : page);
+    }
 
     /// <summary>The details page as the convocation page opens it, confirmed: the checkout with its methods loaded.</summary>
     private static async Task<ConvocationCheckoutPageViewModel> CheckoutAsync(ConvocationDetailModel details)
@@ -75,7 +80,7 @@ public class CheckoutTests(AppFixture app)
 
     private static async Task<string> DialogText()
     {
-        var dialog = await AppFixture.WaitFor(() => MopupService.Instance.PopupStack.LastOrDefault());
+        var dialog = await AppFixture.WaitFor(() => MopupService.Instance.PopupStack.ToArray().LastOrDefault(p => p is AlertDialog or ConfirmationDialog));
         var text = Screen.Describe(dialog, []);
         Assert.True(Screen.Tap(dialog, "Ok") || Screen.Tap(dialog, "Sim"));
         return text;

@@ -140,7 +140,8 @@ public class ConvocationTests(AppFixture app)
 
         await AppFixture.WaitFor(() => vm.PopupExtraFeeOpen || vm.IsLoadingPrice ? null : vm);
         await vm.ConfirmConvocationCommand.ExecuteAsync(null);
-        var details = vm.ConvocationDetails;
+        var details = (await Current<ConvocationDetailsPageViewModel>()).ConvocationDetails;
+        Assert.Same(vm.ConvocationDetails, details);
         Assert.Equal(start, details.DateDetails.SelectedDateTime);
         Assert.Equal(90, details.DateDetails.SelectedDuration.DurationInMinutes);
         Assert.Equal("Society", details.PlaceDetails.FieldType.Name);
@@ -181,5 +182,140 @@ public class ConvocationTests(AppFixture app)
         Assert.True(vm.SelectedPlace.Id > 0);
         Assert.Equal("Futsal", vm.SelectedFieldType.Name);
         Assert.Contains((await Api.GetMineLocalAsync()).Result, l => l.Id == vm.SelectedPlace.Id);
+    }
+
+    [Fact]
+    public async Task A_time_already_past_on_the_chosen_day_is_refused_with_the_toast()
+    {
+        var vm = await OpenConvocationPage();
+        await vm.GoToDateTimeCommand.ExecuteAsync(null);
+        var page = await Current<ConvocationDateTimePageViewModel>();
+        page.DaySelectedCommand.Execute(DateTime.Today);
+
+        page.SelectedTime = "00:00";
+
+        Assert.Null(page.SelectedTime);
+        Assert.True(page.IsShowingTime);
+        var message = string.Format(Loc["InvalidTimeForCurrentDateFormat"], DateTime.Today.ToString("dd/MM"));
+        lock (Toast.Shown) Assert.Contains(Toast.Shown, t => t.Text == message);
+        page.SelectedTime = "23:45";
+        Assert.Equal("23:45", page.SelectedTime);
+    }
+
+    /// <summary>The backend charges the fee within 24 hours; the app offers it for a match less than four hours away.</summary>
+    [Theory]
+    [InlineData(2, "LessThanThreeHoursText")]
+    [InlineData(10, null)]
+    public async Task The_urgency_fee_is_offered_for_a_match_less_than_four_hours_away_and_Sim_adds_it(int hoursAhead, string textKey)
+    {
+        var vm = await OpenConvocationPage();
+        var now = DateTime.Now.AddHours(hoursAhead);
+        var start = now.Date.AddMinutes(Math.Ceiling(now.TimeOfDay.TotalMinutes / 15) * 15);
+        await ChooseDateTime(vm, start, 60);
+        await ChooseOwnPlace(vm, "Futsal");
+        OnUiThread(() => vm.ShowGoalkeeperGenderDrawerCommand.Execute(null));
+        vm.SelectGoalkeeperGenderCommand.Execute("Masculino");
+        vm.AddRandomGoalkeeperCommand.Execute(null);
+        await AppFixture.WaitFor(() => vm.PricePerGoalkeeper > 0 && !vm.PopupExtraFeeOpen ? vm : null);
+
+        OnUiThread(() => vm.IsShowingGoalkeeperDrawer = false);
+
+        if (textKey is null)
+        {
+            await AppFixture.WaitFor(() => vm.PopupExtraFeeOpen ? null : vm);
+            Assert.DoesNotContain(MopupService.Instance.PopupStack, p => p is ExtraFeePage);
+            Assert.Equal(50m, vm.PriceTotal);
+            return;
+        }
+        var popup = await AppFixture.WaitFor(() => MopupService.Instance.PopupStack.OfType<ExtraFeePage>().LastOrDefault());
+        Assert.Contains(Loc[textKey], Screen.Describe(popup, []));
+        Assert.True(Screen.Tap(popup, Loc["YesButton"]));
+        await AppFixture.WaitFor(() => vm.IsExtraFeeChecked && !vm.IsLoadingPrice ? vm : null);
+        Assert.DoesNotContain(MopupService.Instance.PopupStack, p => p is ExtraFeePage);
+        // Futsal costs 50 an hour; the backend's fee is 15 a goalkeeper.
+        Assert.Equal(65m, vm.PriceTotal);
+        await vm.ConfirmConvocationCommand.ExecuteAsync(null);
+        Assert.Equal(15d, vm.ConvocationDetails.UrgencyFee);
+    }
+
+    [Fact]
+    public async Task No_more_than_four_goalkeepers_are_called()
+    {
+        var vm = await OpenConvocationPage();
+        OnUiThread(() => vm.ShowGoalkeeperGenderDrawerCommand.Execute(null));
+        vm.SelectGoalkeeperGenderCommand.Execute("Feminino");
+        for (var i = 0; i < 5; i++)
+            vm.AddRandomGoalkeeperCommand.Execute(null);
+
+        Assert.Equal(4, vm.GoalkeepersCount);
+        Assert.False(vm.CanAddGoalkeepers);
+        Assert.All(vm.Goalkeepers, g => Assert.Equal(string.Format(Loc["RandomGoalkeeperNameFormat"], Loc["GenderDrawerFemaleText"]), g.Name));
+        await AppFixture.WaitFor(() => vm.IsShowingGoalkeeperDrawer ? null : vm);
+
+        await vm.GoToSpecificGoalkeeperPageCommand.ExecuteAsync(null);
+        var specific = await Current<ConvocationSpecificGoalkeeperPageViewModel>();
+        await AppFixture.WaitFor(() => specific.IsInitialized ? specific : null);
+        await specific.SelectGoalkeeperCommand.ExecuteAsync(new GoalkeeperModel { Id = "someone", Name = "Quinta" });
+        Assert.Equal(4, specific.SelectedGoalkeepers.Count);
+    }
+
+    [Fact]
+    public async Task The_specific_goalkeeper_search_offers_only_goalkeepers_of_the_gender_chosen()
+    {
+        var family = "Luva" + Guid.NewGuid().ToString("N")[..6];
+        await Register("Female", family + "Ana");
+        await Register("Male", family + "Beto");
+        var vm = await OpenConvocationPage();
+        OnUiThread(() => vm.ShowGoalkeeperGenderDrawerCommand.Execute(null));
+        vm.SelectGoalkeeperGenderCommand.Execute("Feminino");
+
+        await vm.GoToSpecificGoalkeeperPageCommand.ExecuteAsync(null);
+        var specific = await Current<ConvocationSpecificGoalkeeperPageViewModel>();
+        await AppFixture.WaitFor(() => specific.IsInitialized ? specific : null);
+        specific.SearchTerm = family;
+        await specific.SearchCommand.ExecuteAsync(null);
+
+        Assert.Equal(family + "Ana", Assert.Single(specific.GoalkeepersList).NickName);
+    }
+
+    [Theory]
+    [InlineData("BEMVINDO10", "VoucherAppliedSuccessMessage", "BEMVINDO10")]
+    [InlineData("NATAL2020", "VoucherExpiredMessage", "")]
+    [InlineData("NAOEXISTE", "VoucherInvalidMessage", "")]
+    public async Task A_voucher_from_a_link_is_validated_and_kept_only_when_available(string code, string messageKey, string kept)
+    {
+        var vm = await OpenConvocationPage(("voucher", code));
+
+        await AppFixture.WaitFor(() => { lock (Toast.Shown) return Toast.Shown.FirstOrDefault(t => t.Text == Loc[messageKey]); });
+        Assert.Equal(kept, vm.VoucherCode);
+    }
+
+    [Fact]
+    public async Task A_goalkeeper_from_a_link_is_added_with_his_gender()
+    {
+        var nick = "Link" + Guid.NewGuid().ToString("N")[..6];
+        await Register("Female", nick);
+
+        var vm = await OpenConvocationPage(("nickname", nick));
+
+        await AppFixture.WaitFor(() => vm.HasGoalkeepers ? vm : null);
+        Assert.Equal(nick, Assert.Single(vm.Goalkeepers).NickName);
+        Assert.Equal(TordeVo.Models.Enums.ApiEnums.ConvocationModelGender.Female, vm.SelectedPlaceParameters.Gender);
+    }
+
+    [Fact]
+    public async Task Leaving_with_something_chosen_asks_first()
+    {
+        var vm = await OpenConvocationPage();
+        Assert.True(await vm.CanGoBack());
+
+        OnUiThread(() => vm.ShowGoalkeeperGenderDrawerCommand.Execute(null));
+        vm.SelectGoalkeeperGenderCommand.Execute("Masculino");
+        vm.AddRandomGoalkeeperCommand.Execute(null);
+        var leaving = vm.CanGoBack();
+        var dialog = await AppFixture.WaitFor(() => MopupService.Instance.PopupStack.OfType<TordeVo.Controls.ConfirmationDialog>().LastOrDefault());
+        Assert.Contains(Loc["PendingConvocationAbandonMessage"], Screen.Describe(dialog, []));
+        Assert.True(Screen.Tap(dialog, Loc["NoButton"]));
+        Assert.False(await leaving);
     }
 }

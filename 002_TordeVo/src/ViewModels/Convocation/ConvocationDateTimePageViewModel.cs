@@ -21,6 +21,7 @@ using Prism.Common;
 using TordeVo.Services.ApiConnection;
 using LocalizationResourceManager.Maui;
 using Prism.Navigation;
+using Microsoft.Maui.Adapters;
 using TordeVo.Services;
 using TordeVo.Resources.Languages;
 
@@ -90,6 +91,9 @@ public partial class ConvocationDateTimePageViewModel : ViewModelBase, ICanGoBac
 
     [ObservableProperty]
     List<string> _timesList;
+
+    [ObservableProperty]
+    VirtualListViewAdapter<string>? _timesListAdapter;
 
     [ObservableProperty]
     IDisposable _toastInvalidTime;
@@ -206,7 +210,9 @@ public partial class ConvocationDateTimePageViewModel : ViewModelBase, ICanGoBac
 
         TimesList = times;
 
+        TimesListAdapter = new VirtualListViewAdapter<string>(TimesList);
         OnPropertyChanged(nameof(TimesList));
+        OnPropertyChanged(nameof(TimesListAdapter));
         
         if (parameters.ContainsKey(nameof(DateTimeParameters)))
         {

@@ -639,11 +639,12 @@ public partial class ConvocationPageViewModel : ViewModelBase, ICanGoBack
     
     private void OnHandleExtraFee(object parameter)
     {
+        // The popup is closed first: the price reload below shows the loading popup on top of it.
+        ClosePopupExtraFee();
         ExtraFeeVisible   = true;
         // Only the exact string shown counts as accepting. Any other parameter unchecks the fee.
         // Setting ExtraFeeVisible first makes the check count in PriceTotal.
         IsExtraFeeChecked = (string)parameter == "Sim";
-        ClosePopupExtraFee();
     }
     
     private async Task OnToggleExtraFee()

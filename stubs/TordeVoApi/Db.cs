@@ -166,6 +166,8 @@ public class Account
     public DateTime? TermsAccepted { get; set; }
     public string UtmSource { get; set; }
     public string UtmCampaign { get; set; }
+    /// <summary>The points of the ratings the user received.</summary>
+    public int Score { get; set; }
     public HashSet<string> Blocked { get; } = new();
     public List<WalletEntry> Wallet { get; } = new();
     public List<CreditCard> Cards { get; } = new();
@@ -189,7 +191,8 @@ public class Keeper
     public int DistanceService { get; set; }
     public BankAccountOut BankAccount { get; set; }
     public string Status { get; set; } = "NotVerified";
-    public string Availability { get; set; } = "Unavailable";
+    /// <summary>"Available" once the goalkeeper takes calls; none before (the app's model knows only "Available").</summary>
+    public string Availability { get; set; }
     public string Level { get; set; }
     public bool QuizzApproved { get; set; }
     public DateTime? QuizzLastTryDateTime { get; set; }

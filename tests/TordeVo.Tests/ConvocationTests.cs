@@ -56,9 +56,13 @@ public class ConvocationTests(AppFixture app)
     }
 
     /// <summary>Logs a new contractor in and opens ConvocationPage as the home page does.</summary>
-    private async Task<ConvocationPageViewModel> OpenConvocationPage(params (string, object)[] parameters)
+    private async Task<ConvocationPageViewModel> OpenConvocationPage(params (string, object)[] parameters) => await OpenConvocationPage(null, parameters);
+
+    private async Task<ConvocationPageViewModel> OpenConvocationPage(Func<Task> afterLogin, params (string, object)[] parameters)
     {
         Assert.True(await Api.SignIn(await Register(), "segredo1"));
+        if (afterLogin != null)
+            await afterLogin();
         var result = await AppFixture.Container.Resolve<INavigationService>().NavigateAsync("/NavigationPage/ConvocationPage", parameters);
         Assert.True(result.Success, result.Exception?.ToString());
         return await Current<ConvocationPageViewModel>();
@@ -75,15 +79,22 @@ public class ConvocationTests(AppFixture app)
         await AppFixture.WaitFor(() => vm.HasDateTime ? vm : null);
     }
 
-    /// <summary>An own place made through the app's API, picked on the place page, then field type and level.</summary>
-    private static async Task ChooseOwnPlace(ConvocationPageViewModel vm, string fieldType = "Society")
+    private static async Task<(int Id, string Name)> CreateOwnPlace()
     {
         var name = "Quadra " + Guid.NewGuid().ToString("N")[..6];
-        Assert.True((await Api.CreateLocalAsync(new LocalInboundModel
+        var id = await Api.CreateLocalAsync(new LocalInboundModel
         {
             Name = name,
             Address = new AddressInboundModel { StreetName = "Rua Palestra Itália", StreetNumber = "200", District = "Perdizes", ZipCode = "05001-200", CityName = "São Paulo", StateCode = "SP", Latitude = -23.5275, Longitude = -46.6784 }
-        })).Success);
+        });
+        Assert.True(id.Success);
+        return (id.Result, name);
+    }
+
+    /// <summary>An own place made through the app's API, picked on the place page, then field type and level.</summary>
+    private static async Task ChooseOwnPlace(ConvocationPageViewModel vm, string fieldType = "Society")
+    {
+        var (_, name) = await CreateOwnPlace();
         await vm.GoToPlaceCommand.ExecuteAsync(null);
         var places = await Current<ConvocationPlacePageViewModel>();
         var place = await AppFixture.WaitFor(() => places.VisiblePlacesLoader.Result?.FirstOrDefault(p => p.Name == name));
@@ -317,5 +328,78 @@ public class ConvocationTests(AppFixture app)
         Assert.Contains(Loc["PendingConvocationAbandonMessage"], Screen.Describe(dialog, []));
         Assert.True(Screen.Tap(dialog, Loc["NoButton"]));
         Assert.False(await leaving);
+    }
+
+    [Fact]
+    public async Task Where_the_phone_is_known_the_nearby_football_places_follow_the_own_ones_nearest_first()
+    {
+        var vm = await OpenConvocationPage();
+        var known = AppConfig.PrisaviaSettings.User.CurrentLocation;
+        AppConfig.PrisaviaSettings.User.CurrentLocation = new Location(-23.5614, -46.6559);
+        try
+        {
+            await ChooseOwnPlace(vm);
+            await vm.GoToPlaceCommand.ExecuteAsync(null);
+            var places = await Current<ConvocationPlacePageViewModel>();
+            var list = await AppFixture.WaitFor(() => places.VisiblePlacesLoader.Result);
+
+            Assert.Equal(vm.SelectedPlace.Name, list[0].Name);
+            Assert.Equal(["Arena Paulista Society", "Estádio do Pacaembu", "Campo do Ibirapuera"], list.Skip(1).Take(3).Select(p => p.Name));
+            Assert.True(list[1].HasDistance);
+        }
+        finally
+        {
+            AppConfig.PrisaviaSettings.User.CurrentLocation = known;
+        }
+    }
+
+    [Fact]
+    public async Task A_place_no_list_has_is_pointed_out_on_the_map_and_its_address_goes_to_the_address_page()
+    {
+        var vm = await OpenConvocationPage();
+        await vm.GoToPlaceCommand.ExecuteAsync(null);
+        var places = await Current<ConvocationPlacePageViewModel>();
+        await places.ConfirmButtonCommand.ExecuteAsync(null);
+
+        var map = await Current<ConvocationPlaceCoordinatesPageViewModel>();
+        Assert.False(map.ConfirmCommand.CanExecute(null));
+        map.SearchTerm = "Rua Palestra Itália";
+        await map.SearchCommand.ExecuteAsync(null);
+        await AppFixture.WaitFor(() => map.Address);
+        Assert.StartsWith("Rua Palestra Itália - Perdizes", map.Address);
+        await map.ConfirmCommand.ExecuteAsync(null);
+
+        var address = await Current<ConvocationPlaceAddressPageViewModel>();
+        Assert.Equal("05001-200", address.Address.ZipCode);
+        Assert.Equal(-23.5275, address.Address.Latitude);
+        Assert.True(string.IsNullOrEmpty(address.PlaceName));
+    }
+
+    [Fact]
+    public async Task The_last_convocation_refills_duration_place_field_type_level_and_date()
+    {
+        var start = DateTime.Today.AddDays(3).AddHours(19);
+        var vm = await OpenConvocationPage(async () =>
+        {
+            var (placeId, _) = await CreateOwnPlace();
+            using var http = app.Backend.CreateClient();
+            http.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", AppConfig.PrisaviaSettings.Auth.Token);
+            (await http.PostAsJsonAsync("/api/convocation/create", new
+            {
+                LocalId = placeId, FieldTypeId = 3, Start = start, Duration = 120, AmountRandomGoalkeepers = 1, Gender = "Female", Level = "Hard", PaymentMethod = "Pix"
+            })).EnsureSuccessStatusCode();
+        });
+
+        var last = await AppFixture.WaitFor(() => vm.LastConvocations.FirstOrDefault());
+        Assert.True(vm.IsShowingLastConvocationDrawer);
+        await vm.SelectLastConvocationCommand.ExecuteAsync(last);
+
+        Assert.False(vm.IsShowingLastConvocationDrawer);
+        Assert.Equal("Campo", vm.SelectedFieldType.Name);
+        Assert.Equal("Difícil", vm.SelectedLevel.Name);
+        Assert.Equal(120, vm.SelectedDuration.DurationInMinutes);
+        Assert.Equal(start, vm.SelectedDateTime);
+        Assert.True(vm.HasPlace && vm.HasDateTime);
+        Assert.Equal(TordeVo.Models.Enums.ApiEnums.ConvocationModelGender.Female, vm.SelectedPlaceParameters.Gender);
     }
 }

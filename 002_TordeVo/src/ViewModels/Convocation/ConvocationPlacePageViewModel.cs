@@ -112,7 +112,7 @@ public partial class ConvocationPlacePageViewModel : ViewModelBase
     {
         var at = PrisaviaSettings.User.CurrentLocation;
         var nearby = await ApiServices.Api.GetNearbyPlacesAsync(PrisaviaSettings.Keys.GooglePlaces, FormattableString.Invariant($"{at.Latitude},{at.Longitude}"),
-            "stadium", "distance", "pt-BR", "futebol", pageToken);
+            null, "distance", "pt-BR", "futebol", pageToken);
         foreach (var place in nearby.results ?? [])
             places.Add(new PlaceResult(place));
         _nextPageToken = nearby.next_page_token;

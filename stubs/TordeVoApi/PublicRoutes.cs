@@ -12,7 +12,6 @@ public static class PublicRoutes
         app.MapGet("/public/app/json/banks.json", () => File("banks.json"));
         app.MapGet("/public/app/json/sponsors.json", () => File("sponsors.json"));
         app.MapGet("/public/app/json/quiz.json", () => File("quiz.json"));
-        app.MapGet("/public/app/termos-de-uso.html", () => Results.File(Db.DataPath("termos-de-uso.html"), "text/html; charset=utf-8"));
         app.MapGet("/api/Faq", () => File("faq.json"));
         app.MapGet("/public/terms/{name}", (string name) =>
             System.IO.File.Exists(Db.DataPath("terms-" + name)) ? Results.File(Db.DataPath("terms-" + name), "text/html; charset=utf-8") : Results.NotFound());

@@ -215,7 +215,7 @@ public class RegisterTests(AppFixture app)
         await AppFixture.Container.Resolve<INavigationService>().NavigateAsync("/NavigationPage/LoginPage/TermsOfUsePage",
             ("DoNotAutoStart", true), ("IsAcceptTermsVisible", true));
         var page = await On<TermsOfUsePage>();
-        Assert.EndsWith("/public/app/termos-de-uso.html", Assert.IsType<TermsOfUsePageViewModel>(page.BindingContext).TermsOfUseUrl);
+        Assert.EndsWith("/public/terms/use.html", await AppFixture.WaitFor(() => Assert.IsType<TermsOfUsePageViewModel>(page.BindingContext).TermsOfUseUrl));
 
         Assert.True(Screen.Tap(page, "Li e concordo"));
 

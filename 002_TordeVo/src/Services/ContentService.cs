@@ -7,8 +7,8 @@ using TordeVo.Services.ApiConnection.Interfaces;
 namespace TordeVo.Services;
 
 /// <summary>
-/// The content the backend publishes as files: the goalkeeper's share card, the terms of use and
-/// the feature switches.
+/// The content the backend publishes as files: the goalkeeper's share card and the feature
+/// switches.
 /// </summary>
 public class ContentService
 {
@@ -22,11 +22,6 @@ public class ContentService
         var folder = PrisaviaSettings.IsRunningOnTestEnviroment ? "hlog" : "public";
         return $"{PrisaviaSettings.Backend.ApiBaseUrl}/{folder}/card/{PrisaviaSettings.User.Current.Goalkeeper.NickName}.png";
     }
-
-    /// <summary>
-    /// The terms of use the user accepts when signing up.
-    /// </summary>
-    public string GetTermsOfUseLink() => $"{PrisaviaSettings.Backend.ApiBaseUrl}/public/app/termos-de-uso.html";
 
     /// <summary>
     /// Reads the feature switches (features.json) into PrisaviaSettings.Features once, or again

@@ -22,6 +22,7 @@ namespace TordeVo.ViewModels.Register;
 public partial class RegisterCredentialsPageViewModel : ViewModelBase
 {
     private readonly IApiServices _apiServices;
+    private readonly IConfigurationService _configurationService;
     private readonly IExistenceCheckService _existenceCheckService;
     private readonly IUserRegistrationService _userRegistrationService;
     private readonly IPushTokenService _pushTokenService;
@@ -38,12 +39,13 @@ public partial class RegisterCredentialsPageViewModel : ViewModelBase
     [ObservableProperty]
     private bool _acceptedTermsOfUsage;
 
-    public RegisterCredentialsPageViewModel(INavigationService navigationService, IApiServices apiServices,
+    public RegisterCredentialsPageViewModel(INavigationService navigationService, IApiServices apiServices, IConfigurationService configurationService,
                                             IExistenceCheckService existenceCheckService, IUserRegistrationService userRegistrationService,
                                             IPushTokenService pushTokenService, UserModelFactory userModelFactory,
                                             ILocalizationResourceManager loc) : base(navigationService)
     {
         _apiServices = apiServices;
+        _configurationService = configurationService;
         _existenceCheckService = existenceCheckService;
         _userRegistrationService = userRegistrationService;
         _pushTokenService = pushTokenService;
@@ -57,11 +59,20 @@ public partial class RegisterCredentialsPageViewModel : ViewModelBase
         _registerModel = parameters.GetValueOfType<RegisterModel>();
     }
 
-    /// <summary>The terms are accepted by reading them to the end and tapping accept.</summary>
+    /// <summary>The terms (the backend's "TermsUseAppWeb" page) are accepted by reading them and tapping accept.</summary>
     [RelayCommand]
-    private Task ShowTermsOfUsage() =>
-        AppDialogService.ShowWebView(ContentService.Instance.GetTermsOfUseLink(), _loc["TermsUseTitle"], _loc["AcceptTermsReadAndAgreeLabel"], true,
+    private async Task ShowTermsOfUsage()
+    {
+        var terms = await _configurationService.GetSettingsByKeyAsync("TermsUseAppWeb");
+        if (terms is not { Success: true, Result.Value: { } url })
+        {
+            await AppDialogService.ShowErrorAsync(terms?.Message);
+            return;
+        }
+
+        await AppDialogService.ShowWebView(url, _loc["TermsUseTitle"], _loc["AcceptTermsReadAndAgreeLabel"], true,
             result => AcceptedTermsOfUsage = result == PopupResult.Yes);
+    }
 
     [RelayCommand]
     private async Task GoToNextPage()

@@ -9,27 +9,36 @@ using TordeVo.Services.ApiConnection.Interfaces;
 namespace TordeVo.ViewModels.Register;
 
 /// <summary>
-/// Shows the terms of use; opened with ("IsAcceptTermsVisible", true) the logged-in user can
-/// accept them.
+/// Shows the terms of use (the backend's "TermsUseAppWeb" page); opened with
+/// ("IsAcceptTermsVisible", true) the logged-in user can accept them.
 /// </summary>
 public partial class TermsOfUsePageViewModel : ViewModelBase
 {
     private readonly IApiServices _apiServices;
+    private readonly IConfigurationService _configurationService;
 
     [ObservableProperty]
-    private string _termsOfUseUrl = ContentService.Instance.GetTermsOfUseLink();
+    private string _termsOfUseUrl;
     [ObservableProperty]
     private bool _isAcceptTermsVisible;
 
-    public TermsOfUsePageViewModel(INavigationService navigationService, IApiServices apiServices) : base(navigationService)
+    public TermsOfUsePageViewModel(INavigationService navigationService, IApiServices apiServices, IConfigurationService configurationService)
+        : base(navigationService)
     {
         _apiServices = apiServices;
+        _configurationService = configurationService;
     }
 
-    public override void Initialize(INavigationParameters parameters)
+    public override async void Initialize(INavigationParameters parameters)
     {
         base.Initialize(parameters);
         IsAcceptTermsVisible = parameters.GetValueCaseInsensitive<bool>(nameof(IsAcceptTermsVisible));
+
+        var terms = await _configurationService.GetSettingsByKeyAsync("TermsUseAppWeb");
+        if (terms is { Success: true, Result.Value: { } url })
+            TermsOfUseUrl = url;
+        else
+            await AppDialogService.ShowErrorAsync(terms?.Message);
     }
 
     [RelayCommand]

@@ -87,9 +87,7 @@ public partial class LoginPageViewModel : ViewModelBase
         }
 
         AppUtils.PublishEvent<UserLoggedInEvent, bool>(true);
-        // Pushes are shown only with the phone's permission: MainActivity asks for it if missing.
-        PrisaviaSettings.PushNotification.RequestPermissionIfNeeded?.Invoke();
-        await _pushTokenService.TryRegisterPushTokenAsync();
+        await AppUtils.AfterLogin(_apiServices, _pushTokenService);
 
         if (goToStart)
             await AppUtils.GoToStart(NavigationService);

@@ -56,9 +56,13 @@ public class ConvocationTests(AppFixture app)
     }
 
     /// <summary>Logs a new contractor in and opens ConvocationPage as the home page does.</summary>
-    private async Task<ConvocationPageViewModel> OpenConvocationPage(params (string, object)[] parameters)
+    private async Task<ConvocationPageViewModel> OpenConvocationPage(params (string, object)[] parameters) => await OpenConvocationPage(null, parameters);
+
+    private async Task<ConvocationPageViewModel> OpenConvocationPage(Func<Task> afterLogin, params (string, object)[] parameters)
     {
         Assert.True(await Api.SignIn(await Register(), "segredo1"));
+        if (afterLogin != null)
+            await afterLogin();
         var result = await AppFixture.Container.Resolve<INavigationService>().NavigateAsync("/NavigationPage/ConvocationPage", parameters);
         Assert.True(result.Success, result.Exception?.ToString());
         return await Current<ConvocationPageViewModel>();
@@ -75,15 +79,22 @@ public class ConvocationTests(AppFixture app)
         await AppFixture.WaitFor(() => vm.HasDateTime ? vm : null);
     }
 
-    /// <summary>An own place made through the app's API, picked on the place page, then field type and level.</summary>
-    private static async Task ChooseOwnPlace(ConvocationPageViewModel vm, string fieldType = "Society")
+    private static async Task<(int Id, string Name)> CreateOwnPlace()
     {
         var name = "Quadra " + Guid.NewGuid().ToString("N")[..6];
-        Assert.True((await Api.CreateLocalAsync(new LocalInboundModel
+        var id = await Api.CreateLocalAsync(new LocalInboundModel
         {
             Name = name,
             Address = new AddressInboundModel { StreetName = "Rua Palestra Itália", StreetNumber = "200", District = "Perdizes", ZipCode = "05001-200", CityName = "São Paulo", StateCode = "SP", Latitude = -23.5275, Longitude = -46.6784 }
-        })).Success);
+        });
+        Assert.True(id.Success);
+        return (id.Result, name);
+    }
+
+    /// <summary>An own place made through the app's API, picked on the place page, then field type and level.</summary>
+    private static async Task ChooseOwnPlace(ConvocationPageViewModel vm, string fieldType = "Society")
+    {
+        var (_, name) = await CreateOwnPlace();
         await vm.GoToPlaceCommand.ExecuteAsync(null);
         var places = await Current<ConvocationPlacePageViewModel>();
         var place = await AppFixture.WaitFor(() => places.VisiblePlacesLoader.Result?.FirstOrDefault(p => p.Name == name));
@@ -140,7 +151,8 @@ public class ConvocationTests(AppFixture app)
 
         await AppFixture.WaitFor(() => vm.PopupExtraFeeOpen || vm.IsLoadingPrice ? null : vm);
         await vm.ConfirmConvocationCommand.ExecuteAsync(null);
-        var details = vm.ConvocationDetails;
+        var details = (await Current<ConvocationDetailsPageViewModel>()).ConvocationDetails;
+        Assert.Same(vm.ConvocationDetails, details);
         Assert.Equal(start, details.DateDetails.SelectedDateTime);
         Assert.Equal(90, details.DateDetails.SelectedDuration.DurationInMinutes);
         Assert.Equal("Society", details.PlaceDetails.FieldType.Name);
@@ -181,5 +193,213 @@ public class ConvocationTests(AppFixture app)
         Assert.True(vm.SelectedPlace.Id > 0);
         Assert.Equal("Futsal", vm.SelectedFieldType.Name);
         Assert.Contains((await Api.GetMineLocalAsync()).Result, l => l.Id == vm.SelectedPlace.Id);
+    }
+
+    [Fact]
+    public async Task A_time_already_past_on_the_chosen_day_is_refused_with_the_toast()
+    {
+        var vm = await OpenConvocationPage();
+        await vm.GoToDateTimeCommand.ExecuteAsync(null);
+        var page = await Current<ConvocationDateTimePageViewModel>();
+        page.DaySelectedCommand.Execute(DateTime.Today);
+
+        page.SelectedTime = "00:00";
+
+        Assert.Null(page.SelectedTime);
+        Assert.True(page.IsShowingTime);
+        var message = string.Format(Loc["InvalidTimeForCurrentDateFormat"], DateTime.Today.ToString("dd/MM"));
+        lock (Toast.Shown) Assert.Contains(Toast.Shown, t => t.Text == message);
+        page.SelectedTime = "23:45";
+        Assert.Equal("23:45", page.SelectedTime);
+    }
+
+    /// <summary>The backend charges the fee within 24 hours; the app offers it for a match less than four hours away.</summary>
+    [Theory]
+    [InlineData(2, "LessThanThreeHoursText")]
+    [InlineData(10, null)]
+    public async Task The_urgency_fee_is_offered_for_a_match_less_than_four_hours_away_and_Sim_adds_it(int hoursAhead, string textKey)
+    {
+        var vm = await OpenConvocationPage();
+        var now = DateTime.Now.AddHours(hoursAhead);
+        var start = now.Date.AddMinutes(Math.Ceiling(now.TimeOfDay.TotalMinutes / 15) * 15);
+        await ChooseDateTime(vm, start, 60);
+        await ChooseOwnPlace(vm, "Futsal");
+        OnUiThread(() => vm.ShowGoalkeeperGenderDrawerCommand.Execute(null));
+        vm.SelectGoalkeeperGenderCommand.Execute("Masculino");
+        vm.AddRandomGoalkeeperCommand.Execute(null);
+        await AppFixture.WaitFor(() => vm.PricePerGoalkeeper > 0 && !vm.PopupExtraFeeOpen ? vm : null);
+
+        OnUiThread(() => vm.IsShowingGoalkeeperDrawer = false);
+
+        if (textKey is null)
+        {
+            await AppFixture.WaitFor(() => vm.PopupExtraFeeOpen ? null : vm);
+            Assert.DoesNotContain(MopupService.Instance.PopupStack, p => p is ExtraFeePage);
+            Assert.Equal(50m, vm.PriceTotal);
+            return;
+        }
+        var popup = await AppFixture.WaitFor(() => MopupService.Instance.PopupStack.OfType<ExtraFeePage>().LastOrDefault());
+        Assert.Contains(Loc[textKey], Screen.Describe(popup, []));
+        Assert.True(Screen.Tap(popup, Loc["YesButton"]));
+        await AppFixture.WaitFor(() => vm.IsExtraFeeChecked && !vm.IsLoadingPrice ? vm : null);
+        Assert.DoesNotContain(MopupService.Instance.PopupStack, p => p is ExtraFeePage);
+        // Futsal costs 50 an hour; the backend's fee is 15 a goalkeeper.
+        Assert.Equal(65m, vm.PriceTotal);
+        await vm.ConfirmConvocationCommand.ExecuteAsync(null);
+        Assert.Equal(15d, vm.ConvocationDetails.UrgencyFee);
+    }
+
+    [Fact]
+    public async Task No_more_than_four_goalkeepers_are_called()
+    {
+        var vm = await OpenConvocationPage();
+        OnUiThread(() => vm.ShowGoalkeeperGenderDrawerCommand.Execute(null));
+        vm.SelectGoalkeeperGenderCommand.Execute("Feminino");
+        for (var i = 0; i < 5; i++)
+            vm.AddRandomGoalkeeperCommand.Execute(null);
+
+        Assert.Equal(4, vm.GoalkeepersCount);
+        Assert.False(vm.CanAddGoalkeepers);
+        Assert.All(vm.Goalkeepers, g => Assert.Equal(string.Format(Loc["RandomGoalkeeperNameFormat"], Loc["GenderDrawerFemaleText"]), g.Name));
+        await AppFixture.WaitFor(() => vm.IsShowingGoalkeeperDrawer ? null : vm);
+
+        await vm.GoToSpecificGoalkeeperPageCommand.ExecuteAsync(null);
+        var specific = await Current<ConvocationSpecificGoalkeeperPageViewModel>();
+        await AppFixture.WaitFor(() => specific.IsInitialized ? specific : null);
+        await specific.SelectGoalkeeperCommand.ExecuteAsync(new GoalkeeperModel { Id = "someone", Name = "Quinta" });
+        Assert.Equal(4, specific.SelectedGoalkeepers.Count);
+    }
+
+    [Fact]
+    public async Task The_specific_goalkeeper_search_offers_only_goalkeepers_of_the_gender_chosen()
+    {
+        var family = "Luva" + Guid.NewGuid().ToString("N")[..6];
+        await Register("Female", family + "Ana");
+        await Register("Male", family + "Beto");
+        var vm = await OpenConvocationPage();
+        OnUiThread(() => vm.ShowGoalkeeperGenderDrawerCommand.Execute(null));
+        vm.SelectGoalkeeperGenderCommand.Execute("Feminino");
+
+        await vm.GoToSpecificGoalkeeperPageCommand.ExecuteAsync(null);
+        var specific = await Current<ConvocationSpecificGoalkeeperPageViewModel>();
+        await AppFixture.WaitFor(() => specific.IsInitialized ? specific : null);
+        specific.SearchTerm = family;
+        await specific.SearchCommand.ExecuteAsync(null);
+
+        Assert.Equal(family + "Ana", Assert.Single(specific.GoalkeepersList).NickName);
+    }
+
+    [Theory]
+    [InlineData("BEMVINDO10", "VoucherAppliedSuccessMessage", "BEMVINDO10")]
+    [InlineData("NATAL2020", "VoucherExpiredMessage", "")]
+    [InlineData("NAOEXISTE", "VoucherInvalidMessage", "")]
+    public async Task A_voucher_from_a_link_is_validated_and_kept_only_when_available(string code, string messageKey, string kept)
+    {
+        var vm = await OpenConvocationPage(("voucher", code));
+
+        await AppFixture.WaitFor(() => { lock (Toast.Shown) return Toast.Shown.FirstOrDefault(t => t.Text == Loc[messageKey]); });
+        Assert.Equal(kept, vm.VoucherCode);
+    }
+
+    [Fact]
+    public async Task A_goalkeeper_from_a_link_is_added_with_his_gender()
+    {
+        var nick = "Link" + Guid.NewGuid().ToString("N")[..6];
+        await Register("Female", nick);
+
+        var vm = await OpenConvocationPage(("nickname", nick));
+
+        await AppFixture.WaitFor(() => vm.HasGoalkeepers ? vm : null);
+        Assert.Equal(nick, Assert.Single(vm.Goalkeepers).NickName);
+        Assert.Equal(TordeVo.Models.Enums.ApiEnums.ConvocationModelGender.Female, vm.SelectedPlaceParameters.Gender);
+    }
+
+    [Fact]
+    public async Task Leaving_with_something_chosen_asks_first()
+    {
+        var vm = await OpenConvocationPage();
+        Assert.True(await vm.CanGoBack());
+
+        OnUiThread(() => vm.ShowGoalkeeperGenderDrawerCommand.Execute(null));
+        vm.SelectGoalkeeperGenderCommand.Execute("Masculino");
+        vm.AddRandomGoalkeeperCommand.Execute(null);
+        var leaving = vm.CanGoBack();
+        var dialog = await AppFixture.WaitFor(() => MopupService.Instance.PopupStack.OfType<TordeVo.Controls.ConfirmationDialog>().LastOrDefault());
+        Assert.Contains(Loc["PendingConvocationAbandonMessage"], Screen.Describe(dialog, []));
+        Assert.True(Screen.Tap(dialog, Loc["NoButton"]));
+        Assert.False(await leaving);
+    }
+
+    [Fact]
+    public async Task Where_the_phone_is_known_the_nearby_football_places_follow_the_own_ones_nearest_first()
+    {
+        var vm = await OpenConvocationPage();
+        var known = AppConfig.PrisaviaSettings.User.CurrentLocation;
+        AppConfig.PrisaviaSettings.User.CurrentLocation = new Location(-23.5614, -46.6559);
+        try
+        {
+            await ChooseOwnPlace(vm);
+            await vm.GoToPlaceCommand.ExecuteAsync(null);
+            var places = await Current<ConvocationPlacePageViewModel>();
+            var list = await AppFixture.WaitFor(() => places.VisiblePlacesLoader.Result);
+
+            Assert.Equal(vm.SelectedPlace.Name, list[0].Name);
+            Assert.Equal(["Arena Paulista Society", "Estádio do Pacaembu", "Campo do Ibirapuera"], list.Skip(1).Take(3).Select(p => p.Name));
+            Assert.True(list[1].HasDistance);
+        }
+        finally
+        {
+            AppConfig.PrisaviaSettings.User.CurrentLocation = known;
+        }
+    }
+
+    [Fact]
+    public async Task A_place_no_list_has_is_pointed_out_on_the_map_and_its_address_goes_to_the_address_page()
+    {
+        var vm = await OpenConvocationPage();
+        await vm.GoToPlaceCommand.ExecuteAsync(null);
+        var places = await Current<ConvocationPlacePageViewModel>();
+        await places.ConfirmButtonCommand.ExecuteAsync(null);
+
+        var map = await Current<ConvocationPlaceCoordinatesPageViewModel>();
+        Assert.False(map.ConfirmCommand.CanExecute(null));
+        map.SearchTerm = "Rua Palestra Itália";
+        await map.SearchCommand.ExecuteAsync(null);
+        await AppFixture.WaitFor(() => map.Address);
+        Assert.StartsWith("Rua Palestra Itália - Perdizes", map.Address);
+        await map.ConfirmCommand.ExecuteAsync(null);
+
+        var address = await Current<ConvocationPlaceAddressPageViewModel>();
+        Assert.Equal("05001-200", address.Address.ZipCode);
+        Assert.Equal(-23.5275, address.Address.Latitude);
+        Assert.True(string.IsNullOrEmpty(address.PlaceName));
+    }
+
+    [Fact]
+    public async Task The_last_convocation_refills_duration_place_field_type_level_and_date()
+    {
+        var start = DateTime.Today.AddDays(3).AddHours(19);
+        var vm = await OpenConvocationPage(async () =>
+        {
+            var (placeId, _) = await CreateOwnPlace();
+            using var http = app.Backend.CreateClient();
+            http.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", AppConfig.PrisaviaSettings.Auth.Token);
+            (await http.PostAsJsonAsync("/api/convocation/create", new
+            {
+                LocalId = placeId, FieldTypeId = 3, Start = start, Duration = 120, AmountRandomGoalkeepers = 1, Gender = "Female", Level = "Hard", PaymentMethod = "Pix"
+            })).EnsureSuccessStatusCode();
+        });
+
+        var last = await AppFixture.WaitFor(() => vm.LastConvocations.FirstOrDefault());
+        Assert.True(vm.IsShowingLastConvocationDrawer);
+        await vm.SelectLastConvocationCommand.ExecuteAsync(last);
+
+        Assert.False(vm.IsShowingLastConvocationDrawer);
+        Assert.Equal("Campo", vm.SelectedFieldType.Name);
+        Assert.Equal("Difícil", vm.SelectedLevel.Name);
+        Assert.Equal(120, vm.SelectedDuration.DurationInMinutes);
+        Assert.Equal(start, vm.SelectedDateTime);
+        Assert.True(vm.HasPlace && vm.HasDateTime);
+        Assert.Equal(TordeVo.Models.Enums.ApiEnums.ConvocationModelGender.Female, vm.SelectedPlaceParameters.Gender);
     }
 }

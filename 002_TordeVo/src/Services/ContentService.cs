@@ -9,8 +9,13 @@ using TordeVo.ViewModels.User;
 namespace TordeVo.Services;
 
 /// <summary>
+<<<<<<< HEAD
 /// The content the backend publishes as files: the goalkeeper's share card, the terms of use, the
 /// feature switches and the quiz.
+=======
+/// The content the backend publishes as files: the goalkeeper's share card and the feature
+/// switches.
+>>>>>>> main
 /// </summary>
 public class ContentService
 {
@@ -26,6 +31,7 @@ public class ContentService
     }
 
     /// <summary>
+<<<<<<< HEAD
     /// The goalkeeper quiz's questions, kept in the cache under the key for the given time.
     /// </summary>
     public async Task<CacheItem<IEnumerable<QuizQuestion>>> GetQuizQuestionsWithCacheAsync(string key, TimeSpan expiration)
@@ -41,6 +47,8 @@ public class ContentService
     public string GetTermsOfUseLink() => $"{PrisaviaSettings.Backend.ApiBaseUrl}/public/app/termos-de-uso.html";
 
     /// <summary>
+=======
+>>>>>>> main
     /// Reads the feature switches (features.json) into PrisaviaSettings.Features once, or again
     /// with forceRefresh; false when they could not be read.
     /// </summary>

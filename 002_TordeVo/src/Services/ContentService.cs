@@ -9,13 +9,8 @@ using TordeVo.ViewModels.User;
 namespace TordeVo.Services;
 
 /// <summary>
-<<<<<<< HEAD
-/// The content the backend publishes as files: the goalkeeper's share card, the terms of use, the
-/// feature switches and the quiz.
-=======
-/// The content the backend publishes as files: the goalkeeper's share card and the feature
-/// switches.
->>>>>>> main
+/// The content the backend publishes as files: the goalkeeper's share card, the feature switches
+/// and the quiz.
 /// </summary>
 public class ContentService
 {
@@ -31,7 +26,6 @@ public class ContentService
     }
 
     /// <summary>
-<<<<<<< HEAD
     /// The goalkeeper quiz's questions, kept in the cache under the key for the given time.
     /// </summary>
     public async Task<CacheItem<IEnumerable<QuizQuestion>>> GetQuizQuestionsWithCacheAsync(string key, TimeSpan expiration)
@@ -42,13 +36,6 @@ public class ContentService
     }
 
     /// <summary>
-    /// The terms of use the user accepts when signing up.
-    /// </summary>
-    public string GetTermsOfUseLink() => $"{PrisaviaSettings.Backend.ApiBaseUrl}/public/app/termos-de-uso.html";
-
-    /// <summary>
-=======
->>>>>>> main
     /// Reads the feature switches (features.json) into PrisaviaSettings.Features once, or again
     /// with forceRefresh; false when they could not be read.
     /// </summary>

@@ -39,20 +39,26 @@ public sealed class Match
         m.Contractor = await m.RegisterAsync("Carlos Contratante");
         m.Goalkeeper = await m.RegisterAsync("Gustavo Goleiro");
         m.GoalkeeperId = await (await m.Send(HttpMethod.Post, "/api/goalkeeper/create", m.Goalkeeper, new { Genre = "Male" })).Content.ReadFromJsonAsync<string>() ?? "";
-        var localId = await (await m.Send(HttpMethod.Post, "/api/local/create", m.Contractor,
+        await m.NewConvocationAsync();
+        return m;
+    }
+
+    /// <summary>Another convocation of the contractor that the goalkeeper accepts; it becomes the match's.</summary>
+    public async Task NewConvocationAsync()
+    {
+        var localId = await (await Send(HttpMethod.Post, "/api/local/create", Contractor,
             new { Name = "Arena Centro", Address = new { StreetName = "Rua A", StreetNumber = "10", CityName = "São Paulo", StateCode = "SP" } })).Content.ReadFromJsonAsync<int>();
-        var created = await (await m.Send(HttpMethod.Post, "/api/convocation/create", m.Contractor, new
+        var created = await (await Send(HttpMethod.Post, "/api/convocation/create", Contractor, new
         {
             LocalId = localId, FieldTypeId = 1, Start = DateTime.Now.AddHours(30), DurationInMinutes = 60,
-            GoalkeepersIds = new[] { m.GoalkeeperId }, PaymentMethod = "Pix"
+            GoalkeepersIds = new[] { GoalkeeperId }, PaymentMethod = "Pix"
         })).Content.ReadFromJsonAsync<JsonElement>();
-        m.ConvocationId = created.GetProperty("Id").GetInt32();
+        ConvocationId = created.GetProperty("Id").GetInt32();
         // The payment arrives (the billing provider's part): the goalkeeper is then invited.
-        (await m.Send(HttpMethod.Post, $"/dev/pay?id={m.ConvocationId}", m.Contractor)).EnsureSuccessStatusCode();
-        (await m.Send(HttpMethod.Put, $"/api/convocation/accept?id={m.ConvocationId}", m.Goalkeeper)).EnsureSuccessStatusCode();
-        var convocation = await (await m.Send(HttpMethod.Get, $"/api/convocation/get?id={m.ConvocationId}", m.Contractor)).Content.ReadFromJsonAsync<JsonElement>();
-        m.InviteId = convocation.GetProperty("Goalkeepers")[0].GetProperty("InviteId").GetInt32();
-        return m;
+        (await Send(HttpMethod.Post, $"/dev/pay?id={ConvocationId}", Contractor)).EnsureSuccessStatusCode();
+        (await Send(HttpMethod.Put, $"/api/convocation/accept?id={ConvocationId}", Goalkeeper)).EnsureSuccessStatusCode();
+        var convocation = await (await Send(HttpMethod.Get, $"/api/convocation/get?id={ConvocationId}", Contractor)).Content.ReadFromJsonAsync<JsonElement>();
+        InviteId = convocation.GetProperty("Goalkeepers")[0].GetProperty("InviteId").GetInt32();
     }
 
     private async Task<string> RegisterAsync(string name)

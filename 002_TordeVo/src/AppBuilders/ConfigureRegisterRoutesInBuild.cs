@@ -45,6 +45,7 @@ public static class ConfigureRegisterRoutes
         containerRegistry.RegisterForNavigation<ChatListPage, ChatListPageViewModel>();
         containerRegistry.RegisterForNavigation<ConvocationGoalkeeperRatePage, ConvocationGoalkeeperRatePageViewModel>();
         containerRegistry.RegisterForNavigation<ConvocationContratanteRatePage, ConvocationContratanteRatePageViewModel>();
+        containerRegistry.RegisterForNavigation<ConvocationsHistoryPage, ConvocationsHistoryPageViewModel>();
         containerRegistry.RegisterForNavigation<FaqPage, FaqPageViewModel>();
         containerRegistry.RegisterForNavigation<HelpMenuPage, HelpMenuPageViewModel>();
         containerRegistry.RegisterForNavigation<GenericWebViewPage, GenericWebViewViewModel>();

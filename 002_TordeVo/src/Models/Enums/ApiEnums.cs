@@ -67,8 +67,9 @@ public enum PushNotificationType { Null }
 public enum CepSearchError { None, InvalidCep, ApiError }
 
 // Query filters of the convocation, availability and support-ticket calls.
-public enum Status { }
-public enum Status2 { }
+// All names no status, so it filters nothing.
+public enum Status { All, WaitingGoalkeepers, WaitingMatch, WaitingRate, Finished }
+public enum Status2 { All, Waiting, Accepted }
 public enum Status3 { Available, Unavailable }
-public enum StatusConvocation { }
+public enum StatusConvocation { All, WaitingMatch, WaitingRate, Finished }
 public enum Anonymous { }

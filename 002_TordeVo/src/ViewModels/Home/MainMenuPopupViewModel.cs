@@ -90,6 +90,7 @@ public class MainMenuPopupViewModel : ViewModelBase
             case MenuPopupOptions.MyAccount:
                 break;
             case MenuPopupOptions.MyEvaluations:
+                await NavigationService.NavigateExAsync("/NavigationPage/HomePage/ConvocationsHistoryPage");
                 break;
             case MenuPopupOptions.Support:
                 break;

@@ -141,6 +141,7 @@ public class ChatTests(AppFixture app)
         await Match.LogInAsync(match.Contractor);
         var chat = await OpenChatFromListAsync(match);
         Assert.Equal("Gustavo Goleiro", chat.Conversation.Partner.Name);
+        await AppFixture.WaitFor(() => chat.MessagesDataLoader.State == LayoutState.Empty ? chat : null);
         await SendAsync(chat, "Bom dia, tudo certo para sábado?");
         await SendAsync(chat, "Leve a camisa oficial.");
         Assert.All(chat.Messages, m => Assert.Equal(ChatDirection.Sended, m.Direction));

@@ -213,6 +213,21 @@ public static class AppUtils
         }
     }
 
+    /// <summary>
+    /// The steps after a log-in, a sign-up's first one included: the push token, the remote
+    /// settings, the campaign the app was opened from and the goalkeeper's first-convocation check
+    /// (GoToStart then starts the chat service for the user).
+    /// </summary>
+    public static async Task AfterLogin(TordeVo.Services.ApiConnection.Interfaces.IApiServices apiServices, TordeVo.Services.Interfaces.IPushTokenService pushTokenService)
+    {
+        // Pushes are shown only with the phone's permission: MainActivity asks for it if missing.
+        PrisaviaSettings.PushNotification.RequestPermissionIfNeeded?.Invoke();
+        await pushTokenService.TryRegisterPushTokenAsync();
+        await AppConfigurations.LoadConfigurations(apiServices);
+        await SetCampaign(apiServices);
+        FirstConvocationCheck.GoToConfirmationPageIfNeeded();
+    }
+
     public static async Task SetCampaign(TordeVo.Services.ApiConnection.Interfaces.IApiServices apiServices)
     {
         try

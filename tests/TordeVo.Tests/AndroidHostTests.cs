@@ -1,4 +1,6 @@
 using System.Globalization;
+using System.Net.Http.Json;
+using System.Text.Json;
 using CommunityToolkit.Mvvm.Messaging;
 using CommunityToolkit.Mvvm.Messaging.Messages;
 using DryIoc;
@@ -10,6 +12,8 @@ using Prism.Navigation;
 using TordeVo.AppBuilders;
 using Plugin.Firebase.CloudMessaging;
 using TordeVo.AppConfig;
+using TordeVo.ViewModels.Convocation;
+using TordeVo.Views.Convocation;
 using TordeVo.Services;
 using TordeVo.ViewModels.Auth;
 using TordeVo.Views.Auth;
@@ -123,6 +127,38 @@ public class AndroidHostTests(AppFixture app)
 
         await LogInAsync();
         await AppFixture.WaitFor(() => AppFixture.CurrentPage as NotificationsPage);
+    }
+
+    [Theory]
+    [InlineData("g/{0}?v=BEMVINDO10")]
+    [InlineData("v/BEMVINDO10")]
+    [InlineData("c/verao?v=BEMVINDO10&s=instagram")]
+    public async Task Convocation_links_open_a_new_convocation_with_their_goalkeeper_and_voucher(string path)
+    {
+        var nickname = path.StartsWith("g/") ? await AvailableKeeperAsync() : null;
+        await LogInAsync();
+
+        Phone.OpenLink("https://links.example/" + string.Format(path, nickname));
+
+        var convocation = (ConvocationPageViewModel)(await AppFixture.WaitFor(() => AppFixture.CurrentPage as ConvocationPage)).BindingContext;
+        await AppFixture.WaitFor(() => convocation.VoucherCode == "BEMVINDO10" ? convocation : null);
+        if (nickname is not null)
+            await AppFixture.WaitFor(() => convocation.Goalkeepers.FirstOrDefault(g => g.NickName == nickname));
+    }
+
+    /// <summary>A goalkeeper who takes convocations, made on the backend; returns his nickname.</summary>
+    private async Task<string> AvailableKeeperAsync()
+    {
+        var http = app.Backend.CreateClient();
+        var email = await ApiTests.RegisterAsync("segredo1");
+        var login = await http.PostAsync("/api/token", new FormUrlEncodedContent(new Dictionary<string, string>
+        {
+            ["grant_type"] = "password", ["username"] = email, ["password"] = "segredo1"
+        }));
+        http.DefaultRequestHeaders.Authorization = new("Bearer", (await login.Content.ReadFromJsonAsync<JsonElement>()).GetProperty("access_token").GetString());
+        (await http.PostAsJsonAsync("/api/goalkeeper/create", new { Genre = "Male" })).EnsureSuccessStatusCode();
+        (await http.PutAsync("/api/goalkeeper/updateavailability?status=Available", null)).EnsureSuccessStatusCode();
+        return (await http.GetFromJsonAsync<JsonElement>("/api/goalkeeper/get")).GetProperty("NickName").GetString()!;
     }
 
     [Fact]

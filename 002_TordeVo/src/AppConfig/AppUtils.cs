@@ -277,6 +277,10 @@ public static class AppUtils
             return false;
         }
 
+        // A campaign link is first registered for the user (SetCampaign marks it), so that its
+        // processing below lets it go.
+        await SetCampaign(Resolver.Resolve<TordeVo.Services.ApiConnection.Interfaces.IApiServices>(PrisaviaSettings.Instances.Container));
+
         if (!PrisaviaSettings.DeepLink.IsProcessing)
         {
             var uri = PrisaviaSettings.DeepLink.FullLink;

@@ -10,7 +10,6 @@ using TordeVo.Helpers;
 using TordeVo.Models;
 using TordeVo.Models.Enums.ApiEnums;
 using TordeVo.PrismUtils;
-using TordeVo.Services.ApiConnection.Interfaces;
 using TordeVo.ViewModels.Auth;
 using TordeVo.ViewModels.Convocation;
 using TordeVo.ViewModels.Home;
@@ -177,19 +176,16 @@ public class HomeTests(AppFixture app)
     [Theory]
     [InlineData(false)]
     [InlineData(true)]
-    public async Task Only_an_unverified_goalkeeper_with_a_first_convocation_is_sent_to_answer_it(bool verified)
+    public async Task Only_an_unverified_goalkeeper_with_a_first_convocation_lands_on_its_answer_after_the_login(bool verified)
     {
         var contractor = await UserAsync();
         var keeper = verified ? await VerifiedKeeperAsync(contractor) : await UserAsync(goalkeeper: true);
         var id = await ConvocationAsync(contractor, keeper);
-        Assert.True(await AppFixture.Container.Resolve<IApiServices>().SignIn(keeper.Email, Password));
-        var before = AppFixture.CurrentPage;
-
-        FirstConvocationCheck.GoToConfirmationPageIfNeeded();
+        await LoginAsync(keeper);
 
         if (verified)
         {
-            Assert.Same(before, AppFixture.CurrentPage);
+            Assert.IsType<HomePage>(AppFixture.CurrentPage);
             return;
         }
         var page = await AppFixture.WaitFor(() => AppFixture.CurrentPage as ConvocationConfirmationPage);

@@ -30,7 +30,7 @@ public static class PhoneEssentials
     /// <summary>The image file the camera and the gallery give (TORDEVO_PHOTO); without one the user cancels.</summary>
     public static string? Photo { get; set; } = Environment.GetEnvironmentVariable("TORDEVO_PHOTO");
 
-    /// <summary>Where the phone is (TORDEVO_LOCATION, "latitude,longitude"); without one it gets no fix.</summary>
+    /// <summary>Where the phone is (TORDEVO_LOCATION, "latitude,longitude"); without one its location is off.</summary>
     public static Location? Location { get; set; } = Environment.GetEnvironmentVariable("TORDEVO_LOCATION")?.Split(',') is [var lat, var lng]
         ? new Location(double.Parse(lat, System.Globalization.CultureInfo.InvariantCulture), double.Parse(lng, System.Globalization.CultureInfo.InvariantCulture)) : null;
 
@@ -272,8 +272,10 @@ public static class PhoneEssentials
         _ => []
     };
 
+    /// <summary>A phone with no position (no TORDEVO_LOCATION) has its location off: nothing is asked then.</summary>
     private static PermissionStatus Status(Permissions.BasePlatformPermission permission) =>
-        AndroidPermissions(permission).All(Android.Content.Context.GrantedPermissions.Contains) ? PermissionStatus.Granted : PermissionStatus.Denied;
+        permission is Permissions.LocationWhenInUse && Location is null ? PermissionStatus.Disabled
+        : AndroidPermissions(permission).All(Android.Content.Context.GrantedPermissions.Contains) ? PermissionStatus.Granted : PermissionStatus.Denied;
 
     private static bool CheckPermission(Permissions.BasePlatformPermission __instance, ref Task<PermissionStatus> __result)
     {
@@ -285,9 +287,9 @@ public static class PhoneEssentials
     private static bool RequestPermission(Permissions.BasePlatformPermission __instance, ref Task<PermissionStatus> __result)
     {
         var permissions = AndroidPermissions(__instance);
-        if (Status(__instance) == PermissionStatus.Granted)
+        if (Status(__instance) is not PermissionStatus.Denied and var status)
         {
-            __result = Task.FromResult(PermissionStatus.Granted);
+            __result = Task.FromResult(status);
             return false;
         }
         Phone.Activity.RequestPermissions(permissions, 0x7E0);

@@ -18,9 +18,19 @@ namespace TordeVo.Tests;
 /// A goalkeeper's own pages: bank account, convocation radius, quiz and share card.
 /// </summary>
 [Collection("app")]
-public class GoalkeeperToolsTests(AppFixture app)
+public class GoalkeeperToolsTests(AppFixture app) : IDisposable
 {
     private const string Password = "segredo1";
+
+    private readonly Location? _knownLocation = TordeVo.AppConfig.PrisaviaSettings.User.CurrentLocation;
+
+    /// <summary>The phone is put back where the other tests expect it: no position, no location permission.</summary>
+    public void Dispose()
+    {
+        PhoneEssentials.Location = null;
+        Android.Content.Context.GrantedPermissions.RemoveWhere(p => p.EndsWith("_LOCATION"));
+        TordeVo.AppConfig.PrisaviaSettings.User.CurrentLocation = _knownLocation;
+    }
 
     public sealed record User(string Email, string Id, string NickName, HttpClient Http)
     {
@@ -174,12 +184,11 @@ public class GoalkeeperToolsTests(AppFixture app)
     }
 
     [Fact]
-    public async Task Radius_is_not_saved_without_a_position()
+    public async Task Radius_is_not_saved_without_a_position_when_the_phone_location_is_off()
     {
         var keeper = await LoggedInKeeperAsync();
         PhoneEssentials.Location = null;
         var page = await OpenAsync<UserGoalkeeperConvocationRadiusPage>();
-        Phone.AnswerPermissions(false);
 
         Assert.True(Screen.Tap(page, "Salvar"));
 
@@ -214,6 +223,8 @@ public class GoalkeeperToolsTests(AppFixture app)
         var page = await OpenAsync<UserGoalkeeperQuizPage>();
         var vm = (UserGoalkeeperQuizPageViewModel)page.BindingContext;
         await AppFixture.WaitFor(() => vm.CanExecute && vm.Questions.Count == 5 ? vm : null);
+        // Once loaded, the page nudges its carousel to the second question and back: no user answers before that.
+        await Task.Delay(500);
 
         foreach (var question in vm.Questions.ToList())
         {

@@ -96,11 +96,12 @@ bool? Back()
     return true;
 }
 
-// The app works asynchronously: the screen is printed once it has stopped changing.
+// The app works asynchronously: the screen is printed once it has stopped changing (a loading
+// popup's spinner still turns).
 static async Task Show()
 {
     string last = "", now = Describe();
-    for (var i = 0; i < 50 && now != last; i++)
+    for (var i = 0; i < 50 && (now != last || MopupService.Instance.PopupStack.Any(p => p is TordeVo.Controls.LoadingPopup)); i++)
     {
         last = now;
         await Screen.LoadWebViews(MopupService.Instance.PopupStack.Prepend<Element?>(Screen.CurrentPage(Window())).OfType<Element>());

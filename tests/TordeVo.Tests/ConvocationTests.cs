@@ -11,6 +11,7 @@ using TordeVo.Services.ApiConnection.Interfaces;
 using TordeVo.ViewModels.Convocation;
 using TordeVo.Views.Convocation;
 using Toast = CommunityToolkit.Maui.Alerts.Toast;
+using System.Collections.Concurrent;
 
 namespace TordeVo.Tests;
 
@@ -20,15 +21,6 @@ public class ConvocationTests(AppFixture app)
 {
     private static ILocalizationResourceManager Loc => AppFixture.Container.Resolve<ILocalizationResourceManager>();
     private static IApiServices Api => AppFixture.Container.Resolve<IApiServices>();
-
-    /// <summary>A user's action, run on the phone's UI thread as a tap is.</summary>
-    private static void OnUiThread(Action action)
-    {
-        var previous = SynchronizationContext.Current;
-        SynchronizationContext.SetSynchronizationContext(PhoneEssentials.UiContext);
-        try { action(); }
-        finally { SynchronizationContext.SetSynchronizationContext(previous); }
-    }
 
     private static T Vm<T>() where T : class => AppFixture.CurrentPage?.BindingContext as T;
 
@@ -116,6 +108,7 @@ public class ConvocationTests(AppFixture app)
     [Fact]
     public async Task Contractor_chooses_date_own_place_field_type_level_and_goalkeepers_sees_the_price_and_goes_on_to_the_details()
     {
+        await UiThread.Enter();
         var nick = "Paredao" + Guid.NewGuid().ToString("N")[..6];
         await Register("Male", nick);
         var vm = await OpenConvocationPage();
@@ -126,7 +119,7 @@ public class ConvocationTests(AppFixture app)
         Assert.Equal("Society", vm.SelectedFieldType.Name);
         Assert.Equal("Médio", vm.SelectedLevel.Name);
 
-        OnUiThread(() => vm.ShowGoalkeeperGenderDrawerCommand.Execute(null));
+        vm.ShowGoalkeeperGenderDrawerCommand.Execute(null);
         Assert.True(vm.IsShowingGoalkeeperGenderDrawer);
         vm.SelectGoalkeeperGenderCommand.Execute("Masculino");
         Assert.True(vm.IsShowingGoalkeeperDrawer);
@@ -143,7 +136,7 @@ public class ConvocationTests(AppFixture app)
         Assert.Equal(1, vm.RandomGoalkeepersCount);
 
         // Society costs 60 an hour: 90 minutes are 90 a goalkeeper.
-        OnUiThread(() => vm.IsShowingGoalkeeperDrawer = false);
+        vm.IsShowingGoalkeeperDrawer = false;
         await AppFixture.WaitFor(() => vm.PricePerGoalkeeper > 0 ? vm : null);
         Assert.Equal(90m, vm.PricePerGoalkeeper);
         Assert.Equal(180m, vm.PriceTotal);
@@ -164,6 +157,7 @@ public class ConvocationTests(AppFixture app)
     [Fact]
     public async Task A_searched_google_place_is_saved_as_a_new_own_place_and_comes_back_with_its_field_type()
     {
+        await UiThread.Enter();
         var vm = await OpenConvocationPage();
         await vm.GoToPlaceCommand.ExecuteAsync(null);
         var places = await Current<ConvocationPlacePageViewModel>();
@@ -198,6 +192,7 @@ public class ConvocationTests(AppFixture app)
     [Fact]
     public async Task A_time_already_past_on_the_chosen_day_is_refused_with_the_toast()
     {
+        await UiThread.Enter();
         var vm = await OpenConvocationPage();
         await vm.GoToDateTimeCommand.ExecuteAsync(null);
         var page = await Current<ConvocationDateTimePageViewModel>();
@@ -219,17 +214,18 @@ public class ConvocationTests(AppFixture app)
     [InlineData(10, null)]
     public async Task The_urgency_fee_is_offered_for_a_match_less_than_four_hours_away_and_Sim_adds_it(int hoursAhead, string textKey)
     {
+        await UiThread.Enter();
         var vm = await OpenConvocationPage();
         var now = DateTime.Now.AddHours(hoursAhead);
         var start = now.Date.AddMinutes(Math.Ceiling(now.TimeOfDay.TotalMinutes / 15) * 15);
         await ChooseDateTime(vm, start, 60);
         await ChooseOwnPlace(vm, "Futsal");
-        OnUiThread(() => vm.ShowGoalkeeperGenderDrawerCommand.Execute(null));
+        vm.ShowGoalkeeperGenderDrawerCommand.Execute(null);
         vm.SelectGoalkeeperGenderCommand.Execute("Masculino");
         vm.AddRandomGoalkeeperCommand.Execute(null);
         await AppFixture.WaitFor(() => vm.PricePerGoalkeeper > 0 && !vm.PopupExtraFeeOpen ? vm : null);
 
-        OnUiThread(() => vm.IsShowingGoalkeeperDrawer = false);
+        vm.IsShowingGoalkeeperDrawer = false;
 
         if (textKey is null)
         {
@@ -252,8 +248,9 @@ public class ConvocationTests(AppFixture app)
     [Fact]
     public async Task No_more_than_four_goalkeepers_are_called()
     {
+        await UiThread.Enter();
         var vm = await OpenConvocationPage();
-        OnUiThread(() => vm.ShowGoalkeeperGenderDrawerCommand.Execute(null));
+        vm.ShowGoalkeeperGenderDrawerCommand.Execute(null);
         vm.SelectGoalkeeperGenderCommand.Execute("Feminino");
         for (var i = 0; i < 5; i++)
             vm.AddRandomGoalkeeperCommand.Execute(null);
@@ -273,11 +270,12 @@ public class ConvocationTests(AppFixture app)
     [Fact]
     public async Task The_specific_goalkeeper_search_offers_only_goalkeepers_of_the_gender_chosen()
     {
+        await UiThread.Enter();
         var family = "Luva" + Guid.NewGuid().ToString("N")[..6];
         await Register("Female", family + "Ana");
         await Register("Male", family + "Beto");
         var vm = await OpenConvocationPage();
-        OnUiThread(() => vm.ShowGoalkeeperGenderDrawerCommand.Execute(null));
+        vm.ShowGoalkeeperGenderDrawerCommand.Execute(null);
         vm.SelectGoalkeeperGenderCommand.Execute("Feminino");
 
         await vm.GoToSpecificGoalkeeperPageCommand.ExecuteAsync(null);
@@ -295,6 +293,7 @@ public class ConvocationTests(AppFixture app)
     [InlineData("NAOEXISTE", "VoucherInvalidMessage", "")]
     public async Task A_voucher_from_a_link_is_validated_and_kept_only_when_available(string code, string messageKey, string kept)
     {
+        await UiThread.Enter();
         var vm = await OpenConvocationPage(("voucher", code));
 
         await AppFixture.WaitFor(() => { lock (Toast.Shown) return Toast.Shown.FirstOrDefault(t => t.Text == Loc[messageKey]); });
@@ -304,6 +303,7 @@ public class ConvocationTests(AppFixture app)
     [Fact]
     public async Task A_goalkeeper_from_a_link_is_added_with_his_gender()
     {
+        await UiThread.Enter();
         var nick = "Link" + Guid.NewGuid().ToString("N")[..6];
         await Register("Female", nick);
 
@@ -317,10 +317,11 @@ public class ConvocationTests(AppFixture app)
     [Fact]
     public async Task Leaving_with_something_chosen_asks_first()
     {
+        await UiThread.Enter();
         var vm = await OpenConvocationPage();
         Assert.True(await vm.CanGoBack());
 
-        OnUiThread(() => vm.ShowGoalkeeperGenderDrawerCommand.Execute(null));
+        vm.ShowGoalkeeperGenderDrawerCommand.Execute(null);
         vm.SelectGoalkeeperGenderCommand.Execute("Masculino");
         vm.AddRandomGoalkeeperCommand.Execute(null);
         var leaving = vm.CanGoBack();
@@ -333,6 +334,7 @@ public class ConvocationTests(AppFixture app)
     [Fact]
     public async Task Where_the_phone_is_known_the_nearby_football_places_follow_the_own_ones_nearest_first()
     {
+        await UiThread.Enter();
         var vm = await OpenConvocationPage();
         var known = AppConfig.PrisaviaSettings.User.CurrentLocation;
         AppConfig.PrisaviaSettings.User.CurrentLocation = new Location(-23.5614, -46.6559);
@@ -356,6 +358,7 @@ public class ConvocationTests(AppFixture app)
     [Fact]
     public async Task A_place_no_list_has_is_pointed_out_on_the_map_and_its_address_goes_to_the_address_page()
     {
+        await UiThread.Enter();
         var vm = await OpenConvocationPage();
         await vm.GoToPlaceCommand.ExecuteAsync(null);
         var places = await Current<ConvocationPlacePageViewModel>();
@@ -378,6 +381,7 @@ public class ConvocationTests(AppFixture app)
     [Fact]
     public async Task The_last_convocation_refills_duration_place_field_type_level_and_date()
     {
+        await UiThread.Enter();
         var start = DateTime.Today.AddDays(3).AddHours(19);
         var vm = await OpenConvocationPage(async () =>
         {
@@ -401,5 +405,37 @@ public class ConvocationTests(AppFixture app)
         Assert.Equal(start, vm.SelectedDateTime);
         Assert.True(vm.HasPlace && vm.HasDateTime);
         Assert.Equal(TordeVo.Models.Enums.ApiEnums.ConvocationModelGender.Female, vm.SelectedPlaceParameters.Gender);
+    }
+}
+
+/// <summary>
+/// The phone's UI thread for these tests: one thread running what is posted to it in order, as
+/// Android's main looper does, so the app's work started from a test does not run in parallel.
+/// </summary>
+public sealed class UiThread : SynchronizationContext
+{
+    private static readonly UiThread Context = new();
+    private readonly BlockingCollection<(SendOrPostCallback Callback, object State)> _queue = new();
+
+    private UiThread() => new Thread(() =>
+    {
+        SetSynchronizationContext(this);
+        foreach (var (callback, state) in _queue.GetConsumingEnumerable())
+            callback(state);
+    }) { IsBackground = true, Name = "UI" }.Start();
+
+    public override void Post(SendOrPostCallback d, object state) => _queue.Add((d, state));
+
+    public override SynchronizationContext CreateCopy() => this;
+
+    /// <summary>await UiThread.Enter(): the rest of the test runs on the UI thread.</summary>
+    public static Awaiter Enter() => default;
+
+    public readonly struct Awaiter : System.Runtime.CompilerServices.INotifyCompletion
+    {
+        public Awaiter GetAwaiter() => this;
+        public bool IsCompleted => false;
+        public void OnCompleted(Action continuation) => Context.Post(_ => continuation(), null);
+        public void GetResult() { }
     }
 }

@@ -11,6 +11,7 @@ using Microsoft.Extensions.Logging;
 using QRCoder;
 using Prism.Navigation;
 using TordeVo.Extensions;
+using TordeVo.Views.Register;
 
 namespace TordeVo.Convocation;
 
@@ -87,7 +88,7 @@ public partial class PixCheckoutPageViewModel : ViewModelBase
                     page = "BlockUserPage";
                     break;
                 case "TOS":
-                    page = "TermsOfUsePage";
+                    page = nameof(TermsOfUsePage);
                     break;
             }
 

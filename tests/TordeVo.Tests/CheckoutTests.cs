@@ -58,11 +58,14 @@ public class CheckoutTests(AppFixture app)
         });
     }
 
-    /// <summary>The page once shown and done loading (the app's loading popup gone), as a user waits for it.</summary>
-    private static async Task<T> Showing<T>() where T : Page
+    private static async Task<T> Showing<T>() where T : Page => await AppFixture.WaitFor(() => AppFixture.CurrentPage as T);
+
+    /// <summary>The page once its list items are tappable: their commands bound as the lists fill in.</summary>
+    private static Task<Page> Bound(Page page)
     {
-        var page = await AppFixture.WaitFor(() => AppFixture.CurrentPage as T);
-        return await AppFixture.WaitFor(() => MopupService.Instance.PopupStack.ToArray().Any(p => p is LoadingPopup) ? null : page);
+        var items = Screen.All(page).OfType<View>().Where(v => v.BindingContext is { } item && item != page.BindingContext).ToList();
+        return AppFixture.WaitFor(() => items.SelectMany(v => v.GestureRecognizers.OfType<TapGestureRecognizer>()).All(t => t.Command != null)
+                                        && items.OfType<Button>().All(b => b.Command != null) ? page : null);
     }
 
     /// <summary>The details page as the convocation page opens it, confirmed: the checkout with its methods loaded.</summary>
@@ -75,6 +78,7 @@ public class CheckoutTests(AppFixture app)
         Assert.True(Screen.Tap(page, "Continuar"));
         var checkout = (ConvocationCheckoutPageViewModel)(await Showing<ConvocationCheckoutPage>()).BindingContext;
         await AppFixture.WaitFor(() => checkout.PaymentMethods.Count == 2 ? checkout : null);
+        await Bound(AppFixture.CurrentPage!);
         return checkout;
     }
 
@@ -169,7 +173,7 @@ public class CheckoutTests(AppFixture app)
         Assert.True(Screen.Tap(AppFixture.CurrentPage!, "Trocar"));
         var page = await Showing<CreditCardsListPage>();
         await AppFixture.WaitFor(() => Screen.Describe(page, []).Contains("Cartão de crédito final 4242") ? page : null);
-        Assert.True(Screen.Tap(page, "Esquecer"));
+        Assert.True(Screen.Tap(await Bound(page), "Esquecer"));
         Assert.Contains("Cartão de crédito final 4242", await DialogText());
         await AppFixture.WaitFor(() => Screen.Describe(page, []).Contains("4242") ? null : page);
         Assert.Empty((await Api.GetAllCreditCardsAsync()).Result);

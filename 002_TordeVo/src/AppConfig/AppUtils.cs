@@ -215,8 +215,8 @@ public static class AppUtils
 
     /// <summary>
     /// The steps after a log-in, a sign-up's first one included: the push token, the remote
-    /// settings, the campaign the app was opened from and the goalkeeper's first-convocation check
-    /// (GoToStart then starts the chat service for the user).
+    /// settings and the campaign the app was opened from (GoToStart then starts the chat service
+    /// for the user).
     /// </summary>
     public static async Task AfterLogin(TordeVo.Services.ApiConnection.Interfaces.IApiServices apiServices, TordeVo.Services.Interfaces.IPushTokenService pushTokenService)
     {
@@ -225,7 +225,6 @@ public static class AppUtils
         await pushTokenService.TryRegisterPushTokenAsync();
         await AppConfigurations.LoadConfigurations(apiServices);
         await SetCampaign(apiServices);
-        FirstConvocationCheck.GoToConfirmationPageIfNeeded();
     }
 
     public static async Task SetCampaign(TordeVo.Services.ApiConnection.Interfaces.IApiServices apiServices)

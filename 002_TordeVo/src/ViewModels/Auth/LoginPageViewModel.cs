@@ -90,7 +90,12 @@ public partial class LoginPageViewModel : ViewModelBase
         await AppUtils.AfterLogin(_apiServices, _pushTokenService);
 
         if (goToStart)
+        {
             await AppUtils.GoToStart(NavigationService);
+            // Over the start page: a goalkeeper whose first convocation waits for his answer is
+            // taken to it.
+            FirstConvocationCheck.GoToConfirmationPageIfNeeded();
+        }
 
         return true;
     }

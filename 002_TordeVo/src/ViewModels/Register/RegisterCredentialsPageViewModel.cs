@@ -112,6 +112,7 @@ public partial class RegisterCredentialsPageViewModel : ViewModelBase
         await _apiServices.AcceptTermsOfUseAsync();
         AppUtils.PublishEvent<UserLoggedInEvent, bool>(true);
         await AppUtils.AfterLogin(_apiServices, _pushTokenService);
+        FirstConvocationCheck.GoToConfirmationPageIfNeeded();
         await NavigationService.NavigateToRootAsync("RegisterSuccessView");
     }
 }

@@ -206,6 +206,8 @@ public static class AppUtils
             }
 
             await navigationService.NavigateExAsync("/NavigationPage/HomePage");
+            // Once the start is shown, an unverified goalkeeper is taken on to answer his first convocation.
+            FirstConvocationCheck.GoToConfirmationPageIfNeeded();
         }
         catch (Exception ex)
         {
@@ -215,8 +217,8 @@ public static class AppUtils
 
     /// <summary>
     /// The steps after a log-in, a sign-up's first one included: the push token, the remote
-    /// settings, the campaign the app was opened from and the goalkeeper's first-convocation check
-    /// (GoToStart then starts the chat service for the user).
+    /// settings and the campaign the app was opened from (GoToStart then starts the chat service for
+    /// the user and checks the goalkeeper's first convocation).
     /// </summary>
     public static async Task AfterLogin(TordeVo.Services.ApiConnection.Interfaces.IApiServices apiServices, TordeVo.Services.Interfaces.IPushTokenService pushTokenService)
     {
@@ -225,7 +227,6 @@ public static class AppUtils
         await pushTokenService.TryRegisterPushTokenAsync();
         await AppConfigurations.LoadConfigurations(apiServices);
         await SetCampaign(apiServices);
-        FirstConvocationCheck.GoToConfirmationPageIfNeeded();
     }
 
     public static async Task SetCampaign(TordeVo.Services.ApiConnection.Interfaces.IApiServices apiServices)

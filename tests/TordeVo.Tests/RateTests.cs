@@ -44,11 +44,15 @@ public class RateTests(AppFixture app)
         Assert.Equal(0, match.Account(match.Contractor).Score);
 
         back.Local = 5;
+        // He also wants to report the contractor: the support's WhatsApp opens once the rating is stored.
+        back.WantsToDenounceContratanteValue = 1;
+        PhoneEssentials.Opened.Clear();
         var confirm = back.ConfirmRateCommand.ExecuteAsync(null);
         await AnswerDialogAsync<ConfirmationDialog>(Match.Text("YesButton"));
         await confirm;
         await PageAsync<HomePage>();
         Assert.Equal(4, match.Account(match.Contractor).Score);
+        Assert.Contains(PhoneEssentials.Opened, link => link.Contains("wa.me") || link.Contains("whatsapp"));
 
         await Match.LogInAsync(match.Contractor);
         Assert.True(Screen.Tap(AppFixture.CurrentPage!, Match.Text("RateButton")));

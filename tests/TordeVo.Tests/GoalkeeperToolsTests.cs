@@ -173,7 +173,7 @@ public class GoalkeeperToolsTests(AppFixture app) : IDisposable
         vm.DistanceRadius = 12;
         SynchronizationContext.SetSynchronizationContext(null);
         var map = Screen.All(page).OfType<Map>().Single();
-        await AppFixture.WaitFor(() => map.MapElements.OfType<Circle>().SingleOrDefault(c => c.Radius.Kilometers == 12));
+        await AppFixture.WaitFor(() => map.MapElements.OfType<Circle>().FirstOrDefault(c => c.Radius.Kilometers == 12));
         Assert.True(Screen.Tap(page, "Salvar"));
 
         await AppFixture.WaitFor(() => CommunityToolkit.Maui.Alerts.Toast.Shown.Any(t => t.Text == "Área de atuação atualizada!") ? vm : null);

@@ -27,6 +27,8 @@ public class TabTextItem : TabItem
 
 public class UnderlinedTabItem : TabTextItem { }
 
+// Tabs written as its children in XAML are its tabs.
+[ContentProperty(nameof(Tabs))]
 public class TabHostView : ContentView
 {
     public static readonly BindableProperty SelectedIndexProperty = BindableProperty.Create(nameof(SelectedIndex), typeof(int), typeof(TabHostView), -1, BindingMode.TwoWay,

@@ -82,5 +82,9 @@ public static class ConfigureRegisterRoutes
         containerRegistry.RegisterForNavigation<UserGoalkeeperConvocationRadiusPage, UserGoalkeeperConvocationRadiusPageViewModel>();
         containerRegistry.RegisterForNavigation<UserGoalkeeperQuizPage, UserGoalkeeperQuizPageViewModel>();
         containerRegistry.RegisterForNavigation<UserGoalkeeperSharePage, UserGoalkeeperSharePageViewModel>();
+        containerRegistry.RegisterForNavigation<GoalkeeperStatsPage, GoalkeeperStatsPageViewModel>();
+        containerRegistry.RegisterForNavigation<GoalsPage, GoalsPageViewModel>();
+        containerRegistry.RegisterForNavigation<BlockUserPage, BlockUserPageViewModel>();
+        containerRegistry.RegisterForNavigation<BlockContractorPage, BlockContractorPageViewmodel>();
     }
 }

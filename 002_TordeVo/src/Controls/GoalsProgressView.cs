@@ -7,6 +7,7 @@ using SkiaSharp.Views.Maui;
 using SkiaSharp.Views.Maui.Controls;
 using static TordeVo.Controls.GoalsProgressViewConfig;
 using LayoutOptions = Microsoft.Maui.Controls.LayoutOptions;
+using SKPaint = TordeVo.Helpers.SKTextPaint;
 
 namespace TordeVo.Controls;
 

@@ -51,3 +51,9 @@ public class BoolToObjectConverter : BaseConverterOneWay
     public override object? Convert(object? value, Type targetType, object? parameter, CultureInfo culture)
         => value is true ? TrueObject : FalseObject;
 }
+
+/// <summary>Converts with the function it is given.</summary>
+public class FuncConverter<TFrom, TTo>(Func<TFrom, TTo> convert) : BaseConverterOneWay
+{
+    public override object? Convert(object? value, Type targetType, object? parameter, CultureInfo culture) => value is TFrom from ? convert(from) : default(TTo);
+}

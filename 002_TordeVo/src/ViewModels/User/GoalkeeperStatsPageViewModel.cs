@@ -8,7 +8,6 @@ using TordeVo.Models.GeneralApiModels;
 using TordeVo.Services;
 using TordeVo.Services.ApiConnection;
 using TordeVo.Services.ApiConnection.Interfaces;
-using TordeVo.Views.Patches;
 using LocalizationResourceManager.Maui;
 using Microsoft.Maui.ApplicationModel;
 using MonkeyCache.FileStore;

@@ -150,5 +150,6 @@ public partial class BlockContractorPage : AppContentPage
         });
 
         InitializeComponent();
+        BlockedList.ItemTemplate = dataTemplate;
     }
 }

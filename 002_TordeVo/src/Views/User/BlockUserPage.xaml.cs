@@ -1,4 +1,3 @@
-using TordeVo.Common.Services.User;
 using TordeVo.Controls;
 using TordeVo.Helpers;
 using TordeVo.ViewModels.User;

@@ -1,17 +1,10 @@
 using CommunityToolkit.Maui.Converters;
-using TordeVo.Models.General.GoalkeeperStats;
 using Microsoft.Maui.Controls.Shapes;
 
 namespace TordeVo.Views.User;
 
-[XamlCompilation(XamlCompilationOptions.Compile)]
 public partial class GoalkeeperStatsView : ContentView
 {
-    public GoalkeeperStatsView()
-    {
-        InitializeComponent();
-    }
-
     private ControlTemplate CreateTabItemTemplate()
     {
         // The factory runs each time the template is applied, so every tab item gets its own label

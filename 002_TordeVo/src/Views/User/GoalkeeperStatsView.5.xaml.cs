@@ -6,11 +6,6 @@ namespace TordeVo.Views.User;
 
 public partial class GoalkeeperStatsView : ContentView
 {
-	public GoalkeeperStatsView()
-	{
-		InitializeComponent();
-	}
-
 	private DataTemplate CreateFieldTypeTemplate()
 	{
 		return new DataTemplate(() =>

@@ -1,6 +1,4 @@
-using TordeVo.Models.Enumerables;
 using TordeVo.ViewModels.User;
-using TordeVo.Views.Components.PopUps;
 
 namespace TordeVo.Views.User;
 
@@ -13,6 +11,10 @@ public partial class GoalkeeperStatsView : ContentView
     public GoalkeeperStatsView()
     {
         InitializeComponent();
+
+        foreach (var tab in TabHost.Tabs)
+            tab.ControlTemplate = CreateTabItemTemplate();
+        FieldTypes.ItemTemplate = CreateFieldTypeTemplate();
 
         this.TabHost.SelectedTabIndexChanged += this.TabHost_SelectedTabIndexChanged;
     }

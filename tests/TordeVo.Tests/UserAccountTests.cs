@@ -4,6 +4,7 @@ using PhoneHost;
 using Prism.Navigation;
 using SkiaSharp;
 using TordeVo.AppConfig;
+using TordeVo.Common.Extensions;
 using TordeVo.Controls;
 using TordeVo.Services.ApiConnection.Interfaces;
 using TordeVo.ViewModels.User;
@@ -120,6 +121,62 @@ public class UserAccountTests(AppFixture app)
     }
 
     [Fact]
+    public async Task Profile_saves_a_new_name_that_a_new_login_reads()
+    {
+        var email = await LogInNewUserAsync();
+        var page = await OpenAsync<UserProfilePage>();
+        var vm = Assert.IsType<UserProfilePageViewModel>(page.BindingContext);
+        Assert.Equal(("Maria Souza", "11987654321"), (vm.FullName, vm.Phone.OnlyNumbers()));
+
+        Assert.True(Screen.Type(page, "FullName", "Maria Souza Lima"));
+        Assert.True(Screen.Tap(page, "Salvar"));
+        await AppFixture.WaitFor(() => PrisaviaSettings.User.Current.FullName == "Maria Souza Lima" ? "" : null);
+
+        Assert.True(await Api.SignIn(email, "segredo1"));
+        Assert.Equal("Maria Souza Lima", PrisaviaSettings.User.Current.FullName);
+    }
+
+    [Fact]
+    public async Task Contractor_becomes_a_goalkeeper_whose_gender_saves_keeping_its_birth_date_and_bank_account()
+    {
+        await LogInNewUserAsync();
+        var page = await OpenAsync<UserProfilePage>();
+        var vm = Assert.IsType<UserProfilePageViewModel>(page.BindingContext);
+
+        Assert.True(Screen.Tap(page, "Quero ser goleiro"));
+        await AppFixture.WaitFor(() => vm.IsGoalkeeper ? "" : null);
+        Assert.True(vm.IsPendingGender);
+        var bank = PrisaviaSettings.User.Current.Goalkeeper.BankAccount.AccountNumber;
+
+        vm.ShowGenderDrawerCommand.Execute(null);
+        vm.SelectGenderCommand.Execute("Feminino");
+        await vm.SaveCommand.ExecuteAsync(null);
+
+        var goalkeeper = PrisaviaSettings.User.Current.Goalkeeper;
+        Assert.Equal((TordeVo.Models.Enums.ApiEnums.GoalkeeperModelGenre.Female, new DateTime(1995, 5, 10), bank),
+            (goalkeeper.Genre, PrisaviaSettings.User.Current.DateOfBirth, goalkeeper.BankAccount.AccountNumber));
+    }
+
+    [Theory]
+    [InlineData("Maria", "11987654321", "Informe o seu nome completo")]
+    [InlineData("Maria Souza", "1198765", "Informe um telefone válido")]
+    public async Task Profile_refuses_what_its_rules_do_not_allow(string fullName, string phone, string message)
+    {
+        await LogInNewUserAsync();
+        var page = await OpenAsync<UserProfilePage>();
+        var vm = Assert.IsType<UserProfilePageViewModel>(page.BindingContext);
+        (vm.FullName, vm.Phone) = (fullName, phone);
+
+        var saving = vm.SaveCommand.ExecuteAsync(null);
+
+        var dialog = await AppFixture.WaitFor(() => MopupService.Instance.PopupStack.OfType<AlertDialog>().LastOrDefault());
+        Assert.Contains(message, Text(page));
+        Assert.True(Screen.Tap(dialog, "Ok"));
+        await saving;
+        Assert.Equal("Maria Souza", PrisaviaSettings.User.Current.FullName);
+    }
+
+    [Fact]
     public async Task Picture_from_the_gallery_is_uploaded_and_shown()
     {
         await LogInNewUserAsync();
@@ -149,7 +206,8 @@ public class UserAccountTests(AppFixture app)
     public async Task Account_is_deleted_with_its_password_and_can_no_longer_log_in()
     {
         var email = await LogInNewUserAsync();
-        var page = await OpenAsync<UserAccountDeletePage>();
+        Assert.True(Screen.Tap(await OpenAsync<UserProfilePage>(), "Excluir conta"));
+        var page = await AppFixture.WaitFor(() => AppFixture.CurrentPage as UserAccountDeletePage);
         var vm = Assert.IsType<UserAccountDeletePageViewModel>(page.BindingContext);
 
         vm.Password = "errada1";

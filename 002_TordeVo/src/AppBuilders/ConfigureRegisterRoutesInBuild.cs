@@ -70,6 +70,7 @@ public static class ConfigureRegisterRoutes
         containerRegistry.RegisterForNavigation<UserAddressPage, UserAddressPageViewModel>();
         containerRegistry.RegisterForNavigation<UserChangePasswordPage, UserChangePasswordPageViewModel>();
         containerRegistry.RegisterForNavigation<UserProfilePicturePage, UserProfilePictureViewModel>();
+        containerRegistry.RegisterForNavigation<UserProfilePage, UserProfilePageViewModel>();
         containerRegistry.RegisterForNavigation<ConvocationDetailsPage, ConvocationDetailsPageViewModel>();
         containerRegistry.RegisterForNavigation<ConvocationCheckoutPage, ConvocationCheckoutPageViewModel>();
         containerRegistry.RegisterForNavigation<CreditCardsListPage, CreditCardsListPageViewModel>();

@@ -25,7 +25,8 @@ public class StartTests(AppFixture app)
         Assert.IsType<LoginPageViewModel>((await AppFixture.WaitFor(() => AppFixture.CurrentPage as LoginPage)).BindingContext);
         Assert.False(PrisaviaSettings.IsFirstRun);
 
-        // A second start, first run over and no session kept, opens the login.
+        // A second start, first run over and no session kept (tests before may have logged in), opens the login.
+        PrisaviaSettings.Auth.TokenValidUntil = DateTime.MinValue;
         var container = AppFixture.Container.Resolve<IContainerProvider>();
         await PrismAppStart.OnAppStart(container, container.Resolve<INavigationService>());
         Assert.IsType<LoginPage>(AppFixture.CurrentPage);

@@ -14,6 +14,8 @@ public class StartTests(AppFixture app)
     [Fact]
     public async Task First_run_shows_onboarding_whose_cards_and_login_work()
     {
+        // No session kept: tests that ran before may have logged in, and the login would resume theirs.
+        (PrisaviaSettings.Auth.TokenValidUntil, PrisaviaSettings.User.Password) = (DateTime.MinValue, null);
         var onboarding = Assert.IsType<OnBoardingPage>(app.FirstPage);
         var viewModel = Assert.IsType<OnBoardingViewModel>(onboarding.BindingContext);
         await AppFixture.WaitFor(() => viewModel.Steps);
@@ -25,8 +27,7 @@ public class StartTests(AppFixture app)
         Assert.IsType<LoginPageViewModel>((await AppFixture.WaitFor(() => AppFixture.CurrentPage as LoginPage)).BindingContext);
         Assert.False(PrisaviaSettings.IsFirstRun);
 
-        // A second start, first run over and no session kept (tests before may have logged in), opens the login.
-        PrisaviaSettings.Auth.TokenValidUntil = DateTime.MinValue;
+        // A second start, first run over and no session kept, opens the login.
         var container = AppFixture.Container.Resolve<IContainerProvider>();
         await PrismAppStart.OnAppStart(container, container.Resolve<INavigationService>());
         Assert.IsType<LoginPage>(AppFixture.CurrentPage);

@@ -3,6 +3,7 @@
 // shows each screen as text and takes the user's actions from standard input, one a line:
 //   type <property> <text>   types into the page's bound property
 //   tap <button text | command name>
+//   swipe <text | x:Name>    drags a swipe view (e.g. a drag-to-confirm) to its end
 //   back                     the phone's back key
 //   link <url>               opens a link in the running app
 //   locale <tag>             changes the phone's language (e.g. es-AR)
@@ -46,6 +47,7 @@ while (Console.ReadLine() is { } line)
         "push" when parts.Length > 1 => Push(line.Trim()[4..].Trim()),
         "tap" when parts.Length > 1 && page is not null => Tap(page, line.Trim()[4..].Trim()),
         "type" when parts.Length > 2 && page is not null => Screen.Type(page, parts[1], parts[2]),
+        "swipe" when parts.Length > 1 && page is not null => Screen.Swipe(MopupService.Instance.PopupStack.LastOrDefault() ?? page, line.Trim()[6..].Trim()),
         "network" when parts.Length > 1 && Enum.TryParse<Microsoft.Maui.Networking.NetworkAccess>(parts[1], true, out var network) => (PhoneEssentials.Network = network) == network,
         _ => false
     };

@@ -188,6 +188,37 @@ public static class Screen
         return true;
     }
 
+    /// <summary>
+    /// The finger drags a swipe view (by its x:Name, or one showing the text) across its whole width, left to right.
+    /// The phone first lays it out on a screen 360 wide (each view at its requested size, else the screen's width),
+    /// then reports the drag and, past its end, invokes the left items, as Android does in Execute mode.
+    /// </summary>
+    public static bool Swipe(Page page, string name)
+    {
+        var swipe = All(page).OfType<SwipeView>().FirstOrDefault(v => v.StyleId == name
+            || All(v).OfType<Label>().Any(l => string.Equals(l.Text, name, StringComparison.OrdinalIgnoreCase)));
+        if (swipe is null)
+            return false;
+        // On the phone a popup has its own view in the app's window, kept while it closes: the drag's animations run on it.
+        if (page is Mopups.Pages.PopupPage && page.Handler is null && Application.Current?.Windows.FirstOrDefault()?.Handler?.MauiContext is { } context)
+        {
+            var handler = new ScreenViewHandler();
+            handler.SetMauiContext(context);
+            page.Handler = handler;
+        }
+        foreach (var view in All(swipe).OfType<VisualElement>())
+#pragma warning disable CS0618 // the bounds a native layout pass would give
+            view.Layout(new Rect(0, 0, view.WidthRequest > 0 ? view.WidthRequest : 360, view.HeightRequest > 0 ? view.HeightRequest : 60));
+#pragma warning restore CS0618
+        var controller = (ISwipeView)swipe;
+        controller.SwipeStarted(new SwipeViewSwipeStarted(SwipeDirection.Right));
+        controller.SwipeChanging(new SwipeViewSwipeChanging(SwipeDirection.Right, swipe.Width));
+        foreach (var item in swipe.LeftItems.OfType<SwipeItemView>())
+            item.OnInvoked();
+        controller.SwipeEnded(new SwipeViewSwipeEnded(SwipeDirection.Right, true));
+        return true;
+    }
+
     private static bool RunTap(TapGestureRecognizer tap, View tappable)
     {
         if (tap.Command is { } tapCommand) tapCommand.Execute(tap.CommandParameter);
@@ -212,4 +243,10 @@ public static class Screen
         info.SetValue(target, Convert.ChangeType(value, Nullable.GetUnderlyingType(info.PropertyType) ?? info.PropertyType));
         return true;
     }
+}
+
+/// <summary>The phone's side of a view drawn in the app's window.</summary>
+sealed class ScreenViewHandler() : Microsoft.Maui.Handlers.ViewHandler<IView, object>(ViewMapper)
+{
+    protected override object CreatePlatformView() => new();
 }

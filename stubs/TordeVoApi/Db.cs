@@ -24,6 +24,7 @@ public class Db
     public readonly List<Local> Locals = new();
     public readonly List<FieldTypeRow> FieldTypes = Load<List<FieldTypeRow>>("fieldtypes.json");
     public readonly List<VoucherRow> Vouchers = Load<List<VoucherRow>>("vouchers.json");
+    public readonly List<CartRow> Carts = Load<List<CartRow>>("carts.json");
     public readonly Dictionary<string, int> VoucherUses = new();
     public readonly List<Convocation> Convocations = new();
     public readonly List<Notification> Notifications = new();

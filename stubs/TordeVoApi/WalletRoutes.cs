@@ -1,7 +1,10 @@
-// Stand-in backend (see Program.cs): the wallet. A rated match credits the goalkeeper's share
-// (released after ReleaseDays) and cashback; transfers to the bank account, refunds and cashback used on a
-// convocation take from it. Credit cards are kept when a convocation is paid with one to remember.
+// Stand-in backend (see Program.cs): the wallet. A paid convocation credits the goalkeepers it names their
+// share and cashback at once; a random goalkeeper's comes when the match is rated (released after ReleaseDays).
+// Transfers to the bank account, refunds, shop vouchers and cashback used on a convocation take from it.
+// Entry types are the app's (WalletEntryModelTypeApp), plus Cashback/CashbackUse for the cashback entries.
+// Credit cards are kept when a convocation is paid with one to remember.
 using System.Globalization;
+using System.Security.Cryptography;
 
 namespace TordeVoApi;
 
@@ -27,20 +30,34 @@ public class CreditCard
     public DateTime? ExpirationDate { get; set; }
 }
 
+/// <summary>A cart of the shop: what its items cost and its shipping.</summary>
+public class CartRow
+{
+    public int Id { get; set; }
+    public double SubTotal { get; set; }
+    public double ShippingAmount { get; set; }
+}
+
+public class ShopVoucherIn
+{
+    public double? Amount { get; set; }
+}
+
 public static class WalletRoutes
 {
-    static readonly string[] Credits = { "Comission", "Refund" };
+    static readonly string[] Credits = { "Comission", "Reverted" };
 
-    public static void CreditMatch(Db db, Convocation c, Invite inv)
+    public static void CreditMatch(Db db, Convocation c, Invite inv, DateTime? release = null)
     {
         var k = db.Users.First(u => u.Id == inv.GoalkeeperId);
-        var release = db.Now.AddDays(db.SettingNumber("ReleaseDays"));
+        if (k.Wallet.Any(e => e.Type == "Comission" && e.ConvocationId == c.Id)) return;
+        release ??= db.Now.AddDays(db.SettingNumber("ReleaseDays"));
         Add(db, k, "Comission", inv.Comission, release, $"Partida em {c.Local.Name} ({c.Start:dd/MM})", c.Id);
         if (inv.Cashback > 0) Add(db, k, "Cashback", inv.Cashback, null, $"Cashback da partida de {c.Start:dd/MM}", c.Id);
     }
 
     public static void Refund(Db db, Account owner, Convocation c) =>
-        Add(db, owner, "Refund", Math.Round(c.Total, 2), db.Now, $"Estorno da convocação {c.Id}", c.Id);
+        Add(db, owner, "Reverted", Math.Round(c.Total, 2), db.Now, $"Estorno da convocação {c.Id}", c.Id);
 
     public static double CashbackBalance(Db db, Account a) => Cashback(db, a);
 
@@ -77,20 +94,20 @@ public static class WalletRoutes
     static List<WalletEntry> Entries(Db db, Account a)
     {
         foreach (var e in a.Wallet)
-            e.Status = e.Type is "Transfer" or "RefundOut" ? (e.ReleaseDateTime > db.Now ? "Processing" : "Finished")
+            e.Status = e.Type is "BankTransfer" or "Payment" ? (e.ReleaseDateTime > db.Now ? "Processing" : "Finished")
                 : e.Type == "Cashback" ? "Available"
                 : e.ReleaseDateTime > db.Now ? "Pending" : "Available";
         return a.Wallet;
     }
 
     static double Available(Db db, Account a) =>
-        Math.Round(Entries(db, a).Where(e => Credits.Contains(e.Type) && e.Status == "Available" || e.Type is "Transfer" or "RefundOut").Sum(e => e.Amount), 2);
+        Math.Round(Entries(db, a).Where(e => Credits.Contains(e.Type) && e.Status == "Available" || e.Type is "BankTransfer" or "Payment").Sum(e => e.Amount), 2);
 
     static double Pending(Db db, Account a) => Math.Round(Entries(db, a).Where(e => Credits.Contains(e.Type) && e.Status == "Pending").Sum(e => e.Amount), 2);
     static double Cashback(Db db, Account a) => Math.Round(Entries(db, a).Where(e => e.Type is "Cashback" or "CashbackUse").Sum(e => e.Amount), 2);
 
     static double TransferLeftToday(Db db, Account a) =>
-        db.SettingNumber("TransferLimit") + Entries(db, a).Where(e => e.Type == "Transfer" && e.EventDate.Date == db.Now.Date).Sum(e => e.Amount);
+        db.SettingNumber("TransferLimit") + Entries(db, a).Where(e => e.Type == "BankTransfer" && e.EventDate.Date == db.Now.Date).Sum(e => e.Amount);
 
     public static void Map(WebApplication app)
     {
@@ -106,7 +123,7 @@ public static class WalletRoutes
             lock (db.Gate)
             {
                 var list = Entries(db, me);
-                double Out(string status) => Math.Abs(list.Where(e => e.Type == "Transfer" && e.Status == status).Sum(e => e.Amount));
+                double Out(string status) => Math.Abs(list.Where(e => e.Type == "BankTransfer" && e.Status == status).Sum(e => e.Amount));
                 return new
                 {
                     Current = me.Goalkeeper?.IsLocked == true ? 0 : Available(db, me), Future = Pending(db, me), Processing = Out("Processing"),
@@ -133,7 +150,7 @@ public static class WalletRoutes
         {
             var me = Db.Me(ctx);
             lock (db.Gate)
-                return Entries(db, me).Where(e => e.Type == "Transfer" && e.Status == "Processing")
+                return Entries(db, me).Where(e => e.Type == "BankTransfer" && e.Status == "Processing")
                     .Select(e => new { e.Id, Amount = -e.Amount, e.EventDate, e.ReleaseDateTime, e.Status }).ToList();
         });
 
@@ -169,12 +186,37 @@ public static class WalletRoutes
                 if (value <= 0) return Db.Error("Informe um valor.", "value");
                 if (value > Available(db, me)) return Db.Error("Saldo insuficiente.", "value");
                 if (value > TransferLeftToday(db, me)) return Db.Error("Valor acima do limite diário de transferência.", "value");
-                var e = Add(db, me, "Transfer", -Math.Round(value, 2), db.Now.AddDays(1), $"Transferência para {bank.BankName}");
+                var e = Add(db, me, "BankTransfer", -Math.Round(value, 2), db.Now.AddDays(1), $"Transferência para {bank.BankName}");
                 return Results.Json(new
                 {
                     e.Id, Value = -e.Amount, Amount = -e.Amount, Status = "Processing", CreatedDateTime = e.EventDate, e.ReleaseDateTime,
                     BankAccount = bank
                 });
+            }
+        });
+
+        // The shop's carts (Data/carts.json): their totals, and the share of a purchase that comes back as cashback.
+        app.MapGet("/api/v2/velvobex/cart/totals", (Db db, int id) =>
+            db.Carts.FirstOrDefault(c => c.Id == id) is { } cart
+                ? Results.Json(new { cart.SubTotal, GrandTotal = cart.SubTotal + cart.ShippingAmount, cart.ShippingAmount })
+                : Db.Error("Carrinho não encontrado.", status: 404));
+        app.MapGet("/api/v2/velvobex/cashback/rule", (Db db) => (int)db.SettingNumber("ShopCashbackRate"));
+
+        // A shop voucher, paid from the cashback first and then from the wallet (as the app's slider splits it).
+        app.MapPost("/api/v2/velvobex/voucher/create", (HttpContext ctx, Db db, ShopVoucherIn m) =>
+        {
+            var me = Db.Me(ctx);
+            lock (db.Gate)
+            {
+                var amount = Math.Round(m.Amount ?? 0, 2);
+                var cashback = Cashback(db, me);
+                if (amount <= 0) return Db.Error("Informe o valor do cupom.", "Amount");
+                if (amount > cashback + Available(db, me) + Pending(db, me)) return Db.Error("Saldo insuficiente.", "Amount");
+                var code = "TV" + Convert.ToHexString(RandomNumberGenerator.GetBytes(4));
+                var fromCashback = Math.Min(cashback, amount);
+                if (fromCashback > 0) Add(db, me, "CashbackUse", -fromCashback, null, $"Cupom {code} na loja");
+                if (amount > fromCashback) Add(db, me, "Payment", -Math.Round(amount - fromCashback, 2), null, $"Cupom {code} na loja");
+                return Results.Json(new { Code = code, Amount = amount });
             }
         });
 
@@ -186,7 +228,7 @@ public static class WalletRoutes
             {
                 var amount = Available(db, me);
                 if (amount <= 0) return Db.Error("Não há saldo para reembolsar.");
-                Add(db, me, "RefundOut", -amount, db.Now.AddDays(1), "Reembolso no cartão");
+                Add(db, me, "Payment", -amount, db.Now.AddDays(1), "Reembolso no cartão");
                 return Results.Json(amount);
             }
         });

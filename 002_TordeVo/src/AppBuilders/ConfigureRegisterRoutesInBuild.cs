@@ -76,5 +76,9 @@ public static class ConfigureRegisterRoutes
         containerRegistry.RegisterForNavigation<CreditCardsListPage, CreditCardsListPageViewModel>();
         containerRegistry.RegisterForNavigation<PixCheckoutPage, PixCheckoutPageViewModel>();
         containerRegistry.RegisterForNavigation<CreditCardRegisterPage, CreditCardRegisterPageViewModel>();
+        containerRegistry.RegisterForNavigation<WalletVoucherRequestPage, WalletVoucherRequestPageViewModel>();
+        containerRegistry.RegisterForNavigation<MyWalletHistoryPage, MyWalletHistoryPageViewModel>();
+        containerRegistry.RegisterForNavigation<MyWalletPage, MyWalletPageViewModel>();
+        containerRegistry.RegisterForNavigation<MyWalletTransferPage, MyWalletTransferPageViewModel>();
     }
 }

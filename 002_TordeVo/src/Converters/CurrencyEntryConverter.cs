@@ -1,5 +1,6 @@
 using System;
 using System.Globalization;
+using System.Linq;
 using Microsoft.Maui.Controls;
 
 namespace TordeVo.Converters
@@ -19,9 +20,14 @@ namespace TordeVo.Converters
             return value;
         }
 
+        /// <summary>
+        /// The digits of the text are the cents, so "12.34" gives 1234 and a 5 typed after it
+        /// ("12.345") gives 12345, shown as "123.45".
+        /// </summary>
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            return value;
+            var digits = new string((value?.ToString() ?? "").Where(char.IsDigit).ToArray());
+            return decimal.TryParse(digits, out decimal cents) ? cents : 0m;
         }
     }
 }

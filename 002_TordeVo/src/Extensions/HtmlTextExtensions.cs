@@ -9,5 +9,7 @@ public static class HtmlTextExtensions
 {
     public static string ToHtmlGreen(this string text) => $"<font color='{PrisaviaSettings.AppColors.PrisaviaGreen.ToHtmlColor()}'>{text}</font>";
 
+    public static string ToHtmlGreenDark(this string text) => $"<font color='{PrisaviaSettings.AppColors.PrisaviaGreenDark.ToHtmlColor()}'>{text}</font>";
+
     public static string ToHtmlRed(this string text) => $"<font color='{PrisaviaSettings.AppColors.PrisaviaRed.ToHtmlColor()}'>{text}</font>";
 }

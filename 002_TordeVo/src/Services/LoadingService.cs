@@ -97,10 +97,15 @@ public class LoadingService : ILoadingService, IDisposable
                 try
                 {
                     // The reference and flag are cleared only after a successful removal, so a
-                    // failed removal can be retried.
-                    await _navigation.RemovePageAsync(_loadingPopup, true);
-                    _loadingPopup = null;
-                    _isVisible = false;
+                    // failed removal can be retried; a popup that another call showed meanwhile
+                    // stays the one to hide.
+                    var popup = _loadingPopup;
+                    await _navigation.RemovePageAsync(popup, true);
+                    if (_loadingPopup == popup)
+                    {
+                        _loadingPopup = null;
+                        _isVisible = false;
+                    }
                 }
                 catch (Exception e)
                 {

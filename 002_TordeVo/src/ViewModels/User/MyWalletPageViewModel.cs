@@ -4,12 +4,14 @@ using TordeVo.AppConfig;
 using TordeVo.Controls;
 using TordeVo.Extensions;
 using TordeVo.Models.Enums;
+using TordeVo.Models.Enums.ApiEnums;
 using TordeVo.Models.GeneralApiModels;
 using TordeVo.PrismUtils;
 using TordeVo.Services;
 using TordeVo.Services.ApiConnection.Interfaces;
 using TordeVo.Services.Interfaces;
-using TordeVo.ViewModels.PreRegister;
+using TordeVo.Views.Convocation;
+using TordeVo.Views.User;
 using Plugin.StoreReview;
 using Prism.Navigation;
 using System.Globalization;
@@ -432,8 +434,8 @@ public partial class MyWalletPageViewModel : ViewModelBase
                 await NavigationService.NavigateExAsync(nameof(MyWalletTransferPage));
                 break;
             case "Reimbursement":
-                ConfirmationResult confirmationResult = await AppDialogService.ConfirmDragAsync(_loc["WalletRefundInfoText"], _loc["RefundTitle"], ConfirmationType.Accept, _loc["CancelGenericButtonText"]);
-                if (confirmationResult.Result == ConfirmationType.Accept)
+                PopupCloseArgs confirmationResult = await AppDialogService.ConfirmDragAsync(_loc["WalletRefundInfoText"], _loc["RefundTitle"], ConfirmationType.Accept, _loc["CancelGenericButtonText"]);
+                if ((ConfirmationType)confirmationResult.Result == ConfirmationType.Accept)
                 {
                     var resultRefund = await _apiServices.RefundAsync();
                     if (resultRefund.Success)
@@ -461,7 +463,7 @@ public partial class MyWalletPageViewModel : ViewModelBase
                 await NavigationService.NavigateExAsync(nameof(ConvocationPage), ("MyWalletPage", "CashBackConvocation"));
                 break;
             case "AdvancePayment":
-                await NavigationService.NavigateExAsync(nameof(AdvancePaymentRequestPage));
+                await NavigationService.NavigateExAsync("AdvancePaymentRequestPage");
                 break;
         }
     }
@@ -512,10 +514,10 @@ public partial class MyWalletPageViewModel : ViewModelBase
                 // transfer stops here.
                 if (PrisaviaSettings.User.Current.Goalkeeper.HasDefaultBankAccount)
                 {
-                    ConfirmationResult resultB = await AppDialogService.ConfirmAsync(_loc["BankAccountRegisterPromptMessage"], _loc["BankAccountTitle"]);
+                    PopupCloseArgs resultB = await AppDialogService.ConfirmAsync(_loc["BankAccountRegisterPromptMessage"], _loc["BankAccountTitle"]);
                     if ((ConfirmationType)resultB.Result == ConfirmationType.Accept)
                     {
-                        await NavigationService.NavigateExAsync(nameof(UserGoalkeeperBankAccountPage));
+                        await NavigationService.NavigateExAsync("UserGoalkeeperBankAccountPage");
                     }
                     return;
                 }
@@ -535,7 +537,7 @@ public partial class MyWalletPageViewModel : ViewModelBase
                 string type = goalkeeper.BankAccount.Type == BankAccountModelType.Checking ? _loc["BankAccountTypeChecking"] : _loc["BankAccountTypeSavings"];
 
                 string block = string.Format(_loc["BankAccountBlockFormat"], bank, branch, type, account);
-                ConfirmationResult result = await AppDialogService.ConfirmAsync(string.Format(_loc["TransferConfirmHtmlFormat"], CurrentValues.Available!.Value.ToReais().ToHtmlGreenDark(), block), _loc["MyWalletTransferPageTitle"]);
+                PopupCloseArgs result = await AppDialogService.ConfirmAsync(string.Format(_loc["TransferConfirmHtmlFormat"], CurrentValues.Available!.Value.ToReais().ToHtmlGreenDark(), block), _loc["MyWalletTransferPageTitle"]);
                 if ((ConfirmationType)result.Result == ConfirmationType.Accept)
                 {
                     // The whole available amount is requested. No partial value is offered.

@@ -10,13 +10,12 @@ using TordeVo.Services;
 using System.Linq;
 using System.Collections.Generic;
 using TordeVo.AppConfig;
-using TordeVo.Services.ApiModels.UserService.Requests;
 using TordeVo.Extensions;
 using Microsoft.Maui.Controls.Shapes;
 using Microsoft.Maui.Controls;
 using TordeVo.Models.Enums.ApiEnums;
 using System;
-using static TordeVo.Common.Extensions.ValidationExtensions;
+using static TordeVo.Extensions.ValidationExtensions;
 using TordeVo.Models.GeneralApiModels;
 using WalletValues = TordeVo.Models.GeneralApiModels.WalletBalancesModel;
 using Plugin.StoreReview;
@@ -143,9 +142,9 @@ public partial class MyWalletTransferPageViewModel : ViewModelBase, ICanGoBack
 
         if (gk == null) return;
 
-        // HaveBankingMethod is set to the negation of HasDefaultBankAccount, so the details branch
-        // below runs only when that flag is false.
-        HaveBankingMethod = !(gk.HasDefaultBankAccount);        
+        // A banking method is a saved account that is not the default one, so the details branch
+        // below runs only when there is one.
+        HaveBankingMethod = gk.BankAccount != null && !(gk.HasDefaultBankAccount);
 
         if (HaveBankingMethod)
         {
@@ -283,8 +282,9 @@ public partial class MyWalletTransferPageViewModel : ViewModelBase, ICanGoBack
         }
         else 
         {
-            // The amount is sent to the payout call as a double.
-            var valueToransfer = (double)RequestValue;
+            // RequestValue is in cents (see "MaximumValue"); the payout call takes reais, as the
+            // wallet page's transfer sends them.
+            var valueToransfer = (double)RequestValue / 100;
             var banckAccount = PrisaviaSettings.User.Current.Goalkeeper;
 
             if (banckAccount.BankAccount?.PixKey != null)

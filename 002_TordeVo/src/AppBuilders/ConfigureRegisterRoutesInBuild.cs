@@ -80,5 +80,11 @@ public static class ConfigureRegisterRoutes
         containerRegistry.RegisterForNavigation<MyWalletHistoryPage, MyWalletHistoryPageViewModel>();
         containerRegistry.RegisterForNavigation<MyWalletPage, MyWalletPageViewModel>();
         containerRegistry.RegisterForNavigation<MyWalletTransferPage, MyWalletTransferPageViewModel>();
+        containerRegistry.RegisterForNavigation<BanksPage, BanksPageViewModel>();
+        containerRegistry.RegisterForNavigation<UserGoalkeeperBankAccountPage, UserGoalkeeperBankAccountPageViewModel>();
+        containerRegistry.RegisterForNavigation<UserGoalkeeperBankAccountRegisterPage, UserGoalkeeperBankAccountRegisterPageViewModel>();
+        containerRegistry.RegisterForNavigation<UserGoalkeeperConvocationRadiusPage, UserGoalkeeperConvocationRadiusPageViewModel>();
+        containerRegistry.RegisterForNavigation<UserGoalkeeperQuizPage, UserGoalkeeperQuizPageViewModel>();
+        containerRegistry.RegisterForNavigation<UserGoalkeeperSharePage, UserGoalkeeperSharePageViewModel>();
     }
 }

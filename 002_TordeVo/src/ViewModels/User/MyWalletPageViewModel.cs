@@ -517,7 +517,7 @@ public partial class MyWalletPageViewModel : ViewModelBase
                     PopupCloseArgs resultB = await AppDialogService.ConfirmAsync(_loc["BankAccountRegisterPromptMessage"], _loc["BankAccountTitle"]);
                     if ((ConfirmationType)resultB.Result == ConfirmationType.Accept)
                     {
-                        await NavigationService.NavigateExAsync("UserGoalkeeperBankAccountPage");
+                        await NavigationService.NavigateExAsync(nameof(UserGoalkeeperBankAccountPage));
                     }
                     return;
                 }

@@ -77,5 +77,15 @@ public static class ConfigureRegisterRoutes
         containerRegistry.RegisterForNavigation<CreditCardsListPage, CreditCardsListPageViewModel>();
         containerRegistry.RegisterForNavigation<PixCheckoutPage, PixCheckoutPageViewModel>();
         containerRegistry.RegisterForNavigation<CreditCardRegisterPage, CreditCardRegisterPageViewModel>();
+        containerRegistry.RegisterForNavigation<WalletVoucherRequestPage, WalletVoucherRequestPageViewModel>();
+        containerRegistry.RegisterForNavigation<MyWalletHistoryPage, MyWalletHistoryPageViewModel>();
+        containerRegistry.RegisterForNavigation<MyWalletPage, MyWalletPageViewModel>();
+        containerRegistry.RegisterForNavigation<MyWalletTransferPage, MyWalletTransferPageViewModel>();
+        containerRegistry.RegisterForNavigation<BanksPage, BanksPageViewModel>();
+        containerRegistry.RegisterForNavigation<UserGoalkeeperBankAccountPage, UserGoalkeeperBankAccountPageViewModel>();
+        containerRegistry.RegisterForNavigation<UserGoalkeeperBankAccountRegisterPage, UserGoalkeeperBankAccountRegisterPageViewModel>();
+        containerRegistry.RegisterForNavigation<UserGoalkeeperConvocationRadiusPage, UserGoalkeeperConvocationRadiusPageViewModel>();
+        containerRegistry.RegisterForNavigation<UserGoalkeeperQuizPage, UserGoalkeeperQuizPageViewModel>();
+        containerRegistry.RegisterForNavigation<UserGoalkeeperSharePage, UserGoalkeeperSharePageViewModel>();
     }
 }

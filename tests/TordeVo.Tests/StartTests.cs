@@ -14,6 +14,8 @@ public class StartTests(AppFixture app)
     [Fact]
     public async Task First_run_shows_onboarding_whose_cards_and_login_work()
     {
+        // No session kept: tests that ran before may have logged in, and the login would resume theirs.
+        (PrisaviaSettings.Auth.TokenValidUntil, PrisaviaSettings.User.Password) = (DateTime.MinValue, null);
         var onboarding = Assert.IsType<OnBoardingPage>(app.FirstPage);
         var viewModel = Assert.IsType<OnBoardingViewModel>(onboarding.BindingContext);
         await AppFixture.WaitFor(() => viewModel.Steps);

@@ -71,11 +71,16 @@ public static class ConfigureRegisterRoutes
         containerRegistry.RegisterForNavigation<UserAddressPage, UserAddressPageViewModel>();
         containerRegistry.RegisterForNavigation<UserChangePasswordPage, UserChangePasswordPageViewModel>();
         containerRegistry.RegisterForNavigation<UserProfilePicturePage, UserProfilePictureViewModel>();
+        containerRegistry.RegisterForNavigation<UserProfilePage, UserProfilePageViewModel>();
         containerRegistry.RegisterForNavigation<ConvocationDetailsPage, ConvocationDetailsPageViewModel>();
         containerRegistry.RegisterForNavigation<ConvocationCheckoutPage, ConvocationCheckoutPageViewModel>();
         containerRegistry.RegisterForNavigation<CreditCardsListPage, CreditCardsListPageViewModel>();
         containerRegistry.RegisterForNavigation<PixCheckoutPage, PixCheckoutPageViewModel>();
         containerRegistry.RegisterForNavigation<CreditCardRegisterPage, CreditCardRegisterPageViewModel>();
+        containerRegistry.RegisterForNavigation<WalletVoucherRequestPage, WalletVoucherRequestPageViewModel>();
+        containerRegistry.RegisterForNavigation<MyWalletHistoryPage, MyWalletHistoryPageViewModel>();
+        containerRegistry.RegisterForNavigation<MyWalletPage, MyWalletPageViewModel>();
+        containerRegistry.RegisterForNavigation<MyWalletTransferPage, MyWalletTransferPageViewModel>();
         containerRegistry.RegisterForNavigation<BanksPage, BanksPageViewModel>();
         containerRegistry.RegisterForNavigation<UserGoalkeeperBankAccountPage, UserGoalkeeperBankAccountPageViewModel>();
         containerRegistry.RegisterForNavigation<UserGoalkeeperBankAccountRegisterPage, UserGoalkeeperBankAccountRegisterPageViewModel>();

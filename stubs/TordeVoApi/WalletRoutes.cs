@@ -47,6 +47,12 @@ public static class WalletRoutes
 {
     static readonly string[] Credits = { "Comission", "Reverted" };
 
+    /// <summary>The app's numbers for the entry types (WalletEntryModelTypeApp), which the statement's type filter may name.</summary>
+    static readonly Dictionary<string, string> TypeNumbers = new()
+    {
+        ["0"] = "Comission", ["1"] = "BankTransfer", ["2"] = "P2PTransfer", ["3"] = "CashIn", ["4"] = "Payment", ["50"] = "Reverted"
+    };
+
     public static void CreditMatch(Db db, Convocation c, Invite inv, DateTime? release = null)
     {
         var k = db.Users.First(u => u.Id == inv.GoalkeeperId);
@@ -141,7 +147,7 @@ public static class WalletRoutes
                 return Db.Error("Informe o período.", "start");
             lock (db.Gate)
                 return Results.Json(Entries(db, me).Where(e => e.Type is not ("Cashback" or "CashbackUse") && e.EventDate >= from && e.EventDate <= to)
-                    .Where(e => string.IsNullOrEmpty(type) || type == "0" || e.Type == type)
+                    .Where(e => string.IsNullOrEmpty(type) || e.Type == (TypeNumbers.GetValueOrDefault(type) ?? type))
                     .Where(e => string.IsNullOrEmpty(status) || e.Status == status)
                     .OrderByDescending(e => e.EventDate).Skip(index ?? 0).Take(count is > 0 ? count.Value : int.MaxValue).ToList());
         });

@@ -3,6 +3,7 @@ using DryIoc;
 using Microsoft.Extensions.DependencyInjection;
 using Mopups.Services;
 using PhoneHost;
+using TordeVo.CollectionsView;
 using TordeVo.Controls;
 using TordeVo.Services.ApiConnection;
 using TordeVo.ViewModels.User;
@@ -56,6 +57,8 @@ public class WalletTests(AppFixture app)
         var (_, keeper) = await PaidKeeperAsync();
         var wallet = await OpenWalletAsync();
         Assert.Equal((48m, 0m, 1.44m), (wallet.Available, wallet.Pending, wallet.CashbackBalance));
+        Assert.True(Screen.Tap(AppFixture.CurrentPage!, "CashbackHelpIcon"));
+        Assert.Contains(Match.Text("CashbackMinToUseFormat").Split('{')[0], await AnswerAsync("Ok"));
 
         Assert.True(Screen.Tap(AppFixture.CurrentPage!, "Saldo disponível"));
         Assert.Contains("R$ 48,00", await AnswerAsync("Sim"));
@@ -63,6 +66,20 @@ public class WalletTests(AppFixture app)
 
         await AppFixture.WaitFor(() => wallet.Available == 0 ? wallet : null);
         Assert.Equal(-48, Sum(keeper, "BankTransfer"));
+    }
+
+    [Fact]
+    public async Task A_transfer_on_its_way_shows_the_banner_counting_down_to_its_release()
+    {
+        var (match, _) = await PaidKeeperAsync();
+        (await match.Send(HttpMethod.Put, "/api/transfer/rescuebalance?value=10", match.Goalkeeper)).EnsureSuccessStatusCode();
+
+        var wallet = await OpenWalletAsync();
+
+        await AppFixture.WaitFor(() => wallet.IsBannerVisible ? wallet : null);
+        Assert.Equal(Match.Text("TransferValueAvailableMessage").Split("{0}")[0], wallet.BannerPrefix);
+        var countdown = Screen.All(AppFixture.CurrentPage!).OfType<CountdownView>().Single();
+        Assert.Equal(("0", "23"), (countdown.Days, countdown.Hours));
     }
 
     [Theory]

@@ -75,7 +75,7 @@ public partial class MyWalletHistoryPageViewModel : ViewModelBase
         IsRefreshing = true;
         var start = new DateTime(SelectedYear, SelectedMonth, 1);
         var end = start.AddMonths(1).AddSeconds(-1);
-        var statement = _apiServices.GetWalletStatementAsync(start, end, "0", "");
+        var statement = _apiServices.GetWalletStatementAsync(start, end, "", "");
         var cashback = _apiServices.GetCashbackEntriesAsync(start, end);
         await Task.WhenAll(statement, cashback);
 

@@ -223,7 +223,7 @@ public partial class MyWalletPageViewModel : ViewModelBase
             {
                 all.AddRange(walletStatementResult.Result
                     .Where(x => x.ReleaseDateTime.HasValue)
-                    .Select(x => (dt: x.EventDate.DateTime, amount: (double)x.Amount.Value, template: templateFirst)));
+                    .Select(x => (dt: x.ReleaseDateTime!.Value.DateTime, amount: (double)x.Amount.Value, template: templateFirst)));
             }
 
             if (transfersResult is { Success: true, Result: not null })
@@ -231,7 +231,7 @@ public partial class MyWalletPageViewModel : ViewModelBase
 
                 all.AddRange(transfersResult.Result
                     .Where(x => x.ReleaseDateTime.HasValue)
-                    .Select(x => (dt: x.EventDate.DateTime, amount: (double)x.Amount.Value, template: templateTransfer)));
+                    .Select(x => (dt: x.ReleaseDateTime!.Value.DateTime, amount: (double)x.Amount.Value, template: templateTransfer)));
             }
 
             // Agora usamos SEMPRE o item que tiver a data MENOR do conjunto unido

@@ -164,7 +164,7 @@ public class GoalkeeperToolsTests(AppFixture app) : IDisposable
         var page = await OpenAsync<UserGoalkeeperConvocationRadiusPage>();
         var vm = (UserGoalkeeperConvocationRadiusPageViewModel)page.BindingContext;
         // No address yet: the page locates the phone, which asks the user first.
-        await AppFixture.WaitFor(() => Phone.Activity.PermissionRequests.Count > 0 ? page : null);
+        await AppFixture.WaitFor(() => Phone.Activity.PermissionRequests.Any(r => r.Permissions.Any(p => p.EndsWith("_LOCATION"))) ? page : null);
         Assert.True(Phone.AnswerPermissions(true));
         await AppFixture.WaitFor(() => vm.UserPosition);
 

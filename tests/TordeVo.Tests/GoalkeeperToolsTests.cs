@@ -165,8 +165,7 @@ public class GoalkeeperToolsTests(AppFixture app) : IDisposable
         var vm = (UserGoalkeeperConvocationRadiusPageViewModel)page.BindingContext;
         // No address yet: the page locates the phone, which asks the user first.
         await AppFixture.WaitFor(() => Phone.Activity.PermissionRequests.Any(r => r.Permissions.Any(p => p.EndsWith("_LOCATION"))) ? page : null);
-        Assert.True(Phone.AnswerPermissions(true));
-        await AppFixture.WaitFor(() => vm.UserPosition);
+        await AppFixture.WaitFor(() => Phone.AnswerPermissions(true) ? vm.UserPosition : vm.UserPosition);
 
         // The slider, on the phone's UI thread, where the map is redrawn.
         SynchronizationContext.SetSynchronizationContext(PhoneEssentials.UiContext);

@@ -174,7 +174,7 @@ public class WalletTests(AppFixture app)
 
         var page = await OnScreenAsync<WalletVoucherRequestPage>();
         var voucher = (WalletVoucherRequestPageViewModel)page.BindingContext;
-        await AppFixture.WaitFor(() => voucher.CashbackPercentual == 5 && !MopupService.Instance.PopupStack.Any(p => p is LoadingPopup) ? voucher : null);
+        await AppFixture.WaitFor(() => voucher.CashbackPercentual == 5 ? voucher : null);
         Assert.True(Screen.Tap(page, "Cashback"));
         Assert.Contains("5%", await AnswerAsync("Ok"));
     }

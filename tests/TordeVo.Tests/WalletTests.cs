@@ -151,7 +151,7 @@ public class WalletTests(AppFixture app)
     }
 
     [Fact]
-    public async Task A_contractor_asks_for_the_refund_of_a_cancelled_convocation_and_the_wallet_reloads()
+    public async Task A_contractor_asks_for_the_refund_of_a_cancelled_convocation_the_wallet_reloads_and_opens_the_cards()
     {
         var match = await Match.AcceptedAsync(app);
         (await match.Send(HttpMethod.Put, $"/api/convocation/suspend?id={match.ConvocationId}&reason=chuva", match.Contractor)).EnsureSuccessStatusCode();
@@ -163,6 +163,9 @@ public class WalletTests(AppFixture app)
         await AnswerAsync("swipe");
         Assert.Contains("R$ 60,00", await AnswerAsync("Ok"));
         await AppFixture.WaitFor(() => wallet.Available == 0 ? wallet : null);
+
+        Assert.True(Screen.Tap(AppFixture.CurrentPage!, "Meus cartões"));
+        await OnScreenAsync<TordeVo.Views.Convocation.CreditCardsListPage>();
     }
 
     [Fact]

@@ -88,8 +88,9 @@ public class GoalkeeperToolsTests(AppFixture app) : IDisposable
     private static async Task<UserGoalkeeperBankAccountRegisterPageViewModel> PickBankAsync(string code)
     {
         Assert.True(Screen.Tap(await OpenAsync<UserGoalkeeperBankAccountPage>(), "Cadastrar conta bancária"));
-        var banks = (BanksPageViewModel)(await AppFixture.WaitFor(() => AppFixture.CurrentPage as BanksPage)).BindingContext;
-        await banks.SelectBankCommand.ExecuteAsync(await AppFixture.WaitFor(() => banks.Banks.FirstOrDefault(b => b.Code == code)));
+        var page = await AppFixture.WaitFor(() => AppFixture.CurrentPage as BanksPage);
+        var bank = await AppFixture.WaitFor(() => ((BanksPageViewModel)page.BindingContext).Banks.FirstOrDefault(b => b.Code == code));
+        Assert.True(Screen.Tap(page, bank.Name));
         return (UserGoalkeeperBankAccountRegisterPageViewModel)(await AppFixture.WaitFor(() => AppFixture.CurrentPage as UserGoalkeeperBankAccountRegisterPage)).BindingContext;
     }
 
@@ -99,7 +100,7 @@ public class GoalkeeperToolsTests(AppFixture app) : IDisposable
         var keeper = await LoggedInKeeperAsync();
         var vm = await PickBankAsync("341");
         var register = AppFixture.CurrentPage!;
-        Assert.Contains("BANCO ITAÚ S.A.", vm.SelectedBank.Name);
+        Assert.Contains("341 - BANCO ITAÚ S.A.", Text(register));
         (vm.BranchNumber, vm.AccountNumber, vm.AccountDigit) = ("2545", "02366", "2");
         Assert.True(Screen.Tap(register, "Corrente"));
         Assert.True(Screen.Tap(register, "Salvar"));

@@ -13,4 +13,9 @@ public class BankCode
         Code = code;
         Name = name;
     }
+
+    /// <summary>
+    /// As the bank is shown on its own, e.g. "341 - BANCO ITAÚ S.A.".
+    /// </summary>
+    public override string ToString() => $"{Code} - {Name}";
 }

@@ -25,8 +25,6 @@ public static class PhoneEssentials
     /// <summary>What the app asked the phone to open or share, newest last.</summary>
     public static List<string> Opened { get; } = new();
 
-    /// <summary>The UI thread's synchronization context (the main looper's): what is posted to it runs with it current.</summary>
-    public static SynchronizationContext UiContext { get; } = new PhoneSynchronizationContext();
     /// <summary>The image file the camera and the gallery give (TORDEVO_PHOTO); without one the user cancels.</summary>
     public static string? Photo { get; set; } = Environment.GetEnvironmentVariable("TORDEVO_PHOTO");
 
@@ -42,8 +40,8 @@ public static class PhoneEssentials
         // The app's caches (Akavache, MonkeyCache) keep their files in the app's local data: this phone's.
         Environment.SetEnvironmentVariable("XDG_DATA_HOME", Directory.CreateDirectory(Path.Combine(folder, "local")).FullName);
 
-        DispatcherProvider.SetCurrent(new InlineDispatcherProvider());
-        SetInternal(typeof(MainThread), "SetCustomImplementation", (Func<bool>)(() => true), (Action<Action>)(a => a()));
+        DispatcherProvider.SetCurrent(new UiDispatcherProvider());
+        SetInternal(typeof(MainThread), "SetCustomImplementation", (Func<bool>)(() => UiThread.IsCurrent), (Action<Action>)UiThread.Post);
         SetInternal(typeof(Preferences), "SetDefault", new PhonePreferences(store));
         SetInternal(typeof(SecureStorage), "SetDefault", new PhoneSecureStorage(store));
         SetInternal(typeof(Connectivity), "SetCurrent", new PhoneConnectivity());
@@ -247,18 +245,6 @@ public static class PhoneEssentials
             }).ToList();
     }
 
-    private sealed class PhoneSynchronizationContext : SynchronizationContext
-    {
-        public override void Post(SendOrPostCallback d, object? state) => ThreadPool.QueueUserWorkItem(_ =>
-        {
-            SetSynchronizationContext(this);
-            try { d(state); }
-            finally { SetSynchronizationContext(null); }
-        });
-
-        public override SynchronizationContext CreateCopy() => this;
-    }
-
     private static bool OpenRead(FileBase __instance, ref Task<Stream> __result)
     {
         __result = Task.FromResult<Stream>(File.OpenRead(__instance.FullPath));
@@ -293,13 +279,16 @@ public static class PhoneEssentials
             return false;
         }
         Phone.Activity.RequestPermissions(permissions, 0x7E0);
-        __result = Task.Run(async () =>
+        __result = Answer(__instance);
+        return false;
+
+        // Waits where the app asked (its UI thread), where the answer comes.
+        async Task<PermissionStatus> Answer(Permissions.BasePlatformPermission permission)
         {
             while (Phone.Activity.PermissionRequests.Any(r => r.Permissions == permissions))
                 await Task.Delay(100);
-            return Status(__instance);
-        });
-        return false;
+            return Status(permission);
+        }
     }
 
     private sealed class PhoneGeolocation : IGeolocation
@@ -344,29 +333,29 @@ public static class PhoneEssentials
         };
     }
 
-    /// <summary>One thread plays the UI thread: work is run where it is dispatched.</summary>
-    private sealed class InlineDispatcherProvider : IDispatcherProvider
+    /// <summary>Work for the UI goes to the phone's UI thread.</summary>
+    private sealed class UiDispatcherProvider : IDispatcherProvider
     {
-        private readonly InlineDispatcher _dispatcher = new();
+        private readonly UiDispatcher _dispatcher = new();
         public IDispatcher? GetForCurrentThread() => _dispatcher;
     }
 
-    private sealed class InlineDispatcher : IDispatcher
+    private sealed class UiDispatcher : IDispatcher
     {
-        public bool IsDispatchRequired => false;
-        public bool Dispatch(Action action) { action(); return true; }
-        public bool DispatchDelayed(TimeSpan delay, Action action) { _ = Task.Delay(delay).ContinueWith(_ => action()); return true; }
-        public IDispatcherTimer CreateTimer() => new InlineTimer();
+        public bool IsDispatchRequired => !UiThread.IsCurrent;
+        public bool Dispatch(Action action) { if (UiThread.IsCurrent) action(); else UiThread.Post(action); return true; }
+        public bool DispatchDelayed(TimeSpan delay, Action action) { _ = Task.Delay(delay).ContinueWith(_ => UiThread.Post(action)); return true; }
+        public IDispatcherTimer CreateTimer() => new UiTimer();
     }
 
-    private sealed class InlineTimer : IDispatcherTimer
+    private sealed class UiTimer : IDispatcherTimer
     {
         private Timer? _timer;
         public TimeSpan Interval { get; set; }
         public bool IsRepeating { get; set; } = true;
         public bool IsRunning => _timer is not null;
         public event EventHandler? Tick;
-        public void Start() => _timer = new Timer(_ => { Tick?.Invoke(this, EventArgs.Empty); if (!IsRepeating) Stop(); }, null, Interval, IsRepeating ? Interval : Timeout.InfiniteTimeSpan);
+        public void Start() => _timer = new Timer(_ => UiThread.Post(() => { Tick?.Invoke(this, EventArgs.Empty); if (!IsRepeating) Stop(); }), null, Interval, IsRepeating ? Interval : Timeout.InfiniteTimeSpan);
         public void Stop() { _timer?.Dispose(); _timer = null; }
     }
 }

@@ -28,12 +28,12 @@ using Xamarin.Google.Android.Play.Core.AppUpdate;
 using Xamarin.Google.Android.Play.Core.Install.Model;
 
 // The user's actions run on the phone's UI thread.
-SynchronizationContext.SetSynchronizationContext(PhoneEssentials.UiContext);
+await UiThread.Enter();
 var folder = Environment.GetEnvironmentVariable("TORDEVO_PHONE_DIR") ?? Path.Combine(Path.GetTempPath(), "tordevo-phone");
 var activity = Phone.Start(folder, Environment.GetEnvironmentVariable("TORDEVO_LINK"));
 
 await Show();
-while (Console.ReadLine() is { } line)
+while (await Task.Run(Console.ReadLine) is { } line)
 {
     var parts = line.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
     if (parts.Length == 0) continue;

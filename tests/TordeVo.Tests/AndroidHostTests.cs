@@ -31,6 +31,7 @@ public class AndroidHostTests(AppFixture app)
     [Fact]
     public async Task The_locale_broadcast_switches_the_screen_language()
     {
+        await UiThread.Enter();
         var loc = AppFixture.Container.Resolve<ILocalizationResourceManager>();
         var (culture, systemLocale) = (loc.CurrentCulture, Java.Util.Locale.Default);
         // A page of translated texts (another test may have left one whose texts are fixed).
@@ -56,6 +57,7 @@ public class AndroidHostTests(AppFixture app)
     [InlineData("false", AppUpdateType.Flexible)]
     public async Task An_update_in_the_store_starts_at_the_start_the_flow_the_configuration_chooses(string immediate, int flow)
     {
+        await UiThread.Enter();
         var settings = app.Backend.Services.GetRequiredService<TordeVoApi.Db>().Settings;
         var index = settings.FindIndex(s => s.Key == "ShowImmediatelyInAppUpdateModal");
         var setting = settings[index];
@@ -82,6 +84,7 @@ public class AndroidHostTests(AppFixture app)
     [Fact]
     public async Task A_login_asks_for_the_push_permission_and_reports_the_answer()
     {
+        await UiThread.Enter();
         Android.Content.Context.GrantedPermissions.Clear();
         Phone.Activity.PermissionRequests.Clear();
         bool? reported = null;
@@ -107,6 +110,7 @@ public class AndroidHostTests(AppFixture app)
     [Fact]
     public async Task Links_while_running_open_the_pages_they_name_one_after_another()
     {
+        await UiThread.Enter();
         await LogInAsync();
 
         Phone.OpenLink("https://links.example/page/NotificationsPage");
@@ -118,6 +122,7 @@ public class AndroidHostTests(AppFixture app)
     [Fact]
     public async Task A_link_that_comes_before_the_login_opens_its_page_after_it()
     {
+        await UiThread.Enter();
         PrisaviaSettings.Auth.TokenValidUntil = DateTime.MinValue;
         await AppUtils.GoToLogin(null, true);
         await AppFixture.WaitFor(() => AppFixture.CurrentPage as LoginPage);
@@ -135,6 +140,7 @@ public class AndroidHostTests(AppFixture app)
     [InlineData("c/verao?v=BEMVINDO10&s=instagram")]
     public async Task Convocation_links_open_a_new_convocation_with_their_goalkeeper_and_voucher(string path)
     {
+        await UiThread.Enter();
         var nickname = path.StartsWith("g/") ? await AvailableKeeperAsync() : null;
         await LogInAsync();
 
@@ -164,6 +170,7 @@ public class AndroidHostTests(AppFixture app)
     [Fact]
     public async Task A_chat_push_brings_its_message_into_the_open_chat()
     {
+        await UiThread.Enter();
         var match = await Match.AcceptedAsync(app);
         await Match.LogInAsync(match.Goalkeeper);
         var chat = await ChatTests.OpenChatFromListAsync(match);

@@ -36,6 +36,7 @@ public class ApiTests(AppFixture app)
     [Fact]
     public async Task Registered_user_logs_in_and_a_wrong_password_is_refused_with_the_app_message()
     {
+        await UiThread.Enter();
         var email = await RegisterAsync("segredo1");
 
         Assert.True(await AppFixture.Container.Resolve<IApiServices>().SignIn(email, "segredo1"));
@@ -57,6 +58,7 @@ public class ApiTests(AppFixture app)
     [InlineData(HttpStatusCode.Unauthorized, "", "SessionExpiredReconnectingTryAgainMessage")]
     public async Task ApiHandler_turns_error_answers_into_the_app_messages(HttpStatusCode status, string body, string expected)
     {
+        await UiThread.Enter();
         // A 401 logs in again with the stored credentials before it reports.
         var email = await RegisterAsync("segredo1");
         Assert.True(await AppFixture.Container.Resolve<IApiServices>().SignIn(email, "segredo1"));
@@ -72,6 +74,7 @@ public class ApiTests(AppFixture app)
     [Fact]
     public async Task ApiHandler_reports_a_backend_out_of_reach_as_no_connection()
     {
+        await UiThread.Enter();
         var api = RestService.For<IEndPoints>(new HttpClient { BaseAddress = new Uri("http://127.0.0.1:1") });
 
         var result = await AppFixture.Container.Resolve<IApiHandler>().RunAsync(() => api.GetProfileAsync(), new ApiHandlerOptions { ShowLoading = false });

@@ -15,7 +15,7 @@ public sealed class AppFixture : IDisposable
         using var client = Backend.CreateClient();
         Environment.SetEnvironmentVariable("TORDEVO_API_URL", client.BaseAddress!.ToString().TrimEnd('/'));
 
-        Phone.Start(_phoneFolder);
+        UiThread.Run(() => Phone.Start(_phoneFolder)).GetAwaiter().GetResult();
         FirstPage = WaitFor(() => CurrentPage).GetAwaiter().GetResult();
     }
 

@@ -137,6 +137,7 @@ public class ChatTests(AppFixture app)
     [Fact]
     public async Task Contractor_writes_twice_and_the_goalkeeper_reads_them_unread_first_and_answers()
     {
+        await UiThread.Enter();
         var match = await Match.AcceptedAsync(app);
         await Match.LogInAsync(match.Contractor);
         var chat = await OpenChatFromListAsync(match);
@@ -171,6 +172,7 @@ public class ChatTests(AppFixture app)
     [Fact]
     public async Task A_message_written_offline_waits_and_goes_out_when_the_phone_is_back_online()
     {
+        await UiThread.Enter();
         var match = await Match.AcceptedAsync(app);
         await Match.LogInAsync(match.Contractor);
         var chat = await OpenChatFromListAsync(match);

@@ -93,6 +93,7 @@ public class CheckoutTests(AppFixture app)
     [Fact]
     public async Task Details_go_to_the_checkout_with_the_observations_trimmed()
     {
+        await UiThread.Enter();
         var (_, details) = await NewConvocationAsync();
 
         var checkout = await CheckoutAsync(details);
@@ -105,6 +106,7 @@ public class CheckoutTests(AppFixture app)
     [Fact]
     public async Task A_new_card_is_checked_then_pays_and_is_remembered_and_the_convocation_waits_for_payment()
     {
+        await UiThread.Enter();
         var (me, details) = await NewConvocationAsync();
         var checkout = await CheckoutAsync(details);
 
@@ -139,6 +141,7 @@ public class CheckoutTests(AppFixture app)
     [Fact]
     public async Task Pix_page_shows_the_code_and_its_qr_copies_shares_and_the_confirmation_push_closes_it()
     {
+        await UiThread.Enter();
         var (me, details) = await NewConvocationAsync();
         await CheckoutAsync(details);
         Assert.True(Screen.Tap(AppFixture.CurrentPage!, "Pix"));
@@ -165,6 +168,7 @@ public class CheckoutTests(AppFixture app)
     [Fact]
     public async Task Saved_cards_are_listed_from_the_checkout_a_forgotten_one_is_gone_and_an_added_one_comes_back()
     {
+        await UiThread.Enter();
         var (me, details) = await NewConvocationAsync();
         me.Cards.Add(new CreditCard { Id = 1, HolderName = "Carlos Lima", Last4digits = "4242", Provider = "PagaLocal" });
         var checkout = await CheckoutAsync(details);
@@ -211,6 +215,7 @@ public class CheckoutTests(AppFixture app)
     [InlineData(10, false)]
     public async Task Cashback_is_offered_from_the_minimum_and_pays_part_of_the_convocation(double balance, bool offered)
     {
+        await UiThread.Enter();
         var (me, details) = await NewConvocationAsync();
         me.Wallet.Add(new WalletEntry { Id = 900, Type = "Cashback", Amount = balance, EventDate = DateTime.Now });
         var checkout = await CheckoutAsync(details);

@@ -11,7 +11,6 @@ using TordeVo.Services.ApiConnection.Interfaces;
 using TordeVo.ViewModels.Convocation;
 using TordeVo.Views.Convocation;
 using Toast = CommunityToolkit.Maui.Alerts.Toast;
-using System.Collections.Concurrent;
 
 namespace TordeVo.Tests;
 
@@ -405,37 +404,5 @@ public class ConvocationTests(AppFixture app)
         Assert.Equal(start, vm.SelectedDateTime);
         Assert.True(vm.HasPlace && vm.HasDateTime);
         Assert.Equal(TordeVo.Models.Enums.ApiEnums.ConvocationModelGender.Female, vm.SelectedPlaceParameters.Gender);
-    }
-}
-
-/// <summary>
-/// The phone's UI thread for these tests: one thread running what is posted to it in order, as
-/// Android's main looper does, so the app's work started from a test does not run in parallel.
-/// </summary>
-public sealed class UiThread : SynchronizationContext
-{
-    private static readonly UiThread Context = new();
-    private readonly BlockingCollection<(SendOrPostCallback Callback, object State)> _queue = new();
-
-    private UiThread() => new Thread(() =>
-    {
-        SetSynchronizationContext(this);
-        foreach (var (callback, state) in _queue.GetConsumingEnumerable())
-            callback(state);
-    }) { IsBackground = true, Name = "UI" }.Start();
-
-    public override void Post(SendOrPostCallback d, object state) => _queue.Add((d, state));
-
-    public override SynchronizationContext CreateCopy() => this;
-
-    /// <summary>await UiThread.Enter(): the rest of the test runs on the UI thread.</summary>
-    public static Awaiter Enter() => default;
-
-    public readonly struct Awaiter : System.Runtime.CompilerServices.INotifyCompletion
-    {
-        public Awaiter GetAwaiter() => this;
-        public bool IsCompleted => false;
-        public void OnCompleted(Action continuation) => Context.Post(_ => continuation(), null);
-        public void GetResult() { }
     }
 }

@@ -51,6 +51,7 @@ public class GoalkeeperRecordTests(AppFixture app)
     [Fact]
     public async Task Stats_show_the_week_figured_from_the_rated_matches_and_compare_with_the_week_before()
     {
+        await UiThread.Enter();
         var contractor = await GoalkeeperToolsTests.UserAsync(app, false);
         var keeper = await GoalkeeperToolsTests.UserAsync(app, true);
         await MatchTodayAsync(contractor, keeper, attended: true, onTime: false);
@@ -91,6 +92,7 @@ public class GoalkeeperRecordTests(AppFixture app)
     [Fact]
     public async Task Goals_show_the_confirmed_and_pending_matches_of_the_goal_period()
     {
+        await UiThread.Enter();
         var contractor = await GoalkeeperToolsTests.UserAsync(app, false);
         var keeper = await GoalkeeperToolsTests.UserAsync(app, true);
         await MatchTodayAsync(contractor, keeper, attended: true);
@@ -121,6 +123,7 @@ public class GoalkeeperRecordTests(AppFixture app)
     [Fact]
     public async Task Contractor_blocks_a_goalkeeper_who_is_then_no_longer_offered_to_him_and_unblocks_him()
     {
+        await UiThread.Enter();
         var contractor = await GoalkeeperToolsTests.UserAsync(app, false);
         var keeper = await GoalkeeperToolsTests.UserAsync(app, true);
         await MatchTodayAsync(contractor, keeper, attended: true);
@@ -144,6 +147,7 @@ public class GoalkeeperRecordTests(AppFixture app)
     [Fact]
     public async Task Contractor_search_finds_goalkeepers_by_nickname_to_block()
     {
+        await UiThread.Enter();
         var contractor = await GoalkeeperToolsTests.UserAsync(app, false);
         var keeper = await GoalkeeperToolsTests.UserAsync(app, true);
         await Match.LogInAsync(contractor.Email);
@@ -161,6 +165,7 @@ public class GoalkeeperRecordTests(AppFixture app)
     [Fact]
     public async Task Goalkeeper_blocks_a_contractor_of_his_and_unblocks_him()
     {
+        await UiThread.Enter();
         var contractor = await GoalkeeperToolsTests.UserAsync(app, false);
         var keeper = await GoalkeeperToolsTests.UserAsync(app, true);
         await MatchTodayAsync(contractor, keeper, attended: null);

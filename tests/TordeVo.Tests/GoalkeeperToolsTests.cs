@@ -97,6 +97,7 @@ public class GoalkeeperToolsTests(AppFixture app) : IDisposable
     [Fact]
     public async Task Bank_account_is_saved_after_picking_a_bank_and_a_wrong_check_digit_is_refused()
     {
+        await UiThread.Enter();
         var keeper = await LoggedInKeeperAsync();
         var vm = await PickBankAsync("341");
         var register = AppFixture.CurrentPage!;
@@ -120,6 +121,7 @@ public class GoalkeeperToolsTests(AppFixture app) : IDisposable
     [InlineData("001", "1234", "12345", "5", null, "Selecione o tipo da conta.")]
     public async Task Bank_account_is_refused_with_the_validator_messages(string bank, string branch, string account, string digit, string? type, string message)
     {
+        await UiThread.Enter();
         var keeper = await LoggedInKeeperAsync();
         var vm = await PickBankAsync(bank);
         (vm.BranchNumber, vm.AccountNumber, vm.AccountDigit) = (branch, account, digit);
@@ -139,6 +141,7 @@ public class GoalkeeperToolsTests(AppFixture app) : IDisposable
     [InlineData("12345", "12345", null)]
     public async Task Pix_key_is_shown_in_its_format_and_saved_without_it(string typed, string shown, string? saved)
     {
+        await UiThread.Enter();
         var keeper = await LoggedInKeeperAsync();
         var page = await OpenAsync<UserGoalkeeperBankAccountPage>();
         var vm = (UserGoalkeeperBankAccountPageViewModel)page.BindingContext;
@@ -160,6 +163,7 @@ public class GoalkeeperToolsTests(AppFixture app) : IDisposable
     [Fact]
     public async Task Radius_is_saved_around_the_phone_position_with_the_city_found_there()
     {
+        await UiThread.Enter();
         var keeper = await LoggedInKeeperAsync();
         PhoneEssentials.Location = new Location(-23.5614, -46.6559);
         var page = await OpenAsync<UserGoalkeeperConvocationRadiusPage>();
@@ -168,10 +172,7 @@ public class GoalkeeperToolsTests(AppFixture app) : IDisposable
         await AppFixture.WaitFor(() => Phone.Activity.PermissionRequests.Any(r => r.Permissions.Any(p => p.EndsWith("_LOCATION"))) ? page : null);
         await AppFixture.WaitFor(() => Phone.AnswerPermissions(true) ? vm.UserPosition : vm.UserPosition);
 
-        // The slider, on the phone's UI thread, where the map is redrawn.
-        SynchronizationContext.SetSynchronizationContext(PhoneEssentials.UiContext);
         vm.DistanceRadius = 12;
-        SynchronizationContext.SetSynchronizationContext(null);
         var map = Screen.All(page).OfType<Map>().Single();
         await AppFixture.WaitFor(() => map.MapElements.OfType<Circle>().FirstOrDefault(c => c.Radius.Kilometers == 12));
         Assert.True(Screen.Tap(page, "Salvar"));
@@ -186,6 +187,7 @@ public class GoalkeeperToolsTests(AppFixture app) : IDisposable
     [Fact]
     public async Task Radius_is_not_saved_without_a_position_when_the_phone_location_is_off()
     {
+        await UiThread.Enter();
         var keeper = await LoggedInKeeperAsync();
         PhoneEssentials.Location = null;
         var page = await OpenAsync<UserGoalkeeperConvocationRadiusPage>();
@@ -201,6 +203,7 @@ public class GoalkeeperToolsTests(AppFixture app) : IDisposable
     [InlineData(40, 25)]
     public async Task Radius_stays_within_the_slider_bounds(int typed, int saved)
     {
+        await UiThread.Enter();
         var keeper = await LoggedInKeeperAsync();
         PhoneEssentials.Location = new Location(-23.5614, -46.6559);
         var page = await OpenAsync<UserGoalkeeperConvocationRadiusPage>();
@@ -211,7 +214,7 @@ public class GoalkeeperToolsTests(AppFixture app) : IDisposable
         vm.DistanceRadius = typed;
         Assert.True(Screen.Tap(page, "Salvar"));
 
-        await AppFixture.WaitFor(() => keeper.KeeperAsync().Result.GetProperty("DistanceService").GetInt32() == saved ? vm : null);
+        await AppFixture.WaitFor(() => Task.Run(keeper.KeeperAsync).Result.GetProperty("DistanceService").GetInt32() == saved ? vm : null);
     }
 
     [Theory]
@@ -219,6 +222,7 @@ public class GoalkeeperToolsTests(AppFixture app) : IDisposable
     [InlineData(1, false)]
     public async Task Quiz_is_approved_only_with_every_answer_right(int wrong, bool approved)
     {
+        await UiThread.Enter();
         var keeper = await LoggedInKeeperAsync();
         var page = await OpenAsync<UserGoalkeeperQuizPage>();
         var vm = (UserGoalkeeperQuizPageViewModel)page.BindingContext;
@@ -248,6 +252,7 @@ public class GoalkeeperToolsTests(AppFixture app) : IDisposable
     [Fact]
     public async Task Share_page_shows_the_card_from_its_link_and_copies_the_link()
     {
+        await UiThread.Enter();
         var keeper = await LoggedInKeeperAsync();
         var page = await OpenAsync<UserGoalkeeperSharePage>();
         var vm = (UserGoalkeeperSharePageViewModel)page.BindingContext;

@@ -28,6 +28,7 @@ public class HelpTests(AppFixture app)
     [Fact]
     public async Task Help_menu_opens_the_faq_whose_tabs_switch_and_whose_answers_expand()
     {
+        await UiThread.Enter();
         Assert.True(Screen.Tap(await OpenHelpMenuAsync(), "Perguntas frequentes"));
         var viewModel = await LoadedFaqAsync();
         var faq = AppFixture.CurrentPage!;
@@ -47,6 +48,7 @@ public class HelpTests(AppFixture app)
     [Fact]
     public async Task Support_and_denouncement_open_the_support_link_of_the_settings()
     {
+        await UiThread.Enter();
         var menu = await OpenHelpMenuAsync();
         var viewModel = Assert.IsType<HelpMenuPageViewModel>(menu.BindingContext);
 
@@ -63,6 +65,7 @@ public class HelpTests(AppFixture app)
     [Fact]
     public async Task Terms_open_in_the_web_view_at_the_address_the_settings_give()
     {
+        await UiThread.Enter();
         Assert.True(Screen.Tap(await OpenHelpMenuAsync(), "Termo de compromisso"));
 
         var page = await AppFixture.WaitFor(() => AppFixture.CurrentPage as GenericWebViewPage);
@@ -76,6 +79,7 @@ public class HelpTests(AppFixture app)
     [Fact]
     public async Task Faq_opened_for_a_goalkeeper_starts_on_the_goalkeeper_tab()
     {
+        await UiThread.Enter();
         await AppFixture.Container.Resolve<INavigationService>().NavigateAsync("/NavigationPage/FaqPage", (FaqPage.Goalkeeper, true));
 
         var viewModel = await LoadedFaqAsync();

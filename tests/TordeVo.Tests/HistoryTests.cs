@@ -37,6 +37,7 @@ public class HistoryTests(AppFixture app)
     [Fact]
     public async Task Each_side_finds_the_rated_convocation_with_its_rating_in_the_history_from_the_menu()
     {
+        await UiThread.Enter();
         var match = await Match.AcceptedAsync(app);
         await RateAsync(match, 5);
 
@@ -63,6 +64,7 @@ public class HistoryTests(AppFixture app)
     [InlineData("Pendente", 0)]
     public async Task The_goalkeeper_history_filter_keeps_the_convocations_in_its_state(string filter, int count)
     {
+        await UiThread.Enter();
         var match = await Match.AcceptedAsync(app);
         var rated = match.ConvocationId;
         await RateAsync(match, 4);

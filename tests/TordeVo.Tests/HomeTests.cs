@@ -86,6 +86,7 @@ public class HomeTests(AppFixture app)
     [InlineData(false)]
     public async Task Goalkeeper_answers_the_card_offered_to_him_and_the_contractor_card_follows(bool accept)
     {
+        await UiThread.Enter();
         var contractor = await UserAsync();
         var keeper = await VerifiedKeeperAsync(contractor);
         var id = await ConvocationAsync(contractor, keeper);
@@ -110,6 +111,7 @@ public class HomeTests(AppFixture app)
     [Fact]
     public async Task A_card_opens_the_chat_of_its_convocation_on_both_sides()
     {
+        await UiThread.Enter();
         var contractor = await UserAsync();
         var keeper = await VerifiedKeeperAsync(contractor);
 
@@ -125,6 +127,7 @@ public class HomeTests(AppFixture app)
     [Fact]
     public async Task Menu_opens_from_the_home_with_the_user_closes_with_its_own_command_and_opens_the_account_page()
     {
+        await UiThread.Enter();
         await LoginAsync(await UserAsync());
 
         Assert.True(Screen.Tap(AppFixture.CurrentPage!, Loc["MenuTitle"]));
@@ -148,6 +151,7 @@ public class HomeTests(AppFixture app)
     [Fact]
     public async Task Notifications_page_lists_the_received_ones_and_removing_one_reads_it_and_lowers_the_count()
     {
+        await UiThread.Enter();
         var contractor = await UserAsync();
         var keeper = await VerifiedKeeperAsync(contractor);
         await AnswerAsync(keeper, await ConvocationAsync(contractor, keeper), false);
@@ -178,6 +182,7 @@ public class HomeTests(AppFixture app)
     [InlineData(true)]
     public async Task Only_an_unverified_goalkeeper_with_a_first_convocation_lands_on_its_answer_after_the_login(bool verified)
     {
+        await UiThread.Enter();
         var contractor = await UserAsync();
         var keeper = verified ? await VerifiedKeeperAsync(contractor) : await UserAsync(goalkeeper: true);
         var id = await ConvocationAsync(contractor, keeper);

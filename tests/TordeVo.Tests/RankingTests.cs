@@ -106,6 +106,7 @@ public class RankingTests(AppFixture app)
     [Fact]
     public async Task Ranking_from_the_home_lists_the_goalkeepers_by_their_points()
     {
+        await UiThread.Enter();
         Assert.True(Screen.Tap(await LoginAsync(), "Ranking"));
 
         var page = await AppFixture.WaitFor(() => AppFixture.CurrentPage as RankingPage);
@@ -118,6 +119,7 @@ public class RankingTests(AppFixture app)
     [Fact]
     public async Task History_filters_by_the_state_and_city_picked_on_their_search_pages()
     {
+        await UiThread.Enter();
         Assert.True(Screen.Tap(await LoginAsync(), "Ranking"));
         Assert.True(Screen.Tap(await AppFixture.WaitFor(() => AppFixture.CurrentPage as RankingPage), "Histórico do ranking"));
         var history = await AppFixture.WaitFor(() => AppFixture.CurrentPage as RankingHistoryPage);
@@ -148,6 +150,7 @@ public class RankingTests(AppFixture app)
     [Fact]
     public async Task History_asks_for_the_state_before_the_city()
     {
+        await UiThread.Enter();
         Assert.True(Screen.Tap(await LoginAsync(), "Ranking"));
         Assert.True(Screen.Tap(await AppFixture.WaitFor(() => AppFixture.CurrentPage as RankingPage), "Histórico do ranking"));
         var history = await AppFixture.WaitFor(() => AppFixture.CurrentPage as RankingHistoryPage);
@@ -167,6 +170,7 @@ public class RankingTests(AppFixture app)
     [InlineData("PR", null, GoalkeeperModelGenre.Female, "Ana")]
     public async Task Ranking_sums_the_points_of_the_matches_in_the_place_and_genre_asked(string? uf, string? city, GoalkeeperModelGenre gender, string expected)
     {
+        await UiThread.Enter();
         await LoginAsync();
 
         var ranking = await AppFixture.Container.Resolve<IApiServices>().GetRankingAsync(

@@ -30,6 +30,7 @@ public class RateTests(AppFixture app)
     [Fact]
     public async Task After_the_match_the_goalkeeper_then_the_contractor_rate_each_other_from_the_home_and_a_missing_answer_is_refused()
     {
+        await UiThread.Enter();
         var match = await Match.AcceptedAsync(app);
         await using var _ = await match.AfterTheMatchAsync();
 
@@ -80,6 +81,7 @@ public class RateTests(AppFixture app)
     [InlineData(1, 1, 1, 3, 0, "ValidationTechniqueScoreRequiredMessage")]
     public async Task A_goalkeeper_rating_with_an_answer_missing_is_refused_with_its_message(int attended, int onTime, int shirt, int personality, int skill, string message)
     {
+        await UiThread.Enter();
         var goalkeeper = new ContratanteConvocationCardGoalkeeper(1, new ConvocationGoalkeeperModel { Id = "gk", Name = "Gustavo" }, ContratanteConvocationCardStatus.WaitingGoalkeepersRate);
         await Match.Navigation.NavigateAsync("/NavigationPage/ConvocationGoalkeeperRatePage", new NavigationParameters { { "Goalkeeper", goalkeeper } });
         var rate = (ConvocationGoalkeeperRatePageViewModel)(await PageAsync<ConvocationGoalkeeperRatePage>()).BindingContext;
@@ -96,6 +98,7 @@ public class RateTests(AppFixture app)
     [InlineData(5, false)]
     public async Task A_goalkeeper_blocks_the_contractor_with_his_rating_unless_he_gave_him_full_marks(int contractorScore, bool blocked)
     {
+        await UiThread.Enter();
         var match = await Match.AcceptedAsync(app);
         await using var _ = await match.AfterTheMatchAsync();
         await Match.LogInAsync(match.Goalkeeper);

@@ -82,6 +82,7 @@ public class RegisterTests(AppFixture app)
     [Fact]
     public async Task Contractor_signs_up_with_the_address_of_its_cep_accepts_the_terms_and_is_logged_in()
     {
+        await UiThread.Enter();
         var (email, cpf) = (NewEmail(), CpfGeneratorHelper.Gerar());
         await BasicDataAsync("Contratante", cpf);
 
@@ -111,6 +112,7 @@ public class RegisterTests(AppFixture app)
     [Fact]
     public async Task Goalkeeper_signs_up_straight_to_the_credentials_when_the_address_is_skipped_and_the_goalkeeper_is_made()
     {
+        await UiThread.Enter();
         var features = PrisaviaSettings.Features.Items;
         PrisaviaSettings.Features.Items = new() { [PrisaviaFeatures.RegisterSkipAddress] = true };
         try
@@ -138,6 +140,7 @@ public class RegisterTests(AppFixture app)
     [InlineData("Email")]
     public async Task A_cpf_or_email_already_used_is_refused_with_the_app_message(string taken)
     {
+        await UiThread.Enter();
         var email = await ApiTests.RegisterAsync("segredo1");
         var cpf = taken == "CPF" ? Account(email).Cpf : CpfGeneratorHelper.Gerar();
         var next = BasicDataAsync("Contratante", cpf);
@@ -173,6 +176,7 @@ public class RegisterTests(AppFixture app)
     [Fact]
     public async Task An_unknown_cep_is_reported_and_fills_nothing()
     {
+        await UiThread.Enter();
         await BasicDataAsync("Contratante", CpfGeneratorHelper.Gerar());
         var form = Screen.All(await On<RegisterAddressPage>()).OfType<AddressFormView>().Single();
 
@@ -189,6 +193,7 @@ public class RegisterTests(AppFixture app)
     [InlineData("123", "ForgotPasswordInvalidMessage")]
     public async Task Forgot_password_by_email_or_cpf_sends_a_new_password_and_an_unknown_one_gets_the_error(string typed, string expected)
     {
+        await UiThread.Enter();
         var email = await ApiTests.RegisterAsync("segredo1");
         var cpf = Account(email).Cpf;
         Assert.True(Screen.Tap(await OpenLoginAsync(), "Esqueci minha senha"));
@@ -210,6 +215,7 @@ public class RegisterTests(AppFixture app)
     [Fact]
     public async Task Terms_page_accepts_the_terms_for_the_logged_in_user_and_goes_back()
     {
+        await UiThread.Enter();
         var email = await ApiTests.RegisterAsync("segredo1");
         Assert.True(await AppFixture.Container.Resolve<Services.ApiConnection.Interfaces.IApiServices>().SignIn(email, "segredo1"));
         await AppFixture.Container.Resolve<INavigationService>().NavigateAsync("/NavigationPage/LoginPage/TermsOfUsePage",
@@ -226,6 +232,7 @@ public class RegisterTests(AppFixture app)
     [Fact]
     public async Task Login_registers_the_device_loads_the_settings_keeps_the_campaign_starts_the_chat_and_goes_to_the_start()
     {
+        await UiThread.Enter();
         var email = await ApiTests.RegisterAsync("segredo1");
         // A device's token is sent again only when it changed: this test starts as a new device.
         PrisaviaSettings.Session.PushToken = null;

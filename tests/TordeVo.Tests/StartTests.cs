@@ -1,5 +1,6 @@
 using DryIoc;
 using Prism.Ioc;
+using PhoneHost;
 using Prism.Navigation;
 using TordeVo.AppBuilders;
 using TordeVo.AppConfig;
@@ -14,6 +15,7 @@ public class StartTests(AppFixture app)
     [Fact]
     public async Task First_run_shows_onboarding_whose_cards_and_login_work()
     {
+        await UiThread.Enter();
         // No session kept: tests that ran before may have logged in, and the login would resume theirs.
         (PrisaviaSettings.Auth.TokenValidUntil, PrisaviaSettings.User.Password) = (DateTime.MinValue, null);
         var onboarding = Assert.IsType<OnBoardingPage>(app.FirstPage);

@@ -44,6 +44,7 @@ public class UserAccountTests(AppFixture app)
     [Fact]
     public async Task Account_page_shows_the_user_with_a_pending_mark_and_the_contractor_rows()
     {
+        await UiThread.Enter();
         await LogInNewUserAsync();
         var page = await OpenAsync<UserAccountPage>();
         var vm = Assert.IsType<UserAccountPageViewModel>(page.BindingContext);
@@ -57,6 +58,7 @@ public class UserAccountTests(AppFixture app)
     [Fact]
     public async Task Account_details_list_the_pending_steps_and_the_address_saved_from_its_cep_completes_its_step()
     {
+        await UiThread.Enter();
         await LogInNewUserAsync();
         var account = await OpenAsync<UserAccountPage>();
         Assert.True(Screen.Tap(account, "Dados cadastrais"));
@@ -82,6 +84,7 @@ public class UserAccountTests(AppFixture app)
     [Fact]
     public async Task Password_changes_after_the_validator_and_the_backend_accept_it()
     {
+        await UiThread.Enter();
         var email = await LogInNewUserAsync();
         Assert.True(Screen.Tap(await OpenAsync<UserAccountPage>(), "Alterar senha"));
         var page = await AppFixture.WaitFor(() => AppFixture.CurrentPage as UserChangePasswordPage);
@@ -107,6 +110,7 @@ public class UserAccountTests(AppFixture app)
     [InlineData("segredo1", "novasenha", "outrasenha", "Senha e confirmação devem ser iguais")]
     public async Task Password_validator_refuses_with_its_message(string current, string newPassword, string confirm, string message)
     {
+        await UiThread.Enter();
         await LogInNewUserAsync();
         var page = await OpenAsync<UserChangePasswordPage>();
         var vm = Assert.IsType<UserChangePasswordPageViewModel>(page.BindingContext);
@@ -123,6 +127,7 @@ public class UserAccountTests(AppFixture app)
     [Fact]
     public async Task Profile_saves_a_new_name_that_a_new_login_reads()
     {
+        await UiThread.Enter();
         var email = await LogInNewUserAsync();
         var page = await OpenAsync<UserProfilePage>();
         var vm = Assert.IsType<UserProfilePageViewModel>(page.BindingContext);
@@ -139,6 +144,7 @@ public class UserAccountTests(AppFixture app)
     [Fact]
     public async Task Contractor_becomes_a_goalkeeper_whose_gender_saves_keeping_its_birth_date_and_bank_account()
     {
+        await UiThread.Enter();
         await LogInNewUserAsync();
         var page = await OpenAsync<UserProfilePage>();
         var vm = Assert.IsType<UserProfilePageViewModel>(page.BindingContext);
@@ -162,6 +168,7 @@ public class UserAccountTests(AppFixture app)
     [InlineData("Maria Souza", "1198765", "Informe um telefone válido")]
     public async Task Profile_refuses_what_its_rules_do_not_allow(string fullName, string phone, string message)
     {
+        await UiThread.Enter();
         await LogInNewUserAsync();
         var page = await OpenAsync<UserProfilePage>();
         var vm = Assert.IsType<UserProfilePageViewModel>(page.BindingContext);
@@ -179,6 +186,7 @@ public class UserAccountTests(AppFixture app)
     [Fact]
     public async Task Picture_from_the_gallery_is_uploaded_and_shown()
     {
+        await UiThread.Enter();
         await LogInNewUserAsync();
         var photo = Path.Combine(Path.GetTempPath(), $"photo{Guid.NewGuid():N}.jpg");
         using (var bitmap = new SKBitmap(40, 30))
@@ -205,6 +213,7 @@ public class UserAccountTests(AppFixture app)
     [Fact]
     public async Task Account_is_deleted_with_its_password_and_can_no_longer_log_in()
     {
+        await UiThread.Enter();
         var email = await LogInNewUserAsync();
         Assert.True(Screen.Tap(await OpenAsync<UserProfilePage>(), "Excluir conta"));
         var page = await AppFixture.WaitFor(() => AppFixture.CurrentPage as UserAccountDeletePage);

@@ -54,6 +54,7 @@ public class WalletTests(AppFixture app)
     [Fact]
     public async Task Wallet_shows_the_balances_of_a_paid_convocation_and_a_transfer_of_all_of_it_lowers_them()
     {
+        await UiThread.Enter();
         var (_, keeper) = await PaidKeeperAsync();
         var wallet = await OpenWalletAsync();
         Assert.Equal((48m, 0m, 1.44m), (wallet.Available, wallet.Pending, wallet.CashbackBalance));
@@ -71,6 +72,7 @@ public class WalletTests(AppFixture app)
     [Fact]
     public async Task A_transfer_on_its_way_shows_the_banner_counting_down_to_its_release()
     {
+        await UiThread.Enter();
         var (match, _) = await PaidKeeperAsync();
         (await match.Send(HttpMethod.Put, "/api/transfer/rescuebalance?value=10", match.Goalkeeper)).EnsureSuccessStatusCode();
 
@@ -88,6 +90,7 @@ public class WalletTests(AppFixture app)
     [InlineData(6000, 550000, "Valor acima do limite diário de transferência.")]
     public async Task The_transfer_page_sends_its_cents_as_reais_and_the_backend_refuses_above_the_balance_or_the_limit(double credit, int cents, string? refusal)
     {
+        await UiThread.Enter();
         var (_, keeper) = await PaidKeeperAsync();
         lock (app.Backend.Services.GetRequiredService<Db>().Gate)
             if (credit > 0) keeper.Wallet.Add(new WalletEntry { Id = 9000, Type = "Comission", Amount = credit, EventDate = DateTime.Now });
@@ -108,6 +111,7 @@ public class WalletTests(AppFixture app)
     [Fact]
     public async Task History_lists_the_entries_of_the_chosen_month_and_shows_their_detail()
     {
+        await UiThread.Enter();
         var (match, _) = await PaidKeeperAsync();
         (await match.Send(HttpMethod.Put, "/api/transfer/rescuebalance?value=10", match.Goalkeeper)).EnsureSuccessStatusCode();
         await OpenWalletAsync();
@@ -134,6 +138,7 @@ public class WalletTests(AppFixture app)
     [InlineData(10, 1.44, 8.56)]
     public async Task A_voucher_takes_the_cashback_first_then_the_wallet_as_its_slider_splits_it(double value, double cashback, double wallet)
     {
+        await UiThread.Enter();
         var (_, keeper) = await PaidKeeperAsync();
         await OpenWalletAsync();
         Assert.True(Screen.Tap(AppFixture.CurrentPage!, "Gerar cupom na Velvobex"));
@@ -153,6 +158,7 @@ public class WalletTests(AppFixture app)
     [Fact]
     public async Task A_contractor_asks_for_the_refund_of_a_cancelled_convocation_the_wallet_reloads_and_opens_the_cards()
     {
+        await UiThread.Enter();
         var match = await Match.AcceptedAsync(app);
         (await match.Send(HttpMethod.Put, $"/api/convocation/suspend?id={match.ConvocationId}&reason=chuva", match.Contractor)).EnsureSuccessStatusCode();
         await Match.LogInAsync(match.Contractor);
@@ -171,6 +177,7 @@ public class WalletTests(AppFixture app)
     [Fact]
     public async Task A_coupon_cart_link_opens_the_voucher_page_with_the_purchase_cashback()
     {
+        await UiThread.Enter();
         await PaidKeeperAsync();
 
         Phone.OpenLink("https://links.example/fc/1001");

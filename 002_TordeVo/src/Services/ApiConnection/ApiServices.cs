@@ -27,12 +27,6 @@ public class ApiServices : IApiServices
 
     internal static IEndPoints Api => RestService.For<IEndPoints>(HttpClientFactory.New(), RefitConfigurationHelper.GetDefaultRefitSettings());
 
-    /// <summary>
-    /// The dashboard and the chat run in the background and show their own state, as the chat
-    /// service's calls do: no loading overlay.
-    /// </summary>
-    private static readonly ApiHandlerOptions Background = new() { ShowLoading = false };
-
     private static IEndPointsSpecialHours SpecialApi => RestService.For<IEndPointsSpecialHours>(HttpClientFactory.New(), RefitConfigurationHelper.GetNoTimezoneRefitSettings());
 
     public Task<ApiResultNew<ICollection<CityModel>>> GetCitiesAsync(string uf, CancellationToken cancellationToken = default)
@@ -258,7 +252,7 @@ public class ApiServices : IApiServices
         => _apiHandler.RunAsync(() => Api.ReadNotificationAsync(id, cancellationToken: cancellationToken));
 
     public Task<ApiResultNew<DashboardPendingItemsModel>> GetPendingItemsAsync(int? index = null, int? count = null, CancellationToken cancellationToken = default)
-        => _apiHandler.RunAsync(() => Api.GetPendingItemsAsync(index, count, cancellationToken), Background);
+        => _apiHandler.RunAsync(() => Api.GetPendingItemsAsync(index, count, cancellationToken));
 
     public Task<LoginResult> AuthenticateAsync(string username, string password)
         => new AuthService().Login(username, password);
@@ -305,17 +299,17 @@ public class ApiServices : IApiServices
         => _apiHandler.RunAsync(() => SpecialApi.GetInviteMessageAsync(id, cancellationToken));
 
     public Task<ApiResultNew<ICollection<InviteMessageModel>>> GetInviteMessagesAsync(int? inviteId, bool received = true, bool viewed = false, CancellationToken cancellationToken = default)
-        => _apiHandler.RunAsync(() => SpecialApi.GetInviteMessagesAsync(inviteId, received, viewed, cancellationToken), Background);
+        => _apiHandler.RunAsync(() => SpecialApi.GetInviteMessagesAsync(inviteId, received, viewed, cancellationToken));
 
     public Task<ApiResultNew<int>> SendChatMessageAsync(ChatSendModel model, CancellationToken cancellationToken = default)
-        => _apiHandler.RunAsync(() => SpecialApi.SendChatMessageAsync(model, cancellationToken), Background);
+        => _apiHandler.RunAsync(() => SpecialApi.SendChatMessageAsync(model, cancellationToken));
 
     public Task<ApiResultNew<object>> MarkMessagesAsReceivedAsync(int[] ids, CancellationToken cancellationToken = default)
-        => _apiHandler.RunAsync(() => SpecialApi.MarkMessagesAsReceivedAsync(ids, cancellationToken), Background);
+        => _apiHandler.RunAsync(() => SpecialApi.MarkMessagesAsReceivedAsync(ids, cancellationToken));
 
     public Task<ApiResultNew<object>> MarkMessagesAsViewedAsync(int[] ids, CancellationToken cancellationToken = default)
-        => _apiHandler.RunAsync(() => SpecialApi.MarkMessagesAsViewedAsync(ids, cancellationToken), Background);
+        => _apiHandler.RunAsync(() => SpecialApi.MarkMessagesAsViewedAsync(ids, cancellationToken));
 
     public Task<ApiResultNew<ICollection<ChatPendingModel>>> GetChatPendingAsync(CancellationToken cancellationToken = default)
-        => _apiHandler.RunAsync(() => SpecialApi.GetChatPendingAsync(cancellationToken), Background);
+        => _apiHandler.RunAsync(() => SpecialApi.GetChatPendingAsync(cancellationToken));
 }

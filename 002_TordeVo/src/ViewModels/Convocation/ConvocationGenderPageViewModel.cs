@@ -1,6 +1,5 @@
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
-using TordeVo.Common.BaseClasses;
 using TordeVo.Controls;
 using TordeVo.Extensions;
 using TordeVo.Interfaces;

@@ -62,6 +62,10 @@ public class LocalizationResourceManager : ILocalizationResourceManager, ILocali
             {
                 var saved = _restoreLatestCulture ? Preferences.Default.Get(CulturePreferenceKey, string.Empty) : string.Empty;
                 _currentCulture = string.IsNullOrEmpty(saved) ? CultureInfo.CurrentUICulture : new CultureInfo(saved);
+                // A culture brought back is the app's again: its formats and UI culture too.
+                if (!string.IsNullOrEmpty(saved))
+                    CultureInfo.DefaultThreadCurrentCulture = CultureInfo.DefaultThreadCurrentUICulture =
+                        CultureInfo.CurrentCulture = CultureInfo.CurrentUICulture = _currentCulture;
             }
             return _currentCulture;
         }

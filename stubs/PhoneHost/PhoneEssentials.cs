@@ -38,7 +38,7 @@ public static class PhoneEssentials
         Directory.CreateDirectory(folder);
         // A Brazilian phone: its language and formats (money as R$) are pt-BR until the app switches them.
         System.Globalization.CultureInfo.DefaultThreadCurrentCulture = System.Globalization.CultureInfo.DefaultThreadCurrentUICulture =
-            System.Globalization.CultureInfo.CurrentCulture = System.Globalization.CultureInfo.CurrentUICulture = System.Globalization.CultureInfo.GetCultureInfo("pt-BR");
+            System.Globalization.CultureInfo.GetCultureInfo("pt-BR");
         var store = new FileStore(Path.Combine(folder, "preferences.json"));
         // The app's caches (Akavache, MonkeyCache) keep their files in the app's local data: this phone's.
         Environment.SetEnvironmentVariable("XDG_DATA_HOME", Directory.CreateDirectory(Path.Combine(folder, "local")).FullName);

@@ -138,20 +138,32 @@ public static class Screen
         }
     }
 
+    /// <summary>What the user sees: the element and every view around it visible (a hidden one can't be touched).</summary>
+    private static bool Shown(Element element)
+    {
+        for (var view = element; view is not null; view = view.Parent)
+            if (view is VisualElement { IsVisible: false })
+                return false;
+        return true;
+    }
+
     /// <summary>A button by its text (an enabled one first, list items included), a tappable text or named view, else a command of the page's view model by name.</summary>
     public static bool Tap(Page page, string name)
     {
-        var button = All(page).OfType<Button>().Where(b => string.Equals(b.Text, name, StringComparison.OrdinalIgnoreCase))
+        var button = All(page).OfType<Button>().Where(b => Shown(b) && string.Equals(b.Text, name, StringComparison.OrdinalIgnoreCase))
             .OrderBy(b => b.IsEnabled ? 0 : 1).FirstOrDefault();
         if (button is not null)
         {
+            // A disabled button takes no tap.
+            if (!button.IsEnabled)
+                return false;
             if (button.Command is { } command && command.CanExecute(button.CommandParameter)) command.Execute(button.CommandParameter);
             else ((IButtonController)button).SendClicked();
             return true;
         }
 
         // A text in a list's item: the item's tap gesture runs, else the list selects the item.
-        foreach (var items in All(page).OfType<ItemsView>().Where(i => i.IsVisible))
+        foreach (var items in All(page).OfType<ItemsView>().Where(Shown))
             foreach (var item in items.ItemsSource as IEnumerable ?? Array.Empty<object>())
             {
                 if (ItemContent(items, item) is not View content) continue;
@@ -170,7 +182,7 @@ public static class Screen
         // A text with a tap gesture on it or on the view around it, or a view by its x:Name.
         var touched = All(page).OfType<Label>().Where(l => string.Equals(l.Text, name, StringComparison.OrdinalIgnoreCase)).Cast<Element>()
             .Concat(All(page).Select(e => e.FindByName(name)).OfType<View>());
-        foreach (var element in touched)
+        foreach (var element in touched.Where(Shown))
         {
             for (Element? view = element; view is View tappable; view = view.Parent)
             {

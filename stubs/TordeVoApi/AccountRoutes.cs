@@ -177,8 +177,8 @@ public static class AccountRoutes
             lock (db.Gate)
             {
                 if (me.Goalkeeper != null) return Db.Error("Você já é goleiro.");
-                // Until he gives his own, a goalkeeper has the placeholder account (number 0000000).
-                var k = new Keeper { Id = me.Id, BankAccount = new BankAccountOut { Type = "Checking", AccountNumber = "0000000", HolderDocument = me.Cpf, HolderName = me.FullName } };
+                // Until he gives his own, a goalkeeper has the placeholder account the app's sign-up sends (237, 0000, 0000000-0).
+                var k = new Keeper { Id = me.Id, BankAccount = new BankAccountOut { Type = "Checking", BankNumber = "237", BranchNumber = "0000", AccountNumber = "0000000", AccountCheckNumber = "0", HolderDocument = me.Cpf, HolderName = me.FullName } };
                 if (SetKeeper(db, me, k, m) is { } e) return e;
                 k.NickName ??= NewNickName(db, me);
                 me.Goalkeeper = k;

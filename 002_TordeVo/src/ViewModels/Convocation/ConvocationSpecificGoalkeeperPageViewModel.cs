@@ -81,11 +81,9 @@ public partial class ConvocationSpecificGoalkeeperPageViewModel : ViewModelBase
             SelectedGoalkeepers.Remove(chosen);
             return;
         }
+        // As the convocation's add commands, the choice stops at four keepers.
         if (SelectedGoalkeepers.Count >= ConvocationPageViewModel.MaxGoalkeepersNumber)
-        {
-            await AppDialogService.ShowToastError($"Escolha no máximo {ConvocationPageViewModel.MaxGoalkeepersNumber} goleiros.");
             return;
-        }
         SelectedGoalkeepers.Add(goalkeeper);
         HideSearchPanel?.Invoke();
     }

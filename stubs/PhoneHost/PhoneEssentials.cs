@@ -61,11 +61,12 @@ public static class PhoneEssentials
         SetInternal(typeof(MediaPicker), "SetDefault", new PhoneMediaPicker());
         SetInternal(typeof(Geolocation), "SetDefault", new PhoneGeolocation());
         // A file's reading has no setter: the phone's own (the file at its path) takes the place of the throwing one.
-        new HarmonyLib.Harmony("PhoneHost").Patch(typeof(FileBase).GetMethod("PlatformOpenReadAsync", BindingFlags.Instance | BindingFlags.NonPublic),
+        var harmony = new HarmonyLib.Harmony("PhoneHost");
+        harmony.Patch(typeof(FileBase).GetMethod("PlatformOpenReadAsync", BindingFlags.Instance | BindingFlags.NonPublic),
             prefix: new HarmonyLib.HarmonyMethod(typeof(PhoneEssentials), nameof(OpenRead)));
         // Nor do the permissions: the phone's own check and request (Android's dialog) take their place.
         foreach (var (method, patch) in new[] { ("CheckStatusAsync", nameof(CheckPermission)), ("RequestAsync", nameof(RequestPermission)) })
-            new HarmonyLib.Harmony("PhoneHost").Patch(typeof(Permissions.BasePlatformPermission).GetMethod(method),
+            harmony.Patch(typeof(Permissions.BasePlatformPermission).GetMethod(method),
                 prefix: new HarmonyLib.HarmonyMethod(typeof(PhoneEssentials), patch));
         DependencyService.RegisterSingleton<Microsoft.Maui.Controls.Internals.IFontNamedSizeService>(new PhoneFontSizes());
     }

@@ -150,7 +150,8 @@ public static class Screen
     /// <summary>A button by its text (an enabled one first, list items included), a tappable text or named view, else a command of the page's view model by name.</summary>
     public static bool Tap(Page page, string name)
     {
-        var button = All(page).OfType<Button>().Where(b => Shown(b) && string.Equals(b.Text, name, StringComparison.OrdinalIgnoreCase))
+        var all = All(page).ToList();
+        var button = all.OfType<Button>().Where(b => Shown(b) && string.Equals(b.Text, name, StringComparison.OrdinalIgnoreCase))
             .OrderBy(b => b.IsEnabled ? 0 : 1).FirstOrDefault();
         if (button is not null)
         {
@@ -163,11 +164,10 @@ public static class Screen
         }
 
         // A text in a list's item: the item's tap gesture runs, else the list selects the item.
-        foreach (var items in All(page).OfType<ItemsView>().Where(Shown))
+        foreach (var items in all.OfType<ItemsView>().Where(Shown))
             foreach (var item in items.ItemsSource as IEnumerable ?? Array.Empty<object>())
             {
                 if (ItemContent(items, item) is not View content) continue;
-                content.Parent = items;
                 var label = All(content).OfType<Label>().FirstOrDefault(l => string.Equals(l.Text, name, StringComparison.OrdinalIgnoreCase)
                     || l.FormattedText?.Spans.Any(s => string.Equals(s.Text, name, StringComparison.OrdinalIgnoreCase)) == true);
                 if (label is null) continue;
@@ -180,8 +180,8 @@ public static class Screen
             }
 
         // A text with a tap gesture on it or on the view around it, or a view by its x:Name.
-        var touched = All(page).OfType<Label>().Where(l => string.Equals(l.Text, name, StringComparison.OrdinalIgnoreCase)).Cast<Element>()
-            .Concat(All(page).Select(e => e.FindByName(name)).OfType<View>());
+        var touched = all.OfType<Label>().Where(l => string.Equals(l.Text, name, StringComparison.OrdinalIgnoreCase)).Cast<Element>()
+            .Concat(all.Select(e => e.FindByName(name)).OfType<View>());
         foreach (var element in touched.Where(Shown))
         {
             for (Element? view = element; view is View tappable; view = view.Parent)

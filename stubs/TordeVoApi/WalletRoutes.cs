@@ -65,8 +65,6 @@ public static class WalletRoutes
     public static void Refund(Db db, Account owner, Convocation c) =>
         Add(db, owner, "Reverted", Math.Round(c.Total, 2), db.Now, $"Estorno da convocação {c.Id}", c.Id);
 
-    public static double CashbackBalance(Db db, Account a) => Cashback(db, a);
-
     /// <summary>The cashback balance pays the convocation, up to its total.</summary>
     public static void UseCashback(Db db, Account owner, Convocation c)
     {
@@ -110,7 +108,7 @@ public static class WalletRoutes
         Math.Round(Entries(db, a).Where(e => Credits.Contains(e.Type) && e.Status == "Available" || e.Type is "BankTransfer" or "Payment").Sum(e => e.Amount), 2);
 
     static double Pending(Db db, Account a) => Math.Round(Entries(db, a).Where(e => Credits.Contains(e.Type) && e.Status == "Pending").Sum(e => e.Amount), 2);
-    static double Cashback(Db db, Account a) => Math.Round(Entries(db, a).Where(e => e.Type is "Cashback" or "CashbackUse").Sum(e => e.Amount), 2);
+    public static double Cashback(Db db, Account a) => Math.Round(Entries(db, a).Where(e => e.Type is "Cashback" or "CashbackUse").Sum(e => e.Amount), 2);
 
     static double TransferLeftToday(Db db, Account a) =>
         db.SettingNumber("TransferLimit") + Entries(db, a).Where(e => e.Type == "BankTransfer" && e.EventDate.Date == db.Now.Date).Sum(e => e.Amount);

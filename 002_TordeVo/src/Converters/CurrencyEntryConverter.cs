@@ -1,6 +1,6 @@
 using System;
 using System.Globalization;
-using System.Linq;
+using TordeVo.Common.Extensions;
 using Microsoft.Maui.Controls;
 
 namespace TordeVo.Converters
@@ -26,7 +26,7 @@ namespace TordeVo.Converters
         /// </summary>
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            var digits = new string((value?.ToString() ?? "").Where(char.IsDigit).ToArray());
+            var digits = (value?.ToString() ?? "").OnlyNumbers();
             return decimal.TryParse(digits, out decimal cents) ? cents : 0m;
         }
     }

@@ -59,9 +59,9 @@ public class ChatManager
 	public async Task LoadConversationsAsync()
 	{
 		var items = await _apiServices.GetPendingItemsAsync();
-		var unread = await _apiServices.GetChatPendingAsync();
 		if (!items.Success)
 			return;
+		var unread = await _apiServices.GetChatPendingAsync();
 
 		// The contractor talks with each goalkeeper of his convocations, a goalkeeper with the contractor.
 		var mine = items.Result.MyConvocations ?? [];

@@ -1,9 +1,8 @@
-using Refit;
 using TordeVo.AppConfig;
 using TordeVo.Extensions;
 using TordeVo.Factories;
 using TordeVo.Helpers;
-using TordeVo.Services.ApiConnection.Interfaces;
+using TordeVo.Services.ApiConnection;
 using TordeVo.ViewModels.User;
 
 namespace TordeVo.Services;
@@ -46,8 +45,7 @@ public class ContentService
 
         try
         {
-            var api = RestService.For<IEndPoints>(HttpClientFactory.New(), RefitConfigurationHelper.GetDefaultRefitSettings());
-            var features = await api.GetFeatures();
+            var features = await ApiServices.Api.GetFeatures();
             PrisaviaSettings.Features.Items = features.ToDictionary(f => f.Key, f => bool.TryParse(f.Value?.ToString(), out var on) && on);
             return true;
         }

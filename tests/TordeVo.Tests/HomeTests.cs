@@ -10,7 +10,6 @@ using TordeVo.Helpers;
 using TordeVo.Models;
 using TordeVo.Models.Enums.ApiEnums;
 using TordeVo.PrismUtils;
-using TordeVo.ViewModels.Auth;
 using TordeVo.ViewModels.Convocation;
 using TordeVo.ViewModels.Home;
 using TordeVo.Views.Convocation;
@@ -72,15 +71,6 @@ public class HomeTests(AppFixture app)
         return keeper;
     }
 
-    private static async Task<HomePageViewModel> LoginAsync(User user)
-    {
-        var login = AppFixture.Container.Resolve<LoginPageViewModel>();
-        (login.UserName, login.Password) = (user.Email, Password);
-        Assert.True(await login.ExecuteLogin(true));
-        var home = (HomePageViewModel)(await AppFixture.WaitFor(() => AppFixture.CurrentPage as HomePage)).BindingContext;
-        return await AppFixture.WaitFor(() => home.DashboardLoader.State is LayoutState.Success or LayoutState.Empty ? home : null);
-    }
-
     [Theory]
     [InlineData(true)]
     [InlineData(false)]
@@ -91,7 +81,7 @@ public class HomeTests(AppFixture app)
         var keeper = await VerifiedKeeperAsync(contractor);
         var id = await ConvocationAsync(contractor, keeper);
 
-        var home = await LoginAsync(keeper);
+        var home = await Match.LogInAsync(keeper.Email);
         Assert.Contains(home.Convocations, c => c is GoalkeeperConvocationCard && c.Id == id);
         Assert.DoesNotContain(home.Convocations, c => c is ContratanteConvocationCard);
         Assert.True(Screen.Tap(AppFixture.CurrentPage!, Loc[accept ? "AcceptButton" : "RejectButton"]));
@@ -100,7 +90,7 @@ public class HomeTests(AppFixture app)
             ? home.Convocations.OfType<GoalkeeperConvocationCard>().FirstOrDefault(c => c.Id == id && c.Status == GoalkeeperConvocationCardStatus.Accepted)
             : home.Convocations.Any(c => c.Id == id) ? null : home);
 
-        var contractorHome = await LoginAsync(contractor);
+        var contractorHome = await Match.LogInAsync(contractor.Email);
         Assert.All(contractorHome.Convocations, c => Assert.IsType<ContratanteConvocationCard>(c));
         var sent = (ContratanteConvocationCard)contractorHome.Convocations.Single(c => c.Id == id);
         Assert.Equal(accept ? ContratanteConvocationCardStatus.WaitingMatch : ContratanteConvocationCardStatus.WaitingGoalkeepers, sent.Status);
@@ -117,7 +107,7 @@ public class HomeTests(AppFixture app)
 
         foreach (var (user, partner) in new[] { (keeper, "Carlos Contratante"), (contractor, "Gabriel Goleiro") })
         {
-            await LoginAsync(user);
+            await Match.LogInAsync(user.Email);
             Assert.True(Screen.Tap(AppFixture.CurrentPage!, Loc["ChatButton"]));
             var chat = (ConvocationChatPageViewModel)(await AppFixture.WaitFor(() => AppFixture.CurrentPage as ConvocationChatPage)).BindingContext;
             Assert.Equal(partner, chat.Conversation.Partner.Name);
@@ -128,7 +118,7 @@ public class HomeTests(AppFixture app)
     public async Task Menu_opens_from_the_home_with_the_user_closes_with_its_own_command_and_opens_the_account_page()
     {
         await UiThread.Enter();
-        await LoginAsync(await UserAsync());
+        await Match.LogInAsync((await UserAsync()).Email);
 
         Assert.True(Screen.Tap(AppFixture.CurrentPage!, Loc["MenuTitle"]));
         var menu = await AppFixture.WaitFor(() => MopupService.Instance.PopupStack.OfType<MainMenuPopup>().LastOrDefault());
@@ -155,7 +145,7 @@ public class HomeTests(AppFixture app)
         var contractor = await UserAsync();
         var keeper = await VerifiedKeeperAsync(contractor);
         await AnswerAsync(keeper, await ConvocationAsync(contractor, keeper), false);
-        var home = await LoginAsync(contractor);
+        var home = await Match.LogInAsync(contractor.Email);
         // The phone keeps the notifications of the users who logged in before too.
         var unread = (await AppFixture.WaitFor(() => home.NotificationsCount >= 2 ? home : null)).NotificationsCount;
         var counts = new List<int>();
@@ -186,7 +176,7 @@ public class HomeTests(AppFixture app)
         var contractor = await UserAsync();
         var keeper = verified ? await VerifiedKeeperAsync(contractor) : await UserAsync(goalkeeper: true);
         var id = await ConvocationAsync(contractor, keeper);
-        await LoginAsync(keeper);
+        await Match.LogInAsync(keeper.Email);
 
         if (verified)
         {

@@ -1,7 +1,6 @@
 using DryIoc;
 using Mopups.Services;
 using PhoneHost;
-using Prism.Navigation;
 using SkiaSharp;
 using TordeVo.AppConfig;
 using TordeVo.Common.Extensions;
@@ -11,6 +10,7 @@ using TordeVo.ViewModels.User;
 using TordeVo.Views.Auth;
 using TordeVo.Views.Common;
 using TordeVo.Views.User;
+using static TordeVo.Tests.GoalkeeperToolsTests;
 
 namespace TordeVo.Tests;
 
@@ -26,20 +26,11 @@ public class UserAccountTests(AppFixture app)
         return email;
     }
 
-    /// <summary>Opens a page as the app's own navigation does, and waits for it on screen.</summary>
-    private static async Task<TPage> OpenAsync<TPage>() where TPage : Page
-    {
-        await AppFixture.Container.Resolve<INavigationService>().NavigateAsync($"/NavigationPage/{typeof(TPage).Name}");
-        return await AppFixture.WaitFor(() => AppFixture.CurrentPage as TPage);
-    }
-
     private static async Task TapPopupAsync<TPopup>(string button) where TPopup : Page
     {
         var popup = await AppFixture.WaitFor(() => MopupService.Instance.PopupStack.OfType<TPopup>().LastOrDefault());
         Assert.True(Screen.Tap(popup, button));
     }
-
-    private static string Text(Page page) => Screen.Describe(page, MopupService.Instance.PopupStack);
 
     [Fact]
     public async Task Account_page_shows_the_user_with_a_pending_mark_and_the_contractor_rows()
@@ -92,9 +83,7 @@ public class UserAccountTests(AppFixture app)
 
         (vm.CurrentPassword, vm.NewPassword, vm.ConfirmPassword) = ("errada1", "novasenha", "novasenha");
         Assert.True(Screen.Tap(page, "Atualizar"));
-        var refused = await AppFixture.WaitFor(() => MopupService.Instance.PopupStack.OfType<AlertDialog>().LastOrDefault());
-        Assert.Contains("A senha atual está incorreta.", Text(page));
-        Assert.True(Screen.Tap(refused, "Ok"));
+        Assert.Contains("A senha atual está incorreta.", await AlertAsync(page));
 
         vm.CurrentPassword = "segredo1";
         Assert.True(Screen.Tap(page, "Atualizar"));
@@ -118,9 +107,7 @@ public class UserAccountTests(AppFixture app)
 
         Assert.True(Screen.Tap(page, "Atualizar"));
 
-        var dialog = await AppFixture.WaitFor(() => MopupService.Instance.PopupStack.OfType<AlertDialog>().LastOrDefault());
-        Assert.Contains(message, Text(page));
-        Assert.True(Screen.Tap(dialog, "Ok"));
+        Assert.Contains(message, await AlertAsync(page));
         Assert.Equal("segredo1", PrisaviaSettings.User.Password);
     }
 
@@ -176,9 +163,7 @@ public class UserAccountTests(AppFixture app)
 
         var saving = vm.SaveCommand.ExecuteAsync(null);
 
-        var dialog = await AppFixture.WaitFor(() => MopupService.Instance.PopupStack.OfType<AlertDialog>().LastOrDefault());
-        Assert.Contains(message, Text(page));
-        Assert.True(Screen.Tap(dialog, "Ok"));
+        Assert.Contains(message, await AlertAsync(page));
         await saving;
         Assert.Equal("Maria Souza", PrisaviaSettings.User.Current.FullName);
     }

@@ -41,6 +41,9 @@ public sealed class AppFixture : IDisposable
         throw new TimeoutException("The app did not get there.");
     }
 
+    /// <summary>Waits for a page of that type on screen.</summary>
+    public static Task<T> Showing<T>() where T : Page => WaitFor(() => CurrentPage as T);
+
     public void Dispose()
     {
         Backend.Dispose();

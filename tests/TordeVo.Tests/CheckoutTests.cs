@@ -58,8 +58,6 @@ public class CheckoutTests(AppFixture app)
         });
     }
 
-    private static async Task<T> Showing<T>() where T : Page => await AppFixture.WaitFor(() => AppFixture.CurrentPage as T);
-
     /// <summary>The page once its list items are tappable: their commands bound as the lists fill in.</summary>
     private static Task<Page> Bound(Page page)
     {
@@ -73,10 +71,10 @@ public class CheckoutTests(AppFixture app)
     {
         var nav = AppFixture.Container.Resolve<INavigationService>();
         Assert.True((await nav.NavigateExAsync("/NavigationPage/ConvocationDetailsPage", ("ConvocationDetails", (object)details))).Success);
-        var page = await Showing<ConvocationDetailsPage>();
+        var page = await AppFixture.Showing<ConvocationDetailsPage>();
         Assert.True(Screen.Type(page, "Observations", "  Campo 2  "));
         Assert.True(Screen.Tap(page, "Continuar"));
-        var checkout = (ConvocationCheckoutPageViewModel)(await Showing<ConvocationCheckoutPage>()).BindingContext;
+        var checkout = (ConvocationCheckoutPageViewModel)(await AppFixture.Showing<ConvocationCheckoutPage>()).BindingContext;
         await AppFixture.WaitFor(() => checkout.PaymentMethods.Count == 2 ? checkout : null);
         await Bound(AppFixture.CurrentPage!);
         return checkout;
@@ -111,7 +109,7 @@ public class CheckoutTests(AppFixture app)
         var checkout = await CheckoutAsync(details);
 
         Assert.True(Screen.Tap(AppFixture.CurrentPage!, "Cartão de crédito"));
-        var register = await Showing<CreditCardRegisterPage>();
+        var register = await AppFixture.Showing<CreditCardRegisterPage>();
         Screen.Type(register, "Name", "Carlos Lima");
         Screen.Type(register, "Number", "4111 1111 1111 1112");
         Screen.Type(register, "Expiration", $"12/{DateTime.Today.Year % 100 + 2}");
@@ -124,7 +122,7 @@ public class CheckoutTests(AppFixture app)
 
         Screen.Type(register, "Number", "4111 1111 1111 1111");
         Assert.True(Screen.Tap(register, "Confirmar"));
-        await Showing<ConvocationCheckoutPage>();
+        await AppFixture.Showing<ConvocationCheckoutPage>();
         Assert.Equal("1111", checkout.SelectedPaymentMethod.CreditCard.Last4digits);
 
         Assert.True(Screen.Tap(AppFixture.CurrentPage!, "Pagar"));
@@ -133,7 +131,7 @@ public class CheckoutTests(AppFixture app)
         Assert.False(stored.Paid);
         Assert.Equal("1111", Assert.Single(me.Cards).Last4digits);
         // Paid by card, the app goes to the start: the home shows the convocation waiting for its payment.
-        var home = (HomePageViewModel)(await Showing<HomePage>()).BindingContext;
+        var home = (HomePageViewModel)(await AppFixture.Showing<HomePage>()).BindingContext;
         var shown = await AppFixture.WaitFor(() => home.Convocations.OfType<ContratanteConvocationCard>().FirstOrDefault(c => c.Id == stored.Id));
         Assert.Equal(ContratanteConvocationCardStatus.WaitingPaymentAuthorization, shown.Status);
     }
@@ -146,7 +144,7 @@ public class CheckoutTests(AppFixture app)
         await CheckoutAsync(details);
         Assert.True(Screen.Tap(AppFixture.CurrentPage!, "Pix"));
         Assert.True(Screen.Tap(AppFixture.CurrentPage!, "Pagar"));
-        var page = await Showing<PixCheckoutPage>();
+        var page = await AppFixture.Showing<PixCheckoutPage>();
         var pix = (PixCheckoutPageViewModel)page.BindingContext;
         var code = Backend.Convocations.Last(c => c.OwnerId == me.Id).PixCode;
 
@@ -162,7 +160,7 @@ public class CheckoutTests(AppFixture app)
         firebase.Receive(new Plugin.Firebase.CloudMessaging.FCMNotification { Title = "Nova mensagem" });
         Assert.Same(page, AppFixture.CurrentPage);
         firebase.Receive(new Plugin.Firebase.CloudMessaging.FCMNotification { Title = "Convocação PIX confirmada" });
-        await Showing<HomePage>();
+        await AppFixture.Showing<HomePage>();
     }
 
     [Fact]
@@ -175,7 +173,7 @@ public class CheckoutTests(AppFixture app)
         Assert.Equal("4242", checkout.SelectedPaymentMethod.CreditCard.Last4digits);
 
         Assert.True(Screen.Tap(AppFixture.CurrentPage!, "Trocar"));
-        var page = await Showing<CreditCardsListPage>();
+        var page = await AppFixture.Showing<CreditCardsListPage>();
         await AppFixture.WaitFor(() => Screen.Describe(page, []).Contains("Cartão de crédito final 4242") ? page : null);
         Assert.True(Screen.Tap(await Bound(page), "Esquecer"));
         Assert.Contains("Cartão de crédito final 4242", await DialogText());
@@ -183,13 +181,13 @@ public class CheckoutTests(AppFixture app)
         Assert.Empty((await Api.GetAllCreditCardsAsync()).Result);
 
         Assert.True(Screen.Tap(page, "Adicionar cartão"));
-        var register = await Showing<CreditCardRegisterPage>();
+        var register = await AppFixture.Showing<CreditCardRegisterPage>();
         Screen.Type(register, "Name", "Carlos Lima");
         Screen.Type(register, "Number", "5555 5555 5555 4444");
         Screen.Type(register, "Expiration", "12/40");
         Screen.Type(register, "Cvv", "321");
         Assert.True(Screen.Tap(register, "Confirmar"));
-        await Showing<ConvocationCheckoutPage>();
+        await AppFixture.Showing<ConvocationCheckoutPage>();
         Assert.Equal("4444", checkout.SelectedPaymentMethod.CreditCard.Last4digits);
     }
 
@@ -229,7 +227,7 @@ public class CheckoutTests(AppFixture app)
         Assert.True(Screen.Tap(AppFixture.CurrentPage!, "Pix"));
         Assert.True(Screen.Tap(AppFixture.CurrentPage!, "Pagar"));
         // Paid by Pix, the Pix page comes over the home with the code that carries the amount left to pay.
-        var pix = (PixCheckoutPageViewModel)(await Showing<PixCheckoutPage>()).BindingContext;
+        var pix = (PixCheckoutPageViewModel)(await AppFixture.Showing<PixCheckoutPage>()).BindingContext;
         var stored = Backend.Convocations.Last(c => c.OwnerId == me.Id);
         Assert.Equal(stored.PixCode, pix.PixData);
         var amount = checkout.PriceToPay.ToString("0.00", CultureInfo.InvariantCulture);

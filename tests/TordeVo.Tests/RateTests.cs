@@ -25,8 +25,6 @@ public class RateTests(AppFixture app)
         return text;
     }
 
-    private static async Task<T> PageAsync<T>() where T : Page => await AppFixture.WaitFor(() => AppFixture.CurrentPage as T);
-
     [Fact]
     public async Task After_the_match_the_goalkeeper_then_the_contractor_rate_each_other_from_the_home_and_a_missing_answer_is_refused()
     {
@@ -36,7 +34,7 @@ public class RateTests(AppFixture app)
 
         await Match.LogInAsync(match.Goalkeeper);
         Assert.True(Screen.Tap(AppFixture.CurrentPage!, Match.Text("RateButton")));
-        var back = (ConvocationContratanteRatePageViewModel)(await PageAsync<ConvocationContratanteRatePage>()).BindingContext;
+        var back = (ConvocationContratanteRatePageViewModel)(await AppFixture.Showing<ConvocationContratanteRatePage>()).BindingContext;
         Assert.Equal("Carlos Contratante", back.ContratanteName);
         back.Personality = 4;
         var refused = back.ConfirmRateCommand.ExecuteAsync(null);
@@ -51,13 +49,13 @@ public class RateTests(AppFixture app)
         var confirm = back.ConfirmRateCommand.ExecuteAsync(null);
         await AnswerDialogAsync<ConfirmationDialog>(Match.Text("YesButton"));
         await confirm;
-        await PageAsync<HomePage>();
+        await AppFixture.Showing<HomePage>();
         Assert.Equal(4, match.Account(match.Contractor).Score);
         Assert.Contains(PhoneEssentials.Opened, link => link.Contains("wa.me") || link.Contains("whatsapp"));
 
         await Match.LogInAsync(match.Contractor);
         Assert.True(Screen.Tap(AppFixture.CurrentPage!, Match.Text("RateButton")));
-        var rate = (ConvocationGoalkeeperRatePageViewModel)(await PageAsync<ConvocationGoalkeeperRatePage>()).BindingContext;
+        var rate = (ConvocationGoalkeeperRatePageViewModel)(await AppFixture.Showing<ConvocationGoalkeeperRatePage>()).BindingContext;
         Assert.Equal("Gustavo Goleiro", rate.GoalkeeperName);
         (rate.HasShowedUpValue, rate.WasOnTimeValue, rate.WasUsingOfficialShirtValue, rate.Personality, rate.Skill) = (1, 1, 1, 5, 4);
         rate.Comments = "Pegou tudo";
@@ -65,7 +63,7 @@ public class RateTests(AppFixture app)
         confirm = rate.ConfirmRateCommand.ExecuteAsync(null);
         Assert.Contains("28", await AnswerDialogAsync<ConfirmationDialog>(Match.Text("YesButton")));
         await confirm;
-        await PageAsync<HomePage>();
+        await AppFixture.Showing<HomePage>();
         var convocation = await (await match.Send(HttpMethod.Get, $"/api/convocation/get?id={match.ConvocationId}", match.Contractor)).Content.ReadFromJsonAsync<JsonElement>();
         var stored = convocation.GetProperty("Goalkeepers")[0].GetProperty("Rate");
         Assert.Equal(28, stored.GetProperty("TotalPoints").GetInt32());
@@ -84,7 +82,7 @@ public class RateTests(AppFixture app)
         await UiThread.Enter();
         var goalkeeper = new ContratanteConvocationCardGoalkeeper(1, new ConvocationGoalkeeperModel { Id = "gk", Name = "Gustavo" }, ContratanteConvocationCardStatus.WaitingGoalkeepersRate);
         await Match.Navigation.NavigateAsync("/NavigationPage/ConvocationGoalkeeperRatePage", new NavigationParameters { { "Goalkeeper", goalkeeper } });
-        var rate = (ConvocationGoalkeeperRatePageViewModel)(await PageAsync<ConvocationGoalkeeperRatePage>()).BindingContext;
+        var rate = (ConvocationGoalkeeperRatePageViewModel)(await AppFixture.Showing<ConvocationGoalkeeperRatePage>()).BindingContext;
         (rate.HasShowedUpValue, rate.WasOnTimeValue, rate.WasUsingOfficialShirtValue, rate.Personality, rate.Skill) = (attended, onTime, shirt, personality, skill);
 
         var refused = rate.ConfirmRateCommand.ExecuteAsync(null);
@@ -103,7 +101,7 @@ public class RateTests(AppFixture app)
         await using var _ = await match.AfterTheMatchAsync();
         await Match.LogInAsync(match.Goalkeeper);
         Assert.True(Screen.Tap(AppFixture.CurrentPage!, Match.Text("RateButton")));
-        var rate = (ConvocationContratanteRatePageViewModel)(await PageAsync<ConvocationContratanteRatePage>()).BindingContext;
+        var rate = (ConvocationContratanteRatePageViewModel)(await AppFixture.Showing<ConvocationContratanteRatePage>()).BindingContext;
         rate.Personality = 1;
         rate.ShouldBlockContratanteValue = 1;
         (rate.Personality, rate.Local) = (contractorScore, 3);

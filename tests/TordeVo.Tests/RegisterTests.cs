@@ -26,12 +26,10 @@ public class RegisterTests(AppFixture app)
             return Backend.Users.Single(u => u.Email == email);
     }
 
-    private static async Task<T> On<T>() where T : Page => await AppFixture.WaitFor(() => AppFixture.CurrentPage as T);
-
     private static async Task<LoginPage> OpenLoginAsync()
     {
         await AppFixture.Container.Resolve<INavigationService>().NavigateAsync("/NavigationPage/LoginPage", ("DoNotAutoStart", true));
-        return await On<LoginPage>();
+        return await AppFixture.Showing<LoginPage>();
     }
 
     /// <summary>Waits for the app's dialog, reads it and closes it.</summary>
@@ -47,7 +45,7 @@ public class RegisterTests(AppFixture app)
     private static async Task BasicDataAsync(string userType, string cpf, string gender = null)
     {
         Assert.True(Screen.Tap(await OpenLoginAsync(), "Cadastre-se"));
-        var basic = await On<RegisterBasicPage>();
+        var basic = await AppFixture.Showing<RegisterBasicPage>();
         var vm = Assert.IsType<RegisterBasicPageViewModel>(basic.BindingContext);
         (vm.UserType, vm.FullName, vm.Cpf) = (userType, "maria souza", cpf);
         Assert.Equal("Maria Souza", vm.FullName);
@@ -62,7 +60,7 @@ public class RegisterTests(AppFixture app)
 
     private static async Task<RegisterCredentialsPageViewModel> CredentialsAsync(string email)
     {
-        var page = await On<RegisterCredentialsPage>();
+        var page = await AppFixture.Showing<RegisterCredentialsPage>();
         var vm = Assert.IsType<RegisterCredentialsPageViewModel>(page.BindingContext);
         (vm.Email, vm.Password, vm.Phone) = (email, "segredo1", "11987654321");
         return vm;
@@ -86,7 +84,7 @@ public class RegisterTests(AppFixture app)
         var (email, cpf) = (NewEmail(), CpfGeneratorHelper.Gerar());
         await BasicDataAsync("Contratante", cpf);
 
-        var address = await On<RegisterAddressPage>();
+        var address = await AppFixture.Showing<RegisterAddressPage>();
         var form = Screen.All(address).OfType<AddressFormView>().Single();
         form.ZipCode = "01310100";
         await AppFixture.WaitFor(() => form.City);
@@ -97,7 +95,7 @@ public class RegisterTests(AppFixture app)
         await AcceptTermsAsync(vm);
         Assert.True(Screen.Tap(AppFixture.CurrentPage!, "Próximo"));
 
-        var success = await On<RegisterSuccessView>();
+        var success = await AppFixture.Showing<RegisterSuccessView>();
         Assert.True(PrisaviaSettings.Auth.IsLogged);
         Assert.Equal(email, PrisaviaSettings.User.Current.Email);
         Assert.False(PrisaviaSettings.IsGoalkeeper);
@@ -124,7 +122,7 @@ public class RegisterTests(AppFixture app)
             await AcceptTermsAsync(vm);
             await vm.GoToNextPageCommand.ExecuteAsync(null);
 
-            await On<RegisterSuccessView>();
+            await AppFixture.Showing<RegisterSuccessView>();
             Assert.True(PrisaviaSettings.IsGoalkeeper);
             Assert.Equal(Models.Enums.ApiEnums.GoalkeeperModelGenre.Female, PrisaviaSettings.User.Current.Goalkeeper.Genre);
             Assert.Equal("APPCITY", Account(email).Address.City);
@@ -154,7 +152,7 @@ public class RegisterTests(AppFixture app)
         }
 
         await next;
-        Assert.True(Screen.Tap(await On<RegisterAddressPage>(), "Continuar"));
+        Assert.True(Screen.Tap(await AppFixture.Showing<RegisterAddressPage>(), "Continuar"));
         Assert.Contains(Loc("ValidationZipCodeRequiredMessage"), await DialogAsync());
         Screen.All(AppFixture.CurrentPage!).OfType<AddressFormView>().Single().SetAddress(new() { ZipCode = "01310-100", StreetName = "Avenida Paulista",
             StreetNumber = "1", District = "Bela Vista", City = "São Paulo", StateCode = "SP" }, false);
@@ -178,7 +176,7 @@ public class RegisterTests(AppFixture app)
     {
         await UiThread.Enter();
         await BasicDataAsync("Contratante", CpfGeneratorHelper.Gerar());
-        var form = Screen.All(await On<RegisterAddressPage>()).OfType<AddressFormView>().Single();
+        var form = Screen.All(await AppFixture.Showing<RegisterAddressPage>()).OfType<AddressFormView>().Single();
 
         form.ZipCode = "99999-000";
 
@@ -197,7 +195,7 @@ public class RegisterTests(AppFixture app)
         var email = await ApiTests.RegisterAsync("segredo1");
         var cpf = Account(email).Cpf;
         Assert.True(Screen.Tap(await OpenLoginAsync(), "Esqueci minha senha"));
-        var page = await On<ForgotPasswordPage>();
+        var page = await AppFixture.Showing<ForgotPasswordPage>();
         var vm = Assert.IsType<ForgotPasswordPageViewModel>(page.BindingContext);
 
         vm.EmailOrCpf = typed switch { "email" => email, "cpf" => Convert.ToUInt64(cpf).ToString(@"000\.000\.000\-00"), _ => typed };
@@ -209,7 +207,7 @@ public class RegisterTests(AppFixture app)
             mailed = Backend.Mails.Any(m => m.To == email);
         Assert.Equal(expected == "ForgotPasswordSuccessMessage", mailed);
         if (mailed)
-            await On<LoginPage>();
+            await AppFixture.Showing<LoginPage>();
     }
 
     [Fact]
@@ -220,12 +218,12 @@ public class RegisterTests(AppFixture app)
         Assert.True(await AppFixture.Container.Resolve<Services.ApiConnection.Interfaces.IApiServices>().SignIn(email, "segredo1"));
         await AppFixture.Container.Resolve<INavigationService>().NavigateAsync("/NavigationPage/LoginPage/TermsOfUsePage",
             ("DoNotAutoStart", true), ("IsAcceptTermsVisible", true));
-        var page = await On<TermsOfUsePage>();
+        var page = await AppFixture.Showing<TermsOfUsePage>();
         Assert.EndsWith("/public/terms/use.html", await AppFixture.WaitFor(() => Assert.IsType<TermsOfUsePageViewModel>(page.BindingContext).TermsOfUseUrl));
 
         Assert.True(Screen.Tap(page, "Li e concordo"));
 
-        await On<LoginPage>();
+        await AppFixture.Showing<LoginPage>();
         Assert.NotNull(Account(email).TermsAccepted);
     }
 

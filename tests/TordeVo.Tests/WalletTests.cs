@@ -37,8 +37,6 @@ public class WalletTests(AppFixture app)
         return await AppFixture.WaitFor(() => wallet.Available != null && wallet.CashbackBalance != null && wallet.CashbackMinimum > 0 ? wallet : null);
     }
 
-    private static async Task<T> OnScreenAsync<T>() where T : Page => await AppFixture.WaitFor(() => AppFixture.CurrentPage as T);
-
     /// <summary>The text of the dialog on top, answered with the button given.</summary>
     private static async Task<string> AnswerAsync(string button)
     {
@@ -96,7 +94,7 @@ public class WalletTests(AppFixture app)
             if (credit > 0) keeper.Wallet.Add(new WalletEntry { Id = 9000, Type = "Comission", Amount = credit, EventDate = DateTime.Now });
         await OpenWalletAsync();
         Assert.True(Screen.Tap(AppFixture.CurrentPage!, "Transferir saldo"));
-        var page = await OnScreenAsync<MyWalletTransferPage>();
+        var page = await AppFixture.Showing<MyWalletTransferPage>();
         var transfer = (MyWalletTransferPageViewModel)page.BindingContext;
         await AppFixture.WaitFor(() => transfer.CanChangeRequestValue ? transfer : null);
 
@@ -116,7 +114,7 @@ public class WalletTests(AppFixture app)
         (await match.Send(HttpMethod.Put, "/api/transfer/rescuebalance?value=10", match.Goalkeeper)).EnsureSuccessStatusCode();
         await OpenWalletAsync();
         Assert.True(Screen.Tap(AppFixture.CurrentPage!, "Extrato da carteira"));
-        var page = await OnScreenAsync<MyWalletHistoryPage>();
+        var page = await AppFixture.Showing<MyWalletHistoryPage>();
         var history = (MyWalletHistoryPageViewModel)page.BindingContext;
         WalletEntryModelTypeApp[] Kinds() => history.UserTransactionsDisplay.Select(e => e.Item.EntryType).ToArray();
         await AppFixture.WaitFor(() => Kinds().Length == 3 ? history : null);
@@ -142,7 +140,7 @@ public class WalletTests(AppFixture app)
         var (_, keeper) = await PaidKeeperAsync();
         await OpenWalletAsync();
         Assert.True(Screen.Tap(AppFixture.CurrentPage!, "Gerar cupom na Velvobex"));
-        var page = await OnScreenAsync<WalletVoucherRequestPage>();
+        var page = await AppFixture.Showing<WalletVoucherRequestPage>();
         var voucher = (WalletVoucherRequestPageViewModel)page.BindingContext;
         await AppFixture.WaitFor(() => voucher.CanEdit ? voucher : null);
 
@@ -171,7 +169,7 @@ public class WalletTests(AppFixture app)
         await AppFixture.WaitFor(() => wallet.Available == 0 ? wallet : null);
 
         Assert.True(Screen.Tap(AppFixture.CurrentPage!, "Meus cartões"));
-        await OnScreenAsync<TordeVo.Views.Convocation.CreditCardsListPage>();
+        await AppFixture.Showing<TordeVo.Views.Convocation.CreditCardsListPage>();
     }
 
     [Fact]
@@ -182,7 +180,7 @@ public class WalletTests(AppFixture app)
 
         Phone.OpenLink("https://links.example/fc/1001");
 
-        var page = await OnScreenAsync<WalletVoucherRequestPage>();
+        var page = await AppFixture.Showing<WalletVoucherRequestPage>();
         var voucher = (WalletVoucherRequestPageViewModel)page.BindingContext;
         await AppFixture.WaitFor(() => voucher.CashbackPercentual == 5 ? voucher : null);
         Assert.True(Screen.Tap(page, "Cashback"));

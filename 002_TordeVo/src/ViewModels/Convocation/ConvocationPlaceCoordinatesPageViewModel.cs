@@ -1,12 +1,10 @@
 using System.ComponentModel;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
-using Microsoft.Maui.Controls.Maps;
 using Microsoft.Maui.Maps;
 using Map = Microsoft.Maui.Controls.Maps.Map;
 using Prism.Navigation;
 using TordeVo.AppConfig;
-using TordeVo.Clients;
 using TordeVo.Extensions;
 using TordeVo.Models.GeneralApiModels;
 using TordeVo.Services;

@@ -2,7 +2,6 @@ using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using Prism.Navigation;
 using TordeVo.Controls;
-using TordeVo.Helpers;
 using TordeVo.Models.GeneralApiModels;
 using TordeVo.Services;
 using TordeVo.Services.ApiConnection.Interfaces;

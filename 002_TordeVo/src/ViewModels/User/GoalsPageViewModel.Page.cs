@@ -1,14 +1,12 @@
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using Prism.Navigation;
-using Refit;
 using TordeVo.AppConfig;
 using TordeVo.Controls;
-using TordeVo.Factories;
-using TordeVo.Helpers;
 using TordeVo.Models;
 using TordeVo.Models.GeneralApiModels;
 using TordeVo.Services;
+using TordeVo.Services.ApiConnection;
 using TordeVo.Services.ApiConnection.Interfaces;
 
 namespace TordeVo.ViewModels.User;
@@ -52,8 +50,7 @@ public partial class GoalsPageViewModel : ViewModelBase
         base.Initialize(parameters);
         try
         {
-            var api = RestService.For<IEndPoints>(HttpClientFactory.New(), RefitConfigurationHelper.GetDefaultRefitSettings());
-            var goals = (await api.GetGoalsAsync()).Goals.Where(g => g.IsVisible).ToList();
+            var goals = (await ApiServices.Api.GetGoalsAsync()).Goals.Where(g => g.IsVisible).ToList();
             Goals = new(goals);
             // The goal whose period holds today, else the first one.
             CurrentGoal = goals.FirstOrDefault(g => g.From <= DateTimeOffset.Now && DateTimeOffset.Now <= g.To) ?? goals.FirstOrDefault();

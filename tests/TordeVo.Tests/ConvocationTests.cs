@@ -207,6 +207,25 @@ public class ConvocationTests(AppFixture app)
         Assert.Equal("23:45", page.SelectedTime);
     }
 
+    [Fact]
+    public async Task A_date_already_chosen_is_changed_from_the_calendar_on_a_second_visit()
+    {
+        await UiThread.Enter();
+        var vm = await OpenConvocationPage();
+        await ChooseDateTime(vm, DateTime.Today.AddDays(3).AddHours(23).AddMinutes(45));
+        // A day of the month the calendar opens on (today's).
+        var day = DateTime.Today.AddDays(1).Month == DateTime.Today.Month ? DateTime.Today.AddDays(1) : DateTime.Today;
+
+        await vm.GoToDateTimeCommand.ExecuteAsync(null);
+        var dateTime = await Current<ConvocationDateTimePageViewModel>();
+        var page = AppFixture.CurrentPage!;
+        Assert.True(Screen.Tap(page, "Data: " + dateTime.SelectedDateText));
+        Assert.True(Screen.Tap(page, day.Day.ToString()));
+        Assert.True(Screen.Tap(page, "Confirmar"));
+
+        await AppFixture.WaitFor(() => vm.SelectedDateTime == day.AddHours(23).AddMinutes(45) ? vm : null);
+    }
+
     /// <summary>The backend charges the fee within 24 hours; the app offers it for a match less than four hours away.</summary>
     [Theory]
     [InlineData(2, "LessThanThreeHoursText")]

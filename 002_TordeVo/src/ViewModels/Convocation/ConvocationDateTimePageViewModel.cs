@@ -395,5 +395,7 @@ public partial class ConvocationDateTimePageViewModel : ViewModelBase, ICanGoBac
         {
             IsShowingDuration = false;
         });
+
+        ExecuteOnPropertyChanged(nameof(IsShowingDate), OnDateExpanderChanged);
     }
 }

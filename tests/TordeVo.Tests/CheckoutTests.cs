@@ -191,6 +191,27 @@ public class CheckoutTests(AppFixture app)
         Assert.Equal("4444", checkout.SelectedPaymentMethod.CreditCard.Last4digits);
     }
 
+    [Fact]
+    public async Task A_card_forgotten_on_the_list_gives_its_place_on_the_checkout_to_one_still_saved()
+    {
+        await UiThread.Enter();
+        var (me, details) = await NewConvocationAsync();
+        me.Cards.Add(new CreditCard { Id = 1, HolderName = "Carlos Lima", Last4digits = "4242", Provider = "PagaLocal" });
+        me.Cards.Add(new CreditCard { Id = 2, HolderName = "Carlos Lima", Last4digits = "1111", Provider = "PagaLocal" });
+        var checkout = await CheckoutAsync(details);
+        Assert.True(Screen.Tap(AppFixture.CurrentPage!, "Trocar"));
+        var page = await AppFixture.Showing<CreditCardsListPage>();
+        await AppFixture.WaitFor(() => Screen.Describe(page, []).Contains("Cartão de crédito final 4242") ? page : null);
+        Assert.True(Screen.Tap(await Bound(page), "Esquecer"));
+        Assert.Contains("Cartão de crédito final 4242", await DialogText());
+        await AppFixture.WaitFor(() => Screen.Describe(page, []).Contains("4242") ? null : page);
+
+        page.SendBackButtonPressed();
+        await AppFixture.WaitFor(() => checkout.SelectedPaymentMethod.CreditCard?.Last4digits == "1111" ? checkout : null);
+        Assert.True(Screen.Tap(await AppFixture.Showing<ConvocationCheckoutPage>(), "Pagar"));
+        Assert.Equal("CreditCard", (await AppFixture.WaitFor(() => Backend.Convocations.LastOrDefault(c => c.OwnerId == me.Id))).PaymentMethod);
+    }
+
     [Theory]
     [InlineData("", "4111111111111111", "12/40", "123", "Informe o nome exatamente como está no cartão")]
     [InlineData("Ana", "4111111111111112", "12/40", "123", "Número inválido")]

@@ -51,10 +51,7 @@ public partial class ConvocationCheckoutPageViewModel : ViewModelBase
         if (methods.Result.CreditCard)
         {
             var cards = await _apiServices.GetAllCreditCardsAsync();
-            _hasSavedCreditCards = cards.Success && cards.Result.Count > 0;
-            PaymentMethods.Add(_hasSavedCreditCards
-                ? new PaymentMethod(cards.Result.First())
-                : new PaymentMethod { Icon = "resource://TordeVo.Resources.creditcard1.svg", Name = "Cartão de crédito" });
+            PaymentMethods.Add(CreditCardMethod(cards.Success ? cards.Result : []));
         }
         if (methods.Result.Pix)
             PaymentMethods.Add(new PaymentMethod { Name = "Pix", CanReplace = false });
@@ -70,15 +67,33 @@ public partial class ConvocationCheckoutPageViewModel : ViewModelBase
         }
     }
 
-    public override void OnNavigatedTo(INavigationParameters parameters)
+    /// <summary>The card the page offers: the first saved one, else a "Cartão de crédito" whose tap opens the card page.</summary>
+    private PaymentMethod CreditCardMethod(ICollection<CreditCardModel> cards)
+    {
+        _hasSavedCreditCards = cards.Count > 0;
+        return _hasSavedCreditCards
+            ? new PaymentMethod(cards.First())
+            : new PaymentMethod { Icon = "resource://TordeVo.Resources.creditcard1.svg", Name = "Cartão de crédito" };
+    }
+
+    public override async void OnNavigatedTo(INavigationParameters parameters)
     {
         base.OnNavigatedTo(parameters);
+        if (parameters.GetNavigationMode() != NavigationMode.Back)
+            return;
 
+        var index = PaymentMethods.IndexOf(PaymentMethods.FirstOrDefault(m => m.CanReplace));
         // The card chosen or added on the card pages takes the card's place among the methods.
-        if (parameters.GetNavigationMode() == NavigationMode.Back && parameters.GetValue<CreditCardModel>("CreditCard") is { } card)
-        {
-            var index = PaymentMethods.IndexOf(PaymentMethods.First(m => m.CanReplace));
+        if (parameters.GetValue<CreditCardModel>("CreditCard") is { } card)
             PaymentMethods[index] = SelectedPaymentMethod = new PaymentMethod(card);
+        // A saved card forgotten on the card list gives its place to one still saved, as when the page loads.
+        else if (index >= 0 && PaymentMethods[index].CreditCard?.Id is { } id
+            && await _apiServices.GetAllCreditCardsAsync() is { Success: true } cards && cards.Result.All(c => c.Id != id))
+        {
+            var method = CreditCardMethod(cards.Result);
+            if (SelectedPaymentMethod == PaymentMethods[index])
+                SelectedPaymentMethod = method;
+            PaymentMethods[index] = method;
         }
     }
 

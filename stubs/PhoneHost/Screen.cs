@@ -172,8 +172,8 @@ public static class Screen
                     || l.FormattedText?.Spans.Any(s => string.Equals(s.Text, name, StringComparison.OrdinalIgnoreCase)) == true);
                 if (label is null) continue;
                 for (Element? view = label; view is View tappable && view != items; view = view.Parent)
-                    if (tappable.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault() is { } tap)
-                        return RunTap(tap, tappable);
+                    if (RunTaps(tappable))
+                        return true;
                 if (items is not SelectableItemsView list) continue;
                 list.SelectedItem = item;
                 return true;
@@ -186,8 +186,8 @@ public static class Screen
         {
             for (Element? view = element; view is View tappable; view = view.Parent)
             {
-                if (tappable.GestureRecognizers.OfType<TapGestureRecognizer>().FirstOrDefault() is { } tap)
-                    return RunTap(tap, tappable);
+                if (RunTaps(tappable))
+                    return true;
             }
         }
 
@@ -231,12 +231,17 @@ public static class Screen
         return true;
     }
 
-    private static bool RunTap(TapGestureRecognizer tap, View tappable)
+    /// <summary>Runs every tap gesture of the view, as the phone does; false when it has none.</summary>
+    private static bool RunTaps(View tappable)
     {
-        if (tap.Command is { } tapCommand) tapCommand.Execute(tap.CommandParameter);
-        // The gesture's own tap: internal to MAUI, as the platform's touch handling calls it.
-        else typeof(TapGestureRecognizer).GetMethod("SendTapped", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(tap, [tappable, null]);
-        return true;
+        var taps = tappable.GestureRecognizers.OfType<TapGestureRecognizer>().ToList();
+        foreach (var tap in taps)
+        {
+            if (tap.Command is { } tapCommand) tapCommand.Execute(tap.CommandParameter);
+            // The gesture's own tap: internal to MAUI, as the platform's touch handling calls it.
+            else typeof(TapGestureRecognizer).GetMethod("SendTapped", BindingFlags.Instance | BindingFlags.NonPublic)!.Invoke(tap, [tappable, null]);
+        }
+        return taps.Count > 0;
     }
 
     /// <summary>

@@ -4,6 +4,7 @@ using DryIoc;
 using Mopups.Services;
 using PhoneHost;
 using TordeVo.Controls;
+using TordeVo.Extensions;
 using TordeVo.Models.GeneralApiModels;
 using TordeVo.ViewModels.User;
 using TordeVo.Views.User;
@@ -90,7 +91,7 @@ public class GoalkeeperRecordTests(AppFixture app)
     }
 
     [Fact]
-    public async Task Goals_show_the_confirmed_and_pending_matches_of_the_goal_period()
+    public async Task Goals_show_the_confirmed_and_pending_matches_of_the_goal_period_and_the_back_key_closes_the_goal_first()
     {
         await UiThread.Enter();
         var contractor = await GoalkeeperToolsTests.UserAsync(app, false);
@@ -101,7 +102,8 @@ public class GoalkeeperRecordTests(AppFixture app)
         await MatchTodayAsync(contractor, keeper, attended: null);
         await Match.LogInAsync(keeper.Email);
 
-        var page = await GoalkeeperToolsTests.OpenAsync<GoalsPage>();
+        Assert.True(Screen.Tap(await GoalkeeperToolsTests.OpenAsync<UserAccountPage>(), "Metas"));
+        var page = await AppFixture.Showing<GoalsPage>();
         var vm = (GoalsPageViewModel)page.BindingContext;
         var matches = await AppFixture.WaitFor(() => vm.CurrentMatches);
         Assert.Equal((2, 1), (matches.Confirmed, matches.Pending));
@@ -112,6 +114,13 @@ public class GoalkeeperRecordTests(AppFixture app)
         await AppFixture.WaitFor(() => vm.SelectedMatches);
         Assert.Equal(vm.Goals[0], vm.SelectedGoal);
         Assert.Equal(2, vm.SelectedMatches.Confirmed);
+
+        var drawer = Assert.Single(page.GetElementsOfType<BottomDrawer>(), d => d.IsShowing);
+        page.SendBackButtonPressed();
+        await AppFixture.WaitFor(() => drawer.IsShowing ? null : drawer);
+        Assert.Same(page, AppFixture.CurrentPage);
+        page.SendBackButtonPressed();
+        await AppFixture.Showing<UserAccountPage>();
     }
 
     private static async Task ConfirmAsync()

@@ -39,6 +39,10 @@ public class HelpTests(AppFixture app)
 
         Assert.True(Screen.Tap(faq, "Como convoco um goleiro?"));
         Assert.Contains("Escolha data, local e tipo de campo", Screen.Describe(faq, []));
+        // A second question's answer opens and the first one's closes.
+        Assert.True(Screen.Tap(faq, "Posso cancelar uma convocação?"));
+        Assert.Contains("Perto do horário da partida", Screen.Describe(faq, []));
+        Assert.DoesNotContain("Escolha data, local e tipo de campo", Screen.Describe(faq, []));
 
         Assert.True(Screen.Tap(faq, "Goleiro"));
         Assert.Equal(1, viewModel.SelectedTabIndex);

@@ -14,8 +14,8 @@ using System.Collections.ObjectModel;
 
 namespace TordeVo.ViewModels.Home;
 /// <summary>
-/// View model for the menu popup; only the user profile option navigates, every other option is
-/// accepted and ignored.
+/// View model for the menu popup; only the user profile and "Minhas avaliações" (the history)
+/// options navigate, every other option is accepted and ignored.
 /// </summary>
 public class MainMenuPopupViewModel : ViewModelBase
 {

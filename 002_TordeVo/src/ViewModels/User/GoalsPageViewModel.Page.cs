@@ -68,7 +68,7 @@ public partial class GoalsPageViewModel : ViewModelBase
     private async Task SelectGoal(Goal goal)
     {
         SelectedGoal = goal;
-        _drawer?.Show();
+        _drawer?.IsShowing = true;
         SelectedMatches = await LoadMatchesAsync(goal, "ProgressViewSingle");
     }
 

@@ -163,6 +163,18 @@ public class CheckoutTests(AppFixture app)
         await AppFixture.Showing<HomePage>();
     }
 
+    /// <summary>From the checkout, `Trocar` lists the saved cards and card 4242 (the first) is forgotten; the list is returned.</summary>
+    private static async Task<Page> ForgetCard4242Async()
+    {
+        Assert.True(Screen.Tap(AppFixture.CurrentPage!, "Trocar"));
+        var page = await AppFixture.Showing<CreditCardsListPage>();
+        await AppFixture.WaitFor(() => Screen.Describe(page, []).Contains("Cartão de crédito final 4242") ? page : null);
+        Assert.True(Screen.Tap(await Bound(page), "Esquecer"));
+        Assert.Contains("Cartão de crédito final 4242", await DialogText());
+        await AppFixture.WaitFor(() => Screen.Describe(page, []).Contains("4242") ? null : page);
+        return page;
+    }
+
     [Fact]
     public async Task Saved_cards_are_listed_from_the_checkout_a_forgotten_one_is_gone_and_an_added_one_comes_back()
     {
@@ -172,12 +184,7 @@ public class CheckoutTests(AppFixture app)
         var checkout = await CheckoutAsync(details);
         Assert.Equal("4242", checkout.SelectedPaymentMethod.CreditCard.Last4digits);
 
-        Assert.True(Screen.Tap(AppFixture.CurrentPage!, "Trocar"));
-        var page = await AppFixture.Showing<CreditCardsListPage>();
-        await AppFixture.WaitFor(() => Screen.Describe(page, []).Contains("Cartão de crédito final 4242") ? page : null);
-        Assert.True(Screen.Tap(await Bound(page), "Esquecer"));
-        Assert.Contains("Cartão de crédito final 4242", await DialogText());
-        await AppFixture.WaitFor(() => Screen.Describe(page, []).Contains("4242") ? null : page);
+        var page = await ForgetCard4242Async();
         Assert.Empty((await Api.GetAllCreditCardsAsync()).Result);
 
         Assert.True(Screen.Tap(page, "Adicionar cartão"));
@@ -199,12 +206,7 @@ public class CheckoutTests(AppFixture app)
         me.Cards.Add(new CreditCard { Id = 1, HolderName = "Carlos Lima", Last4digits = "4242", Provider = "PagaLocal" });
         me.Cards.Add(new CreditCard { Id = 2, HolderName = "Carlos Lima", Last4digits = "1111", Provider = "PagaLocal" });
         var checkout = await CheckoutAsync(details);
-        Assert.True(Screen.Tap(AppFixture.CurrentPage!, "Trocar"));
-        var page = await AppFixture.Showing<CreditCardsListPage>();
-        await AppFixture.WaitFor(() => Screen.Describe(page, []).Contains("Cartão de crédito final 4242") ? page : null);
-        Assert.True(Screen.Tap(await Bound(page), "Esquecer"));
-        Assert.Contains("Cartão de crédito final 4242", await DialogText());
-        await AppFixture.WaitFor(() => Screen.Describe(page, []).Contains("4242") ? null : page);
+        var page = await ForgetCard4242Async();
 
         page.SendBackButtonPressed();
         await AppFixture.WaitFor(() => checkout.SelectedPaymentMethod.CreditCard?.Last4digits == "1111" ? checkout : null);

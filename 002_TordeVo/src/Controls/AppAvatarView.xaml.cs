@@ -27,7 +27,7 @@ public partial class AppAvatarView : Border
 		var name = newValue?.ToString();
 		if (!string.IsNullOrWhiteSpace(name))
 		{
-			var names = name.Split(' ');
+			var names = name.Split(' ', StringSplitOptions.RemoveEmptyEntries);
 			name = $"{names[0][0]}{names[names.Length-1][0]}";
 			s.UserNameControl.Text = name;
 		}

@@ -7,12 +7,12 @@ public class AppCalendarView : Plugin.Maui.Calendar.Controls.Calendar
     #region From
     public static int GetStartWithoutSelectedDate(BindableObject element)
     {
-        return (int)element.GetValue(StartWithoutSelectedDateProperty);
+        return (bool)element.GetValue(StartWithoutSelectedDateProperty) ? 1 : 0;
     }
 
     public static void SetGetStartWithoutSelectedDate(BindableObject element, int value)
     {
-        element.SetValue(StartWithoutSelectedDateProperty, value);
+        element.SetValue(StartWithoutSelectedDateProperty, value != 0);
     }
     #endregion
     public static BindableProperty StartWithoutSelectedDateProperty = BindableProperty.CreateAttached("StartWithoutSelectedDate", typeof(bool), typeof(AppCalendarView), false, BindingMode.OneWay, propertyChanged: StartWithoutSelectedDatePropertyChanged);

@@ -15,6 +15,8 @@ public partial class ConfirmationDialog : PopupPage
     private TaskCompletionSource<PopupCloseArgs> _taskCompletionSource;
     
     private PopupResult _result;
+
+    private bool _isClosing;
     
     public ConfirmationDialog(string message, string title = "") : this()
     {
@@ -48,7 +50,7 @@ public partial class ConfirmationDialog : PopupPage
     {
         message = ProcessString(message);
         
-        if (MainThread.IsMainThread)
+        if (!MainThread.IsMainThread)
         {
             MainThread.InvokeOnMainThreadAsync(() => { ConfigureUI(message, title); });
         }
@@ -71,7 +73,7 @@ public partial class ConfirmationDialog : PopupPage
 
         // Link taps close the dialog only when the message has an href, and report LinkClick with
         // the tapped link.
-        if (message.Contains("href"))
+        if (message != null && message.Contains("href"))
         {
             ConfirmationMessage.BeforeNavigating = CloseOnLinkClick;
         }
@@ -79,7 +81,7 @@ public partial class ConfirmationDialog : PopupPage
 
     void CloseOnLinkClick(string link)
     {
-        if (MainThread.IsMainThread)
+        if (!MainThread.IsMainThread)
         {
             MainThread.InvokeOnMainThreadAsync(() => { Close(PopupResult.LinkClick, link); });
 
@@ -118,6 +120,7 @@ public partial class ConfirmationDialog : PopupPage
         // Close and PopupClosedTask need this source to exist, and each appearance replaces it, so
         // read PopupClosedTask only after the popup has appeared.
         _taskCompletionSource = new TaskCompletionSource<PopupCloseArgs>();
+        _isClosing = false;
     }
 
     protected override bool OnBackButtonPressed()
@@ -143,9 +146,10 @@ public partial class ConfirmationDialog : PopupPage
     {
         _result = result;
 
-        // Only the first answer is reported. Later taps find the task completed and do nothing.
-        if (!_taskCompletionSource.Task.IsCompleted)
+        // Only the first answer is reported. Later taps find the popup closing or closed and do nothing.
+        if (!_taskCompletionSource.Task.IsCompleted && !_isClosing)
         {
+            _isClosing = true;
             // The popup is removed before the result is set, so the awaiting caller resumes with
             // the popup already gone.
             await MopupService.Instance.RemovePageAsync(this);
@@ -156,7 +160,7 @@ public partial class ConfirmationDialog : PopupPage
                 // that case is ignored below.
                 _taskCompletionSource.SetResult(new PopupCloseArgs()
                 {
-                    Result = _result,
+                    Result = result,
                     Link = link
                 });
             }

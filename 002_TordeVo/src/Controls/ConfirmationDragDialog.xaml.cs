@@ -12,6 +12,7 @@ public partial class ConfirmationDragDialog : PopupPage
     private TaskCompletionSource<PopupCloseArgs> _taskCompletionSource;
     private PopupResult _result;
     private int _swipeOffset;
+    private bool _closing;
 
     public ConfirmationDragDialog(string message, string title, ConfirmationType confirmationType, string cancelActionText) : this()
     {
@@ -59,7 +60,7 @@ public partial class ConfirmationDragDialog : PopupPage
 
     private void CloseOnLinkClick(string link)
     {
-        if (MainThread.IsMainThread)
+        if (!MainThread.IsMainThread)
             MainThread.InvokeOnMainThreadAsync(() => Close(PopupResult.LinkClick, link));
         else
             Close(PopupResult.LinkClick, link);
@@ -77,6 +78,7 @@ public partial class ConfirmationDragDialog : PopupPage
         // The task source is created here, not in the constructor, so PopupClosedTask throws if
         // read before the popup appears.
         _taskCompletionSource = new TaskCompletionSource<PopupCloseArgs>();
+        _closing = false;
     }
 
     protected override bool OnBackButtonPressed()
@@ -94,15 +96,15 @@ public partial class ConfirmationDragDialog : PopupPage
     }
 
     /// <summary>
-    /// Only the first call removes the page and sets the result; later calls see the completed task
-    /// and do nothing, so a swipe racing a cancel or link tap yields one outcome.
+    /// Only the first call removes the page and sets the result; later calls find the popup closing
+    /// or closed and do nothing, so a swipe racing a cancel or link tap yields one outcome.
     /// </summary>
     private async Task Close(PopupResult result, string link = "")
     {
-        _result = result;
-
-        if (!_taskCompletionSource.Task.IsCompleted)
+        if (!_closing && !_taskCompletionSource.Task.IsCompleted)
         {
+            _closing = true;
+            _result = result;
             await MopupService.Instance.RemovePageAsync(this);
 
             try

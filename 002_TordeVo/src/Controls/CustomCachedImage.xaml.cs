@@ -26,7 +26,7 @@ public partial class CustomCachedImage : ContentView
     );
     public static readonly BindableProperty CommandProperty = BindableProperty.Create(
         nameof(Command),
-        typeof(Prism.Commands.DelegateCommand<string>),
+        typeof(CommunityToolkit.Mvvm.Input.RelayCommand<string>),
         typeof(CustomCachedImage),
         null
     );

@@ -23,6 +23,10 @@ public class MapImage : CachedImage
         var image = (CachedImage)bindable;
         var height = image.Height;
         var width = image.Width;
+        if (width <= 0 || height <= 0)
+        {
+            return;
+        }
 
         var markerAddress = newvalue.ToString();
         var mapSize = $"{(int)width}x{(int)height}";
@@ -48,5 +52,11 @@ public class MapImage : CachedImage
         DownsampleToViewSize = PrisaviaSettings.Platform.IsAndroid;
         HorizontalOptions = LayoutOptions.FillAndExpand;
         VerticalOptions = LayoutOptions.FillAndExpand;
+    }
+
+    protected override void OnSizeAllocated(double width, double height)
+    {
+        base.OnSizeAllocated(width, height);
+        SearchAddress(this, null, Address);
     }
 }

@@ -140,8 +140,8 @@ public partial class NotificationPopup {
 	}
 
 	protected override bool OnBackButtonPressed () {
-		Close ( PopupResult.Null , "" ) ;
-		return false ;
+		_ = Close ( PopupResult.Null , "" ) ;
+		return true ;
 	}
 
 	async void ButtonYes_Clicked ( object sender , EventArgs e ) {
@@ -165,7 +165,11 @@ public partial class NotificationPopup {
 		// The back button, the close icon and the action button can all call this. Only the first
 		// call removes the page and completes the task.
 		if ( ! _taskCompletionSource.Task.IsCompleted ) {
-			await MopupService.Instance.RemovePageAsync ( this as Mopups.Pages.PopupPage ) ;
+			try {
+				await MopupService.Instance.RemovePageAsync ( this as Mopups.Pages.PopupPage ) ;
+			} catch ( Exception exception ) {
+				AnalyticsService.Instance.TrackException ( exception ) ;
+			}
 
 			try {
 				_taskCompletionSource.SetResult ( new() {

@@ -74,10 +74,12 @@ public partial class WebViewDialog : PopupPage
             // original URL stay in place.
             if (!bb.Url.StartsWith("http") || bb.Url == _url)
             {
-                if (!_hasFirstLoaded || bb.Url.StartsWith(_url))
-                {
-                    return;
-                }
+                return;
+            }
+
+            if (!_hasFirstLoaded || (_url.HasValue() && bb.Url.StartsWith(_url)))
+            {
+                return;
             }
 
             // Every other link is cancelled here and opened in the external browser instead.

@@ -191,7 +191,7 @@ namespace TordeVo.Effects
             // color background si es para background
             var color = ((View)Element as View).BackgroundColor;
             // Black is the fill sentinel: a black background leaves the drawable unfilled.
-            if (color != Colors.Black)
+            if (color is not null && color != Colors.Black)
             {
                 _border.SetColor((int)color.ToAndroid());
             }
@@ -201,7 +201,7 @@ namespace TordeVo.Effects
             {
                 // For BoxView, Color overrides BackgroundColor because it is set last.
                 var color2 = ((BoxView)Element).Color;
-                if (color2 != Colors.Black)
+                if (color2 is not null && color2 != Colors.Black)
                 {
                     _border.SetColor((int)color2.ToAndroid());
                 }

@@ -95,7 +95,7 @@ public class GoalkeeperConvocationCard : ConvocationCard
             {
                 Status = GoalkeeperConvocationCardStatus.Canceled;
                 StatusDescription = PrisaviaSettings.Instances.Container.Resolve<ILocalizationResourceManager>()["ConvocationCanceledByContractorMessage"];
-                CanShowContratante = new[] { ConvocationGoalkeeperModelStatus.Suspended }.Contains(_goalkeeperModel.Status!.Value);
+                CanShowContratante = _goalkeeperModel.Status == ConvocationGoalkeeperModelStatus.Suspended;
             }
             else
             {

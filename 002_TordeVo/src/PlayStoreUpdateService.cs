@@ -24,7 +24,7 @@ public class PlayStoreUpdateService : IAppUpdateService
         // The activity is taken once, at construction. With no current activity it is usually
         // null, because the application context is not an Activity.
         _activity = Platform.CurrentActivity ?? Android.App.Application.Context as Activity;
-        _appUpdateManager = AppUpdateManagerFactory.Create(_activity);
+        _appUpdateManager = AppUpdateManagerFactory.Create(_activity ?? Android.App.Application.Context);
     }
 
     /// <summary>
@@ -44,7 +44,7 @@ public class PlayStoreUpdateService : IAppUpdateService
     {
         try
         {
-            // The update manager is created from this same activity, so a null activity ends the
+            // The update flow is started from this activity, so a null activity ends the
             // check here.
             if (_activity == null)
             {

@@ -112,7 +112,7 @@ public static class DateTimeExtensions
 		{
 			TimeZoneInfo userTimeZone = GetSystemTimeZone();
 			// Converte para o fuso horário do usuário
-			actualUserTimeZoneDate = TimeZoneInfo.ConvertTime(utcDateTime, userTimeZone);
+			actualUserTimeZoneDate = TimeZoneInfo.ConvertTime(DateTime.SpecifyKind(utcDateTime, DateTimeKind.Utc), userTimeZone);
 		}
 		else
 		{

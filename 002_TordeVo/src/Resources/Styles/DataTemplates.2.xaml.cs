@@ -21,7 +21,7 @@ public partial class DataTemplates : ResourceDictionary
         {
             // The whole card is serialized as the query value, so the edit page receives its data
             // through the route.
-            var json = System.Text.Json.JsonSerializer.Serialize(template);
+            var json = System.Uri.EscapeDataString(System.Text.Json.JsonSerializer.Serialize(template));
 
             // Navigation is marshalled onto the UI thread.
             MainThread.BeginInvokeOnMainThread(async () =>

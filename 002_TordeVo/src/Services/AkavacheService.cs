@@ -21,8 +21,8 @@ internal class AkavacheService {
   /// </summary>
   public void Init() {
     try {
-      _blobCache = BlobCache.UserAccount;
       Registrations.Start(BlobCache.ApplicationName);
+      _blobCache = BlobCache.UserAccount;
     }
     catch (Exception ex) {
       AnalyticsService.Instance.TrackException(ex);
@@ -132,6 +132,7 @@ internal class AkavacheService {
   }
 
   public async Task DeleteItems<T>(IEnumerable<T> items, Func<T, string> keySelector) {
+    await CheckInitAsync();
     var keys = items.Select(keySelector);
     await _blobCache.InvalidateObjects<T>(keys);
   }

@@ -127,10 +127,11 @@ public class AppDialogService
         Log.Debug($"ConfirmAsync Message: {message}");
         var confirmPopup = new ConfirmationDialog(message, title);
 
-        // If a ConfirmationDialog is already open, this one is not pushed, but its close task is
-        // still awaited.
-        if (!MopupService.Instance.PopupStack.Any(p => p is ConfirmationDialog))
-            await MopupService.Instance.PushAsync(confirmPopup, true);
+        // If a ConfirmationDialog is already open, this one is not pushed and No is returned.
+        if (MopupService.Instance.PopupStack.Any(p => p is ConfirmationDialog))
+            return new PopupCloseArgs { Result = PopupResult.No };
+
+        await MopupService.Instance.PushAsync(confirmPopup, true);
 
         var ret = await confirmPopup.PopupClosedTask;
 
@@ -150,10 +151,11 @@ public class AppDialogService
         Log.Debug($"ConfirmDragAsync Message: {message}");
         var confirmPopup = new ConfirmationDragDialog(message, title, confirmationType, cancelActionText);
 
-        // The check looks for ConfirmationDialog, not ConfirmationDragDialog, so it does not stop
-        // a second drag dialog from opening.
-        if (!MopupService.Instance.PopupStack.Any(p => p is ConfirmationDialog))
-            await MopupService.Instance.PushAsync(confirmPopup, true);
+        // If a ConfirmationDragDialog is already open, this one is not pushed and No is returned.
+        if (MopupService.Instance.PopupStack.Any(p => p is ConfirmationDragDialog))
+            return new PopupCloseArgs { Result = PopupResult.No };
+
+        await MopupService.Instance.PushAsync(confirmPopup, true);
 
         var ret = await confirmPopup.PopupClosedTask;
 

@@ -106,8 +106,8 @@ public class FirebaseConstants
 		public const string param_prisavia_app_convocacao_efetuada_payment_method = "convocacao_metodo_pagamento";
 		public const string param_prisavia_app_convocacao_efetuada_has_voucher = "convocacao_usou_voucher";
 		public const string param_prisavia_app_convocacao_efetuada_goleiros_total = "convocacao_goleiro_total";
-		public const string param_prisavia_app_convocacao_efetuada_goleiros_especificos = "convocacao_goleiro_aleatorio";
-		public const string param_prisavia_app_convocacao_efetuada_goleiros_aleatorios = "convocacao_goleiro_especifico";
+		public const string param_prisavia_app_convocacao_efetuada_goleiros_especificos = "convocacao_goleiro_especifico";
+		public const string param_prisavia_app_convocacao_efetuada_goleiros_aleatorios = "convocacao_goleiro_aleatorio";
 		public const string param_prisavia_app_convocacao_efetuada_genero = "convocacao_genero";
 	}
 }

@@ -40,6 +40,8 @@ public class SupportService : ISupportService
     public async Task OpenWhatsappSupportAsync(bool showLoading = true)
     {
         var whatsappLink = await GetSupportLinkAsync(showLoading);
+        if (string.IsNullOrEmpty(whatsappLink))
+            return;
 
         await MainThread.InvokeOnMainThreadAsync(async () =>
         {

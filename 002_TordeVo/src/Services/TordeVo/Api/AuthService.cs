@@ -30,7 +30,8 @@ public class AuthService
             var json = await response.Content.ReadAsStringAsync();
             // A non-success HTTP response is still parsed, so server error fields reach the
             // caller.
-            loginResult = JsonConvert.DeserializeObject<LoginResult>(json);
+            loginResult = JsonConvert.DeserializeObject<LoginResult>(json)
+                ?? new LoginResult { error_description = "JSON" };
         }
         catch (JsonException ex)
         {

@@ -44,9 +44,10 @@ public class UserPhotoService : IUserPhotoService
         
         var isIos =  DeviceInfo.Current.Platform == DevicePlatform.iOS;
         
+        IDisposable? loadingDisposable = null;
+
         try
         {
-            IDisposable? loadingDisposable = null;
             
             // Off iOS the overlay goes up before the picker opens; on iOS it only appears after a
             // photo is chosen.
@@ -88,6 +89,7 @@ public class UserPhotoService : IUserPhotoService
         }
         catch (Exception ex)
         {
+            loadingDisposable?.Dispose();
             await AppDialogService.ShowAlertAsync(_localizationResource["PhotoNotWorkedAlertText"]);
             AnalyticsService.Instance.TrackException(ex);
             return null;

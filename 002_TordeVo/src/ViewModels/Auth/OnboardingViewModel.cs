@@ -85,7 +85,7 @@ public partial class OnBoardingViewModel : ViewmodelBaseData<IEnumerable<Step>, 
 
             CanChange = false;
 
-            if (CurrentStepIndex <= Steps.Count)
+            if (CurrentStepIndex < Steps.Count - 1)
             {
                 CurrentStepIndex += 1;
                 SelectedStep     =  Steps[CurrentStepIndex];
@@ -101,6 +101,7 @@ public partial class OnBoardingViewModel : ViewmodelBaseData<IEnumerable<Step>, 
         {
             CurrentStepIndex -= 1;
             OnPropertyChanged(nameof(CurrentStepIndex));
+            CanChange = true;
         }
     }
 

@@ -93,7 +93,7 @@ public partial class ChatListPageViewModel : ViewModelBase
                                 var alreadyPresent = Conversations.FirstOrDefault(x => x.ChatChannelId == item.ChatChannelId);
                                 if(alreadyPresent == null)
                                 {
-                                    Conversations.Insert(0, item);
+                                    Conversations.Add(item);
                                 }
                                 else
                                 {

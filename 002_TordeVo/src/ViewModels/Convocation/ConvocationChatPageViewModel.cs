@@ -182,6 +182,8 @@ namespace TordeVo.ViewModels.Convocation
                 var serverCandidates = unread
                     .Concat(history)
                     .Concat(notReceived)
+                    .GroupBy(x => x.Id)
+                    .Select(g => g.First())
                     .OrderBy(x => x.CreatedDateTime)
                     .ToList();
 

@@ -289,7 +289,7 @@ public partial class ConvocationDateTimePageViewModel : ViewModelBase, ICanGoBac
         // the values the page was opened with.
         bool shouldRecalculatePrice = SelectedDateTimeParameters.SelectedDate != SelectedDate
                 || SelectedDateTimeParameters.SelectedTime != SelectedTime
-                || SelectedDateTimeParameters.SelectedDuration?.DurationInMinutes != SelectedDuration.DurationInMinutes;
+                || SelectedDateTimeParameters.SelectedDuration?.DurationInMinutes != SelectedDuration?.DurationInMinutes;
 
         SelectedDateTimeParameters.SelectedDateTime = GetDateTime(SelectedDate.GetValueOrDefault(), SelectedTime);
         SelectedDateTimeParameters.SelectedDate = SelectedDate;

@@ -97,7 +97,7 @@ namespace TordeVo.ViewModels.Convocation
                 Observations = convocationDetails.Observations;
 
                 // A selected date is required here, because Value throws when it is null.
-                var convocationSelectedDate = convocationDetails.DateDetails.SelectedDateTime!.Value;
+                var convocationSelectedDate = convocationDetails.DateDetails.SelectedDateTime!.Value.Date;
                 string dateQualifier = convocationSelectedDate.ToString("dd/MM");
                 string dayQualifier = "";
                 if (DateTime.Today == convocationSelectedDate)

@@ -70,7 +70,10 @@ public partial class ConvocationLevelPageViewModel : ViewModelBase
         using (Execute.Block(this))
         {
             SelectedLevel = item;
-            PlaceParameters.Level = item.Level;
+            if (PlaceParameters != null)
+            {
+                PlaceParameters.Level = item.Level;
+            }
             
             // After a pick, the same entry is relabelled as a stated value for display outside
             // this screen.

@@ -204,7 +204,7 @@ public partial class ConvocationPlaceAddressPageViewModel
 
             // Reached when the response is null or unsuccessful; a null response reaches this line
             // as well.
-            await AppDialogService.ShowErrorAsync(response.Message);
+            await AppDialogService.ShowErrorAsync(response?.Message);
 
 
         }

@@ -148,8 +148,10 @@ public partial class BanksPageViewModel : ViewModelBase
 
     private async Task SelectBank(BankCode bankCode)
     {
-        // If the view model is already busy, Block returns null and the navigation still proceeds.
+        // If the view model is already busy, Block returns null and the tap is ignored.
         using var block = Execute.Block(this);
+        if (block is null)
+            return;
 
         SelectedBank = bankCode;
 

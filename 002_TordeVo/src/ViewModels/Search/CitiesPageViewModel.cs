@@ -120,12 +120,12 @@ namespace TordeVo.ViewModels.Search
             if (!_allItems.AnyNotNull())
                 return;
 
-            // Names are lowered and stripped of accents, so "São" matches "sao"; a term typed with
-            // accents, such as "são", finds nothing.
+            // Names and the term are lowered and stripped of accents, so "São" matches "sao" and
+            // "são" alike.
             var filtered = _allItems
                 .Where(x => (x.Name ?? "").ToLowerInvariant()
                                           .RemoveDiacritics()
-                                          .Contains(SearchTerm, StringComparison.InvariantCultureIgnoreCase))
+                                          .Contains(SearchTerm.RemoveDiacritics(), StringComparison.InvariantCultureIgnoreCase))
                 .ToList();
 
 

@@ -25,7 +25,13 @@ public class CitySearchPageViewModel : BindableBase, INavigationAware, INavigate
     private CancellationTokenSource _searchToken;
     public List<string> Cities { get; set; }
 
-    public ObservableCollection<string> Results { get; set; }
+    private ObservableCollection<string> _results;
+
+    public ObservableCollection<string> Results
+    {
+        get => _results;
+        set => SetProperty(ref _results, value);
+    }
     
     string searchText;
 

@@ -25,7 +25,13 @@ public class StateSearchPageViewModel : BindableBase, INavigationAware, INavigat
     private CancellationTokenSource _searchToken;
     public List<string> Cities { get; set; }
 
-    public ObservableCollection<State> Results { get; set; }
+    private ObservableCollection<State> _results;
+
+    public ObservableCollection<State> Results
+    {
+        get => _results;
+        set => SetProperty(ref _results, value);
+    }
 
     string searchText;
 

@@ -108,7 +108,7 @@ namespace TordeVo.ViewModels.Search
             var filtered = _allItems
                 .Where(x => (x.Code + " " + x.Name).ToLowerInvariant()
                                           .RemoveDiacritics()
-                                          .Contains(SearchTerm, StringComparison.InvariantCultureIgnoreCase))
+                                          .Contains(SearchTerm.RemoveDiacritics(), StringComparison.InvariantCultureIgnoreCase))
                 .ToList();
 
 

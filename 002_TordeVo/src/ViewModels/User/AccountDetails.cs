@@ -49,11 +49,11 @@ public class AccountDetails
         new AccountDetailsItem(GoleiroAreaAtuacaoModel.ModelName, Fonts.AreaAcitivityTitle,
             () => TordeVo.AppConfig.PrisaviaSettings.Instances.Container.Resolve<ILocalizationResourceManager>()["AreaAcitivityTitle"]),
         new AccountDetailsItem(
-            $"{AppConfig.MenuConstants.Profile.BankAccount}/0/{TordeVo.AppConfig.PrisaviaSettings.User.Current!.Id}",
+            $"{AppConfig.MenuConstants.Profile.BankAccount}/0/{TordeVo.AppConfig.PrisaviaSettings.User.Current?.Id}",
             Fonts.BankAccountTitle,
             () => TordeVo.AppConfig.PrisaviaSettings.Instances.Container.Resolve<ILocalizationResourceManager>()["BankAccountTitle"]),
 
-        new AccountDetailsItem($"{AppConfig.MenuConstants.Profile.Quiz}/0/{TordeVo.AppConfig.PrisaviaSettings.User.Current.Id}", Fonts.QuestionnaireTitle,
+        new AccountDetailsItem($"{AppConfig.MenuConstants.Profile.Quiz}/0/{TordeVo.AppConfig.PrisaviaSettings.User.Current?.Id}", Fonts.QuestionnaireTitle,
             () => TordeVo.AppConfig.PrisaviaSettings.Instances.Container.Resolve<ILocalizationResourceManager>()["QuestionnaireTitle"]),
         new AccountDetailsItem($"{CloudinaryConfig<bool>.UploadDocPath}", Fonts.TermsUseTitle,
             () => TordeVo.AppConfig.PrisaviaSettings.Instances.Container.Resolve<ILocalizationResourceManager>()["TermsUseTitle"]),

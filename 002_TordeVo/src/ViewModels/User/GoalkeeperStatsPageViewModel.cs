@@ -280,8 +280,8 @@ public partial class GoalkeeperStatsPageViewModel : ViewModelBase
             return;
         }
 
-        // The first valid tap sets the start and marks it. Any later tap only sets the end and
-        // leaves SelectedDates empty, so the bound start and end dates keep their earlier values.
+        // The first valid tap sets the start and marks it. Any later tap sets the end and marks
+        // both ends in date order, so the bound start and end dates cover the whole range.
         MyCalendar.SelectedDates.Clear();
         if (MyCalendar.RangeSelectionStart is null)
         {
@@ -291,6 +291,9 @@ public partial class GoalkeeperStatsPageViewModel : ViewModelBase
         else
         {
             MyCalendar.RangeSelectionEnd = calendarDay.DateTime;
+            var rangeStart = MyCalendar.RangeSelectionStart.Value;
+            MyCalendar.SelectedDates.Add(rangeStart <= calendarDay.DateTime ? rangeStart : calendarDay.DateTime);
+            MyCalendar.SelectedDates.Add(rangeStart <= calendarDay.DateTime ? calendarDay.DateTime : rangeStart);
         }
 
         if (!MyCalendar.SelectedDates.Any())

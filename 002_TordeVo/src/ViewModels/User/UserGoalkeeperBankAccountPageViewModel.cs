@@ -153,7 +153,7 @@ public partial class UserGoalkeeperBankAccountPageViewModel : ViewModelBase
 		// This default is overridden below when no banking method is present, so the button state
 		// follows each branch.
 		AddPixButtonVisible = !isArgentinian;
-		HaveBankingMethod = gk.HasDefaultBankAccount is false;
+		HaveBankingMethod = gk.BankAccount != null && gk.HasDefaultBankAccount is false;
 
 		if (HaveBankingMethod)
 		{

@@ -88,7 +88,7 @@ public partial class UserGoalkeeperConvocationRadiusPageViewModel : ViewModelBas
 
         // A stored address counts only when both coordinates are non-zero; otherwise the device
         // location is looked up instead.
-        if (PrisaviaSettings.User.Current.Address.Latitude.IsNot(0) && PrisaviaSettings.User.Current.Address.Longitude.IsNot(0))
+        if (PrisaviaSettings.User.Current?.Address is not null && PrisaviaSettings.User.Current.Address.Latitude.IsNot(0) && PrisaviaSettings.User.Current.Address.Longitude.IsNot(0))
         {
             UserPosition = new(PrisaviaSettings.User.Current.Address.Latitude.Value, PrisaviaSettings.User.Current.Address.Longitude.Value);
             _ = UpdateUserPosition();

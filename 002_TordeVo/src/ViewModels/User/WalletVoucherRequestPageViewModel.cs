@@ -63,7 +63,7 @@ public partial class WalletVoucherRequestPageViewModel : ViewModelBase, ICanGoBa
         WalletAvailable is null || 
         CashbackAvailable is null
             ? null
-            : (WalletAvailable ?? 0) + (CashbackAvailable ?? 0) - (CashbackUsed ?? 0)-(WalletUsed ?? 0); // Considers consumed values.
+            : (WalletAvailable ?? 0) + (CashbackAvailable ?? 0); // Full loaded balance, independent of the slider.
 
     /// <summary>The generated voucher code.</summary>
     [ObservableProperty] private string _voucherCode;
@@ -127,9 +127,8 @@ public partial class WalletVoucherRequestPageViewModel : ViewModelBase, ICanGoBa
             WalletUsed = walletUsedTemp;
             WalletRemaining = WalletAvailable - WalletUsed;
 
-            // TotalAvailable subtracts the used amounts, so it shrinks as the slider moves; it and
-            // the other derived flags have no backing field and need an explicit change
-            // notification.
+            // TotalAvailable and the other derived flags have no backing field and need an
+            // explicit change notification.
             OnPropertyChanged(nameof(TotalAvailable));
             OnPropertyChanged(nameof(HasUsedCashback));
             OnPropertyChanged(nameof(HasUsedWallet));

@@ -10,5 +10,6 @@ public partial class ConvocationChatPage : AppContentPage
 	{
 		// Builds the controls declared in the XAML before any named element is used.
 		InitializeComponent();
+		BindingContext = vm;
 	}
 }

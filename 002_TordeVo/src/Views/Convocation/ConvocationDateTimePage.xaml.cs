@@ -147,10 +147,27 @@ public partial class ConvocationDateTimePage : AppContentPage
 		}
 	}
 
+	protected override void OnAppearing()
+	{
+		base.OnAppearing();
+		// Removed first so a handler already attached is not attached twice.
+		DateExpander.PropertyChanged -= Expander_PropertyChanged;
+		DateExpander.PropertyChanged += Expander_PropertyChanged;
+		TimeExpander.PropertyChanged -= Expander_PropertyChanged;
+		TimeExpander.PropertyChanged += Expander_PropertyChanged;
+		DurationExpander.PropertyChanged -= Expander_PropertyChanged;
+		DurationExpander.PropertyChanged += Expander_PropertyChanged;
+		if (_vm != null)
+		{
+			_vm.PropertyChanged -= Vm_PropertyChanged;
+			_vm.PropertyChanged += Vm_PropertyChanged;
+		}
+	}
+
 	protected override void OnDisappearing()
 	{
-		// Detached here because the handlers were attached in the constructor and
-		// OnBindingContextChanged.
+		// Detached here because the handlers were attached in the constructor,
+		// OnBindingContextChanged and OnAppearing.
 		DateExpander.PropertyChanged -= Expander_PropertyChanged;
 		TimeExpander.PropertyChanged -= Expander_PropertyChanged;
 		DurationExpander.PropertyChanged -= Expander_PropertyChanged;

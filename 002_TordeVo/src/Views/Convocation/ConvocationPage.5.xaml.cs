@@ -57,9 +57,8 @@ namespace TordeVo.Views.Convocation
             }
 
             // Setting IsEnabled to false on the page disables input for all its children, the
-            // popup buttons included. A failed check therefore leaves Fechar inert unless
-            // AppContentPage handles this.
-            IsEnabled = isValid;
+            // popup buttons included. The page therefore stays enabled so Fechar can be tapped.
+            IsEnabled = true;
             ProblemasPerfilLayout.IsVisible = !isValid;
             ErrorTextLabel.Text = errorText;
         }

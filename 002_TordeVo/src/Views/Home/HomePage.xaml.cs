@@ -1,5 +1,7 @@
+#if ANDROID
 using AndroidX.Core.View;
 using Android.Views;
+#endif
 
 namespace TordeVo.Views.Home;
 

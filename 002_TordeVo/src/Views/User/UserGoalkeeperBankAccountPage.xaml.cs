@@ -23,6 +23,19 @@ public partial class UserGoalkeeperBankAccountPage
         BindingContextChanged += UserGoalkeeperBankAccountPage_BindingContextChanged;
     }
 
+    protected override void OnAppearing()
+    {
+        base.OnAppearing();
+
+        // Removing before adding keeps one handler when the constructor has already subscribed.
+        KeyboardHelper.KeyboardShown  -= OnKeyboardShown;
+        KeyboardHelper.KeyboardShown  += OnKeyboardShown;
+        KeyboardHelper.KeyboardHidden -= OnKeyboardHidden;
+        KeyboardHelper.KeyboardHidden += OnKeyboardHidden;
+
+        OnBindingContextChanged();
+    }
+
     protected override void OnDisappearing()
     {
         base.OnDisappearing();

@@ -45,10 +45,23 @@ public partial class UserGoalkeeperSharePage : AppContentPage
     {
         base.OnAppearing();
         CardImage.CacheType = CacheType.Disk;
-        // The card is square, with its height matching the page width measured when the page
-        // appears.
-        CardImageContainer.HeightRequest = Width;
-        CardImage.HeightRequest = Width;
+        // The card is square, with its height matching the page width once the page has been
+        // measured.
+        if (Width > 0)
+        {
+            CardImageContainer.HeightRequest = Width;
+            CardImage.HeightRequest = Width;
+        }
+    }
+
+    protected override void OnSizeAllocated(double width, double height)
+    {
+        base.OnSizeAllocated(width, height);
+        if (width > 0)
+        {
+            CardImageContainer.HeightRequest = width;
+            CardImage.HeightRequest = width;
+        }
     }
 
     public async Task<Stream> SaveImage(string url)
@@ -83,6 +96,7 @@ public partial class UserGoalkeeperSharePage : AppContentPage
         try
         {
             
+            var tcs = new TaskCompletionSource<bool>();
             var ffimageTask = ImageService.Instance
                .LoadUrl(url, TimeSpan.FromSeconds(60))
                .WithCache(CacheType.None)
@@ -92,6 +106,7 @@ public partial class UserGoalkeeperSharePage : AppContentPage
                    CardImage.Source = url;
                    
                    _vm.IsImageLoaded = true;
+                   tcs.TrySetResult(true);
                })
                .Finish((i) =>
                {
@@ -102,17 +117,20 @@ public partial class UserGoalkeeperSharePage : AppContentPage
                    // retryCount starts at 0, so there are at most MaxRetryCount extra attempts,
                    // shown to the user as (1/3) through (3/3).
                    if (retryCount >= MaxRetryCount) 
+                   {
+                       tcs.TrySetResult(false);
                        return;
+                   }
                    await DryIoc.Resolver.Resolve<ILoadingService>(PrisaviaSettings.Instances.Container).UpdateMessageAsync($"Tentando novamente... ({retryCount + 1}/{MaxRetryCount})");
                    await Task.Delay(1000); // Pequeno delay
-                   await TryLoadImage(url, retryCount + 1);
+                   tcs.TrySetResult(await TryLoadImage(url, retryCount + 1));
                })
                .DownloadOnly<object>(PrisaviaSettings.Instances.ImageServiceInstance);
             ffimageTask.Configuration.HttpHeadersTimeout = 100;
             ffimageTask.Configuration.HttpReadTimeout = 100;
             // Success touches CardImage and must therefore run on the UI thread.
             ffimageTask.Configuration.ExecuteCallbacksOnUIThread = true;
-            return true;
+            return await tcs.Task;
         }
         catch (Exception e)
         {

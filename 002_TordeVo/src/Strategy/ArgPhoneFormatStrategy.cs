@@ -6,8 +6,8 @@ namespace TordeVo.Strategy;
 public class ArgPhoneFormatStrategy : IEntryFormatStrategy
 {
     /// <summary>
-    /// Same normalisation as ArgentinaPhoneValidator: drop a leading 0 and the first "15", then
-    /// require 10 digits.
+    /// Same normalisation as ArgentinaPhoneValidator: drop a leading 0 and the first "15" of a
+    /// 12-digit rest, then require 10 digits.
     /// </summary>
     public bool IsValid(string text)
     {
@@ -15,7 +15,7 @@ public class ArgPhoneFormatStrategy : IEntryFormatStrategy
         if (digits.StartsWith("0") && digits.Length > 1) digits = digits[1..];
         var index = digits.IndexOf("15", StringComparison.Ordinal);
 
-        if (index >= 0) digits = digits.Remove(index, 2);
+        if (digits.Length == 12 && index >= 0) digits = digits.Remove(index, 2);
 
         return digits.Length == 10;
     }
@@ -31,7 +31,7 @@ public class ArgPhoneFormatStrategy : IEntryFormatStrategy
         if (temp.StartsWith("0") && temp.Length > 1) temp = temp[1..];
         var index = temp.IndexOf("15", StringComparison.Ordinal);
 
-        if (index >= 0) temp = temp.Remove(index, 2);
+        if (temp.Length == 12 && index >= 0) temp = temp.Remove(index, 2);
         if (temp.Length != 10) return text;
 
         // Formats the digits before normalisation, so a typed 0 and 15 stay in the output.

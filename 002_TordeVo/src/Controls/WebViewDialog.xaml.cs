@@ -98,7 +98,7 @@ public partial class WebViewDialog : PopupPage
             source = new HtmlWebViewSource { Html = _htmlContent };
         }
 
-        if (MainThread.IsMainThread)
+        if (!MainThread.IsMainThread)
         {
             MainThread.InvokeOnMainThreadAsync(() => WebView.Source = source);
         }
@@ -119,7 +119,7 @@ public partial class WebViewDialog : PopupPage
 
     public void SetTitle(string title, string acceptText)
     {
-        if (MainThread.IsMainThread)
+        if (!MainThread.IsMainThread)
         {
             MainThread.InvokeOnMainThreadAsync(() =>
             {

@@ -84,9 +84,9 @@ public partial class ConfirmationDragDialog : PopupPage
     protected override bool OnBackButtonPressed()
     {
         Close(PopupResult.Null);
-        // Returning false leaves back-button handling to the base behaviour after Close has
+        // Returning true keeps the platform from popping the dialog a second time after Close has
         // recorded a Null result.
-        return false;
+        return true;
     }
 
     private void ButtonNo_Clicked(object sender, EventArgs e) => Close(PopupResult.No);

@@ -153,8 +153,8 @@ public partial class WebViewDialog : PopupPage
             _taskCompletionSource.SetResult(PopupResult.Null);
         }
 
-        // Returning false leaves back-button handling to the platform.
-        return false;
+        // Returning true keeps the platform from popping the dialog a second time after Close.
+        return true;
     }
 
     private void ButtonYes_Clicked(object sender, EventArgs e)

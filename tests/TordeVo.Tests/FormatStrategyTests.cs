@@ -1,4 +1,5 @@
 using TordeVo.Strategy;
+using TordeVo.Validators;
 
 namespace TordeVo.Tests;
 
@@ -21,11 +22,13 @@ public class FormatStrategyTests
     [Theory]
     [InlineData("0111512345678", true, "011 15 1234-5678")]
     [InlineData("2966123456", true, "2966 12-3456")]
+    [InlineData("2966151234", true, "2966 15-1234")]
     [InlineData("11 1234", false, "11 1234")]
     public void Argentine_phone_is_recognised_and_formatted(string text, bool valid, string formatted)
     {
         var strategy = new ArgPhoneFormatStrategy();
 
+        Assert.Equal(valid, new ArgentinaPhoneValidator().IsValid(text));
         Assert.Equal(valid, strategy.IsValid(text));
         Assert.Equal(formatted, strategy.Format(text));
     }

@@ -128,6 +128,9 @@ public class RankingTests(AppFixture app)
         Assert.True(Screen.Tap(history, "Estado (UF)"));
         var states = await AppFixture.WaitFor(() => AppFixture.CurrentPage as StatesPage);
         await AppFixture.WaitFor(() => Screen.Describe(states, []).Contains("Paraná") ? states : null);
+        Assert.True(Screen.Type(states, "SearchTerm", "Paraná"));
+        Assert.True(Screen.Tap(states, "Search"));
+        Assert.DoesNotContain("Paraíba", Screen.Describe(states, []));
         Assert.True(Screen.Tap(states, "Paraná"));
         await AppFixture.WaitFor(() => AppFixture.CurrentPage as RankingHistoryPage);
         Assert.Equal("PR", viewModel.SelectedState.Name);

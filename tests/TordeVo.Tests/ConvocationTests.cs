@@ -25,8 +25,8 @@ public class ConvocationTests(AppFixture app)
 
     private static Task<T> Current<T>() where T : class => AppFixture.WaitFor(Vm<T>);
 
-    /// <summary>A user registered on the backend (with an address); a goalkeeper when a genre is given. Returns its e-mail.</summary>
-    private async Task<string> Register(string genre = null, string nickName = null)
+    /// <summary>A user registered on the backend (with an address unless told); a goalkeeper when a genre is given. Returns its e-mail.</summary>
+    private async Task<string> Register(string genre = null, string nickName = null, bool withAddress = true)
     {
         using var http = app.Backend.CreateClient();
         var email = $"conv{Guid.NewGuid():N}@mail.com";
@@ -34,7 +34,7 @@ public class ConvocationTests(AppFixture app)
         (await http.PostAsJsonAsync("/api/register/user", new
         {
             FullName = genre == null ? "Carlos Contratante" : $"Goleiro {nickName}", Email = email, CPF = CpfGeneratorHelper.Gerar(), Password = "segredo1",
-            ConfirmPassword = "segredo1", PhoneNumber = "11987654321", DateOfBirth = new DateTime(1990, 1, 1), Address = address
+            ConfirmPassword = "segredo1", PhoneNumber = "11987654321", DateOfBirth = new DateTime(1990, 1, 1), Address = withAddress ? address : null
         })).EnsureSuccessStatusCode();
         if (genre == null)
             return email;
@@ -151,6 +151,19 @@ public class ConvocationTests(AppFixture app)
         Assert.Contains(details.Goalkeepers, g => g.NickName == nick);
         Assert.Equal(180m, details.PriceTotal);
         Assert.Equal(0d, details.UrgencyFee);
+    }
+
+    [Fact]
+    public async Task A_profile_without_an_address_is_told_on_the_convocation_page_whose_notice_then_closes()
+    {
+        await UiThread.Enter();
+        Assert.True(await Api.SignIn(await Register(withAddress: false), "segredo1"));
+        Assert.True((await AppFixture.Container.Resolve<INavigationService>().NavigateAsync("/NavigationPage/ConvocationPage")).Success);
+        var page = await AppFixture.Showing<ConvocationPage>();
+        Assert.Contains("Endereço incorreto.", Screen.Describe(page, []));
+
+        Assert.True(Screen.Tap(page, "Fechar"));
+        Assert.DoesNotContain("Endereço incorreto.", Screen.Describe(page, []));
     }
 
     [Fact]

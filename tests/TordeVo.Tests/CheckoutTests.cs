@@ -72,6 +72,7 @@ public class CheckoutTests(AppFixture app)
         var nav = AppFixture.Container.Resolve<INavigationService>();
         Assert.True((await nav.NavigateExAsync("/NavigationPage/ConvocationDetailsPage", ("ConvocationDetails", (object)details))).Success);
         var page = await AppFixture.Showing<ConvocationDetailsPage>();
+        Assert.Contains($"{details.DateDetails.SelectedDate:dd/MM} (Amanhã)", Screen.Describe(page, []));
         Assert.True(Screen.Type(page, "Observations", "  Campo 2  "));
         Assert.True(Screen.Tap(page, "Continuar"));
         var checkout = (ConvocationCheckoutPageViewModel)(await AppFixture.Showing<ConvocationCheckoutPage>()).BindingContext;

@@ -60,32 +60,32 @@ public partial class WebViewDialog : PopupPage
 
         // Every completed navigation hides the loading overlay and enables OK, so OK stays
         // disabled until the first page has loaded.
-        WebView.Navigated += (aa, bb) =>
+        WebView.Navigated += (sender, e) =>
         {
             _hasFirstLoaded = true;
             Loading.IsVisible = false;
             ButtonOk.IsEnabled = true;
         };
 
-        WebView.Navigating += (aa, bb) =>
+        WebView.Navigating += (sender, e) =>
         {
             // Non-http addresses and the dialog's own URL may load inside the view. Before the
             // first load, redirects are also allowed. After it, only addresses starting with the
             // original URL stay in place.
-            if (!bb.Url.StartsWith("http") || bb.Url == _url)
+            if (!e.Url.StartsWith("http") || e.Url == _url)
             {
                 return;
             }
 
-            if (!_hasFirstLoaded || (_url.HasValue() && bb.Url.StartsWith(_url)))
+            if (!_hasFirstLoaded || (_url.HasValue() && e.Url.StartsWith(_url)))
             {
                 return;
             }
 
             // Every other link is cancelled here and opened in the external browser instead.
-            bb.Cancel = true;
+            e.Cancel = true;
 
-            Browser.OpenAsync(bb.Url, BrowserLaunchMode.External);
+            Browser.OpenAsync(e.Url, BrowserLaunchMode.External);
         };
 
         WebViewSource source = null;

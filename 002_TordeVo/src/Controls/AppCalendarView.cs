@@ -10,7 +10,7 @@ public class AppCalendarView : Plugin.Maui.Calendar.Controls.Calendar
         return (bool)element.GetValue(StartWithoutSelectedDateProperty) ? 1 : 0;
     }
 
-    public static void SetGetStartWithoutSelectedDate(BindableObject element, int value)
+    public static void SetStartWithoutSelectedDate(BindableObject element, int value)
     {
         element.SetValue(StartWithoutSelectedDateProperty, value != 0);
     }

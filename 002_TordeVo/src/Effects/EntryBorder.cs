@@ -189,7 +189,7 @@ namespace TordeVo.Effects
             _border.SetCornerRadius(borderRadius);
 
             // color background si es para background
-            var color = ((View)Element as View).BackgroundColor;
+            var color = ((View)Element).BackgroundColor;
             // Black is the fill sentinel: a black background leaves the drawable unfilled.
             if (color is not null && color != Colors.Black)
             {

@@ -48,7 +48,6 @@ public class UserPhotoService : IUserPhotoService
 
         try
         {
-            
             // Off iOS the overlay goes up before the picker opens; on iOS it only appears after a
             // photo is chosen.
             if (!isIos)

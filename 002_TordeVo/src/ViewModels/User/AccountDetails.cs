@@ -106,11 +106,11 @@ public class AccountDetails
 
             if (TordeVo.AppConfig.PrisaviaSettings.User.IsContratante)
             {
-                ContratanteItems[0].Status = AccountDetailStatus.Completed;
-                ContratanteItems[1].Status = string.IsNullOrEmpty(TordeVo.AppConfig.PrisaviaSettings.User.Current!.ImageUrl)
+                ContratanteItems[Profile].Status = AccountDetailStatus.Completed;
+                ContratanteItems[Picture].Status = string.IsNullOrEmpty(TordeVo.AppConfig.PrisaviaSettings.User.Current!.ImageUrl)
                     ? AccountDetailStatus.Pending
                     : AccountDetailStatus.Completed;
-                ContratanteItems[2].Status = TordeVo.AppConfig.PrisaviaSettings.User.Current.Address == null || TordeVo.AppConfig.PrisaviaSettings.User.Current.HasDefaultAddress
+                ContratanteItems[Address].Status = TordeVo.AppConfig.PrisaviaSettings.User.Current.Address == null || TordeVo.AppConfig.PrisaviaSettings.User.Current.HasDefaultAddress
                     ? AccountDetailStatus.Pending
                     : AccountDetailStatus.Completed;
             }
@@ -124,33 +124,33 @@ public class AccountDetails
                 {
                     // Contact data counts as complete only when both a birth date and a
                     // non-default genre are set.
-                    GoalkeeperItems[0].Status = TordeVo.AppConfig.PrisaviaSettings.User.Current.DateOfBirth == null
+                    GoalkeeperItems[Profile].Status = TordeVo.AppConfig.PrisaviaSettings.User.Current.DateOfBirth == null
                                                 || goalkeeper.Genre == default
                         ? AccountDetailStatus.Pending
                         : AccountDetailStatus.Completed;
-                    GoalkeeperItems[1].Status = string.IsNullOrEmpty(TordeVo.AppConfig.PrisaviaSettings.User.Current.ImageUrl)
+                    GoalkeeperItems[Picture].Status = string.IsNullOrEmpty(TordeVo.AppConfig.PrisaviaSettings.User.Current.ImageUrl)
                         ? AccountDetailStatus.Pending
                         : AccountDetailStatus.Completed;
-                    GoalkeeperItems[2].Status = TordeVo.AppConfig.PrisaviaSettings.User.Current.Address == null || TordeVo.AppConfig.PrisaviaSettings.User.Current.HasDefaultAddress
+                    GoalkeeperItems[Address].Status = TordeVo.AppConfig.PrisaviaSettings.User.Current.Address == null || TordeVo.AppConfig.PrisaviaSettings.User.Current.HasDefaultAddress
                         ? AccountDetailStatus.Pending
                         : AccountDetailStatus.Completed;
                     // A null distance is treated like zero, so the area step stays pending until a
                     // positive distance is stored.
-                    GoalkeeperItems[3].Status = (goalkeeper.DistanceService ?? 0) == 0
+                    GoalkeeperItems[RegionDistance].Status = (goalkeeper.DistanceService ?? 0) == 0
                         ? AccountDetailStatus.Pending
                         : AccountDetailStatus.Completed;
-                    GoalkeeperItems[4].Status = goalkeeper.BankAccount == null || goalkeeper.HasDefaultBankAccount
+                    GoalkeeperItems[BankAccount].Status = goalkeeper.BankAccount == null || goalkeeper.HasDefaultBankAccount
                         ? AccountDetailStatus.Pending
                         : AccountDetailStatus.Completed;
                     // The terms step is hidden by default and shown as pending only while
                     // documents are pending; otherwise its Status keeps its previous value but is
                     // ignored because it is hidden.
-                    GoalkeeperItems[6].IsHidden = true;
+                    GoalkeeperItems[Documents].IsHidden = true;
                     
                     if (goalkeeper.Status == ApiEnums.GoalkeeperModelStatus.DocumentPending)
                     {
-                        GoalkeeperItems[6].Status = AccountDetailStatus.Pending;
-                        GoalkeeperItems[6].IsHidden = false;
+                        GoalkeeperItems[Documents].Status = AccountDetailStatus.Pending;
+                        GoalkeeperItems[Documents].IsHidden = false;
                     }
 
                     // A null quiz result hides the step and marks it completed so it never counts
@@ -159,19 +159,19 @@ public class AccountDetails
                     {
                         if (goalkeeper.QuizzApproved == true)
                         {
-                            GoalkeeperItems[5].Status = AccountDetailStatus.Completed;
-                            GoalkeeperItems[5].IsHidden = false;
+                            GoalkeeperItems[Quiz].Status = AccountDetailStatus.Completed;
+                            GoalkeeperItems[Quiz].IsHidden = false;
                         }
                         else
                         {
-                            GoalkeeperItems[5].Status = AccountDetailStatus.Pending;
-                            GoalkeeperItems[5].IsHidden = false;
+                            GoalkeeperItems[Quiz].Status = AccountDetailStatus.Pending;
+                            GoalkeeperItems[Quiz].IsHidden = false;
                         }
                     }
                     else
                     {
-                        GoalkeeperItems[5].Status = AccountDetailStatus.Completed;
-                        GoalkeeperItems[5].IsHidden = true;
+                        GoalkeeperItems[Quiz].Status = AccountDetailStatus.Completed;
+                        GoalkeeperItems[Quiz].IsHidden = true;
                     }
                 }
             }

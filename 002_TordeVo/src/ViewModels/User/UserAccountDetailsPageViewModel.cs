@@ -67,14 +67,14 @@ public partial class UserAccountDetailsPageViewModel : ViewModelBase
             var termsPendingItem = false;
             // The terms step, index 6, gets its own message part; any other pending step falls
             // under the generic text.
-            var docsKey = AccountDetails.GoalkeeperItems[6].Key ?? AccountDetails.GoalkeeperItems[6].Title;
+            var docsKey = AccountDetails.GoalkeeperItems[AccountDetails.Documents].Key ?? AccountDetails.GoalkeeperItems[AccountDetails.Documents].Title;
             
             if (itemsToShow.Where(x=>x.IsPending).Any(x=> !(new[]{docsKey}).Contains(x.Key ?? x.Title)))
             {
                 genericPendingItems = true;
             }
 
-            if (itemsToShow.Where(x=>x.IsPending).Any(x=>(x.Key ?? x.Title) == (AccountDetails.GoalkeeperItems[6].Key ?? AccountDetails.GoalkeeperItems[6].Title)))
+            if (itemsToShow.Where(x=>x.IsPending).Any(x=>(x.Key ?? x.Title) == (AccountDetails.GoalkeeperItems[AccountDetails.Documents].Key ?? AccountDetails.GoalkeeperItems[AccountDetails.Documents].Title)))
             {
                 termsPendingItem = true;
             }

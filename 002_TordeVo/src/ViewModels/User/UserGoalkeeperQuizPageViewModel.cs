@@ -144,7 +144,7 @@ namespace TordeVo.ViewModels.User
                         PrisaviaSettings.User.SaveUserData();
                         AccountDetails.CheckPending();
 
-                        var goalkeeperDetails = AccountDetails.GoalkeeperItems[3];
+                        var goalkeeperDetails = AccountDetails.GoalkeeperItems[AccountDetails.RegionDistance];
                         var sucessText = "Parabéns, você acertou todas questões";
                         string falta = null, taquase = null;
 

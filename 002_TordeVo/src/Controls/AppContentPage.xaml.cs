@@ -140,7 +140,6 @@ public partial class AppContentPage : ContentPage, IConfirmNavigationAsync
         base.OnDisappearing();
 
         MainActivity.BackButtonPressed -= OnBackButtonPressedFromAndroid;
-        _ = Parent as NavigationPage;
     }
 
 

@@ -45,18 +45,13 @@ public partial class UserGoalkeeperSharePage : AppContentPage
     {
         base.OnAppearing();
         CardImage.CacheType = CacheType.Disk;
-        // The card is square, with its height matching the page width once the page has been
-        // measured.
-        if (Width > 0)
-        {
-            CardImageContainer.HeightRequest = Width;
-            CardImage.HeightRequest = Width;
-        }
     }
 
     protected override void OnSizeAllocated(double width, double height)
     {
         base.OnSizeAllocated(width, height);
+        // The card is square, with its height matching the page width once the page has been
+        // measured.
         if (width > 0)
         {
             CardImageContainer.HeightRequest = width;

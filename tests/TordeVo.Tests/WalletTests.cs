@@ -80,6 +80,13 @@ public class WalletTests(AppFixture app)
         Assert.Equal(Match.Text("TransferValueAvailableMessage").Split("{0}")[0], wallet.BannerPrefix);
         var countdown = Screen.All(AppFixture.CurrentPage!).OfType<CountdownView>().Single();
         Assert.Equal(("0", "23"), (countdown.Days, countdown.Hours));
+
+        // A release time already past ends the countdown once: the banner goes, and no tick repeats it.
+        var completed = 0;
+        countdown.Completed += (_, _) => completed++;
+        countdown.TargetUtc = DateTimeOffset.UtcNow.AddSeconds(-1);
+        await Task.Delay(1500);
+        Assert.Equal((1, false), (completed, wallet.IsBannerVisible));
     }
 
     [Theory]

@@ -49,10 +49,10 @@ public partial class CountdownView : ContentView
     private static void OnTargetChanged(BindableObject bindable, object? oldValue, object? newValue)
     {
         var countdown = (CountdownView)bindable;
-        // Updating before the timer starts shows the new values right away instead of a second
-        // later.
-        countdown.UpdateNow();
+        // Updating as the timer starts shows the new values right away instead of a second
+        // later; a target already reached stops that timer and raises Completed once.
         countdown.TryStart();
+        countdown.UpdateNow();
     }
 
     private void TryStart()

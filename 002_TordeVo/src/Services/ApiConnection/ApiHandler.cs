@@ -216,14 +216,14 @@ public class ApiHandler : IApiHandler
 
 		try
 		{
+			// Marks the login as running so a 401 during this login does not start another one;
+			// finally always clears it.
+			PrisaviaSettings.Auth.IsLogginIn = true;
 			if (!PrisaviaSettings.Auth.IsFirstLogin)
 			{
 				await AppDialogService.ShowSnackBar(_loc["YouWereLoggedOutReconnectingSnack"]);
 			}
 			
-			// Marks the login as running so a 401 during this login does not start another one;
-			// finally always clears it.
-			PrisaviaSettings.Auth.IsLogginIn = true;
 			var loginVM = PrisaviaSettings.Instances.Container.Resolve<LoginPageViewModel>();
 			loginVM.UserName = PrisaviaSettings.User.UserName;
 			loginVM.Password = PrisaviaSettings.User.Password;

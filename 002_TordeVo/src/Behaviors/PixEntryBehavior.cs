@@ -56,8 +56,6 @@ public class PixEntryBehavior : Behavior<Entry>
         if (sender is not Entry entry || entry.Text == null)
             return;
 
-        _isFormatting = true;
-
         // Only the newest delay may finish; cancelling the previous one makes its await throw
         // TaskCanceledException, which is caught below.
         _cts?.Cancel();
@@ -85,6 +83,7 @@ public class PixEntryBehavior : Behavior<Entry>
             // are right counts as a CPF; any other 11 digits fall through to the phone test.
             if (unformattedText.Length == 11 && IsValidCPF(unformattedText))
             {
+                _isFormatting = true;
                 entry.Text = FormatCPF(unformattedText);
                 IsPixKeyValid = true;
                 return;
@@ -94,6 +93,7 @@ public class PixEntryBehavior : Behavior<Entry>
             {
                 if (IsValidPhone(unformattedText))
                 {
+                    _isFormatting = true;
                     entry.Text = FormatPhone(unformattedText);
                     IsPixKeyValid = true;
                     return;

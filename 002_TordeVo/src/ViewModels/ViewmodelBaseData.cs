@@ -13,7 +13,8 @@ public class ViewmodelBaseData<TData, TDataLoader> : ViewModelBase
 {
     #region Properties
 
-    public TData Data { get; set; }
+    private TData _data;
+    public TData Data { get => _data; set => SetProperty(ref _data, value); }
 
     public IAppDataSource<TData> DataSource { get; }
 

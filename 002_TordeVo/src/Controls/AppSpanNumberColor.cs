@@ -5,8 +5,8 @@ using System.ComponentModel;
 namespace TordeVo.Controls;
 
 /// <summary>
-/// Span coloured by the sign of Value: positive is green, negative red and zero foreground. Invert
-/// swaps green and red.
+/// Span coloured by the sign of Value: positive is green, negative red and zero foreground, unless
+/// PositiveColor, NegativeColor or ZeroColor is set. Invert swaps the positive and negative colours.
 /// </summary>
 public class AppSpanNumberColor : Span
 {
@@ -46,26 +46,26 @@ public class AppSpanNumberColor : Span
 	private void SetTextColor()
 	{
 		// Only int, decimal and double get sign colours, and any other type, such as long or
-		// float, gets the foreground colour. A double NaN fails every comparison and also ends up
-		// foreground.
+		// float, gets ZeroColor. A double NaN fails every comparison and also ends up
+		// ZeroColor.
 		TextColor = Value switch
 		{
-			int number => number > 0 ? !Invert ? AppConfig.PrisaviaSettings.AppColors.PrisaviaGreenDark : AppConfig.PrisaviaSettings.AppColors.PrisaviaRed
-			: number == 0 ? AppConfig.PrisaviaSettings.AppColors.ForegroundColor
-			: number < 0 ? !Invert ? AppConfig.PrisaviaSettings.AppColors.PrisaviaRed : AppConfig.PrisaviaSettings.AppColors.PrisaviaGreenDark
-			: AppConfig.PrisaviaSettings.AppColors.ForegroundColor,
+			int number => number > 0 ? !Invert ? PositiveColor : NegativeColor
+			: number == 0 ? ZeroColor
+			: number < 0 ? !Invert ? NegativeColor : PositiveColor
+			: ZeroColor,
 
-			decimal number => number > 0 ? !Invert ? AppConfig.PrisaviaSettings.AppColors.PrisaviaGreenDark : AppConfig.PrisaviaSettings.AppColors.PrisaviaRed
-			: number == 0 ? AppConfig.PrisaviaSettings.AppColors.ForegroundColor
-			: number < 0 ? !Invert ? AppConfig.PrisaviaSettings.AppColors.PrisaviaRed : AppConfig.PrisaviaSettings.AppColors.PrisaviaGreenDark
-			: AppConfig.PrisaviaSettings.AppColors.ForegroundColor,
+			decimal number => number > 0 ? !Invert ? PositiveColor : NegativeColor
+			: number == 0 ? ZeroColor
+			: number < 0 ? !Invert ? NegativeColor : PositiveColor
+			: ZeroColor,
 
-			double number => number > 0 ? !Invert ? AppConfig.PrisaviaSettings.AppColors.PrisaviaGreenDark : AppConfig.PrisaviaSettings.AppColors.PrisaviaRed
-			: number == 0 ? AppConfig.PrisaviaSettings.AppColors.ForegroundColor
-			: number < 0 ? !Invert ? AppConfig.PrisaviaSettings.AppColors.PrisaviaRed : AppConfig.PrisaviaSettings.AppColors.PrisaviaGreenDark
-			: AppConfig.PrisaviaSettings.AppColors.ForegroundColor,
+			double number => number > 0 ? !Invert ? PositiveColor : NegativeColor
+			: number == 0 ? ZeroColor
+			: number < 0 ? !Invert ? NegativeColor : PositiveColor
+			: ZeroColor,
 
-			_ => AppConfig.PrisaviaSettings.AppColors.ForegroundColor,
+			_ => ZeroColor,
 		};
 	}
 }

@@ -169,6 +169,9 @@ public class WalletTests(AppFixture app)
         await Match.LogInAsync(match.Contractor);
         var wallet = await OpenWalletAsync();
         Assert.Equal(60m, wallet.Available);
+        // The available balance goes to a goalkeeper's bank account: a contractor is told he has none.
+        Assert.True(Screen.Tap(AppFixture.CurrentPage!, "Saldo disponível"));
+        Assert.Contains(Match.Text("BankAccountNotRegisteredMessage"), await AnswerAsync("Ok"));
 
         Assert.True(Screen.Tap(AppFixture.CurrentPage!, "Reembolso"));
         await AnswerAsync("swipe");

@@ -512,7 +512,7 @@ public partial class MyWalletPageViewModel : ViewModelBase
             {
                 // When this flag is set, the user is only offered the bank account page, and the
                 // transfer stops here.
-                if (PrisaviaSettings.User.Current.Goalkeeper.HasDefaultBankAccount)
+                if (PrisaviaSettings.User.Current.Goalkeeper?.HasDefaultBankAccount is true)
                 {
                     PopupCloseArgs resultB = await AppDialogService.ConfirmAsync(_loc["BankAccountRegisterPromptMessage"], _loc["BankAccountTitle"]);
                     if ((ConfirmationType)resultB.Result == ConfirmationType.Accept)
